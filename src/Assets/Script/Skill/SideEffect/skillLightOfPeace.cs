@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Assets.script.Skill;
+using Assets.script;
+using VGameData;
+using Assets.script.Group;
+using Assets.scripts.SkillTriggerSys;
+
+
+
+public class skillLightOfPeace : SkillCompoenent
+{
+	public bool pct;
+	SkillTriggerSys.HpRegen regenAction;
+
+	public skillLightOfPeace()
+	{ }
+
+	public override void Setup(GameAsset.T_Skill_Info info, Character _caster)
+	{
+		base.Setup(info, _caster);
+		regenAction = new SkillTriggerSys.HpRegen(_caster, 0, false);
+		regenAction.ID = info.ID;
+	}
+
+	protected override void SetTargetList(List<Character> allys, List<Character> enemys)
+	{
+		for (int i = 0; i < allys.Count; i++)
+		{
+			if (skillArea.Contains(allys[i]._tileIndex))
+				targetList.Add(allys[i]);
+		}
+
+		for (int i = 0; i < enemys.Count; i++)
+		{
+			if (skillArea.Contains(enemys[i]._tileIndex) && !enemys[i].bFlagHide)
+				targetList.Add(enemys[i]);
+		}
+	}
+
+	public override int SkillActive(int _totCount, int _curCount, IntVector2 tile, Character curChar, Character targetChar, UI_Stage ui, Player player, bool isDebug = false)
+	{
+		int _ret = 0;
+		int skillType = caster.GetUnitData().GetSkillDamageType(caster._activeSkillIndex);
+
+		int distance = IntVector2.DistanceCross(caster._tileIndex, targetChar._tileIndex);
+
+		AccData atkAcc = caster.GetAccData(2, 0);
+		EvaData atkEva = targetChar.GetEvaData(2);
+		if (targetChar.IsEnemyCamp == caster.IsEnemyCamp)
+		{
+			float healVal = caster.GetAttackValue(2, caster._activeSkillIndex, 2);
+			regenAction.hpRegenValue = healVal;
+			targetChar.Recovery_HpAction(regenAction, false);
+		}
+		else if (targetChar._trans != null)
+		{
+			VDamageData tempSkillInfo = targetChar._Damage.Create(caster.GetAttackData(skillType, distance, caster._activeSkillIndex, 1), targetChar.GetDefenceData(skillType , distance));
+			_ret = tempSkillInfo.resultDamage / Mathf.Max(1, _totCount);
+			if (isDebug)
+				_ret = 1;
+			player.OnDamage(skillType, _ret, false, caster, targetChar, false, _totCount > 1 && _totCount > _curCount, _curCount);
+			if (VUserManager.Instance.GameMode == GameMode_Type.PVP_TEAM)
+				VPvPManager.Instance.AddDamageMeter(tempSkillInfo);
+		}
+		return _ret;
+	}
+}

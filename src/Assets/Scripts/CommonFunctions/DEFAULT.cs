@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DEFAULT
+{
+    public const int VAMPIRE_THIRST = 1000;
+}

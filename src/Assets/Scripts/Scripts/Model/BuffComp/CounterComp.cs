@@ -1,0 +1,62 @@
+using UnityEngine;
+using Util;
+using HFramework;
+
+/// <summary>
+/// Rampage
+/// </summary>
+public class CounterComp : BuffComp {
+    BasicInternalInfo info = new BasicInternalInfo();
+    public CounterComp(float value) {
+        this.v = value;
+	}
+	
+	public override string ToString () {
+        if (IsDebuff)
+            return "BTEXT_COUNTER_DOWN";
+        else
+            return "BTEXT_COUNTER_UP";
+	}
+	
+	public void CalcCounter(ref float val){
+		if (!IsActive ())
+			return ;
+
+		val += Value;
+	}
+	
+	public override void SetEvent (Character targetCha) {
+        targetCha.CounterRateVal += CalcCounter;
+	}
+	
+	public override void RemoveEvent (Character targetCha) {
+        targetCha.CounterRateVal -= CalcCounter;
+	}
+
+    public override string GetJsonInfo()
+    {
+        info.val = v;
+        info.isDebuff = IsDebuff;
+        info.isInstance = isInstance;
+        info.actCount = actCount;
+        return MathUtils.ToJson(info);
+    }
+    public override void LoadJsonInfo(string injectStr)
+    {
+        info = MathUtils.ParseJson<BasicInternalInfo>(injectStr);
+        this.v = info.val;
+        this.IsDebuff = info.isDebuff;
+        this.actCount = info.actCount;
+        this.isInstance = info.isInstance;
+    }
+    public override void ResetEvent()
+    {
+        Character t = CharacterContainer.Instance.GetLiveCha(info.targetUID);
+        if (t == null)
+        {
+            Debug.LogWarning("Not found buff target: " + ID + "// ");
+            return;
+        }
+        t.CounterRateVal += CalcCounter;
+    }
+}
