@@ -1,0 +1,186 @@
+// Stand-in for the Unity engine's runtime services: Debug (to the console), Application, Screen, PlayerPrefs
+// (kept in memory, saved to a file under Application.persistentDataPath), Resources (blank placeholders for the
+// art that is absent; text assets from the Resources folder) and the script attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static partial class Debug
+    {
+        public static bool isDebugBuild => true;
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception);
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
+
+        static void Write(LogType type, object message)
+        {
+            string text = message?.ToString() ?? "Null";
+            Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            Application.RaiseLog(text, type == LogType.Exception ? message?.ToString() : "", type);
+        }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum SystemLanguage { Korean = 23, English = 10, Japanese = 22, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static partial class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
+
+        /// <summary>The folder of the player's data; here the program's own folder.</summary>
+        public static string dataPath { get; set; } = AppContext.BaseDirectory;
+        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-client-data");
+        public static string temporaryCachePath => Path.GetTempPath();
+        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
+        public static string version { get; set; } = "1.0.0";
+        public static string identifier { get; set; } = "com.game.client";
+        public static string bundleIdentifier => identifier;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static bool isQuitting { get; private set; }
+        public static void Quit() { isQuitting = true; Debug.Log("Application.Quit"); }
+        public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
+    }
+
+    public static partial class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static float dpi => 160;
+        public static int sleepTimeout { get; set; }
+    }
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public static partial class PlayerPrefs
+    {
+        static Dictionary<string, object> s_values;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (s_values != null) return s_values;
+                s_values = new Dictionary<string, object>();
+                if (File.Exists(FilePath))
+                    foreach (string line in File.ReadAllLines(FilePath))
+                    {
+                        string[] p = line.Split('\t');
+                        if (p.Length < 3) continue;
+                        string v = Uri.UnescapeDataString(p[2]);
+                        s_values[Uri.UnescapeDataString(p[0])] = p[1] == "i" ? int.Parse(v) : p[1] == "f" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
+                    }
+                return s_values;
+            }
+        }
+        public static void SetInt(string key, int value) => Values[key] = value;
+        public static void SetFloat(string key, float value) => Values[key] = value;
+        public static void SetString(string key, string value) => Values[key] = value;
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) => Values.Remove(key);
+        public static void DeleteAll() => Values.Clear();
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllLines(FilePath, Values.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" +
+                Uri.EscapeDataString(Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture))));
+        }
+    }
+
+    public partial class TextAsset : Object
+    {
+        readonly byte[] m_bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        internal TextAsset(byte[] bytes) { m_bytes = bytes; }
+        public string text => System.Text.Encoding.UTF8.GetString(m_bytes);
+        public byte[] bytes => m_bytes;
+    }
+
+    public static partial class Resources
+    {
+        /// <summary>The Resources folder on disk: text and binary assets are read from it.</summary>
+        public static string Root => Path.Combine(Application.dataPath, "Resources");
+        static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path, Type type)
+        {
+            string key = type.FullName + ":" + path;
+            if (s_loaded.TryGetValue(key, out Object cached) && cached) return cached;
+            Object asset = LoadAsset(path, type);
+            if (asset != null) s_loaded[key] = asset;
+            return asset;
+        }
+        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        public static void UnloadAsset(Object asset) { }
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+
+        static Object LoadAsset(string path, Type type)
+        {
+            string file = Directory.Exists(Path.GetDirectoryName(Path.Combine(Root, path)) ?? Root)
+                ? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(Root, path)), Path.GetFileName(path) + ".*").FirstOrDefault()
+                : null;
+            if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
+                return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+            // The art is absent: a prefab or any other asset is a blank placeholder of the asked type.
+            if (type == typeof(GameObject) || type == typeof(Object)) return GameObject.CreatePrefabPlaceholder(Path.GetFileName(path));
+            if (type.IsAbstract || typeof(Component).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null) return null;
+            var o = (Object)Activator.CreateInstance(type);
+            o.name = Path.GetFileName(path);
+            return o;
+        }
+    }
+
+    public partial class GameObject
+    {
+        // A prefab placeholder is an asset, not an object of the scene: it is inactive and out of the frame loop.
+        internal static GameObject CreatePrefabPlaceholder(string name)
+        {
+            var go = new GameObject(name);
+            PlayerLoop.Unregister(go);
+            return go;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+}
