@@ -1,0 +1,39 @@
+using System;
+using System.Globalization;
+using Newtonsoft.Json;
+
+namespace HFramework
+{
+    // Conversions of packet / table column values and the JSON form of the game's data.
+    public static class MathUtils
+    {
+        public static int ToInt(object _value) { return _value.ToInt(); }
+        public static long ToLong(object _value) { return _value.ToLong(); }
+        public static float ToFloat(object _value) { return _value.ToFloat(); }
+        public static string ToNotNullString(object _value) { return _value.ToNotNullString(); }
+
+        // A date column comes as a DateTime, a date string ("2016-12-16 10:00:00") or a unix timestamp in seconds.
+        public static DateTime ToDateTime(object _value)
+        {
+            if (_value == null) return DateTime.MinValue;
+            if (_value is DateTime dt) return dt;
+            if (_value is string s)
+            {
+                if (s.Length == 0) return DateTime.MinValue;
+                if (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out DateTime parsed)) return parsed;
+                return long.TryParse(s, out long stamp) ? NetTimeUtil.TimeFromTimestamp(stamp) : DateTime.MinValue;
+            }
+            return NetTimeUtil.TimeFromTimestamp(_value.ToLong());
+        }
+
+        public static string ToJson<T>(T _obj)
+        {
+            return JsonConvert.SerializeObject(_obj);
+        }
+
+        public static T ParseJson<T>(string _json)
+        {
+            return JsonConvert.DeserializeObject<T>(_json);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace HFramework
+{
+    // One shared instance of a plain class, made on first use.
+    public class Singleton<T> where T : class, new()
+    {
+        private static T s_instance;
+
+        public static T Instance
+        {
+            get
+            {
+                if (s_instance == null)
+                    s_instance = new T();
+                return s_instance;
+            }
+        }
+    }
+}
