@@ -44,7 +44,7 @@ namespace HFramework
             PlayerPrefs.SetString(Encrypt(_key), Encrypt(_value ?? string.Empty));
         }
 
-        public static string GetPrefsString(string _key, string _default)
+        public static string GetPrefsString(string _key, string _default = "")
         {
             string key = Encrypt(_key);
             if (!PlayerPrefs.HasKey(key)) return _default;

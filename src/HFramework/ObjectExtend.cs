@@ -62,6 +62,11 @@ namespace HFramework
             return Convert.ToString(_value, CultureInfo.InvariantCulture) ?? string.Empty;
         }
 
+        public static string ToJson(this object _value)
+        {
+            return MathUtils.ToJson(_value);
+        }
+
         public static T ToEnum<T>(this object _value) where T : struct, Enum
         {
             if (_value is T e) return e;
@@ -107,6 +112,11 @@ namespace HFramework
         public static DateTime ToDateTime(this string _str)
         {
             return MathUtils.ToDateTime(_str);
+        }
+
+        public static T ParseJson<T>(this string _json)
+        {
+            return MathUtils.ParseJson<T>(_json);
         }
     }
 }

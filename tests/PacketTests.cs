@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using HFramework;
+using UnityEngine;
+using VGameData;
+using Xunit;
+
+// The packets decode the server's columns into their fields; the HFramework rules they rest on.
+public class PacketTests
+{
+    [Fact]
+    public void UserInfoPacketDecodesItsColumnsFromTheServersStrings()
+    {
+        var row = new Dictionary<string, object> {
+            { "UserSerial", "9000000001" }, { "Nickname", "Soulba" }, { "Gold", "1500" }, { "Gem", 30L }, { "Nope", "x" } };
+        var packet = new VPacketUserInfo();
+        foreach (var kv in row)
+            packet[kv.Key] = kv.Value;
+
+        Assert.Equal(9000000001L, packet.UserSerial);
+        Assert.Equal("Soulba", packet.Nickname);
+        Assert.Equal(1500, packet.Gold);
+        Assert.Equal(30, packet.Gem);
+        Assert.Null(packet["Nope"]);
+        Assert.Equal(1, packet.PartyBagLv);  // a column not given keeps its default
+    }
+
+    [Fact]
+    public void PvpUnitDataReadsItsValueListAndABadNumberBecomesZero()
+    {
+        var list = new VPacketStringList();
+        list.values.AddRange(new[] { "77", "1201", "2", "15", "abc", "3", "4", "5", "9", "101,102", "1,2" });
+        var unit = new VPacketPvpUnitData();
+        unit.SetValueList(list);
+
+        Assert.Equal(77L, unit.UnitSerial);
+        Assert.Equal(1201, unit.AssetID);
+        Assert.Equal(15, unit.Level);
+        Assert.Equal(0, unit.Grade);          // "abc" is no number
+        Assert.Equal("101,102", unit.SkillIdList);
+        Assert.Equal(list.values[1], unit.GetValueList().values[1]);
+    }
+
+    [Fact]
+    public void DeckDataMakesItsPacketWithTheIdListAsJsonAndReadsItBack()
+    {
+        var deck = new VDataPlayerDeck(1, 2, 3, 1);
+        deck.m_idList[0] = 4000000000000123L;
+        VPacketPlayerDeck packet = deck.GetCreatePacket<VPacketPlayerDeck>();
+
+        Assert.Equal(2, packet.m_deckIndex);
+        Assert.Equal("[4000000000000123,0,0]", packet.m_idList);
+
+        var back = new VDataPlayerDeck();
+        back["IDList"] = packet["IDList"];
+        Assert.Equal(deck.m_idList, back.m_idList);
+    }
+
+    [Fact]
+    public void DateColumnsTravelAsUnixSecondsAndComeBackAsLocalTime()
+    {
+        var when = new DateTime(2016, 12, 16, 10, 30, 0, DateTimeKind.Local);
+        var item = new VPacketItemNormal();
+        item["CreateDate"] = "2016-12-16 10:30:00";
+
+        Assert.Equal(new DateTimeOffset(when).ToUnixTimeSeconds(), item.m_createTick);
+        Assert.Equal(when, (DateTime)item["CreateDate"]);
+
+        var unit = new VDataPlayerUnit();
+        unit["CreateDate"] = item.m_createTick;
+        Assert.Equal(when, unit.m_createDate);
+    }
+
+    class TestNewItems : VNewItemManager<TestNewItems>
+    {
+        protected override string GetNewItemKey() { return "PacketTests_NewItems"; }
+        public void Add(long _uID) { AddNewItemID(_uID); }
+        public void Load() { LoadNewItemData(); }
+    }
+
+    [Fact]
+    public void NewItemIdsAreStoredEncryptedAndReadBack()
+    {
+        var saved = new TestNewItems();
+        saved.Add(2000000000000042L);
+
+        Assert.False(PlayerPrefs.HasKey("PacketTests_NewItems"));
+        Assert.True(Crypto.HasPrefsKey("PacketTests_NewItems"));
+
+        var loaded = new TestNewItems();
+        loaded.Load();
+        Assert.True(loaded.IsNewItemID(2000000000000042L));
+        loaded.RemoveNewItemID(2000000000000042L);
+        Assert.Equal("[]", Crypto.GetPrefsString("PacketTests_NewItems", null));
+    }
+
+    [Fact]
+    public void GeneratedIdsKeepTheirTypeAndNeverRepeat()
+    {
+        long a = VGenerateID.NewUniqID(eUniqIDType.EQUIPITEM);
+        long b = VGenerateID.NewUniqID(eUniqIDType.EQUIPITEM);
+        Assert.NotEqual(a, b);
+        Assert.Equal(eUniqIDType.EQUIPITEM, VGenerateID.GetUniqIDType(b));
+        Assert.Equal(eUniqIDType.MATERIAL, VGenerateID.GetUniqIDType(VGenerateID.NewUniqID(eUniqIDType.MATERIAL)));
+    }
+}
