@@ -1,0 +1,190 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using HFramework.Net;
+using Stubs.Server;
+using UnityEngine;
+using Xunit;
+
+// HFramework.Net against the stand-in game server (stubs/Server) on loopback, answers handed over in the frame loop.
+public class NetTests : IDisposable
+{
+    readonly GameServer server = new GameServer(0);
+
+    public NetTests()
+    {
+        PlayerLoop.Reset();
+        server.Start();
+        NetWriter.SetUrl(server.Address);
+        NetWriter.setUserID(0);
+        NetWriter.setSessionID(string.Empty);
+    }
+
+    public void Dispose()
+    {
+        PlayerLoop.Reset();
+        server.Dispose();
+    }
+
+    static void RunUntil(Func<bool> done)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(watch.ElapsedMilliseconds < 5000, "no answer within 5 s");
+            PlayerLoop.Frame();
+            Thread.Sleep(2);
+        }
+    }
+
+    static ActionResult Login(string accountId, out NetPackage failed, string authToken = "")
+    {
+        ActionResult result = null;
+        NetPackage fail = null;
+        ActionParam param = new ActionParam();
+        param["AccountID"] = accountId;
+        param["AccountType"] = 1;
+        param["LoginServerID"] = 1;
+        param["AuthToken"] = authToken;
+        SocketPackage package = Net.Instance.CreateSendPackage(1001, param, false, (type, action) => result = action.GetResponseData(), null, p => fail = p);
+        Net.Instance.SendPackage(package);
+        RunUntil(() => result != null || fail != null);
+        failed = fail;
+        return result;
+    }
+
+    NetPackage Ping(string text)
+    {
+        NetPackage done = null;
+        ActionParam param = new ActionParam();
+        param["StrParam1"] = text;
+        Net.Instance.SendPackage(Net.Instance.CreateSendPackage(1105, param, false, null, p => done = p, p => done = p));
+        RunUntil(() => done != null);
+        return done;
+    }
+
+    [Fact]
+    public void Login1001_DecodesMemberAndSession_AndLaterRequestsCarryThem()
+    {
+        NetPackage failed;
+        ActionResult result = Login("device-a", out failed);
+
+        Assert.Null(failed);
+        Assert.True(result.Get<int>("MemberID") > 0);
+        Assert.Equal(32, result.Get<string>("SessionID").Length);
+        Assert.Equal(result.Get<int>("MemberID"), NetWriter.UserID);
+        Assert.Equal(result.Get<string>("SessionID"), NetWriter.SessionID);
+        // the ping is answered only for the session that NetWriter now sends
+        NetPackage ping = Ping("p1");
+        Assert.Equal(0, ping.ErrorCode);
+        Assert.Equal("p1", ping.GetResponseData().Get<string>("StrParam1"));
+    }
+
+    [Fact]
+    public void SameAccountKeepsItsMemberId_NewLoginGetsNewSession_WrongTokenRefused()
+    {
+        NetPackage failed;
+        ActionResult first = Login("device-b", out failed);
+        ActionResult other = Login("device-c", out failed);
+        ActionResult again = Login("device-b", out failed, first.Get<string>("AuthToken"));
+        Login("device-b", out failed, "wrong");
+
+        Assert.Equal(GameServer.ErrorAuth, failed.ErrorCode);
+        Assert.Equal(first.Get<int>("MemberID"), again.Get<int>("MemberID"));
+        Assert.NotEqual(first.Get<int>("MemberID"), other.Get<int>("MemberID"));
+        Assert.NotEqual(first.Get<string>("SessionID"), again.Get<string>("SessionID"));
+    }
+
+    [Fact]
+    public void StaleSession_ServerRefuses_FailCallbackRuns()
+    {
+        NetPackage failed;
+        Login("device-d", out failed);
+        NetWriter.setSessionID("stale");
+
+        NetPackage ping = Ping("p2");
+
+        Assert.Equal(GameServer.ErrorSession, ping.ErrorCode);
+    }
+
+    [Fact]
+    public void ServerGone_FailCallbackRuns()
+    {
+        NetPackage failed;
+        Login("device-e", out failed);
+        server.Dispose();
+
+        NetPackage ping = Ping("p3");
+
+        Assert.True(ping.ErrorCode == NetPackage.ErrorConnect || ping.ErrorCode == NetPackage.ErrorDisconnect, "error " + ping.ErrorCode);
+    }
+}
+
+namespace NetTestActions
+{
+    // Action1001 (src/Assets/_HFramework/_Script/Net/ActionPacket/Action1001.cs) waits for the game's core (VNetManager,
+    // VAccountManager, VGameSetting); this is its request and answer, on the first commit's BaseAction.
+    public class Action1001 : VGameData.BaseAction
+    {
+        ActionResult actionResult;
+
+        public Action1001() : base(1001, null) { }
+
+        protected override void SendParameter(NetWriter writer, ActionParam actionParam)
+        {
+            writer.writeString("AuthToken", actionParam.Get<string>("AuthToken", string.Empty));
+            writer.writeInt64("AuthExpireTick", actionParam.Get<long>("AuthExpireTick", 0));
+            writer.writeInt32("AccountType", actionParam.Get<int>("AccountType", 0));
+            writer.writeInt32("LoginServerID", actionParam.Get<int>("LoginServerID", 0));
+            writer.writeString("AccountID", actionParam.Get<string>("AccountID", string.Empty));
+        }
+
+        protected override void DecodePackage(NetReader reader)
+        {
+            actionResult = new ActionResult();
+            actionResult["MemberID"] = reader.getInt();
+            actionResult["SessionID"] = reader.readString();
+            actionResult["AccountType"] = reader.getInt();
+            actionResult["LoginServerID"] = reader.getInt();
+            actionResult["AuthToken"] = reader.readString();
+            actionResult["AuthExpireTick"] = reader.getLong();
+            actionResult["GmLevel"] = reader.getInt();
+            actionResult["Nickname"] = reader.readString();
+            actionResult["UserSerial"] = reader.getLong();
+            actionResult["StopServiceType"] = reader.getInt();
+            actionResult["GameNotice"] = reader.readString();
+            NetWriter.setUserID((int)actionResult["MemberID"]);
+            NetWriter.setSessionID(actionResult.Get<string>("SessionID"));
+            HFramework.Net.Net.Instance.ReBuildHearbeat();
+        }
+
+        public override ActionResult GetResponseData() { return actionResult; }
+    }
+
+    // Action1105 (ping; waits for VNetManager): its request and answer.
+    public class Action1105 : VGameData.BaseAction
+    {
+        ActionResult actionResult;
+
+        public Action1105() : base(1105, null) { }
+
+        protected override void SendParameter(NetWriter writer, ActionParam actionParam)
+        {
+            writer.writeInt32("ReqType", actionParam.Get<int>("ReqType", 0));
+            writer.writeString("StrParam1", actionParam.Get<string>("StrParam1", string.Empty));
+            writer.writeString("StrParam2", string.Empty);
+            writer.writeString("StrParam3", string.Empty);
+        }
+
+        protected override void DecodePackage(NetReader reader)
+        {
+            actionResult = new ActionResult();
+            actionResult["ReqType"] = reader.getInt();
+            actionResult["StrParam1"] = reader.readString();
+            actionResult["StrParam2"] = reader.readString();
+            actionResult["StrParam3"] = reader.readString();
+        }
+
+        public override ActionResult GetResponseData() { return actionResult; }
+    }
+}
