@@ -96,6 +96,22 @@ public class NetTests : IDisposable
     }
 
     [Fact]
+    public void AuthLogin101_OverHttp_ServerListPointsAtTheGameServer()
+    {
+        NetPackage done = null;
+        ActionParam param = new ActionParam();
+        param["AccountID"] = "device-f";
+        NetWriter.SetUrl(server.HttpUrl, ResponseContentType.Json, false);
+
+        Assert.True(Net.Instance.SendHttp(101, param, false, null, p => done = p, p => done = p));
+        RunUntil(() => done != null);
+
+        Assert.Equal(0, done.ErrorCode);
+        Assert.Equal(32, done.GetResponseData().Get<string>("AuthToken").Length);
+        Assert.Contains("\"PublicIP\":\"" + server.Address + "\"", done.GetResponseData().Get<string>("serverListJson"));
+    }
+
+    [Fact]
     public void StaleSession_ServerRefuses_FailCallbackRuns()
     {
         NetPackage failed;
@@ -156,6 +172,33 @@ namespace NetTestActions
             NetWriter.setUserID((int)actionResult["MemberID"]);
             NetWriter.setSessionID(actionResult.Get<string>("SessionID"));
             HFramework.Net.Net.Instance.ReBuildHearbeat();
+        }
+
+        public override ActionResult GetResponseData() { return actionResult; }
+    }
+
+    // Action101 (account server, HTTP; waits for VNetManager, VNetAccount's VResAuthData): the part of its answer read here.
+    public class Action101 : VGameData.BaseAction
+    {
+        public class Answer { public string AuthToken { get; set; } public string serverListJson { get; set; } }
+
+        ActionResult actionResult;
+
+        public Action101() : base(101, null) { }
+
+        protected override void SendParameter(NetWriter writer, ActionParam actionParam)
+        {
+            writer.writeString("handler", "VAuthLogin");
+            writer.writeString("AccountID", actionParam.Get<string>("AccountID", string.Empty));
+            writer.writeInt32("ReqServerList", 1);
+        }
+
+        protected override void DecodePackage(NetReader reader)
+        {
+            Answer data = reader.httpReadValue<Answer>();
+            actionResult = new ActionResult();
+            actionResult["AuthToken"] = System.Uri.UnescapeDataString(data.AuthToken);
+            actionResult["serverListJson"] = System.Uri.UnescapeDataString(data.serverListJson);
         }
 
         public override ActionResult GetResponseData() { return actionResult; }
