@@ -8,7 +8,6 @@ using Facebook.Unity;
 using GameAsset;
 using HFramework;
 using Buff;
-using HighlightingSystem;
 using VGameData;
 using Assets.script;
 using Assets.script.Turn;

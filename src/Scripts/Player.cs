@@ -13,8 +13,6 @@ using ESCAPE.SyraRa;
 using PacketModel;
 using CubeExt;
 
-using NodeCanvas.Framework;
-using NodeCanvas.BehaviourTrees;
 using Assets.script.BT;
 using config.buff;
 using Unit.Behavior;
@@ -23,8 +21,6 @@ using Assets.script.Seq;
 using Assets.script.Seq.Camera;
 using Assets.script.Seq.Unit;
 
-using Parabox;
-using NodeCanvas.Tasks.Actions;
 using Assets.script.BT.Affection;
 using Assets.script.BT.Task;
 using Assets.script.Turn;

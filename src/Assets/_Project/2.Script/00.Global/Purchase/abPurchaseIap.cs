@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 using System;
-using Stores;
 using HFramework.Net;
 using HFramework;
 

@@ -5,8 +5,6 @@ using GameAsset;
 using System.Collections.Generic;
 using HFramework;
 using HFramework.Net;
-using Utage;
-using Stores;
 
 public class Popup_BillingDetail : MonoBehaviour {
 

@@ -1,0 +1,149 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a store with no payment behind it. Initialization hands back the
+// products that were configured; every purchase comes back failed as cancelled by the user (unpaid), unless a test
+// pays for the next one through the internal hook UnityPurchasing.PayNextPurchaseForTest.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Game.Tests")]
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product);
+    }
+
+    public interface IStoreExtension { }
+
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+
+    public interface IAppleExtensions : IStoreExtension
+    {
+        void RestoreTransactions(Action<bool> callback);
+    }
+
+    public class ProductDefinition
+    {
+        public string id;
+        public ProductType type;
+    }
+
+    public class ProductMetadata
+    {
+        // The stand-in store knows no prices.
+        public string localizedPriceString = string.Empty;
+        public string isoCurrencyCode = string.Empty;
+    }
+
+    public class Product
+    {
+        public ProductDefinition definition { get; internal set; }
+        public ProductMetadata metadata { get; } = new ProductMetadata();
+        public bool availableToPurchase { get; internal set; }
+        public string receipt { get; internal set; }
+        public override string ToString() { return definition.id; }
+    }
+
+    public class ProductCollection
+    {
+        readonly Dictionary<string, Product> byId = new Dictionary<string, Product>();
+        internal void Add(Product p) { byId[p.definition.id] = p; }
+        public Product WithID(string id)
+        {
+            Product p;
+            return id != null && byId.TryGetValue(id, out p) ? p : null;
+        }
+    }
+
+    public class PurchaseEventArgs
+    {
+        public Product purchasedProduct { get; internal set; }
+    }
+
+    /// <summary>Store-specific product ids: new IDs { { id, GooglePlay.Name }, ... }.</summary>
+    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    {
+        readonly Dictionary<string, string> storeToId = new Dictionary<string, string>();
+        public void Add(string id, params string[] stores) { foreach (var s in stores) storeToId[s] = id; }
+        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return storeToId.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    public static class GooglePlay { public const string Name = "GooglePlay"; }
+    public static class AppleAppStore { public const string Name = "AppleAppStore"; }
+
+    public class StandardPurchasingModule
+    {
+        public FakeStoreUIMode useFakeStoreUIMode;
+        static StandardPurchasingModule instance;
+        public static StandardPurchasingModule Instance() { return instance ?? (instance = new StandardPurchasingModule()); }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
+        public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
+        {
+            products.Add(new ProductDefinition { id = id, type = type });
+            return this;
+        }
+    }
+
+    public static class UnityPurchasing
+    {
+        static string paidReceipt;
+
+        /// <summary>Test hook: the next purchase is paid with this receipt. Only tests can call it.</summary>
+        internal static void PayNextPurchaseForTest(string receipt) { paidReceipt = receipt; }
+
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            var controller = new Controller(listener);
+            foreach (var d in builder.products)
+                controller.products.Add(new Product { definition = d, availableToPurchase = true });
+            listener.OnInitialized(controller, controller);
+        }
+
+        class Controller : IStoreController, IExtensionProvider, IAppleExtensions
+        {
+            readonly IStoreListener listener;
+            public ProductCollection products { get; } = new ProductCollection();
+            public Controller(IStoreListener listener) { this.listener = listener; }
+
+            public void InitiatePurchase(Product product)
+            {
+                string receipt = paidReceipt;
+                paidReceipt = null;
+                if (receipt == null) { listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled); return; }
+                product.receipt = receipt;
+                listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+            }
+
+            public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
+
+            // Nothing was ever paid, so there is nothing to restore.
+            public void RestoreTransactions(Action<bool> callback) { callback(true); }
+        }
+    }
+}
