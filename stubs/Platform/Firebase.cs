@@ -31,12 +31,12 @@ namespace Firebase.Analytics
         public static void SetUserId(string id)
         {
             userId = id;
-            Console.WriteLine("[Firebase.Analytics] user id " + id);
+            UnityEngine.Debug.Log("[Firebase.Analytics] user id " + id);
         }
 
         public static void LogEvent(string name, params Parameter[] parameters)
         {
-            Console.WriteLine("[Firebase.Analytics] event " + name + " user=" + userId + " " + string.Join(", ", parameters.Select(p => p.ToString())));
+            UnityEngine.Debug.Log("[Firebase.Analytics] event " + name + " user=" + userId + " " + string.Join(", ", parameters.Select(p => p.ToString())));
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the UTNotifications plug-in's Manager (namespace UTNotifications): there is no device notification
 // centre here; a local notification is written to the console instead of being shown.
-using System;
 
 namespace UTNotifications
 {
@@ -16,7 +15,7 @@ namespace UTNotifications
 
         public void PostLocalNotification(string title, string text, int id)
         {
-            Console.WriteLine("[UTNotifications] notification " + id + ": " + title + " - " + text);
+            UnityEngine.Debug.Log("[UTNotifications] notification " + id + ": " + title + " - " + text);
         }
     }
 }
