@@ -61,7 +61,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; } = new ProductMetadata();
         public bool availableToPurchase { get; internal set; }
         public string receipt { get; internal set; }
-        public override string ToString() { return definition.id; }
     }
 
     public class ProductCollection
