@@ -1,4 +1,3 @@
-using GameBase;
 
 namespace GameAsset
 {

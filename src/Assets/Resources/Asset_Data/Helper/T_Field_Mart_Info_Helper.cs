@@ -1,6 +1,4 @@
 using UnityEngine;
-using OPTIONS;
-using LITJson;
 using System.Security.Cryptography; 
 namespace GameAsset
 {

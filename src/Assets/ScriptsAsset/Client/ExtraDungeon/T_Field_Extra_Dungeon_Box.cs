@@ -1,5 +1,3 @@
-using ZFAnalytics;
-using PEUtility;
 using UnityEngine;
 
 namespace GameAsset

@@ -1,4 +1,3 @@
-using Define;
 
 namespace GameAsset
 {

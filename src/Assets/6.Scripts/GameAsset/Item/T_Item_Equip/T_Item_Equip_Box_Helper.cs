@@ -4,7 +4,7 @@ using ICSharpCode.SharpZipLib.GZip;
 
 namespace GameAsset
 {
-	public class T_Item_Equip_Box_Helper : AssetHelper<T_Item_Equip_Box>, IAssetHelper
+	public partial class T_Item_Equip_Box_Helper : AssetHelper<T_Item_Equip_Box>, IAssetHelper
     {
 		string IAssetHelper.GetJsonData(int assetID)
 		{

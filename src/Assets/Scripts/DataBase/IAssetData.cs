@@ -1,0 +1,9 @@
+namespace GameAsset
+{
+    public interface IAssetData
+    {
+        int GetAssetID();
+        int GetCode();
+        int GetIndex();
+    }
+}
