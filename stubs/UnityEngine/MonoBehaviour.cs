@@ -177,8 +177,7 @@ namespace UnityEngine
     public partial class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1 : 0;
-        public bool allowSceneActivation { get; set; } = true;
+        public float progress => isDone ? 1 : 0.9f;
     }
 
     public sealed partial class Coroutine : YieldInstruction
