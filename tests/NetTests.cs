@@ -96,6 +96,34 @@ public class NetTests : IDisposable
     }
 
     [Fact]
+    public void KeptPackage_NotFailedWhenUnsent_ResentAfterLogin()
+    {
+        string deadAddress;
+        using (GameServer gone = new GameServer(0)) { gone.Start(); deadAddress = gone.Address; }
+        NetPackage done = null;
+        ActionParam param = new ActionParam();
+        param["StrParam1"] = "kept";
+        SocketPackage ping = Net.Instance.CreateSendPackage(1105, param, true, null, p => done = p, p => done = p);
+        Net.Instance.AddSendPackage(ping);
+        NetWriter.SetUrl(deadAddress);
+
+        Assert.False(Net.Instance.SendPackage(ping));
+        PlayerLoop.Run(3);
+        Assert.Null(done);
+        Assert.Equal(1, Net.Instance.GetSendPackageCount());
+
+        NetWriter.SetUrl(server.Address);
+        NetPackage failed;
+        Login("device-g", out failed);
+        Assert.True(Net.Instance.ReSendAllPackage(0));
+        RunUntil(() => done != null);
+
+        Assert.Equal(0, done.ErrorCode);
+        Assert.Equal("kept", done.GetResponseData().Get<string>("StrParam1"));
+        Assert.Equal(0, Net.Instance.GetSendPackageCount());
+    }
+
+    [Fact]
     public void AuthLogin101_OverHttp_ServerListPointsAtTheGameServer()
     {
         NetPackage done = null;

@@ -69,8 +69,10 @@ namespace HFramework.Net
 			if (package != null && !sendList.Contains(package)) sendList.Add(package);
 		}
 
+		/// <summary>Gives up the kept packages: no answer or callback comes for them any more.</summary>
 		public void ClearSendPackage()
 		{
+			foreach (SocketPackage package in sendList) waiting.Remove(package.MsgId);
 			sendList.Clear();
 		}
 
