@@ -129,7 +129,7 @@ public class NetTests : IDisposable
         NetPackage done = null;
         ActionParam param = new ActionParam();
         param["AccountID"] = "device-f";
-        NetWriter.SetUrl(server.HttpUrl, ResponseContentType.Json, false);
+        NetWriter.SetUrl(server.HttpUrl, ResponseContentType.Json, true);   // as VNetAccount.Send_LoginAuth sets it
 
         Assert.True(Net.Instance.SendHttp(101, param, false, null, p => done = p, p => done = p));
         RunUntil(() => done != null);
