@@ -7,6 +7,10 @@ namespace HFramework
     // Conversions of packet / table column values and the JSON form of the game's data.
     public static class MathUtils
     {
+        // lists and objects that a constructor fills are replaced by the JSON's, not added to
+        private static readonly JsonSerializerSettings s_parseSettings =
+            new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
+
         public static int ToInt(object _value) { return _value.ToInt(); }
         public static long ToLong(object _value) { return _value.ToLong(); }
         public static float ToFloat(object _value) { return _value.ToFloat(); }
@@ -33,7 +37,7 @@ namespace HFramework
 
         public static T ParseJson<T>(string _json)
         {
-            return JsonConvert.DeserializeObject<T>(_json);
+            return JsonConvert.DeserializeObject<T>(_json, s_parseSettings);
         }
     }
 }
