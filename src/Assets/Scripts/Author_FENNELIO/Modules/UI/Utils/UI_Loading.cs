@@ -1,5 +1,4 @@
 using UnityEngine;
-using DALVIRIA;
 
 public class UI_Loading : MonoBehaviour
 {
