@@ -1,0 +1,57 @@
+using System;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>What the scenes would hold (the scenes are not here): the objects and the fields a scene wires, the
+    /// latter as blank placeholder objects. Only the objects the game's code looks up are built.</summary>
+    public static partial class Scenes
+    {
+        public static void Build(string scene)
+        {
+            Console.WriteLine("[host] scene " + scene);
+            switch (scene)
+            {
+                case "Intro": BuildIntro(); break;
+                case "Loading": new GameObject("UI_Loading").AddComponent<UI_Loading>(); break;
+            }
+        }
+
+        static void BuildIntro()
+        {
+            if (UnityEngine.Object.FindObjectOfType<GameManager>() == null)
+            {
+                GameObject go = new GameObject("GameManager");
+                go.SetActive(false);
+                GameManager gm = go.AddComponent<GameManager>();
+                gm.gauge_loading = Placeholder<UIProgressBar>(go.transform, "gauge_loading");
+                gm.txt_loading = Placeholder<UILabel>(go.transform, "txt_loading");
+                gm.obj_networking = Placeholder<Transform>(go.transform, "obj_networking").gameObject;
+                gm.obj_blackCurtain = Placeholder<Transform>(go.transform, "obj_blackCurtain").gameObject;
+                go.SetActive(true);
+            }
+            BuildIntroScreen();
+        }
+
+        // The intro screen (UI_Intro and what it looks up), once it is in the build.
+        static partial void BuildIntroScreen();
+        static partial void IntroScreenReady(ref bool ready);
+
+        public static bool IntroReady()
+        {
+            GameManager gm = UnityEngine.Object.FindObjectOfType<GameManager>();
+            bool ready = gm != null && gm.IsIntro();
+            IntroScreenReady(ref ready);
+            return ready;
+        }
+
+        /// <summary>A blank child object holding a component of the type a scene field wants (inactive ones stay hidden).</summary>
+        public static T Placeholder<T>(Transform parent, string name, bool active = false) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.SetActive(active);
+            return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Stubs.Server;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>How far the start got, in order.</summary>
+    public enum StartState
+    {
+        None,
+        Intro,          // the first scene is up: GameManager and the intro screen
+        LanguageSet,    // the intro chose the language
+        SignedIn,       // a sign-in (guest) is chosen
+        AccountServer,  // the account server accepted the account
+        GameServer,     // logging in to the game server
+        LoggedIn,       // the login finished
+        Lobby,          // logged in, the lobby scene (Camp) is loaded
+    }
+
+    /// <summary>The Unity player's part: a clean data folder, the stand-in game server on 127.0.0.1, the first scene's
+    /// objects (scenes are not here: Scenes builds what a scene would hold), and frames, with a real short sleep each.</summary>
+    public sealed partial class Start : IDisposable
+    {
+        readonly HostSettings settings;
+        string dataFolder;
+
+        public GameServer Server { get; private set; }
+
+        public Start(HostSettings settings) { this.settings = settings; }
+
+        public void Boot()
+        {
+            PlayerLoop.Reset();
+            Server = new GameServer(settings.ServerPort);
+            Server.Start();
+            Console.WriteLine("[host] stand-in game server on " + Server.Address);
+
+            dataFolder = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+            Application.dataPath = dataFolder;
+            Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
+            Directory.CreateDirectory(Path.Combine(dataFolder, "Resources", "Script"));
+            PlayerPrefs.DeleteAll();
+            PrepareResources();
+
+            PlayerLoop.sceneBuilder = Scenes.Build;
+            Application.LoadLevel("Intro");
+        }
+
+        // What the build would carry in Resources: the setup texts that point the game at the stand-in server.
+        partial void PrepareResources();
+
+        /// <summary>The furthest state the game is in now.</summary>
+        public StartState State
+        {
+            get
+            {
+                StartState state = StartState.None;
+                if (Application.loadedLevelName == "Intro" && Scenes.IntroReady()) state = StartState.Intro;
+                ReadLoginState(ref state);
+                return state;
+            }
+        }
+
+        // The sign-in and login states, read from the game's own managers once they are in the build.
+        partial void ReadLoginState(ref StartState state);
+
+        /// <summary>Runs frames until the lobby is reached or the run time is up; returns the furthest state seen.</summary>
+        public StartState Run()
+        {
+            StartState furthest = StartState.None;
+            Stopwatch watch = Stopwatch.StartNew();
+            float frame = settings.FrameMilliseconds / 1000f;
+            while (watch.Elapsed.TotalSeconds < settings.RunSeconds && !Application.isQuitting)
+            {
+                PlayerLoop.Frame(frame);
+                StartState now = State;
+                if (now > furthest)
+                {
+                    furthest = now;
+                    Console.WriteLine("[host] " + furthest + " (frame " + Time.frameCount + ")");
+                }
+                if (furthest == StartState.Lobby) break;
+                Thread.Sleep(settings.FrameMilliseconds);
+            }
+            return furthest;
+        }
+
+        public void Dispose()
+        {
+            PlayerLoop.sceneBuilder = null;
+            PlayerLoop.Reset();
+            Server?.Dispose();
+            if (dataFolder != null && Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+        }
+    }
+}
