@@ -67,6 +67,9 @@ namespace Host
         // The sign-in and login states, read from the game's own managers once they are in the build.
         partial void ReadLoginState(ref StartState state);
 
+        // The player's taps, as NGUI's camera hands them to a button (the OnClick message): the guest sign-in.
+        partial void Tap();
+
         /// <summary>Runs frames until the lobby is reached or the run time is up; returns the furthest state seen.</summary>
         public StartState Run()
         {
@@ -75,6 +78,7 @@ namespace Host
             float frame = settings.FrameMilliseconds / 1000f;
             while (watch.Elapsed.TotalSeconds < settings.RunSeconds && !Application.isQuitting)
             {
+                Tap();
                 PlayerLoop.Frame(frame);
                 StartState now = State;
                 if (now > furthest)

@@ -79,6 +79,7 @@ namespace Stubs.Server
                 try { client = listener.AcceptTcpClient(); }
                 catch (SocketException) { return; }
                 catch (ObjectDisposedException) { return; }
+                catch (InvalidOperationException) { return; }
                 lock (stateLock)
                 {
                     if (stopped) { client.Dispose(); return; }

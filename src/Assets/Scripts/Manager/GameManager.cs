@@ -184,8 +184,8 @@ public partial class GameManager : MonoBehaviour
 		nextSceneName = "Intro";
 		curScene = eSceneType.Intro;
 		s_instance = null;
-		Destroy(gameObject);
 		Application.LoadLevel("Intro");
+		DestroyImmediate(gameObject);
 	}
 
 	public void OpenDownLoadURL()

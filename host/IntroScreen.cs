@@ -1,0 +1,84 @@
+using System.IO;
+using UnityEngine;
+using VGameData;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        // The intro screen: the object tagged "ui" with UI_Intro, and the fields its scene wires.
+        static partial void BuildIntroScreen()
+        {
+            GameObject go = new GameObject("UI_Intro");
+            go.tag = "ui";
+            go.SetActive(false);
+            UI_Intro intro = go.AddComponent<UI_Intro>();
+            Transform t = go.transform;
+            intro.bt_language = Placeholder<Transform>(t, "bt_language", true);
+            Placeholder<UISprite>(intro.bt_language, "icon_language", true);
+            Placeholder<UISprite>(intro.bt_language, "icon_flag", true);
+            intro.txt_progress = Placeholder<UILabel>(t, "txt_progress", true);
+            intro.baseUI = Placeholder<Transform>(t, "baseUI", true);
+            intro.set_serverSelectBtn = Placeholder<Transform>(t, "set_serverSelectBtn");
+            Placeholder<UILabel>(Placeholder<Transform>(intro.set_serverSelectBtn, "bt_server", true), "txt_server", true);
+            intro.logo = Placeholder<UITexture>(t, "logo", true).transform;
+            intro.logo_kr = new Texture2D(1, 1) { name = "logo_kr" };
+            intro.logo_en = new Texture2D(1, 1) { name = "logo_en" };
+            intro.cam_UI = Placeholder<Camera>(t, "cam_UI", true);
+            go.SetActive(true);
+        }
+
+        static partial void IntroScreenReady(ref bool ready)
+        {
+            ready = ready && Object.FindObjectOfType<UI_Intro>() != null;
+        }
+
+        // The language the intro chose shows on its language button ("icon_language_<code>").
+        public static bool LanguageShown()
+        {
+            UI_Intro intro = Object.FindObjectOfType<UI_Intro>();
+            return intro != null && intro.bt_language.GetChild(0).GetComponent<UISprite>().spriteName.StartsWith("icon_language_");
+        }
+    }
+
+    public sealed partial class Start
+    {
+        // Resources/Script: GameSetup (version, package, service type) and AccountHost_<service type> = the account
+        // server's url, here the stand-in server on 127.0.0.1.
+        partial void PrepareResources()
+        {
+            string folder = Path.Combine(Application.dataPath, "Resources", "Script");
+            string serviceType = defVersionType.GetStrName(1);
+            File.WriteAllText(Path.Combine(folder, "GameSetup.txt"),
+                "{ \"Version\": \"" + Application.version + "\", \"PackageName\": \"" + Application.identifier + "\", \"ServiceTypeName\": \"" + serviceType + "\" }");
+            File.WriteAllText(Path.Combine(folder, "AccountHost_" + serviceType + ".txt"), Server.HttpUrl);
+        }
+
+        // On the sign-in choice (the Account set of the intro), the guest button.
+        partial void Tap()
+        {
+            if (!HFramework.Singleton<UI_Control>.Instance.IsOpenUI(eGUISetID.Account)) return;
+            if (HFramework.Singleton<VAccountManager>.Instance.GetAccountType() != 0) return;
+            foreach (ButtonHelper button in HFramework.Singleton<UI_Control>.Instance.GetUIObj(eGUISetID.Account).GetComponentsInChildren<ButtonHelper>())
+                if (button.index == (int)SocialTool.NetworkType.GUEST)
+                {
+                    button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                    return;
+                }
+        }
+
+        partial void ReadLoginState(ref StartState state)
+        {
+            if (state < StartState.Intro) return;
+            if (Scenes.LanguageShown()) state = StartState.LanguageSet;
+            if (state < StartState.LanguageSet || HFramework.Singleton<VAccountManager>.Instance.GetAccountType() == 0) return;
+            state = StartState.SignedIn;
+            int process = VNetManager.Instance.GetLoginProcess();
+            if (process >= defVLoginProcess.Try_GameLogin) state = StartState.AccountServer;
+            if (process >= defVLoginProcess.Wait_GameLogin) state = StartState.GameServer;
+            if (!VNetManager.Instance.m_bLoginCompleted) return;
+            state = StartState.LoggedIn;
+            if (GameManager.Instance.IsCamp() && GameManager.Instance.CheckDataLoad()) state = StartState.Lobby;
+        }
+    }
+}

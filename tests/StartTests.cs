@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.Net.Sockets;
+using System.Threading;
+using Host;
+using UnityEngine;
+using Xunit;
+
+// The start (host/): boot from a clean run, and the game shell's own rules run by the frame loop.
+public class StartTests : IDisposable
+{
+    readonly Start start = new Start(new HostSettings { ServerPort = 0, RunSeconds = 1, FrameMilliseconds = 1 });
+
+    public StartTests() { start.Boot(); }
+    public void Dispose() { start.Dispose(); }
+
+    static void RunUntil(Func<bool> done, float seconds = 5f)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(watch.Elapsed.TotalSeconds < seconds, "not reached within " + seconds + " s");
+            PlayerLoop.Frame(0.1f);
+        }
+    }
+
+    // The furthest state a clean run reaches now is the intro (the login waits for UI_Intro and the core to join:
+    // host/IntroScreen.cs); raise the expectation to StartState.Lobby when they do.
+    [Fact]
+    public void CleanRunBootsToTheIntroWithTheStandInServerListening()
+    {
+        StartState reached = start.Run();
+
+        Assert.True(reached >= StartState.Intro, "reached " + reached);
+        Assert.Equal("Intro", Application.loadedLevelName);
+        Assert.True(GameManager.Instance.IsIntro());
+        using (var client = new TcpClient())
+        {
+            client.Connect("127.0.0.1", start.Server.Port);
+            Assert.True(client.Connected);
+        }
+    }
+
+    [Fact]
+    public void MoveSceneGoesThroughTheLoadingSceneAndKeepsTheGameManager()
+    {
+        RunUntil(() => Application.loadedLevelName == "Intro");
+        GameManager gm = GameManager.Instance;
+
+        gm.MoveScene("Camp");
+        Assert.False(gm.IsIntro());
+        Assert.False(gm.CheckDataLoad());
+        RunUntil(() => Application.loadedLevelName == "Loading");
+        RunUntil(() => gm.CheckDataLoad());
+
+        Assert.Equal("Camp", Application.loadedLevelName);
+        Assert.True(gm.IsCamp());
+        Assert.Same(gm, GameManager.Instance);
+        Assert.Equal(1f, gm.gauge_loading.value);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<UI_Loading>());
+    }
+
+    [Fact]
+    public void MoveSceneWithoutLoadingCallsTheLoadedActionOnceThere()
+    {
+        RunUntil(() => Application.loadedLevelName == "Intro");
+        bool loaded = false;
+        GameManager.Instance.MoveScene("Stage", false, () => loaded = Application.loadedLevelName == "Stage");
+        RunUntil(() => loaded);
+        Assert.True(GameManager.Instance.IsStage());
+    }
+
+    [Fact]
+    public void RestartClearingAllForgetsThePrefsAndBuildsTheIntroAnew()
+    {
+        RunUntil(() => Application.loadedLevelName == "Intro");
+        GameManager first = GameManager.Instance;
+        PlayerPrefs.SetInt("accountType", 1);
+        first.MoveScene("Camp");
+        RunUntil(() => first.IsCamp());
+
+        first.ApplicationRestart(true);
+        RunUntil(() => Application.loadedLevelName == "Intro" && UnityEngine.Object.FindObjectOfType<GameManager>() != null);
+
+        Assert.False(PlayerPrefs.HasKey("accountType"));
+        Assert.NotSame(first, GameManager.Instance);
+        Assert.True(GameManager.Instance.IsIntro());
+    }
+
+    [Fact]
+    public void PopupsAnswerLastFirstAndTheBackKeyClosesAsNo()
+    {
+        string answers = "";
+        CommonPopupManager popups = CommonPopupManager.Instance;
+        popups.StartPopup(CommonPopupManager.ePopupType.YESNO, "first", () => answers += "1y", () => answers += "1n");
+        popups.StartPopup(CommonPopupManager.ePopupType.YESNO, "second", () => answers += "2y", () => answers += "2n");
+
+        popups.OnClick_Yes();
+        Assert.True(popups.IsClose());
+        Assert.False(popups.IsClose());
+        Assert.Equal("2y1n", answers);
+    }
+
+    [Fact]
+    public void AnErrorToastGoesByItselfAfterItsTime()
+    {
+        CommonPopupManager.Instance.SimpleError("error_invenFull");
+        Assert.True(CommonPopupManager.Instance.IsPopup());
+        Assert.Equal("error_invenFull", CommonPopupManager.Instance.CurrentPopup.message);
+        PlayerLoop.Run(10, 0.1f);
+        Assert.True(CommonPopupManager.Instance.IsPopup());
+        PlayerLoop.Run(11, 0.1f);
+        Assert.False(CommonPopupManager.Instance.IsPopup());
+    }
+}
