@@ -87,6 +87,7 @@ public partial class GameManager : MonoBehaviour
 		nextSceneName = _sceneName;
 		sceneLoadedAction = _loadedAction;
 		curScene = eSceneType.Loading;
+		OnMoveScene(_sceneName);
 		SetNetWorking(false);
 		SetLoadingGauge(0f, string.Empty);
 
@@ -99,6 +100,9 @@ public partial class GameManager : MonoBehaviour
 			StartCoroutine(LoadScene_Coroutine(_sceneName));
 		}
 	}
+
+	// The user's data keeps the scene (GameManager_Scene.cs, with VUserManager).
+	partial void OnMoveScene(string _sceneName);
 
 	private IEnumerator LoadScene_Coroutine(string _sceneName)
 	{
