@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine.Purchasing;
 using UTNotifications;
 using Xunit;
 
@@ -29,5 +30,40 @@ public class PlatformTests
     {
         Assert.Null(JsonUtils.ToJson(new List<Button>()));
         Assert.Null(JsonUtils.ToJson(new Dictionary<string, string>()));
+    }
+
+    // A store client the way PurchaseProc drives abPurchaseIap, without the game's tables and server.
+    class Iap : abPurchaseIap, IStoreListener
+    {
+        public bool paid;
+        public PurchaseFailureReason? failed;
+
+        public override void init()
+        {
+            var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+            builder.AddProduct("gem_100", ProductType.Consumable, new IDs { { "gem.100", GooglePlay.Name } });
+            UnityPurchasing.Initialize(this, builder);
+        }
+
+        public override void buy(string inProductId) { m_StoreController.InitiatePurchase(m_StoreController.products.WithID(inProductId)); }
+
+        public override PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e) { paid = true; return PurchaseProcessingResult.Complete; }
+
+        void IStoreListener.OnPurchaseFailed(Product i, PurchaseFailureReason p) { failed = p; OnPurchaseFailed(i, p); }
+    }
+
+    [Fact]
+    public void APurchaseThroughAbPurchaseIapEndsUnpaid()
+    {
+        var iap = new Iap();
+        Assert.False(iap.IsInitialized());
+        iap.init();
+        Assert.True(iap.IsInitialized());
+        Assert.Equal(string.Empty, iap.getItemPrice("unknown"));
+
+        iap.buy("gem_100");
+
+        Assert.False(iap.paid);
+        Assert.Equal(PurchaseFailureReason.UserCancelled, iap.failed);
     }
 }
