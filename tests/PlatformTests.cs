@@ -66,4 +66,16 @@ public class PlatformTests
         Assert.False(iap.paid);
         Assert.Equal(PurchaseFailureReason.UserCancelled, iap.failed);
     }
+
+    [Fact]
+    public void FirebaseAnalyticsConnectLogsTheLoginEventWithGoldAndGem()
+    {
+        var logs = new List<string>();
+        UnityEngine.Application.LogCallback onLog = (text, stack, type) => logs.Add(text);
+        UnityEngine.Application.logMessageReceived += onLog;
+        try { FirebaseAnalytics.Connect("u1", 50, 7); }
+        finally { UnityEngine.Application.logMessageReceived -= onLog; }
+
+        Assert.Contains(logs, l => l.Contains("event login") && l.Contains("user=u1") && l.Contains("user_gold=50") && l.Contains("user_gem=7"));
+    }
 }
