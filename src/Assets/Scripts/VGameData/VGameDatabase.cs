@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace VGameData
 {
-    public static class defRewardType
+    public static partial class defRewardType
     {
         public const int None = 0;
         public const int GOLD = 1;

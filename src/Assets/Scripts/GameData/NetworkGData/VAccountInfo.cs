@@ -75,7 +75,7 @@ namespace VGameData
     /// <summary>
     /// 계정 정보 입니다.
     /// </summary>
-    class VAccountManager : Singleton<VAccountManager>
+    partial class VAccountManager : Singleton<VAccountManager>
     {
         public const string SaveKey_LocalData = "VAccountLocalData";
 
