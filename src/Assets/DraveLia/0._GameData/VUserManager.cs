@@ -7,7 +7,7 @@ namespace VGameData
 	using HFramework.GUIData;
 	using HFramework.Net;
 
-	public class VUserManager : Singleton<VUserManager>
+	public partial class VUserManager : Singleton<VUserManager>
 	{
 		private const string PREFS_KEY = "player_userdata";
 

@@ -29,9 +29,12 @@ namespace GameAsset
         public T_Character_Unsealing_Helper character_Unsealing;
         public T_Character_Skin_Info_Helper character_skin;
         public T_Camp_Coffin_Slot_Helper coffinUnlock;
+        public T_Field_Boss_Box_Helper boss_Box;
         public T_Field_Cube_Reward_Helper cube_reward;
         public T_Camp_Darkness_Chest_Open_Helper darknessOpen;
         public T_Camp_Darkness_Chest_Reward_Helper darknessReward;
+        public T_Dungeon_Creation_Helper dungeon_Creation;
+        public T_Dungeon_Wave_Info_Helper dungeon_Wave;
         public T_Character_Element_Plate_Helper element_Plate;
         public T_Field_Extra_Dungeon_Box_Helper exfield_Box;
         public T_Field_Common_Helper field_Common;
@@ -57,6 +60,7 @@ namespace GameAsset
         public T_Field_Mart_Info_Helper mart_Info;
         public T_Field_Mart_slot1_Helper mart_Slot1;
         public T_Field_Mart_slot2_Helper mart_Slot2;
+        public T_Field_Monster_Box_Helper monster_Box;
         public T_Field_Monster_Helper monster_Info;
         public T_Party_Member_Cost_Helper party_Member_Cost;
         public T_Party_Research_Info_Helper party_Research_Info;
@@ -101,9 +105,12 @@ namespace GameAsset
             character_Unsealing = Regist(new T_Character_Unsealing_Helper());
             character_skin = Regist(new T_Character_Skin_Info_Helper());
             coffinUnlock = Regist(new T_Camp_Coffin_Slot_Helper());
+            boss_Box = Regist(new T_Field_Boss_Box_Helper());
             cube_reward = Regist(new T_Field_Cube_Reward_Helper());
             darknessOpen = Regist(new T_Camp_Darkness_Chest_Open_Helper());
             darknessReward = Regist(new T_Camp_Darkness_Chest_Reward_Helper());
+            dungeon_Creation = Regist(new T_Dungeon_Creation_Helper());
+            dungeon_Wave = Regist(new T_Dungeon_Wave_Info_Helper());
             element_Plate = Regist(new T_Character_Element_Plate_Helper());
             exfield_Box = Regist(new T_Field_Extra_Dungeon_Box_Helper());
             field_Common = Regist(new T_Field_Common_Helper());
@@ -129,6 +136,7 @@ namespace GameAsset
             mart_Info = Regist(new T_Field_Mart_Info_Helper());
             mart_Slot1 = Regist(new T_Field_Mart_slot1_Helper());
             mart_Slot2 = Regist(new T_Field_Mart_slot2_Helper());
+            monster_Box = Regist(new T_Field_Monster_Box_Helper());
             monster_Info = Regist(new T_Field_Monster_Helper());
             party_Member_Cost = Regist(new T_Party_Member_Cost_Helper());
             party_Research_Info = Regist(new T_Party_Research_Info_Helper());

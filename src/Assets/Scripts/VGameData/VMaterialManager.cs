@@ -10,7 +10,7 @@ using GameAsset;
 
 namespace VGameData
 {
-	public class VMaterialManager : VNewItemManager<VMaterialManager>
+	public partial class VMaterialManager : VNewItemManager<VMaterialManager>
 	{
 		public const string SaveValue_DataVersion = "170519a";
 

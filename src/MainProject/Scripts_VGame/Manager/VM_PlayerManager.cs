@@ -8,7 +8,7 @@ using VNetwork;
 
 namespace VGameData
 {
-	public class VPlayerManager : VNewItemManager < VPlayerManager >
+	public partial class VPlayerManager : VNewItemManager < VPlayerManager >
 	{
 		public const string SaveKey_UnitData = "player_unitdata";
 		public const string SaveKey_LocalData = "player_localdata";

@@ -1,0 +1,84 @@
+namespace VGameData
+{
+    public partial class VUserManager
+    {
+        // GameMode: 1 explore (4 in the tutorial), 2 dungeon, 3 PvP.
+        public static class GAME_MODE
+        {
+            public const int EXPLORE = 1;
+            public const int DUNGEON = 2;
+            public const int PVP = 3;
+        }
+
+        public static class eMode
+        {
+            public const int PVP = GAME_MODE.PVP;
+        }
+
+        public enum DEFGAMEMODE
+        {
+            AI_MODE = GAME_MODE.PVP,
+            GHOST_MODE = 5,
+        }
+
+        // Keys of the achievement lists (GetAcheiveInfoList).
+        public enum eDailyMissionType
+        {
+            Daily_Mission = 1,
+            Achieve = 2,
+        }
+
+        // The event check kinds (EvtType of the event check list).
+        public enum eDailyValueType
+        {
+            DAILY = 1,
+            EVENT = 2,
+        }
+
+        // RewardType of an event check: 1 is a reward not yet received.
+        public enum eEventReceiveType
+        {
+            NEW = 1,
+        }
+
+        // The reward requests (CUserRewardPacket.reqType) of the event board and the event checks they mark.
+        public enum eEventRewardType
+        {
+            DAILY_Date = eDailyValueType.DAILY,
+            EVENT_Date = eDailyValueType.EVENT,
+            RECV_DailyCheck = 51,
+            RECV_EventCheck = 52,
+            RECV_DailyMission = 53,
+            RECV_Achievement = 54,
+        }
+    }
+
+    public partial class VPlayerManager
+    {
+        public enum DECK_TYPE
+        {
+            DECK_TYPE_GHOST = 4,
+        }
+
+        public static class eHumanType
+        {
+            public const int Add = (int)defGameConst.eHumanType.Party;
+            public const int Coffin = (int)defGameConst.eHumanType.DEAD;
+        }
+
+        public static class eRandomUnitType
+        {
+            public const int Normal = (int)eItemBoxType.mgt_CommonTicket;
+            public const int Premium = (int)eItemBoxType.mgt_PremiumTicket;
+        }
+    }
+
+    public partial class VMaterialManager
+    {
+        public enum eInvenType
+        {
+            Material = IF.INVEN_CATEGORY_1_BAG,
+            Equip = IF.INVEN_CATEGORY_6_PLAYER,
+        }
+    }
+}
