@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using CharacterFarme.MoveSystem;
-using Assets.script.Turn.PawnObserver;
+using static Assets.script.Turn.PawnObserver;
 
 namespace CharacterFarme.MoveSystem
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using HFramework;
 using VGameData;
-using Assets.script.SummonPlayer;
 using Assets.script.Turn;
 
 public class SupportAttackComp : BuffComp,iPawn {

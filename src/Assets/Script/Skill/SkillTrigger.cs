@@ -1,5 +1,4 @@
 using SkillTriggerSys;
-using MessageJunction;
 using UnityEngine;
 using System.Collections.Generic;
 using Assets.script.Turn;

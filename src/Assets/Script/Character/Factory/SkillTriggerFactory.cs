@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using VGameData;
 using static HFramework.RandomUtils;
-using static SkillTriggerSys;
+using SkillTriggerSys;
 
 public partial class SkillTriggerFactory : HFramework.Singleton<SkillTriggerFactory>
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.script.Skill;
 using Assets.script;
 using VGameData;
 

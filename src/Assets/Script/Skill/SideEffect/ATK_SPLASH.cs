@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Assets.script;
-using Assets.script.Skill;
 using VGameData;
-using Assets.script.Group;
-using Assets.scripts.SkillTriggerSys;
 
 
 //암살자

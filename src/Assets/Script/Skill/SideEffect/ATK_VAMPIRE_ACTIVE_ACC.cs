@@ -1,4 +1,3 @@
-using Assets.script.Skill;
 using Assets.script;
 using VGameData;
 

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Assets.script;
-using Assets.script.Skill;
 using VGameData;
-using Assets.script.Group;
-using Assets.scripts.SkillTriggerSys;
 
 //여사제
 public class DAMAGE_MAGIC_ALL_RECOVERY_PCT : SkillCompoenent

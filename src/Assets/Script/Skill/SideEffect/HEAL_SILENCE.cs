@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.script.Skill;
 using Assets.script;
 using VGameData;
-using Assets.script.Group;
 using Assets.script.Turn;
 using Assets.Scripts.Network;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.script.Turn;
-using Assets.script.Skill;
 using Assets.script;
 
 //도적 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using HFramework;
 using Assets.script.Turn;
-using Assets.script.Skill;
 using Assets.script;
 using VGameData;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Assets.script.Turn;
-using Assets.script.Skill;
 using Assets.script;
 using Protocols;
 

@@ -1,4 +1,3 @@
-using Assets.script.Skill;
 
 //팔레노 도적들 + 아론소 
 public class SkillAccRedRangeBuff : SkillCompoenent

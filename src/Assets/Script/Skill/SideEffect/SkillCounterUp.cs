@@ -2,7 +2,6 @@ using UnityEngine;
 using FlatBuffers;
 using HFramework;
 using Assets.script.Turn;
-using Assets.script.Skill;
 using Assets.script;
 using VGameData;
 

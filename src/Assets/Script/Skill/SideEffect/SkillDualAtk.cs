@@ -1,6 +1,5 @@
 using HFramework;
 using Assets.script.Turn;
-using Assets.script.Skill;
 using Assets.script;
 using VGameData;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HFramework;
-using Assets.script.Skill;
 using Assets.script;
 using VGameData;
 

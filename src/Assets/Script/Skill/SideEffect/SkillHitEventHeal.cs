@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.script.Skill;
 
 // 적에게 타격 당하면 회복하는 장비 
 // 스캐럽 기어

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Util;
-using Module.Log;
 using HFramework;
 
 /// <summary>

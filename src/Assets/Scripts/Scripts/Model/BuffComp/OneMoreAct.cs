@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Util;
 using HFramework;
 using System;
 
