@@ -9,7 +9,7 @@ namespace VGameData {
 
 //==================================================================================================================================================================================================================
 //==================================================================================================================================================================================================================
-internal class VNetManager : MonoBehaviour {
+internal partial class VNetManager : MonoBehaviour {
 	public VHttpContext	m_Http			{ get; private set; }
 	public VNetAccount	m_Account		{ get; private set; }
 	public VNetGame		m_Game		{ get; private set; }
