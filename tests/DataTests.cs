@@ -76,4 +76,33 @@ public class DataTests
         Assert.Equal(500, back.rewardList[0].value);
         Assert.Equal("1500", back.rewardList[0].resultStr);
     }
+
+    [Fact]
+    public void FieldTypeComesFromTheFieldIdRange()
+    {
+        Assert.Equal((int)enFieldType.FD_NORMAL, defFieldIDType.GetType(400123));
+        Assert.Equal((int)enFieldType.FD_MART, defFieldIDType.GetType(411005));
+        Assert.Equal((int)enFieldType.FD_EXTRA, defFieldIDType.GetType(430001));
+        Assert.Equal((int)enFieldType.FD_NULL, defFieldIDType.GetType(999));
+        Assert.True(defFieldIDType.IsNormalFieldType(400000));
+        Assert.False(defFieldIDType.IsNormalFieldType(411000));
+    }
+
+    [Fact]
+    public void MailExpiresKeepTimeSecondsAfterItArrivedUnlessItIsKeptForever()
+    {
+        long now = NetTimeUtil.NowTimeStamp;
+        var old = new VPacketMailInfo { ReceiveTick = now - 120, KeepTime = 60, MailType = defMailType.EventReward };
+        var fresh = new VPacketMailInfo { ReceiveTick = now, KeepTime = 3600, MailType = defMailType.ShopGameItem };
+        var forever = new VPacketMailInfo { ReceiveTick = now - 999999, KeepTime = 0 };
+
+        Assert.True(old.IsTimeout());
+        Assert.Equal(0, old.GetRemainTime());
+        Assert.False(fresh.IsTimeout());
+        Assert.InRange(fresh.GetRemainTime(), 3590, 3600);
+        Assert.True(forever.IsEternal());
+        Assert.False(forever.IsTimeout());
+        Assert.True(fresh.IsShopMail());
+        Assert.False(old.IsShopMail());
+    }
 }

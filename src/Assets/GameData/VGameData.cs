@@ -2,7 +2,6 @@ using GameAsset;
 using HFramework;
 using System.Collections.Generic;
 using UnityEngine;
-using HTable;
 using System;
 
 namespace VGameData

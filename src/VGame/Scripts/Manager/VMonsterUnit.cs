@@ -9,9 +9,12 @@ namespace VGameData
         public VDataMonsterUnit m_Data { get; private set; }
         public VLocalMonsterUnit m_Local { get; private set; }
         public T_Field_Monster m_AssetInfo { get; private set; }
+        public bool ApplyPassiveSkill { get; set; }
+        public bool IsEnemyCamp { get; set; }
 
         public VMonsterUnit(VDataMonsterUnit _data, VLocalMonsterUnit _local) : base(2, _data.m_uniqID)
         {
+            IsEnemyCamp = true;
             m_Data = _data;
             m_Local = _local;
             m_AssetInfo = AssetManager.Instance.monster_Info.FindID(_data.m_assetID);
@@ -30,6 +33,28 @@ namespace VGameData
             m_Local.m_uniqID = m_Data.m_uniqID;
             m_Local.SetPosition(_pos);
         }
+
+        public long GetUniqID() { return m_Data.m_uniqID; }
+        public int GetAssetID() { return m_Data.m_assetID; }
+        public int GetUnitType() { return m_unitType; }
+        public bool IsBoss() { return m_AssetInfo != null && m_AssetInfo._is_boss == 1; }
+        public int GetLevel() { return m_AssetInfo._lv; }
+        public int MoveType() { return m_AssetInfo._movement_index; }
+
+        public int GetHP() { return m_Data.m_hp; }
+        public void SetHP(int _hp) { m_Data.m_hp = Mathf.Clamp(_hp, 0, GetMaxHP()); }
+        public int GetMaxHP() { return m_AssetInfo._hp; }
+        public int GetMP() { return m_Data.m_mp; }
+        public void SetMP(int _mp) { m_Data.m_mp = Mathf.Clamp(_mp, 0, GetMaxMP()); }
+        public int GetMaxMP() { return m_AssetInfo._mp; }
+
+        public int GetATK() { return m_AssetInfo._atk; }
+        public int GetDefence() { return m_AssetInfo._def; }
+        public int GetMagicDef() { return m_AssetInfo._magicdef; }
+        public int GetAccuracy() { return m_AssetInfo._accuracy; }
+        public int GetEvation() { return m_AssetInfo._evasion; }
+        public int GetCritical() { return m_AssetInfo._critical; }
+        public int GetCriticalDamage() { return m_AssetInfo._critical_damage; }
 
         public int GetSTR()
         {
@@ -52,7 +77,12 @@ namespace VGameData
             return m_AssetSkill[_index];
         }
 
-        private int GetSkillLevel(int _index)
+        public bool IsExistSkill(int _index)
+        {
+            return GetSkillAsset(_index) != null;
+        }
+
+        public int GetSkillLevel(int _index)
         {
             switch (_index)
             {
@@ -68,6 +98,27 @@ namespace VGameData
             T_Skill_Info skill = GetSkillAsset(_index);
             if (skill == null) return 0;
             return skill._need_MP_base + skill._need_MP_factor * Mathf.Max(0, GetSkillLevel(_index) - 1);
+        }
+    
+        public int GetSkillATK(int _index, int _factor)
+        {
+            T_Skill_Info skill = GetSkillAsset(_index);
+            if (skill == null) return 0;
+            return VSkillManager.Instance.SkillFactorValue(this, skill, GetSkillLevel(_index), _factor);
+        }
+
+        public int GetSkillDamageType(int _skillIndex)
+        {
+            T_Skill_Info skill = GetSkillAsset(_skillIndex);
+            return (skill == null) ? 0 : VSkillManager.GetSkillDamageType(skill);
+        }
+
+        public int GetSkillCoolTime() { return m_Data.m_cooltime; }
+
+        public string GetSkillResName(int _idx)
+        {
+            T_Skill_Info skill = GetSkillAsset(_idx);
+            return (skill == null) ? string.Empty : skill._res_name;
         }
     }
 }
