@@ -81,4 +81,13 @@ namespace VGameData
             Equip = IF.INVEN_CATEGORY_6_PLAYER,
         }
     }
+
+    public partial class VFieldManager
+    {
+        // The result of a field's game mode (NetResultGameMode): 1 cleared, 2 failed, 100 the map did not load.
+        public enum DungeonState
+        {
+            Failed = 2,
+        }
+    }
 }

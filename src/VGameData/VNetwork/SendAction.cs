@@ -11,7 +11,7 @@ namespace VGameData
             return VNetManager.Instance.SendTcp(_actionId, _actionParam, _hasLoading, _callback, _successCallback, _failCallback, _userData);
         }
 
-        public static bool SendTcp(int _actionId, ActionParam _actionParam, bool _hasLoading, Action<NetPackage> _successCallback, Action<NetPackage> _failCallback, object _userData = null)
+        public static bool SendTcp(int _actionId, ActionParam _actionParam, bool _hasLoading, Action<NetPackage> _successCallback, Action<NetPackage> _failCallback = null, object _userData = null)
         {
             return VNetManager.Instance.SendTcp(_actionId, _actionParam, _hasLoading, null, _successCallback, _failCallback, _userData);
         }

@@ -9,7 +9,7 @@ namespace VGameData {
 
 
 	#region [VFieldManager]
-	public class VFieldManager : Singleton<VFieldManager>
+	public partial class VFieldManager : Singleton<VFieldManager>
 	{
 		public const string SaveKey_NetData = "player_fielddata_170911a";
 		public const string SaveKey_MartData = "player_fmartdata_180509a";
