@@ -675,7 +675,7 @@ namespace VGameData
 			return strRes;
 		}
 
-		public string GetIconName(string _rewardType, string _assetStrID)
+		public string GetIconName(string _rewardType, string _assetStrID = "")
 		{
 			return GetIconName(defRewardType.GetType(_rewardType), _assetStrID);
 		}

@@ -383,7 +383,7 @@ namespace VGameData
             return pItemInfo.m_Data.m_uniqID;
         }
 
-        public long AddNewItem(string _resultStr, int _invenType, int _assetID, int _itemCount, bool _isSave, bool _isNewItem)
+        public long AddNewItem(string _resultStr, int _invenType, int _assetID, int _itemCount, bool _isSave = true, bool _isNewItem = true)
         {
             // 새인벤토리 생성.
             VGEquipInfo pItemInfo = new VGEquipInfo(_invenType, _assetID, _itemCount, true);
@@ -424,7 +424,7 @@ namespace VGameData
             return pItemInfo.m_Data.m_uniqID;
         }
 
-        public long AddNewItem(VNetwork.VReward_EquipInfo _equipInfo, int _invenType, int _assetID, int _itemCount, bool _isSave, bool _isNewItem)
+        public long AddNewItem(VNetwork.VReward_EquipInfo _equipInfo, int _invenType, int _assetID, int _itemCount, bool _isSave = true, bool _isNewItem = true)
         {
             // 새인벤토리 생성.
             VGEquipInfo pItemInfo = new VGEquipInfo(_invenType, _assetID, _itemCount, true);
@@ -590,7 +590,7 @@ namespace VGameData
             return RemoveItem(pItemInfo, _isSave);
         }
 
-        public bool DelItem(long _uniqID, bool _isSave)
+        public bool DelItem(long _uniqID, bool _isSave = true)
         {
             VGEquipInfo pItemInfo = FindUniqID(_uniqID);
             if (pItemInfo == null)

@@ -4,7 +4,6 @@ namespace VGameData
 	using System;
 	using System.Collections.Generic;
 	using HFramework;
-	using HFramework.GUIData;
 	using HFramework.Net;
 
 	public partial class VUserManager : Singleton<VUserManager>

@@ -6,6 +6,7 @@ using HFramework.Net;
 using VNetwork;
 using UnityEngine;
 using VGameData;
+using GameAsset;
 
 class VCoffinManager : Singleton<VCoffinManager>
 {

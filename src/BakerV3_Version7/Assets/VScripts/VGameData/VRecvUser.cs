@@ -97,7 +97,7 @@ namespace VGameData
         {
         }
 
-        public static void SendUpdateUserPvpInfo(int _cmdType, string _strParam1, string _strParam2, string _strParam3)
+        public static void SendUpdateUserPvpInfo(int _cmdType, string _strParam1, string _strParam2 = "", string _strParam3 = "")
         {
             ActionParam param1 = new ActionParam();
             param1["CmdType"] = _cmdType;

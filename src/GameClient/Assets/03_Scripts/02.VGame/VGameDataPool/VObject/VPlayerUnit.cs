@@ -2064,7 +2064,7 @@ namespace VGameData
             return resName;
         }
 
-        public static string GetChaResName(int aID, bool isEnemyCamp)
+        public static string GetChaResName(int aID, bool isEnemyCamp = false)
         {
             T_Character_Info info = AssetManager.Instance.character_Info.FindID(aID);
             if (isEnemyCamp == false)
