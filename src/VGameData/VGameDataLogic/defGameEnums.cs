@@ -252,4 +252,30 @@ namespace VGameData
         System2 = 3,
         System3 = 4,
     }
+
+    // VPlayerManager's unit lists by page: 11 the units a mart offers.
+    public enum eInvenPageType
+    {
+        BOX = 11,
+    }
+
+    // Kinds of a mart's reward (VRewardItem.m_Type, the reward type numbers).
+    public enum eRewardItemType
+    {
+        COSTUME = 9,      // defRewardType.SKIN
+        EQUIP = 30,       // defRewardType.EQUIP
+    }
+
+    // CmdType of the deck action (1305).
+    public enum eNetCommand
+    {
+        eNC_PlayerDeck_MODIFY = 1,
+    }
+
+    // Reward requests of the cube rewards (CUserRewardPacket.reqType).
+    public static class eUserRewardReqType
+    {
+        public const int BUY_CUBE_REWARD = 5;
+        public const int RESET_CUBE_COUNT = 7;
+    }
 }

@@ -72,3 +72,11 @@ namespace VNetwork
         public int MedalCnt;
     }
 }
+
+namespace PacketModel
+{
+    // The reward packet as the older screens name it.
+    public class CUserRewardPacket : VNetwork.CUserRewardPacket
+    {
+    }
+}

@@ -2,7 +2,6 @@ using GameAsset;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using VServerModule;
 
 namespace VGameData
 {
