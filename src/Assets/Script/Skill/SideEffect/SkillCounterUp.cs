@@ -1,7 +1,6 @@
 using UnityEngine;
 using HFramework;
 using Assets.script.Turn;
-using Assets.script.Skill;
 using Assets.script;
 using VGameData;
 
