@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// GameManager's part in the sign-in: the module (SocialTool.NetworkType) whose sign-in failed last, for the intro's message.
+// GameManager's part in the sign-in: the module (SocialTool.NetworkType) whose sign-in failed last, for the intro's
+// message, and the Google Play achievement of a zone's first clear.
 public partial class GameManager
 {
 	private int failLoginModule = (int)SocialTool.NetworkType.NONE;
@@ -21,5 +22,13 @@ public partial class GameManager
 	public int GetFailLoginModule()
 	{
 		return failLoginModule;
+	}
+
+	// The achievement "zone_<zone>" of Google Play is done (reported only when signed in with Google).
+	public void GoogleReport(int _zone)
+	{
+		if (!LoginMng.getInst.logined(LoginMng.eType.Google))
+			return;
+		LoginMng.getInst.googleReportProgress("zone_" + _zone, 100f, (bool _success) => Debug.Log("GoogleReport zone_" + _zone + " : " + _success));
 	}
 }
