@@ -250,7 +250,8 @@ public partial class GameManager : MonoBehaviour
 		return text.text.Trim();
 	}
 
-	public GameObject ResourcesLoadGameObject(string _path)
+	// A new object of the prefab at _path of Resources (its transform).
+	public Transform ResourcesLoadGameObject(string _path)
 	{
 		GameObject prefab = Resources.Load<GameObject>(_path);
 		if (prefab == null)
@@ -258,15 +259,14 @@ public partial class GameManager : MonoBehaviour
 			Debug.LogError("ResourcesLoadGameObject : not found " + _path);
 			return null;
 		}
-		return Instantiate(prefab);
+		return Instantiate(prefab).transform;
 	}
 
 	public Transform ResourcesLoadGameObject(Transform _parent, string _path)
 	{
-		GameObject obj = ResourcesLoadGameObject(_path);
-		if (obj == null)
+		Transform trans = ResourcesLoadGameObject(_path);
+		if (trans == null)
 			return null;
-		Transform trans = obj.transform;
 		trans.SetParent(_parent, false);
 		trans.localPosition = Vector3.zero;
 		trans.localRotation = Quaternion.identity;
@@ -344,7 +344,7 @@ public partial class GameManager : MonoBehaviour
 	#region ICON ARRAY
 
 	// Places of _max icons in a row (X), a column (Y) or rows of _col (XY), centred on the parent, _gap apart.
-	public Vector3 SetIconArrayPosX(int _max, int _index, float _gap)
+	public Vector3 SetIconArrayPosX(int _max, int _index, float _gap = 100f)
 	{
 		return new Vector3((_index - (_max - 1) * 0.5f) * _gap, 0f, 0f);
 	}

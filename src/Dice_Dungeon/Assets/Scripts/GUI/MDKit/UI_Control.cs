@@ -1131,7 +1131,7 @@ public class UI_Control : Singleton<UI_Control>
 		UIOn_CharSelect (2);
 	}
 
-    public void UIOn_CharSelect(int _uiMode)
+    public void UIOn_CharSelect(int _uiMode = 0)
     {
         Debug.Log("uion char select");
         Transform charSelect = GetUIObj(eGUISetID.CharacterSelect);
@@ -1187,7 +1187,7 @@ public class UI_Control : Singleton<UI_Control>
 		UIOn_MailBox (0);
 	}
 
-	public void UIOn_MailBox(int _type)
+	public void UIOn_MailBox(int _type = 0)
 	{
 		Debug.Log("uion mailbox popup");
 		Transform mailPopup = GetUIObj(eGUISetID.MailBox);
