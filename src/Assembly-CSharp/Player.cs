@@ -260,7 +260,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		this.script_torchLight.target = _trans;
 	}
 
-	public void SetCamTargetPos(Vector3 _pos, float _speed)
+	public void SetCamTargetPos(Vector3 _pos, float _speed = 5f)
 	{
 		this.script_cam.SetTargetPos(_pos, _speed);
 	}

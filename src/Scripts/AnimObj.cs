@@ -290,7 +290,7 @@ public class AnimObj
     /// <param name="_b"></param>
     /// <param name="_hash"></param>
     /// <param name="_clipName"></param>
-    public void PlayOverrideMotion(AnimationClip _a, AnimationClip _b, int _hash, string _clipName)
+    public void PlayOverrideMotion(AnimationClip _a, AnimationClip _b, int _hash, string _clipName = null)
     {
         if (_overrideAnim != null)
         {

@@ -345,7 +345,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		}
 	}
 
-	public void SkillDamageTrigger(Character caster, Character targetChar, int _dmgType, int skillIndex, float damageVal)
+	public void SkillDamageTrigger(Character caster, Character targetChar, int _dmgType, int skillIndex, float damageVal = 0)
 	{
 		if ( targetChar.GetHP() <= 0 )
 		{ 	

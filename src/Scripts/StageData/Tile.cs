@@ -50,7 +50,7 @@ public class ActionTile
         Trigger_J15, Trigger_J16, Trigger_J17, Trigger_J18, TriggerUsed
     }
 
-    public static ActionTile MakeActiveTile(Player script_player, TileType type, IntVector2 _tile, Character tileOwner, int val1)
+    public static ActionTile MakeActiveTile(Player script_player, TileType type, IntVector2 _tile, Character tileOwner, int val1 = 0)
     {
         ActionTile _now = new ActionTile(_tile, tileOwner);
         _now.level = val1;

@@ -514,7 +514,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		StartCoroutine(script_respawn.OpenExit());
 	}
 
-	void DeadCharacter(Character _attacker, Character _cha, bool _justErase, bool overKill)
+	void DeadCharacter(Character _attacker, Character _cha, bool _justErase = false, bool overKill = false)
 	{
 		_cha.DeadRelease();
 		_cha._justDead = true;
@@ -580,7 +580,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		Debug.Log(Localization.Get(_cha._name) + " is Dead....   hp = " + _cha.GetHP());
 	}
 
-	public void MonsterDead(Character _attacker, Character _enemy, bool _justErase, bool _isOverKill)
+	public void MonsterDead(Character _attacker, Character _enemy, bool _justErase = false, bool _isOverKill = false)
 	{
 		if (_enemy == null)
 		{

@@ -528,7 +528,7 @@ public class SkillTrigger
         fArg_2 = VSkillManager.Instance.SkillFactorValueFloat(triggerOwner.GetFieldUnitData(), info, skillLv, 2);
     }
 
-    public void EveryTurnClear_Flag(Character cha, int eventIndex)
+    public void EveryTurnClear_Flag(Character cha, int eventIndex = 0)
     {
         hasRoundClearEvent = true;
         conditionType = eConditionType.EveryTurnClear_Counter;

@@ -495,7 +495,7 @@ namespace Assets.script.Turn
 			return true;
 		}
 
-		public void PauseTurn(System.Action _pauseAction)
+		public void PauseTurn(System.Action _pauseAction = null)
 		{
 			Debug.Log("################## Pause turn");
 			this.isPause = true;
@@ -596,7 +596,7 @@ namespace Assets.script.Turn
 			}
 		}
 
-		public void StartTurnSystem(int maxRound, System.Action<int, int> _outOfRoundAction, bool ally = true)
+		public void StartTurnSystem(int maxRound = -1, System.Action<int, int> _outOfRoundAction = null, bool ally = true)
 		{
             startReady = 0;
 			if (this.firstInsertList.Count > 0)

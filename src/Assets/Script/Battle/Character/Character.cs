@@ -19,7 +19,13 @@ public class Character : EventObj, iPawn
     public const int JOB_MAGE = 3;
 
     public enum COLOR_TYPE_LIST { NORMAL = 0, ACTIVE, DAMAGE, HEAL }
-    public enum SkillUseAvail { skillOK = 0, NotAvailSkill, NotActiveCoolTime, NotEnoughMp, Silence }
+    public enum SkillUseAvail { skillOK = 0, SkillNone, NotAvailSkill, Silence, NotActiveCoolTime, NotEnoughMP, NotEnoughMp = NotEnoughMP, TargetNone }
+
+    // The kinds of turn a unit takes, as the skills ask: NONE is its own ordinary turn.
+    public static class TurnType
+    {
+        public const PawnObserver.TurnType NONE = PawnObserver.TurnType.NormalTurn;
+    }
 
     // unit data
     public VIFieldUnit _FieldUnit;
@@ -205,7 +211,7 @@ public class Character : EventObj, iPawn
             campPosition = _pvp ? defAllyCamp : defAllySummons;
     }
 
-    public void SetOrder(int _order, bool _isSave)
+    public void SetOrder(int _order, bool _isSave = true)
     {
         Order = _order;
         VPlayerUnit unit = GetPlayerUnit();
@@ -215,6 +221,11 @@ public class Character : EventObj, iPawn
     #endregion
 
     #region hp / mp
+    public void SetHP(int _hp)
+    {
+        _FieldUnit.SetHP(Mathf.Clamp(_hp, 0, _maxHp));
+    }
+
     // Adds _value (negative: damage) to the hp, kept within 0..max hp.
     public void ChangeHp(int _value, bool _hud = true)
     {
@@ -242,11 +253,17 @@ public class Character : EventObj, iPawn
     {
         int amount = _regen.GetAmount(this);
         float inc = 0f;
-        if (HpRegenIncBuffVal != null)
+        if (HpRegenIncBuffVal != null && !_regen.isForce)
             HpRegenIncBuffVal(ref inc);
         amount = (int)(amount * (1f + inc / 100f));
         ChangeHp(amount, _hud);
         OnHpRecoveryAction(_regen, amount);
+    }
+
+    // The hp left (as a rate of the max hp) after a damage of _damage.
+    public float GetHpRate(int _damage)
+    {
+        return _maxHp > 0 ? (GetHP() - _damage) / (float)_maxHp : 0f;
     }
 
     public void Recovery_HpRate(float _rate, bool _hud = true)
@@ -344,7 +361,7 @@ public class Character : EventObj, iPawn
         return MakeAttackData(atkType, distance, GetAttackValue(atkType, spidx, factor));
     }
 
-    public VUnitAttackData GetAttackDataByValue(int atkType, int idx, int _setValue)
+    public VUnitAttackData GetAttackDataByValue(int atkType, int idx, float _setValue)
     {
         return MakeAttackData(atkType, idx, _setValue);
     }
@@ -464,6 +481,12 @@ public class Character : EventObj, iPawn
         attackAbleEnemyList.Clear();
     }
 
+    public void AddAttackAbleList(Character _enemy)
+    {
+        if (!attackAbleEnemyList.Contains(_enemy))
+            attackAbleEnemyList.Add(_enemy);
+    }
+
     public void OnStrikeTarget(Character _attacker, Character _target)
     {
         var action = eventTable[EVENTS.STRIKE] as Event_Char_Char;
@@ -498,7 +521,7 @@ public class Character : EventObj, iPawn
         ActiveMove = false;
     }
 
-    public void SetTileIndex(IntVector2 _index, bool _save)
+    public void SetTileIndex(IntVector2 _index, bool _save = true)
     {
         _tileIndex = _index;
         VPlayerUnit unit = GetPlayerUnit();
@@ -570,12 +593,23 @@ public class Character : EventObj, iPawn
         return BuffContainer.Find(m => m.GetApplyComp<T>() != null);
     }
 
-    public void UpdateBuffTime(int _id, ushort _lifeTurn)
+    // A damage over turns stands on the unit.
+    public bool HasPersistState()
+    {
+        return GetBuff<DoTComp>() != null;
+    }
+
+    public List<BuffElement> GetBuffs<T>() where T : BuffComp
+    {
+        return BuffContainer.FindAll(m => m.GetApplyComp<T>() != null);
+    }
+
+    public void UpdateBuffTime(int _id, int _lifeTurn)
     {
         List<BuffElement> list = GetBuff(_id);
         for (int i = 0; i < list.Count; i++)
         {
-            list[i]._lifeTurn = _lifeTurn;
+            list[i]._lifeTurn = (ushort)_lifeTurn;
             list[i].ResetShowingFlag();
             if (buffRemainAction != null)
                 buffRemainAction(this, _lifeTurn.ToString());
@@ -600,6 +634,8 @@ public class Character : EventObj, iPawn
     #region skills
     public SkillUseAvail IsUseSkillActive()
     {
+        if (_FieldUnit == null || _activeSkillIndex < 0)
+            return SkillUseAvail.SkillNone;
         if (!IsExistSkill(_activeSkillIndex))
             return SkillUseAvail.NotAvailSkill;
         if (bFlagSilence)
@@ -608,7 +644,9 @@ public class Character : EventObj, iPawn
             return SkillUseAvail.NotActiveCoolTime;
         int needMp = (int)(_FieldUnit.GetSkillNeedMP(_activeSkillIndex) * (NeedMpRate / 100f));
         if (GetMP() < needMp)
-            return SkillUseAvail.NotEnoughMp;
+            return SkillUseAvail.NotEnoughMP;
+        if (skillComponent != null && skillComponent.GetTargetsCount() == 0)
+            return SkillUseAvail.TargetNone;
         return SkillUseAvail.skillOK;
     }
 
@@ -629,6 +667,39 @@ public class Character : EventObj, iPawn
     #endregion
 
     #region turn
+    // Into the battle: a fresh move count and targets. Out of it: the battle-off event, and the buffs of the
+    // battle end (those for the whole stage stay).
+    public void OnBattleMode(bool _on)
+    {
+        if (_on)
+        {
+            ResetAttackAbleList();
+            ResetMoveCount();
+            return;
+        }
+        var action = eventTable[EVENTS.BATTLE_OFF] as Event_Char;
+        if (action != null)
+            action(this);
+        for (int i = BuffContainer.Count - 1; i >= 0; i--)
+        {
+            if (i < BuffContainer.Count && !BuffContainer[i].isInfinite)
+                BuffContainer[i].Remove();
+        }
+        _targetEnemy = null;
+        _counterTarget = null;
+    }
+
+    // Takes off the unit's tile trigger and its skill events.
+    public void ClearTrigger()
+    {
+        if (tileMakeTrigger != null)
+        {
+            tileMakeTrigger.Remove();
+            tileMakeTrigger = null;
+        }
+        ResetskillEvent();
+    }
+
     public void SetEvents(Action<Character, PawnObserver.TurnType> _beginTurn, Action<Character, float, bool> _recoverHud,
         Action<Character, int, int, BuffElement> _endBuff, Action<Character, string> _buffRemain)
     {

@@ -25,6 +25,11 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
         deadAllies.Remove(_cha);
     }
 
+    public void RemoveAlly(Character _cha)
+    {
+        TryRemoveAlly(_cha);
+    }
+
     public bool TryRemoveAlly(Character _cha)
     {
         return allies.Remove(_cha) | deadAllies.Remove(_cha);
@@ -69,6 +74,12 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
     public Character GetAlly(Character _cha, IntVector2 _tile)
     {
         return GetAllies(_cha).Find(m => m._tileIndex == _tile);
+    }
+
+    // The ally whose unit data it is.
+    public Character GetAlly(VIFieldUnit _unit)
+    {
+        return allies.Find(m => m.GetFieldUnitData() == _unit);
     }
 
     public Character GetAllyByID(int _assetID) { return allies.Find(m => m.AssetID == _assetID); }
