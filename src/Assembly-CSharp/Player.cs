@@ -7,13 +7,9 @@ using CharacterFarme.MoveSystem;
 using Facebook.Unity;
 using GameAsset;
 using HFramework;
-using Buff;
-using HighlightingSystem;
 using VGameData;
 using Assets.script;
 using Assets.script.Turn;
-using Assets.script.SkillCalc;
-using Assets.script.HCUtility;
 using Random = UnityEngine.Random;
 
 public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter

@@ -7,30 +7,9 @@ using HFramework;
 
 using System.Linq;
 
-using Cube.APlugin.EBS;
-using Cube.Platform.Interfaces;
-using ESCAPE.SyraRa;
-using PacketModel;
-using CubeExt;
 
-using NodeCanvas.Framework;
-using NodeCanvas.BehaviourTrees;
-using Assets.script.BT;
-using config.buff;
-using Unit.Behavior;
-using ActBuffPresenter;
-using Assets.script.Seq;
-using Assets.script.Seq.Camera;
-using Assets.script.Seq.Unit;
 
-using Parabox;
-using NodeCanvas.Tasks.Actions;
-using Assets.script.BT.Affection;
-using Assets.script.BT.Task;
 using Assets.script.Turn;
-using Assets.script.BT.Common;
-using BT.PC.Task;
-using UnityEngine.UI;
 using VGameData;
 
 public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter

@@ -1,17 +1,14 @@
 using Defines;
-using FarmFramework.Spinel;
 using HFramework;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 
 using CharacterFarme.MoveSystem;
-using ChatSystem;
 using GameAsset;
 using Defines.ServerEnumData;
 using VGameData;
 using Assets.script.Turn;
-using Assets.Scripts.Skill;
 
 public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 {

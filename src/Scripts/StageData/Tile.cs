@@ -47,7 +47,7 @@ public class ActionTile
         Attack_Range, Skill_Range, Battle_Move, Battle_Attack, Regenerate , ChainAttack, ChangePosition,
         Trigger, Trigger_J1, Trigger_J2, Trigger_J3, Trigger_J4, Trigger_J5, Trigger_J6, Trigger_J7,
         Trigger_J8, Trigger_J9, Trigger_J10, Trigger_J10_2, Trigger_J10_3, Trigger_J11, Trigger_J12, Trigger_J13, Trigger_J14, 
-        Trigger_J15, Trigger_J16, Trigger_J17, Trigger_J18, TriggerUsed
+        Trigger_J15, Trigger_J16, Trigger_J17, Trigger_J18, TriggerUsed, Amagi_MoveSelf, Amagi_Present, Battle_Job, Battle_Wizard
     }
 
     public static ActionTile MakeActiveTile(Player script_player, TileType type, IntVector2 _tile, Character tileOwner, int val1 = 0)

@@ -1,8 +1,6 @@
 using Facebook.Unity;
 using GameAsset;
 using HFramework;
-using HFramework.DebugServer;
-using Stores;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,12 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using DG.Tweening;
 
 using HFramework;
 using HFramework.Net;
-using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 using VGameData;
 using Assets.script.Turn;

@@ -4,7 +4,6 @@ using UnityEngine;
 using GameAsset;
 using Random = UnityEngine.Random;
 using VGameData;
-using GameEnum;
 
 public partial class SkillTriggerFactory : Singleton<SkillTriggerFactory>
 {

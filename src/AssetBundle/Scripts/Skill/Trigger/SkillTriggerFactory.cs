@@ -4,12 +4,10 @@ using VGameData;
 using Assets.script.Turn;
 using UnityEngine;
 using GameAsset;
-using Data.Json;
 
 using TID = System.UInt16;
 
 using SkillTriggerSys;
-using NextGameVar;
 
 public partial class SkillTriggerFactory :HFramework.Singleton<SkillTriggerFactory>
 {

@@ -16,6 +16,7 @@ namespace Assets.script.Turn
             SuddenAttackTurn,
             ReservationTurn,
             ChainAttackTurn,
+            MainTargetTurn,
             MAX,
         }
 

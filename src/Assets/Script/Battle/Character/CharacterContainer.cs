@@ -76,6 +76,11 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
         return GetAllies(_cha).Find(m => m._tileIndex == _tile);
     }
 
+    public Character GetAlly(IntVector2 _tile)
+    {
+        return allies.Find(m => m._tileIndex == _tile);
+    }
+
     // The ally whose unit data it is.
     public Character GetAlly(VIFieldUnit _unit)
     {

@@ -1,4 +1,3 @@
-using Assets.script.Skill.TriggerSystem;
 using Assets.script.Turn;
 using GameAsset;
 using System.Collections.Generic;

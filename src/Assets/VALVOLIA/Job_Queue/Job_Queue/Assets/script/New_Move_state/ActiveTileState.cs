@@ -1,4 +1,3 @@
-using HFrameWork;
 using UnityEngine;
 using VGameData;
 

@@ -1,6 +1,5 @@
 using Assets.script.Turn;
 using CharacterFarme;
-using HFrameWork;
 using UnityEngine;
 
 namespace CharacterFarme.MoveSystem

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using HFrameWork;
 using UnityEngine;
 using VGameData;
 

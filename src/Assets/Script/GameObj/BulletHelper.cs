@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Names which kind of bullet (its index) a unit's attack object fires.
+public class BulletHelper : MonoBehaviour
+{
+    public int index;
+}

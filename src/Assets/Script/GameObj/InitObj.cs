@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// The kind of a field object (a chest, a special one...) that the party breaks open.
+public class InitObj : MonoBehaviour
+{
+    public int type;
+}
