@@ -8,7 +8,6 @@ public class AreaGrid : MonoBehaviour
     public Transform markPrefab;
     public Transform tileParent;
 
-    private readonly Dictionary<IntVector2, ActionTile.TileType> shown = new Dictionary<IntVector2, ActionTile.TileType>();
     private readonly List<Transform> marks = new List<Transform>();
 
     public void Generate(List<ActionTile> _tiles)
@@ -27,14 +26,12 @@ public class AreaGrid : MonoBehaviour
 
     public void Disable()
     {
-        shown.Clear();
         for (int i = 0; i < marks.Count; i++)
             marks[i].gameObject.SetActive(false);
     }
 
     private void Mark(IntVector2 _tile, ActionTile.TileType _type)
     {
-        shown[_tile] = _type;
         Transform tile = tileParent != null ? tileParent.Find(_tile.x + "_" + _tile.y) : null;
         if (tile == null || markPrefab == null)
             return;

@@ -1,8 +1,10 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The battle effects: the effect objects put on tiles and units, the unit whose skill is playing,
-// the tile positions the skill effects fly to. The scene wires the prefabs and the tile parent.
+// The skill effects' side of the battle screen: the effect objects put on tiles and units, and what the effect
+// scripts (Skill_Mat, Skill_Bullet...) ask of the battle screen (Player): the unit whose skill plays, the damage
+// on a tile, the end of an effect. The scene wires the battle screen, the prefabs and the tile parent.
 public class EffectManager : MonoBehaviour
 {
     public enum CASTTYPE { NONE = 0, MAGIC, HEAL, BUFF }
@@ -10,13 +12,11 @@ public class EffectManager : MonoBehaviour
 
     public static EffectManager Instance { get; private set; }
 
+    public Player script_player;
     public Transform[] fxPrefabs;       // by FXTYPE
     public Transform[] castPrefabs;     // by CASTTYPE
     public Transform tileParent;        // children named "x_y"
     public bool previewMode;
-
-    private Character skillCha;
-    private readonly Dictionary<string, Transform> statusEffects = new Dictionary<string, Transform>();
 
     void Awake()
     {
@@ -44,40 +44,35 @@ public class EffectManager : MonoBehaviour
             Spawn(castPrefabs, (int)_type, _caster.position, _caster);
     }
 
+    // The hit effect on the tile, then the skill's damage there (none in the preview).
     public void SkillDamage(FXTYPE _type, Vector3 _hitPos, IntVector2 _tile, AudioClip _sfx, int _countPerTile, int _curCount)
     {
         EffectOn(_type, ExistTileTrans(_tile) ? GetTileTransPos(_tile) : _hitPos);
+        if (!previewMode && script_player != null)
+            script_player.SkillDamage(_countPerTile, _tile, _curCount);
     }
 
     public void SkillDamage(FXTYPE _type, Vector3 _hitPos, List<IntVector2> _tiles, AudioClip _sfx, int _countPerTile, int _curCount)
     {
         for (int i = 0; i < _tiles.Count; i++)
-            SkillDamage(_type, _hitPos, _tiles[i], _sfx, _countPerTile, _curCount);
+            EffectOn(_type, ExistTileTrans(_tiles[i]) ? GetTileTransPos(_tiles[i]) : _hitPos);
+        if (!previewMode && script_player != null)
+            script_player.SkillDamage(_countPerTile, _tiles, _curCount);
     }
 
-    // The unit whose skill plays now.
+    // A skill's effect starts (its start sound: no sound is played here, it is logged).
     public void SkillStart(AudioClip _sfx)
     {
+        Debug.Log("Skill effect start" + (_sfx != null ? ": " + _sfx.name : string.Empty));
     }
 
-    public void SetSkillCha(Character _cha)
-    {
-        skillCha = _cha;
-    }
-
-    public Character GetSkillCha() { return skillCha; }
-    public Transform GetSkillChaTrans() { return skillCha != null ? skillCha._trans : null; }
-
-    public Transform GetSkillWeaponTrans()
-    {
-        if (skillCha == null || skillCha._weaponTrans == null || skillCha._weaponTrans.Length == 0)
-            return null;
-        return skillCha._weaponTrans[0];
-    }
+    public Character GetSkillCha() { return script_player.GetSkillCha(); }
+    public Transform GetSkillChaTrans() { return script_player.GetSkillChaTrans(); }
+    public Transform GetSkillWeaponTrans() { return script_player.GetSkillWeaponTrans(); }
 
     public void SetChangeAnimation(Character _cha, Animation _anim)
     {
-        _cha.SetChangeAnimation(_anim);
+        script_player.SetChangeAnimation(_cha, _anim);
     }
 
     public void SetPreviewMode(bool OnOff)
@@ -87,18 +82,29 @@ public class EffectManager : MonoBehaviour
 
     public void UnhideaCha()
     {
-        if (skillCha != null && skillCha._trans != null)
-            skillCha._trans.gameObject.SetActive(true);
+        Transform cha = GetSkillChaTrans();
+        if (cha != null)
+            cha.gameObject.SetActive(true);
     }
 
+    // The effect ends: the battle screen goes on (in the preview it is only taken away).
     public void SkillFinish(GameObject _effect)
     {
-        Destroy(_effect);
+        if (!previewMode && script_player != null)
+            script_player.SkillCastFinish(_effect);
+        else
+            Destroy(_effect);
     }
 
     public void SkillFinishDelay(GameObject _effect, float _delay)
     {
-        Destroy(_effect, _delay);
+        StartCoroutine(FinishLater(_effect, _delay));
+    }
+
+    private IEnumerator FinishLater(GameObject _effect, float _delay)
+    {
+        yield return new WaitForSeconds(_delay);
+        SkillFinish(_effect);
     }
 
     private Transform TileTrans(IntVector2 _tile)
@@ -114,27 +120,14 @@ public class EffectManager : MonoBehaviour
         return t != null ? t.position : Vector3.zero;
     }
 
-    // A lasting effect of a status (_status_type) on a unit, one per unit and status.
+    // A lasting effect of a status (_status_type) on a unit: the passive effects (PassiveEffectManager) show it.
     public void ShowSkillEffect(string _statusType, Transform _target, string _uID)
     {
-        if (string.IsNullOrEmpty(_statusType) || _target == null || statusEffects.ContainsKey(_statusType + _uID))
-            return;
-        GameObject prefab = Resources.Load("Effect/" + _statusType) as GameObject;
-        if (prefab == null)
-            return;
-        Transform t = Instantiate(prefab, _target.position, Quaternion.identity).transform;
-        t.SetParent(_target);
-        statusEffects.Add(_statusType + _uID, t);
+        PassiveEffectManager.Instance.ShowSkillEffect(_statusType, _target, _uID);
     }
 
     public void ClearSkillEffect(string _statusType, string _uID)
     {
-        Transform t;
-        if (statusEffects.TryGetValue(_statusType + _uID, out t))
-        {
-            statusEffects.Remove(_statusType + _uID);
-            if (t != null)
-                Destroy(t.gameObject);
-        }
+        PassiveEffectManager.Instance.ClearSkillEffect(_statusType, _uID);
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HFramework;
-using UnityEngine.EventSystems;
 using VGameData;
 
 /// <summary>
