@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using VGameData;
+using GameAsset;
 using HFramework;
 
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 using Assets.script;
 using VGameData;
 using Assets.script.Turn;
-using Assets.Scripts.Network;
 
 
 public class HEAL_PCT_SILENCE : HEAL

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.script.Turn;
 using Assets.script;
-using Protocols;
 
 
 //오드

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FlatBuffers;
 using HFramework;
 using Assets.script.Turn;
 using Assets.script;
