@@ -21,6 +21,12 @@ public class Character : EventObj, iPawn
     public enum COLOR_TYPE_LIST { NORMAL = 0, ACTIVE, DAMAGE, HEAL }
     public enum SkillUseAvail { skillOK = 0, SkillNone, NotAvailSkill, Silence, NotActiveCoolTime, NotEnoughMP, NotEnoughMp = NotEnoughMP, TargetNone }
 
+    // IsUseSkillActive's answer as the stage screen asks it: Yes, the active skill may be used.
+    public static class useSkillRemainType
+    {
+        public const SkillUseAvail Yes = SkillUseAvail.skillOK;
+    }
+
     // The kinds of turn a unit takes, as the skills ask: NONE is its own ordinary turn.
     public static class TurnType
     {
@@ -648,6 +654,42 @@ public class Character : EventObj, iPawn
         if (skillComponent != null && skillComponent.GetTargetsCount() == 0)
             return SkillUseAvail.TargetNone;
         return SkillUseAvail.skillOK;
+    }
+
+    // The unit's active skill is the one its unit data names.
+    public void SetActiveSkill()
+    {
+        VPlayerUnit unit = GetPlayerUnit();
+        if (unit != null)
+            _activeSkillIndex = unit.GetActiveSkillIndex();
+    }
+
+    public void SetCharSkill(int _skillIdx)
+    {
+        VPlayerUnit unit = GetPlayerUnit();
+        if (unit != null)
+            unit.SetCharSkill(_skillIdx);
+    }
+
+    // Loads the effect object of the skill _idx (Resources "Skill/" + its res name), kept hidden until it plays.
+    public bool SkillEffLoad(int _idx, out string _name)
+    {
+        string resName = string.Empty;
+        if (_skillTrans[_idx] == null)
+        {
+            resName = _FieldUnit.GetSkillResName(_idx);
+            GameObject prefab = Resources.Load("Skill/" + resName) as GameObject;
+            if (prefab != null)
+                _skillTrans[_idx] = UnityEngine.Object.Instantiate(prefab).transform;
+        }
+        if (_skillTrans[_idx] == null)
+        {
+            _name = resName;
+            return false;
+        }
+        _name = _skillTrans[_idx].gameObject.name;
+        _skillTrans[_idx].gameObject.SetActive(false);
+        return true;
     }
 
     public void ResetCharAllSkill()

@@ -258,6 +258,25 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
     }
 
     public void Recovery_hpValueRateAll(int _value) { LoopAllies(m => m.ChangeHp(_value, true)); }
+
+    // Heals the live ally of that unit; false when it is not on the field.
+    public bool Recovery_hpValue(long _uID, int _value)
+    {
+        Character cha = GetAllyByUniqID(_uID);
+        if (cha == null)
+            return false;
+        cha.ChangeHp(_value, true);
+        return true;
+    }
+
+    public bool Recovery_mpValue(long _uID, int _value)
+    {
+        Character cha = GetAllyByUniqID(_uID);
+        if (cha == null)
+            return false;
+        cha.ChangeMp(_value, true);
+        return true;
+    }
     #endregion
 
     #region stat packs
@@ -283,12 +302,17 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
         return _unit.IsEnemyCamp ? enemyPack : allMemberPack;
     }
 
-    // What _unit's side gets, plus what _unit gets alone.
+    // What _unit's side gets, plus what its job class (Character.JOB_...) and it alone get.
     public CharacterBuffStatPack GetCharacterBuffStatPackByCamp(VIFieldUnit _unit)
     {
-        CharacterBuffStatPack own;
-        individualPack.TryGetValue(_unit.GetAssetID(), out own);
-        return GetApplyMemberPack(_unit) + own;
+        CharacterBuffStatPack pack = GetApplyMemberPack(_unit);
+        CharacterBuffStatPack add;
+        VPlayerUnit player = _unit as VPlayerUnit;
+        if (player != null && classPack.TryGetValue(player.m_JobType, out add))
+            pack = pack + add;
+        if (individualPack.TryGetValue(_unit.GetAssetID(), out add))
+            pack = pack + add;
+        return pack;
     }
 
     public CharacterBuffStatPack GetCharacterBuffStatPackByCamp(Character _cha)
