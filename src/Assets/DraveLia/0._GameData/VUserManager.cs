@@ -4,10 +4,9 @@ namespace VGameData
 	using System;
 	using System.Collections.Generic;
 	using HFramework;
-	using HFramework.GUIData;
 	using HFramework.Net;
 
-	public class VUserManager : Singleton<VUserManager>
+	public partial class VUserManager : Singleton<VUserManager>
 	{
 		private const string PREFS_KEY = "player_userdata";
 
