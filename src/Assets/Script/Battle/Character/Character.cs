@@ -160,7 +160,7 @@ public class Character : EventObj, iPawn
 
     public bool IsLive { get { return _life && GetHP() > 0; } }
     public bool IsMonster { get { return _FieldUnit is VMonsterUnit; } }
-    public bool IsBoss { get { return IsMonster && GetMonsterUnit().IsBoss; } }
+    public bool IsBoss { get { return IsMonster && GetMonsterUnit().IsBoss(); } }
     public bool IsEnemyCamp { get { return campPosition == defEnemyCamp || campPosition == defPvPCamp; } }
     public int ReadyEventCnt { get { return startEventQueue.Count; } }
     public int GetMaxCoolTime { get { return _FieldUnit != null ? _FieldUnit.GetSkillCoolTime() : 0; } }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using HDataTable;
 using HFramework;
 using Assets.script.Turn;
 
@@ -104,7 +103,7 @@ public class SkillDirectionContext {
             state = State.Ready
         };
         
-        UnitDataSkill skillAsset = _caster.GetUnitData().GetSkillAsset(newContext.skillIdx);
+        GameAsset.T_Skill_Info skillAsset = _caster.GetUnitData().GetSkillAsset(newContext.skillIdx);
         if (skillAsset == null) {
             return newContext;
         }
