@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using Assets.script.Turn;
+using GameAsset;
+using HFramework;
+using UnityEngine;
+using VGameData;
+using Xunit;
+
+// The battle core as it joins (Character, CharacterContainer, PawnHandler): a unit's damage and death, a turn passing.
+// Out of the test build (tests/Game.Tests.csproj) until the Player cluster compiles: see /work/notes/battle.md.
+public class BattleCoreTests
+{
+    public BattleCoreTests()
+    {
+        PlayerLoop.Reset();
+        Singleton<PawnHandler>.Instance.Clear();
+        Singleton<CharacterContainer>.Instance.Clear();
+        ((IAssetHelper)Singleton<AssetManager>.Instance["T_Field_Monster"]).SetJsonList(
+            "[{\"ID\":9001,\"_lv\":3,\"_hp\":100,\"_mp\":10,\"_atk\":40,\"_def\":10,\"_accuracy\":100,\"_evasion\":0,\"_critical\":0,\"_critical_damage\":150}]");
+    }
+
+    static Character Unit(long _uID, int _hp, bool _enemy)
+    {
+        var data = new VDataMonsterUnit { m_uniqID = _uID, m_assetID = 9001, m_hp = _hp };
+        var cha = new Character();
+        cha._trans = new GameObject("unit" + _uID).transform;
+        cha._name = "unit" + _uID;
+        cha.SetMonsterUnit(new VMonsterUnit(data, new VLocalMonsterUnit()));
+        cha.SetCampPosition(_enemy, false);
+        return cha;
+    }
+
+    [Fact]
+    public void ABlowTakesTheAttackLessTheDefenceAndTheLastBlowKills()
+    {
+        Character attacker = Unit(1, 100, false);
+        Character target = Unit(2, 100, true);
+        CharacterContainer container = Singleton<CharacterContainer>.Instance;
+        container.AddEnemy(target);
+        container.AddBattleReadyEnemy(target);
+        Singleton<PawnHandler>.Instance.RegistEnemy(target, 1);
+
+        Assert.False(target._Damage.CheckEvade(attacker.GetAccData(1, 0), target.GetEvaData(1)));
+        VDamageData blow = target._Damage.Create(attacker.GetAttackData(1, 1, 0, 1), target.GetDefenceData(1, 1));
+        Assert.Equal(30, blow.resultDamage);
+
+        target.ChangeHp(-blow.resultDamage, false);
+        Assert.Equal(70, target.GetHP());
+        Assert.True(target.IsLive);
+
+        target.ChangeHp(-500, false);
+        Assert.Equal(0, target.GetHP());
+        Assert.False(target.IsLive);
+        target.DeadRelease();
+        Assert.False(container.HasContainBattleEnemy(target));
+        Assert.Null(container.GetLiveCha(2));
+        Assert.Empty(Singleton<PawnHandler>.Instance.GetPawnContainer);
+    }
+
+    [Fact]
+    public void AShieldTakesTheDamageFirst()
+    {
+        Character target = Unit(3, 100, true);
+        var shield = new ShieldComp(77, 20);
+        target.SetShieldBuff(shield, true);
+
+        Assert.Equal(20, target.GetShieldHP());
+        Assert.Equal(-10, target.ApplyShieldDmg(-30));
+        Assert.Equal(0, target.GetShieldHP());
+        Assert.Equal(0, target.ApplyShieldDmg(0));
+    }
+
+    class Pawn : iPawn
+    {
+        public PawnObserver observer;
+        public List<string> log;
+        public string name;
+        public int rounds;
+
+        public void StartTurn(PawnObserver.TurnType _turnType, PawnObserver _forceTarget)
+        {
+            log.Add(name);
+            observer.NotifyTurnEnd();
+        }
+
+        public void RoundEnd() { rounds++; }
+        public bool StartBeforeCheck(PawnObserver _observer) { return true; }
+        public bool DeletePawn() { return true; }
+    }
+
+    static Pawn Register(string _name, int _order, List<string> _log)
+    {
+        var observer = new PawnObserver { name = _name, order = _order, uID = _order };
+        var pawn = new Pawn { observer = observer, log = _log, name = _name };
+        observer.SetEvent(pawn);
+        Singleton<PawnHandler>.Instance.RegistAlly(observer);
+        return pawn;
+    }
+
+    [Fact]
+    public void TurnsPassInOrderThenTheRoundEnds()
+    {
+        var log = new List<string>();
+        var rounds = new List<int>();
+        Pawn slow = Register("slow", 1, log);
+        Pawn fast = Register("fast", 5, log);
+        PawnHandler handler = Singleton<PawnHandler>.Instance;
+        handler.StartTurnSystem(3, (cur, max) => rounds.Add(cur));
+
+        handler.Update();
+        Assert.Equal(new[] { "fast" }, log);
+        handler.Update();
+        Assert.Equal(new[] { "fast", "slow" }, log);
+        handler.Update();   // no one is left: the round is clear
+        handler.Update();   // the round ends
+        Assert.Equal(new[] { 1 }, rounds);
+        Assert.Equal(1, fast.rounds);
+        Assert.Equal(1, slow.rounds);
+
+        handler.Update();
+        Assert.Equal(new[] { "fast", "slow", "fast" }, log);
+    }
+}
