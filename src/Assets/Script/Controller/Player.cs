@@ -218,7 +218,7 @@ public partial class Player : MonoBehaviour,  iPlayerManager ,iBuffPresenter  {
                 Debug.Log("alreay active context // name : " + activeSkillContext.skillResName + "state : " + activeSkillContext.state);
                 if (activeSkillContext.state != SkillDirectionContext.State.Done)
                 {
-                    if (direction.fxType == SkillDirectionContext.FXType.Normal)
+                    if (direction.fxType == SkillDirectionContext.VfxType.Default)
                         skillContextStack.Enqueue(direction);
                     else
                         direction.Play();
@@ -226,7 +226,7 @@ public partial class Player : MonoBehaviour,  iPlayerManager ,iBuffPresenter  {
                 }
             }
 
-            if (direction.fxType == SkillDirectionContext.FXType.Normal)
+            if (direction.fxType == SkillDirectionContext.VfxType.Default)
             {
                 activeSkillContext = direction;
                 Debug.Log("Precasting added: " + direction.caster.name);

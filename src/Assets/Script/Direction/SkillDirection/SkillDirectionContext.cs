@@ -7,11 +7,13 @@ public class SkillDirectionContext {
     public enum ContextType {
         BattleStartType             = 0,
         TriggerType                 = 1,
-        ActiveType                  = 2
+        ActiveType                  = 2,
+        PassiveType                 = 3
     }
 
     public enum VfxType {
         VFX_Type                    = 0,
+        Default                     = VFX_Type,
         NonAnim                     = 1,
         NonVfxNonAnim               = 2
     }

@@ -1,5 +1,3 @@
-using Assets.script.NetworkSystem;
-using Assets.script.SimpleUI;
 using Assets.script.Turn;
 using GameAsset;
 using HFramework;
