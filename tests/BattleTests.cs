@@ -93,4 +93,46 @@ public class BattleTests
         Assert.False(obj.isMoving);
         Assert.Equal("cha", obj.name);
     }
+
+    static Cam_Move MainCamera()
+    {
+        var go = new GameObject("Main Camera");
+        go.tag = "MainCamera";
+        go.AddComponent<Camera>();
+        Cam_Move cam = go.AddComponent<Cam_Move>();
+        cam.transform.position = cam.offset;    // at rest on its (empty) target: only a shake moves it
+        return cam;
+    }
+
+    static float MaxShake(Cam_Move _cam, int _frames)
+    {
+        float max = 0f;
+        for (int i = 0; i < _frames; i++)
+        {
+            PlayerLoop.Frame(0.05f);
+            max = Mathf.Max(max, (_cam.transform.position - _cam.offset).magnitude);
+        }
+        return max;
+    }
+
+    [Fact]
+    public void TheMirageSkillShakesTheMainCameraAsItsImagesStrike()
+    {
+        Cam_Move cam = MainCamera();
+        Assert.Equal(0f, MaxShake(cam, 10));
+
+        var root = new GameObject("mirage_fx");
+        root.SetActive(false);
+        var image = new GameObject("image");
+        image.transform.SetParent(root.transform);
+        new GameObject("body").transform.SetParent(image.transform);
+        var trail = new GameObject("trail");
+        trail.transform.SetParent(image.transform);
+        trail.AddComponent<TrailRenderer>();
+        root.AddComponent<Mirage>();
+        root.SetActive(true);
+
+        Assert.True(MaxShake(cam, 30) > 0f);
+    }
 }
+
