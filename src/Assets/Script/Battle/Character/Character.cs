@@ -771,14 +771,10 @@ public class Character : EventObj, iPawn
             startAllreadyAction(this);
     }
 
+    // The unit's turn (its buffs count down in the move system's begin state): the battle screen plays it.
     public void StartTurn(PawnObserver.TurnType _turnType, PawnObserver _forceTarget)
     {
         turnType = _turnType;
-        for (int i = BuffContainer.Count - 1; i >= 0; i--)
-        {
-            if (i < BuffContainer.Count)
-                BuffContainer[i].BeginAction(_turnType);
-        }
         OnUpdateChaStatus();
         if (beginTurnAction != null)
             beginTurnAction(this, _turnType);
