@@ -60,10 +60,11 @@ namespace VGameData
             DECK_TYPE_GHOST = 4,
         }
 
+        // A party member out of the coffin, and one sleeping in it.
         public static class eHumanType
         {
             public const int Add = (int)defGameConst.eHumanType.Party;
-            public const int Coffin = (int)defGameConst.eHumanType.DEAD;
+            public const int Coffin = (int)VPlayerUnit.ORDER.SLEEP;
         }
 
         public static class eRandomUnitType
@@ -88,6 +89,19 @@ namespace VGameData
         public enum DungeonState
         {
             Failed = 2,
+        }
+    }
+
+    public partial class VPlayerUnit
+    {
+        // The order of m_humanType: dead, sleeping (in the coffin), human, bitten human, vampire.
+        public enum ORDER
+        {
+            DEAD = -2,
+            SLEEP = -1,
+            NORMAL = 0,
+            HUMAN_C = 1,
+            VAMPIRE = 2,
         }
     }
 }

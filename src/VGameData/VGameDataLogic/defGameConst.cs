@@ -12,14 +12,15 @@ namespace VGameData
             Legend = 5,
         }
 
-        // VPlayerUnit.m_Data.m_humanType: 2 is the main character (VPlayerUnit).
+        // VPlayerUnit.m_Data.m_humanType, in VPlayerUnit.ORDER's scale: 2 is the main character (VPlayerUnit),
+        // 1 and up the bitten, below 0 the dead and the sleeping.
         public enum eHumanType
         {
+            DEAD = -2,
             None = 0,
             Npc = 1,
             Main = 2,
             Party = 3,
-            DEAD = 4,
         }
 
         public const int GameMode_ALL = 0;

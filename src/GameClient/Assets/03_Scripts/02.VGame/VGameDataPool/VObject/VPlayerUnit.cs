@@ -9,7 +9,7 @@ using VNetwork;
 namespace VGameData
 {
     // 캐릭터유닛
-    public class VPlayerUnit : VShareUnit, VIFieldUnit
+    public partial class VPlayerUnit : VShareUnit, VIFieldUnit
     {
         #region <Public Variable>
         public int m_JobType;
