@@ -231,7 +231,7 @@ namespace VGameData
 		/// <summary>
 		/// 보상
 		/// </summary>
-		public bool SendRequest(CUserRewardPacket _rewardPacket, System.Action<NetPackage> _successCB, System.Action<NetPackage> _failCB, int _showUI = 1)
+		public bool SendRequest(CUserRewardPacket _rewardPacket, System.Action<NetPackage> _successCB = null, System.Action<NetPackage> _failCB = null, int _showUI = 1)
 		{
 			showUI = _showUI;
 

@@ -75,7 +75,7 @@ namespace VGameData
         {
             return Instance.GetLocal(_key, _default);
         }
-        public static string GetServerData(string _key, object _default)
+        public static string GetServerData(string _key, object _default = null)
         {
             return Instance.GetValue(_key, _default, true);
         }
@@ -83,7 +83,7 @@ namespace VGameData
         {
             return Instance.GetValue(_key, _default, false);
         }
-        public string GetValue(string _key, object _default, bool _isNetSave)
+        public string GetValue(string _key, object _default, bool _isNetSave = false)
         {
             // 보유
             if (m_DataList.ContainsKey(_key))

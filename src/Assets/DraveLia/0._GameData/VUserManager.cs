@@ -1300,7 +1300,7 @@ namespace VGameData
 			return m_userInfo.m_Data.m_gameMode;
 		}
 
-		public bool SetGameMode(int _gameMode, bool _isSave)
+		public bool SetGameMode(int _gameMode, bool _isSave = false)
 		{
 			if (IsValidData() == false)
 				return false;

@@ -169,7 +169,7 @@ namespace VGameData
 			}
 		}
 
-		public void DeleteAll_SaveData(bool _isKeepDeviceInfo)
+		public void DeleteAll_SaveData(bool _isKeepDeviceInfo = false)
 		{
 			Debug.Log("PlayerPrefs.DeleteAll()");
 			string device_uid               = PlayerPrefs.GetString("s_DeviceID");

@@ -60,7 +60,7 @@ class VCoffinManager : Singleton<VCoffinManager>
     #region 관타에 유닛 넣기.
 
     //관타에 유닛 넣기.
-    public void AddCoffinUnit(VPlayerUnit _pUnit, Action _successCallBack ,  Action _failCallBack  )
+    public void AddCoffinUnit(VPlayerUnit _pUnit, Action _successCallBack ,  Action _failCallBack = null )
     {
         VPlayerManager.Instance.NetRequest(9,
               _pUnit.GetUniqID().ToString(),

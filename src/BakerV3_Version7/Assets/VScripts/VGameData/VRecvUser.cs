@@ -865,7 +865,7 @@ namespace VGameData
             }
         }
 
-        public static bool ReqLoadAchieveInfo(int _reqType, int _reqAssetID, Action<NetPackage> successCallback, Action<NetPackage> faillCallback)
+        public static bool ReqLoadAchieveInfo(int _reqType, int _reqAssetID, Action<NetPackage> successCallback = null, Action<NetPackage> faillCallback = null)
         {
             ActionParam param1 = new ActionParam();
             param1["ReqType"] = _reqType;
@@ -883,7 +883,7 @@ namespace VGameData
             return SendAction.SendTcp(ePacketSendType.ePST_BOARD_INFO, param1, true, new Action<eNetReceiveType, GameAction>(VRecvUser.ResUnitBoardInfo), successCallback, faillCallback, null);
         }
 
-        public static bool ReqLoadEventInfo(int _reqType, int _reqAssetID, Action<NetPackage> successCallback, Action<NetPackage> faillCallback)
+        public static bool ReqLoadEventInfo(int _reqType, int _reqAssetID, Action<NetPackage> successCallback = null, Action<NetPackage> faillCallback = null)
         {
             ActionParam param1 = new ActionParam();
             param1["ReqType"] = _reqType;

@@ -1654,7 +1654,7 @@ namespace VGameData
             m_Data.m_cooltime = 0;
         }
 
-        public bool SoulUpgrade(int _maxLevel, bool _save)
+        public bool SoulUpgrade(int _maxLevel, bool _save = true)
         {
             m_Data.m_maxLevel = _maxLevel;
 
@@ -1799,7 +1799,7 @@ namespace VGameData
             SetRecovery();
         }
 
-        public void ChangeHp(float _amount, bool _isSave)
+        public void ChangeHp(float _amount, bool _isSave = false)
         {
             int resultHp = GetHP();
 
@@ -1827,7 +1827,7 @@ namespace VGameData
             }
         }
 
-        public void ChangeMp(float _amount, bool _isSave)
+        public void ChangeMp(float _amount, bool _isSave = false)
         {
             int resultMp = GetMP();
             resultMp += (int)_amount;
