@@ -105,4 +105,20 @@ public class DataTests
         Assert.True(fresh.IsShopMail());
         Assert.False(old.IsShopMail());
     }
+
+    [Fact]
+    public void AnItemStacksUpToItsTableRowsMaxStack()
+    {
+        AssetManager.Instance.item_Info.Add(203901, 0, 0, new T_Item_Info { ID = 203901, _str_ID = "TORCH", _max_stack = 10 });
+
+        var item = new VGItemInfo(TableItemInfo.InvenType_Bag, 1L, 203901, 15);
+
+        Assert.True(item.IsValid());
+        Assert.Equal(10, item.GetCount());       // clipped to the row's max stack
+        Assert.False(item.AddCount(1));
+        Assert.True(item.AddCount(-3));
+        Assert.Equal(7, item.GetCount());
+        Assert.False(item.IsAddCount(-8));
+        Assert.False(new VGItemInfo(TableItemInfo.InvenType_Bag, 2L, 203999, 1).IsValid());
+    }
 }
