@@ -26,7 +26,7 @@ public class BattleCoreTests
         cha._trans = new GameObject("unit" + _uID).transform;
         cha._name = "unit" + _uID;
         cha.SetMonsterUnit(new VMonsterUnit(data, new VLocalMonsterUnit()));
-        cha.SetCampPosition(_enemy, false);
+        cha.SetCampPosition(true, _enemy);
         return cha;
     }
 

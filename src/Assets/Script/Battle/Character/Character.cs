@@ -209,12 +209,15 @@ public class Character : EventObj, iPawn
         return _FieldUnit != null && _FieldUnit.IsExistSkill(_index);
     }
 
-    public void SetCampPosition(bool _enemy, bool _pvp)
+    // The side of a monster or a player's unit: allies, an ally's summons, the enemy's monsters, an enemy player's units (PvP).
+    public void SetCampPosition(bool _monster, bool _enemySide)
     {
-        if (_enemy)
-            campPosition = _pvp ? defPvPCamp : defEnemyCamp;
+        if (_enemySide)
+            campPosition = _monster ? defEnemyCamp : defPvPCamp;
         else
-            campPosition = _pvp ? defAllyCamp : defAllySummons;
+            campPosition = _monster ? defAllySummons : defAllyCamp;
+        if (_FieldUnit != null)
+            _FieldUnit.IsEnemyCamp = _enemySide;
     }
 
     public void SetOrder(int _order, bool _isSave = true)
