@@ -419,11 +419,12 @@ public class Character : EventObj, iPawn
         return value;
     }
 
-    public VUnitDefenceData GetDefenceData(int atkType, int spidx)
+    // atkType 1: normal attack (defence), 4: pure damage (none), else skill (magic defence); distance 1 is melee.
+    public VUnitDefenceData GetDefenceData(int atkType, int distance)
     {
         VUnitDefenceData data = new VUnitDefenceData();
         data.m_unitID = _uniqID;
-        float def;
+        float def = 0f;
         float orig;
         if (atkType == 1)
         {
@@ -432,7 +433,7 @@ public class Character : EventObj, iPawn
             if (NormDefBuffVal != null)
                 NormDefBuffVal(ref def, ref orig);
         }
-        else
+        else if (atkType != (int)DamageType.dtPure)
         {
             def = _FieldUnit.GetMagicDef();
             orig = def;
@@ -442,9 +443,9 @@ public class Character : EventObj, iPawn
         float dec = 0f;
         if (DmgDecBuffVal != null)
             DmgDecBuffVal(ref dec);
-        if (spidx <= 1 && MeleeDecBuffVal != null)
+        if (distance <= 1 && MeleeDecBuffVal != null)
             MeleeDecBuffVal(ref dec);
-        else if (spidx > 1 && RangeDecBuffVal != null)
+        else if (distance > 1 && RangeDecBuffVal != null)
             RangeDecBuffVal(ref dec);
         data.m_defValue = (int)def;
         data.m_decDmgRate = dec;
@@ -512,9 +513,12 @@ public class Character : EventObj, iPawn
         return !_checkCount || MoveCount > 0;
     }
 
+    // A unit moves two tiles a turn (the path and move areas count what is above two).
+    private const int defMoveCount = 2;
+
     public void ResetMoveCount()
     {
-        MoveCount = _FieldUnit != null ? _FieldUnit.MoveType() : 1;
+        MoveCount = defMoveCount;
         ActiveMove = true;
     }
 
