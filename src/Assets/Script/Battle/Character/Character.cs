@@ -587,10 +587,12 @@ public class Character : EventObj, iPawn
         OnUpdateChaStatus();
     }
 
+    // Takes the buff off (its components let go of the unit); BuffElement.Remove ends here too.
     public void RemoveBuff(BuffElement _buff)
     {
         if (!BuffContainer.Remove(_buff))
             return;
+        _buff.RemoveComp(this);
         if (endBuffAction != null)
             endBuffAction(this, _buff.ID, _buff.idx, _buff);
         OnUpdateChaStatus();
