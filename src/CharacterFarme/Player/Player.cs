@@ -1,17 +1,14 @@
 using Defines;
-using FarmFramework.Spinel;
 using HFramework;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 
 using CharacterFarme.MoveSystem;
-using ChatSystem;
 using GameAsset;
 using Defines.ServerEnumData;
 using VGameData;
 using Assets.script.Turn;
-using Assets.Scripts.Skill;
 
 public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 {
@@ -345,7 +342,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		}
 	}
 
-	public void SkillDamageTrigger(Character caster, Character targetChar, int _dmgType, int skillIndex, float damageVal)
+	public void SkillDamageTrigger(Character caster, Character targetChar, int _dmgType, int skillIndex, float damageVal = 0)
 	{
 		if ( targetChar.GetHP() <= 0 )
 		{ 	

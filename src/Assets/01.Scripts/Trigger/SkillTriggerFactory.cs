@@ -1,7 +1,6 @@
 using Facebook.Unity;
 using GameAsset;
 using HFramework;
-using HFramework.DebugServer;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

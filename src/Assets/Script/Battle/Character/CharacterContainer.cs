@@ -25,6 +25,11 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
         deadAllies.Remove(_cha);
     }
 
+    public void RemoveAlly(Character _cha)
+    {
+        TryRemoveAlly(_cha);
+    }
+
     public bool TryRemoveAlly(Character _cha)
     {
         return allies.Remove(_cha) | deadAllies.Remove(_cha);
@@ -69,6 +74,17 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
     public Character GetAlly(Character _cha, IntVector2 _tile)
     {
         return GetAllies(_cha).Find(m => m._tileIndex == _tile);
+    }
+
+    public Character GetAlly(IntVector2 _tile)
+    {
+        return allies.Find(m => m._tileIndex == _tile);
+    }
+
+    // The ally whose unit data it is.
+    public Character GetAlly(VIFieldUnit _unit)
+    {
+        return allies.Find(m => m.GetFieldUnitData() == _unit);
     }
 
     public Character GetAllyByID(int _assetID) { return allies.Find(m => m.AssetID == _assetID); }
@@ -242,6 +258,25 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
     }
 
     public void Recovery_hpValueRateAll(int _value) { LoopAllies(m => m.ChangeHp(_value, true)); }
+
+    // Heals the live ally of that unit; false when it is not on the field.
+    public bool Recovery_hpValue(long _uID, int _value)
+    {
+        Character cha = GetAllyByUniqID(_uID);
+        if (cha == null)
+            return false;
+        cha.ChangeHp(_value, true);
+        return true;
+    }
+
+    public bool Recovery_mpValue(long _uID, int _value)
+    {
+        Character cha = GetAllyByUniqID(_uID);
+        if (cha == null)
+            return false;
+        cha.ChangeMp(_value, true);
+        return true;
+    }
     #endregion
 
     #region stat packs
@@ -267,12 +302,17 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
         return _unit.IsEnemyCamp ? enemyPack : allMemberPack;
     }
 
-    // What _unit's side gets, plus what _unit gets alone.
+    // What _unit's side gets, plus what its job class (Character.JOB_...) and it alone get.
     public CharacterBuffStatPack GetCharacterBuffStatPackByCamp(VIFieldUnit _unit)
     {
-        CharacterBuffStatPack own;
-        individualPack.TryGetValue(_unit.GetAssetID(), out own);
-        return GetApplyMemberPack(_unit) + own;
+        CharacterBuffStatPack pack = GetApplyMemberPack(_unit);
+        CharacterBuffStatPack add;
+        VPlayerUnit player = _unit as VPlayerUnit;
+        if (player != null && classPack.TryGetValue(player.m_JobType, out add))
+            pack = pack + add;
+        if (individualPack.TryGetValue(_unit.GetAssetID(), out add))
+            pack = pack + add;
+        return pack;
     }
 
     public CharacterBuffStatPack GetCharacterBuffStatPackByCamp(Character _cha)

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using HDataTable;
 using HFramework;
 using Assets.script.Turn;
 
@@ -8,11 +7,13 @@ public class SkillDirectionContext {
     public enum ContextType {
         BattleStartType             = 0,
         TriggerType                 = 1,
-        ActiveType                  = 2
+        ActiveType                  = 2,
+        PassiveType                 = 3
     }
 
     public enum VfxType {
         VFX_Type                    = 0,
+        Default                     = VFX_Type,
         NonAnim                     = 1,
         NonVfxNonAnim               = 2
     }
@@ -104,7 +105,7 @@ public class SkillDirectionContext {
             state = State.Ready
         };
         
-        UnitDataSkill skillAsset = _caster.GetUnitData().GetSkillAsset(newContext.skillIdx);
+        GameAsset.T_Skill_Info skillAsset = _caster.GetUnitData().GetSkillAsset(newContext.skillIdx);
         if (skillAsset == null) {
             return newContext;
         }
