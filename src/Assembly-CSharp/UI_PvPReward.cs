@@ -1,10 +1,8 @@
 using UnityEngine;
-using probuf;
 using System.Collections.Generic;
 using VGameData;
 using GameAsset;
 using HFramework;
-using solnofen.common;
 
 public class UI_PvPReward : MonoBehaviour
 {

@@ -1,11 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using RussianRoulette;
 using VGameData;
-using Asset;
-using solnofen.common;
-using probuf;
 
 public class UI_PvPStatic : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using solnofen.common;
 using VGameData;
 
 public class UI_Quit : MonoBehaviour

@@ -1,4 +1,3 @@
-using _CommonUtils;
 using UnityEngine;
 using System.Collections;
 using System;

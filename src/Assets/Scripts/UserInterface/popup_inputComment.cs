@@ -1,6 +1,5 @@
 using UnityEngine;
 using HFramework.Net;
-using VGameData.VPacketEnum;
 using VGameData;
 using HFramework;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using GameAsset;
 using VGameData;
 using System.Collections.Generic;
-using ResultData_MyBox;
 using System;
 
 public class UI_SkinSetting : MonoBehaviour {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -8,7 +7,6 @@ using HFramework.Net;
 using VGameData;
 using VNetwork;
 using GameAsset;
-using SoundManager;
 
 public class UI_PvP : MonoBehaviour
 {

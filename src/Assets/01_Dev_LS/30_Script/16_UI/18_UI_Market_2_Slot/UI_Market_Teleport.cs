@@ -3,7 +3,6 @@ using VNetwork;
 using VGameData;
 using HFramework;
 using HFramework.Net;
-using HFramework.Unity;
 
 public class UI_Market_Teleport : MonoBehaviour 
 {

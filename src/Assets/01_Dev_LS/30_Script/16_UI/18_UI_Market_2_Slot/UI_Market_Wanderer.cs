@@ -1,20 +1,14 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 
 using VNetwork;
 using VGameData;
 using GameAsset;
 using HFramework;
-using HFramework.Unity;
 using HFramework.Net;
 
-using Stage_TimeEvent;
-using TimeEvent;
 
-using QuestNodeEnums;
 
-using UMmanager;
 
 
 public class UI_Market_Wanderer : MonoBehaviour 

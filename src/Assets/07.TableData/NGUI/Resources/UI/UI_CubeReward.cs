@@ -1,6 +1,5 @@
 using UnityEngine;
 using VGameData;
-using Protocol;
 using GameAsset;
 
 public class UI_CubeReward : MonoBehaviour

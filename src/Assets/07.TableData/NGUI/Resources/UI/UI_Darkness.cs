@@ -1,6 +1,5 @@
 using UnityEngine;
 using HFramework;
-using Protocol;
 using GameAsset;
 using VGameData;
 using HFramework.Net;
