@@ -156,7 +156,7 @@ public class GameHelper : MonoBehaviour {
 		return ShowHelper (_index, 0, _trans, null);
 	}
 
-	public bool ShowHelper (eHelpType _index, int _subIndex, Transform _trans, Action _action)
+	public bool ShowHelper (eHelpType _index, int _subIndex, Transform _trans, Action _action = null)
 	{
 		Debug.Log("ShowHelper");
 		if (UIRefreshManager.Instance.IsAutoAcitve()) {
@@ -340,7 +340,7 @@ public class GameHelper : MonoBehaviour {
 		});
 	}
 
-	public void FinishHelper (eHelpType _index, int _subIndex, Transform _trans, Action _action, bool _justSave)
+	public void FinishHelper (eHelpType _index, int _subIndex, Transform _trans = null, Action _action = null, bool _justSave = false)
 	{
         Debug.Log("FinishHelper");
 		SaveHelperIndex (_index, _subIndex, _justSave);

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's Application.LoadLevel (the scene loads at the end of the frame, as in Unity; the scene's
 // objects come from PlayerLoop.sceneBuilder, since the scenes are not here), Screen.SetResolution (the size kept) and
 // Camera.cullingMask (the layers a camera draws; nothing is drawn here) and AudioSource (no sound device: a clip "plays"
-// for its length on the game clock, or until stopped when it loops).
+// for its length on the game clock, or until stopped when it loops); Material.GetColor/SetTexture by property ID.
 namespace UnityEngine
 {
     public static partial class Application
@@ -29,5 +29,11 @@ namespace UnityEngine
         public void Play() { m_endTime = clip == null ? -1 : Time.time + clip.length; }
         public void Stop() { m_endTime = -1; }
         public void PlayOneShot(AudioClip one, float volumeScale = 1) { }
+    }
+
+    public partial class Material
+    {
+        public Color GetColor(int nameID) => m_properties.TryGetValue(nameID, out object v) ? (Color)v : Color.white;
+        public void SetTexture(int nameID, Texture value) => m_properties[nameID] = value;
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using VGameData;
 
-public class UI_GetCharacter : MonoBehaviour
+public partial class UI_GetCharacter : MonoBehaviour
 {
 	Transform myTransform;
 
