@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Application.LoadLevel (the scene loads at the end of the frame, as in Unity; the scene's
 // objects come from PlayerLoop.sceneBuilder, since the scenes are not here), Screen.SetResolution (the size kept) and
-// Camera.cullingMask (the layers a camera draws; nothing is drawn here) and AudioSource (no sound device: a clip "plays"
+// Camera.cullingMask (the layers a camera draws; nothing is drawn here), Camera.ScreenToWorldPoint (the inverse of
+// WorldToViewportPoint, at the given depth) and AudioSource (no sound device: a clip "plays"
 // for its length on the game clock, or until stopped when it loops); Material.GetColor/SetTexture by property ID.
 namespace UnityEngine
 {
@@ -17,6 +18,11 @@ namespace UnityEngine
     public partial class Camera
     {
         public int cullingMask { get; set; } = -1;
+        public Vector3 ScreenToWorldPoint(Vector3 screen)
+        {
+            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * screen.z;
+            return transform.TransformPoint(new Vector3((screen.x / Screen.width * 2 - 1) * h * aspect, (screen.y / Screen.height * 2 - 1) * h, screen.z));
+        }
     }
 
     public partial class AudioSource : Behaviour

@@ -349,7 +349,7 @@ public partial class GameManager : MonoBehaviour
 		return new Vector3((_index - (_max - 1) * 0.5f) * _gap, 0f, 0f);
 	}
 
-	public Vector3 SetIconArrayPosY(int _max, int _index, float _gap)
+	public Vector3 SetIconArrayPosY(int _max, int _index, float _gap = 100f)
 	{
 		return new Vector3(0f, ((_max - 1) * 0.5f - _index) * _gap, 0f);
 	}
