@@ -112,4 +112,28 @@ public class StartTests : IDisposable
         PlayerLoop.Run(11, 0.1f);
         Assert.False(CommonPopupManager.Instance.IsPopup());
     }
+
+    [Fact]
+    public void AGaugeWithLevelUpsFillsToTheEndOnceEachThenStopsAtItsTarget()
+    {
+        RunUntil(() => Application.loadedLevelName == "Intro");
+        UIProgressBar bar = new GameObject("bar").AddComponent<UIProgressBar>();
+        var levels = new System.Collections.Generic.List<int>();
+        GameManager.Instance.GaugeAnimation(bar, 0f, 1f, 0.5f, 0.25f, 2, (id, level) => { Assert.Equal(7L, id); levels.Add(level); }, 7);
+
+        PlayerLoop.Run(30, 0.1f);
+
+        Assert.Equal(new[] { 1, 2 }, levels);
+        Assert.Equal(0.25f, bar.value);
+    }
+
+    [Fact]
+    public void IconsInRowsAreCentredRowByRow()
+    {
+        GameManager gm = GameManager.Instance;
+        // 5 icons, 3 a row: the first row's middle icon and the second row's two, around the centre.
+        Assert.Equal(new Vector3(0f, 50f, 0f), gm.SetIconArrayPosXY(5, 3, 1, 100f, 100f));
+        Assert.Equal(new Vector3(-50f, -50f, 0f), gm.SetIconArrayPosXY(5, 3, 3, 100f, 100f));
+        Assert.Equal(new Vector3(50f, -50f, 0f), gm.SetIconArrayPosXY(5, 3, 4, 100f, 100f));
+    }
 }
