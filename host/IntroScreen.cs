@@ -7,9 +7,10 @@ namespace Host
     public static partial class Scenes
     {
         // The intro screen: the object tagged "ui" with UI_Intro, and the fields its scene wires.
-        static partial void BuildIntroScreen()
+        static partial void BuildIntroScreen(Transform uiRoot)
         {
             GameObject go = new GameObject("UI_Intro");
+            go.transform.SetParent(uiRoot, false);
             go.tag = "ui";
             go.SetActive(false);
             UI_Intro intro = go.AddComponent<UI_Intro>();
@@ -24,7 +25,7 @@ namespace Host
             intro.logo = Placeholder<UITexture>(t, "logo", true).transform;
             intro.logo_kr = new Texture2D(1, 1) { name = "logo_kr" };
             intro.logo_en = new Texture2D(1, 1) { name = "logo_en" };
-            intro.cam_UI = Placeholder<Camera>(t, "cam_UI", true);
+            intro.cam_UI = uiRoot.GetChild(0).GetComponent<Camera>();
             go.SetActive(true);
         }
 

@@ -30,11 +30,31 @@ namespace Host
                 gm.obj_blackCurtain = Placeholder<Transform>(go.transform, "obj_blackCurtain").gameObject;
                 go.SetActive(true);
             }
-            BuildIntroScreen();
+            // What the intro's UI looks up: the NGUI root (tag "uiRoot", its camera first), the main camera with the
+            // blur behind open UI sets, and the sounds (tag "sound").
+            GameObject root = new GameObject("UI Root");
+            root.tag = "uiRoot";
+            root.AddComponent<UIPanel>();
+            Placeholder<Camera>(root.transform, "Camera", true);
+            GameObject mainCamera = new GameObject("Main Camera");
+            mainCamera.tag = "MainCamera";
+            mainCamera.AddComponent<Camera>();
+            mainCamera.AddComponent<BlurSimple>().enabled = false;
+            GameObject sound = new GameObject("Sound");
+            sound.tag = "sound";
+            sound.SetActive(false);
+            Sound_manager sounds = sound.AddComponent<Sound_manager>();
+            sounds.source_bgm = Placeholder<AudioSource>(sound.transform, "bgm", true);
+            sounds.source_fx = Placeholder<AudioSource>(sound.transform, "fx", true);
+            sounds.source_temp = Placeholder<AudioSource>(sound.transform, "temp", true);
+            sounds.source_voice = Placeholder<AudioSource>(sound.transform, "voice", true);
+            sound.SetActive(true);
+
+            BuildIntroScreen(root.transform);
         }
 
         // The intro screen (UI_Intro and what it looks up), once it is in the build.
-        static partial void BuildIntroScreen();
+        static partial void BuildIntroScreen(Transform uiRoot);
         static partial void IntroScreenReady(ref bool ready);
 
         public static bool IntroReady()
