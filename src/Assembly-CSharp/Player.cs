@@ -7,12 +7,9 @@ using CharacterFarme.MoveSystem;
 using Facebook.Unity;
 using GameAsset;
 using HFramework;
-using Buff;
 using VGameData;
 using Assets.script;
 using Assets.script.Turn;
-using Assets.script.SkillCalc;
-using Assets.script.HCUtility;
 using Random = UnityEngine.Random;
 
 public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
@@ -259,7 +256,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		this.script_torchLight.target = _trans;
 	}
 
-	public void SetCamTargetPos(Vector3 _pos, float _speed)
+	public void SetCamTargetPos(Vector3 _pos, float _speed = 5f)
 	{
 		this.script_cam.SetTargetPos(_pos, _speed);
 	}

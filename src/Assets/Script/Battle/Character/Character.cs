@@ -19,7 +19,19 @@ public class Character : EventObj, iPawn
     public const int JOB_MAGE = 3;
 
     public enum COLOR_TYPE_LIST { NORMAL = 0, ACTIVE, DAMAGE, HEAL }
-    public enum SkillUseAvail { skillOK = 0, NotAvailSkill, NotActiveCoolTime, NotEnoughMp, Silence }
+    public enum SkillUseAvail { skillOK = 0, SkillNone, NotAvailSkill, Silence, NotActiveCoolTime, NotEnoughMP, NotEnoughMp = NotEnoughMP, TargetNone }
+
+    // IsUseSkillActive's answer as the stage screen asks it: Yes, the active skill may be used.
+    public static class useSkillRemainType
+    {
+        public const SkillUseAvail Yes = SkillUseAvail.skillOK;
+    }
+
+    // The kinds of turn a unit takes, as the skills ask: NONE is its own ordinary turn.
+    public static class TurnType
+    {
+        public const PawnObserver.TurnType NONE = PawnObserver.TurnType.NormalTurn;
+    }
 
     // unit data
     public VIFieldUnit _FieldUnit;
@@ -148,7 +160,7 @@ public class Character : EventObj, iPawn
 
     public bool IsLive { get { return _life && GetHP() > 0; } }
     public bool IsMonster { get { return _FieldUnit is VMonsterUnit; } }
-    public bool IsBoss { get { return IsMonster && GetMonsterUnit().IsBoss; } }
+    public bool IsBoss { get { return IsMonster && GetMonsterUnit().IsBoss(); } }
     public bool IsEnemyCamp { get { return campPosition == defEnemyCamp || campPosition == defPvPCamp; } }
     public int ReadyEventCnt { get { return startEventQueue.Count; } }
     public int GetMaxCoolTime { get { return _FieldUnit != null ? _FieldUnit.GetSkillCoolTime() : 0; } }
@@ -205,7 +217,7 @@ public class Character : EventObj, iPawn
             campPosition = _pvp ? defAllyCamp : defAllySummons;
     }
 
-    public void SetOrder(int _order, bool _isSave)
+    public void SetOrder(int _order, bool _isSave = true)
     {
         Order = _order;
         VPlayerUnit unit = GetPlayerUnit();
@@ -215,6 +227,11 @@ public class Character : EventObj, iPawn
     #endregion
 
     #region hp / mp
+    public void SetHP(int _hp)
+    {
+        _FieldUnit.SetHP(Mathf.Clamp(_hp, 0, _maxHp));
+    }
+
     // Adds _value (negative: damage) to the hp, kept within 0..max hp.
     public void ChangeHp(int _value, bool _hud = true)
     {
@@ -242,11 +259,17 @@ public class Character : EventObj, iPawn
     {
         int amount = _regen.GetAmount(this);
         float inc = 0f;
-        if (HpRegenIncBuffVal != null)
+        if (HpRegenIncBuffVal != null && !_regen.isForce)
             HpRegenIncBuffVal(ref inc);
         amount = (int)(amount * (1f + inc / 100f));
         ChangeHp(amount, _hud);
         OnHpRecoveryAction(_regen, amount);
+    }
+
+    // The hp left (as a rate of the max hp) after a damage of _damage.
+    public float GetHpRate(int _damage)
+    {
+        return _maxHp > 0 ? (GetHP() - _damage) / (float)_maxHp : 0f;
     }
 
     public void Recovery_HpRate(float _rate, bool _hud = true)
@@ -344,7 +367,7 @@ public class Character : EventObj, iPawn
         return MakeAttackData(atkType, distance, GetAttackValue(atkType, spidx, factor));
     }
 
-    public VUnitAttackData GetAttackDataByValue(int atkType, int idx, int _setValue)
+    public VUnitAttackData GetAttackDataByValue(int atkType, int idx, float _setValue)
     {
         return MakeAttackData(atkType, idx, _setValue);
     }
@@ -464,6 +487,12 @@ public class Character : EventObj, iPawn
         attackAbleEnemyList.Clear();
     }
 
+    public void AddAttackAbleList(Character _enemy)
+    {
+        if (!attackAbleEnemyList.Contains(_enemy))
+            attackAbleEnemyList.Add(_enemy);
+    }
+
     public void OnStrikeTarget(Character _attacker, Character _target)
     {
         var action = eventTable[EVENTS.STRIKE] as Event_Char_Char;
@@ -498,7 +527,7 @@ public class Character : EventObj, iPawn
         ActiveMove = false;
     }
 
-    public void SetTileIndex(IntVector2 _index, bool _save)
+    public void SetTileIndex(IntVector2 _index, bool _save = true)
     {
         _tileIndex = _index;
         VPlayerUnit unit = GetPlayerUnit();
@@ -570,12 +599,23 @@ public class Character : EventObj, iPawn
         return BuffContainer.Find(m => m.GetApplyComp<T>() != null);
     }
 
-    public void UpdateBuffTime(int _id, ushort _lifeTurn)
+    // A damage over turns stands on the unit.
+    public bool HasPersistState()
+    {
+        return GetBuff<DoTComp>() != null;
+    }
+
+    public List<BuffElement> GetBuffs<T>() where T : BuffComp
+    {
+        return BuffContainer.FindAll(m => m.GetApplyComp<T>() != null);
+    }
+
+    public void UpdateBuffTime(int _id, int _lifeTurn)
     {
         List<BuffElement> list = GetBuff(_id);
         for (int i = 0; i < list.Count; i++)
         {
-            list[i]._lifeTurn = _lifeTurn;
+            list[i]._lifeTurn = (ushort)_lifeTurn;
             list[i].ResetShowingFlag();
             if (buffRemainAction != null)
                 buffRemainAction(this, _lifeTurn.ToString());
@@ -600,6 +640,8 @@ public class Character : EventObj, iPawn
     #region skills
     public SkillUseAvail IsUseSkillActive()
     {
+        if (_FieldUnit == null || _activeSkillIndex < 0)
+            return SkillUseAvail.SkillNone;
         if (!IsExistSkill(_activeSkillIndex))
             return SkillUseAvail.NotAvailSkill;
         if (bFlagSilence)
@@ -608,8 +650,46 @@ public class Character : EventObj, iPawn
             return SkillUseAvail.NotActiveCoolTime;
         int needMp = (int)(_FieldUnit.GetSkillNeedMP(_activeSkillIndex) * (NeedMpRate / 100f));
         if (GetMP() < needMp)
-            return SkillUseAvail.NotEnoughMp;
+            return SkillUseAvail.NotEnoughMP;
+        if (skillComponent != null && skillComponent.GetTargetsCount() == 0)
+            return SkillUseAvail.TargetNone;
         return SkillUseAvail.skillOK;
+    }
+
+    // The unit's active skill is the one its unit data names.
+    public void SetActiveSkill()
+    {
+        VPlayerUnit unit = GetPlayerUnit();
+        if (unit != null)
+            _activeSkillIndex = unit.GetActiveSkillIndex();
+    }
+
+    public void SetCharSkill(int _skillIdx)
+    {
+        VPlayerUnit unit = GetPlayerUnit();
+        if (unit != null)
+            unit.SetCharSkill(_skillIdx);
+    }
+
+    // Loads the effect object of the skill _idx (Resources "Skill/" + its res name), kept hidden until it plays.
+    public bool SkillEffLoad(int _idx, out string _name)
+    {
+        string resName = string.Empty;
+        if (_skillTrans[_idx] == null)
+        {
+            resName = _FieldUnit.GetSkillResName(_idx);
+            GameObject prefab = Resources.Load("Skill/" + resName) as GameObject;
+            if (prefab != null)
+                _skillTrans[_idx] = UnityEngine.Object.Instantiate(prefab).transform;
+        }
+        if (_skillTrans[_idx] == null)
+        {
+            _name = resName;
+            return false;
+        }
+        _name = _skillTrans[_idx].gameObject.name;
+        _skillTrans[_idx].gameObject.SetActive(false);
+        return true;
     }
 
     public void ResetCharAllSkill()
@@ -629,6 +709,39 @@ public class Character : EventObj, iPawn
     #endregion
 
     #region turn
+    // Into the battle: a fresh move count and targets. Out of it: the battle-off event, and the buffs of the
+    // battle end (those for the whole stage stay).
+    public void OnBattleMode(bool _on)
+    {
+        if (_on)
+        {
+            ResetAttackAbleList();
+            ResetMoveCount();
+            return;
+        }
+        var action = eventTable[EVENTS.BATTLE_OFF] as Event_Char;
+        if (action != null)
+            action(this);
+        for (int i = BuffContainer.Count - 1; i >= 0; i--)
+        {
+            if (i < BuffContainer.Count && !BuffContainer[i].isInfinite)
+                BuffContainer[i].Remove();
+        }
+        _targetEnemy = null;
+        _counterTarget = null;
+    }
+
+    // Takes off the unit's tile trigger and its skill events.
+    public void ClearTrigger()
+    {
+        if (tileMakeTrigger != null)
+        {
+            tileMakeTrigger.Remove();
+            tileMakeTrigger = null;
+        }
+        ResetskillEvent();
+    }
+
     public void SetEvents(Action<Character, PawnObserver.TurnType> _beginTurn, Action<Character, float, bool> _recoverHud,
         Action<Character, int, int, BuffElement> _endBuff, Action<Character, string> _buffRemain)
     {
@@ -658,14 +771,10 @@ public class Character : EventObj, iPawn
             startAllreadyAction(this);
     }
 
+    // The unit's turn (its buffs count down in the move system's begin state): the battle screen plays it.
     public void StartTurn(PawnObserver.TurnType _turnType, PawnObserver _forceTarget)
     {
         turnType = _turnType;
-        for (int i = BuffContainer.Count - 1; i >= 0; i--)
-        {
-            if (i < BuffContainer.Count)
-                BuffContainer[i].BeginAction(_turnType);
-        }
         OnUpdateChaStatus();
         if (beginTurnAction != null)
             beginTurnAction(this, _turnType);
