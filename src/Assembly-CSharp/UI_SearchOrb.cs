@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using solnofen.common;
 using VGameData;
 
 /// <summary>

@@ -9,9 +9,7 @@ using GameAsset;
 using VNetwork;
 using HFramework;
 using HFramework.Net;
-using CommonUI;
 using ProtoBuf;
-using BattleSystem;
 
 public class UIRefreshManager : MonoBehaviour
 {

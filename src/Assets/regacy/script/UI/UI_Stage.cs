@@ -1,4 +1,3 @@
-using Assets.script.Game;
 using Assets.script.Turn;
 using GameAsset;
 using System.Collections;
