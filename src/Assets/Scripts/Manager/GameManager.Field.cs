@@ -79,6 +79,11 @@ public partial class GameManager
 		return null;
 	}
 
+	public Transform GetTileTrans(int _x, int _y)
+	{
+		return GetTileTrans(new IntVector2(_x, _y));
+	}
+
 	// Where a unit stands on the tile: the top of its collider; zero if there is no such tile.
 	public Vector3 GetTileTransPos(IntVector2 _index)
 	{

@@ -5,28 +5,6 @@ using GameAsset;
 using HFramework;
 using VGameData;
 
-// The story's trigger kinds (T_Story_Trigger_Table._action_type).
-public enum TriggerActionType
-{
-	MONOLOGUE,
-	DIALOGUE,
-	TITLE,
-	EMOTION,
-	MOVEMENT,
-	ALARM_MSG,
-	ARROW,
-	ARROW_POINT,
-	CHECK_POINT,
-	CHECK_ITEM,
-	CHOICE_MAIN_FAKE,
-	CREATE_GATE,
-	CAMERA_MOVE,
-	CAMERA_BACK,
-	SPAWN_NPC,
-	SPAWN_ENEMY,
-	JOIN_CHARACTER,
-}
-
 // Plays the story (the rows of T_Story_Trigger_Table, chained by _next_index) from the user's scenario ID
 // (VUserManager.CurrentScenarioID), within one scene: speeches through the speech UI (UI_Speech), emotions and moves of the story's
 // characters, alarm messages. A trigger that waits for the player (an arrow, a check point or item, a choice, a gate,
@@ -194,14 +172,7 @@ public class CutSceneReader : MonoBehaviour
 			VUserManager.Instance.CurrentScenarioID = row.ID;
 			lastID = row.ID;
 
-			TriggerActionType type;
-			if (System.Enum.TryParse(row._action_type, out type) == false)
-			{
-				Debug.LogError("CutSceneReader: unknown action " + row._action_type + " (" + row.ID + ")");
-				break;
-			}
-
-			if (IsSpeech(type))
+			if (IsSpeech(row._action_type))
 			{
 				// The speeches in a row go to the speech UI at once.
 				List<T_Story_Trigger_Table> speeches = new List<T_Story_Trigger_Table>();
@@ -220,9 +191,9 @@ public class CutSceneReader : MonoBehaviour
 				continue;
 			}
 
-			switch (type)
+			switch (row._action_type)
 			{
-				case TriggerActionType.EMOTION:
+				case "EMOTION":
 					{
 						Transform cha = LoadCha(row._res_name);
 						Animator anim = cha != null ? cha.GetComponentInChildren<Animator>() : null;
@@ -230,14 +201,14 @@ public class CutSceneReader : MonoBehaviour
 							anim.Play(row._param_1);
 					}
 					break;
-				case TriggerActionType.MOVEMENT:
+				case "MOVEMENT":
 					yield return StartCoroutine(Move_Coroutine(LoadCha(row._res_name), GameObject.Find(row._param_1), GameObject.Find(row._param_2)));
 					break;
-				case TriggerActionType.ALARM_MSG:
+				case "ALARM_MSG":
 					UIRefreshManager.Instance.ShowMsg(row.ID + "_text", string.Empty);
 					break;
 				default:
-					// The player acts now: the game goes on from this trigger.
+					// ARROW, CHECK_POINT, CREATE_GATE, SPAWN_NPC...: the player acts now, the game goes on from this trigger.
 					SetControlDisable(false);
 					playCoroutine = null;
 					yield break;
@@ -277,11 +248,6 @@ public class CutSceneReader : MonoBehaviour
 		if (next == null || next._scene_condition != _row._scene_condition)
 			return null;
 		return next;
-	}
-
-	private static bool IsSpeech(TriggerActionType _type)
-	{
-		return _type == TriggerActionType.DIALOGUE || _type == TriggerActionType.MONOLOGUE || _type == TriggerActionType.TITLE;
 	}
 
 	private static bool IsSpeech(string _type)

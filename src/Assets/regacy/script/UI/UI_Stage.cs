@@ -473,7 +473,7 @@ public class UI_Stage : MonoBehaviour
             skillMsgCoroutine = StartCoroutine(HideSkillMsg_Coroutine(child, 1.5f));
     }
 
-    public void ShowTileMsg(long _chaUniqID, string _title, string _desc, string _iconName, string _chaName, bool _isActive)
+    public void ShowTileMsg(long _chaUniqID, string _title, string _desc, string _iconName, string _chaName, bool _isActive = true)
     {
         if(GameManager.Instance.ActiveChildCount(set_skillMsg) <= 1)
             set_skillPortrait.gameObject.SetActive(false);

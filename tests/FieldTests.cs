@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The battle field's tiles (GameManager.Field.cs): tiles read from the map's box colliders, the path finder, the
+// valid tiles.
+public class FieldTests
+{
+    public FieldTests() { PlayerLoop.Reset(); }
+
+    // A w x h map of tiles one unit apart, as MapLoader leaves it: box colliders on the layer "map".
+    static GameManager Map(int w, int h)
+    {
+        int layer = LayerMask.NameToLayer("map");
+        for (int x = 0; x < w; x++)
+            for (int z = 0; z < h; z++)
+            {
+                var tile = new GameObject("Tiles_1");
+                tile.layer = layer;
+                tile.AddComponent<BoxCollider>();
+                tile.transform.position = new Vector3(x, 0, z);
+            }
+        GameManager gm = GameManager.Instance;
+        gm.SetMapTiles();
+        return gm;
+    }
+
+    [Fact]
+    public void ThePathGoesAroundATileOfABreakableObject()
+    {
+        GameManager gm = Map(3, 3);
+        var start = new IntVector2(0, 1);
+        var goal = new IntVector2(2, 1);
+        gm.AddBreakTile(new IntVector2(1, 1));
+
+        var path = new IntVector2[10];
+        int length = gm.PathFinder(ref path, start, goal, true, false, null, 100);
+
+        Assert.Equal(5, length);                        // goal, three steps around, start
+        Assert.Equal(goal, path[0]);
+        Assert.Equal(start, path[length - 1]);
+        for (int i = 1; i < length; i++)
+            Assert.Equal(1, IntVector2.Distance(path[i - 1], path[i]));
+        Assert.DoesNotContain(new IntVector2(1, 1), new List<IntVector2>(path).GetRange(0, length));
+
+        // The party walking out of battle breaks the object on its way: straight through, the ends left out.
+        Assert.Equal(1, gm.PathFinder(ref path, start, goal, false, true, null, 100));
+        Assert.Equal(new IntVector2(1, 1), path[0]);
+    }
+
+    [Fact]
+    public void NoWayAnswersZeroWithTheEndsAndMinusOneWithout()
+    {
+        GameManager gm = Map(3, 1);
+        var path = new IntVector2[10];
+        var wall = new List<IntVector2> { new IntVector2(1, 0) };
+
+        Assert.Equal(0, gm.PathFinder(ref path, new IntVector2(0, 0), new IntVector2(2, 0), true, false, wall));
+        Assert.Equal(-1, gm.PathFinder(ref path, new IntVector2(0, 0), new IntVector2(2, 0), false, false, wall));
+        Assert.Equal(-1, gm.PathFinder(ref path, new IntVector2(0, 0), new IntVector2(2, 0), false, false, null, 1));
+    }
+
+    [Fact]
+    public void ATileIsFoundFromAPointAboveItAndARemovedTileIsNoLongerValid()
+    {
+        GameManager gm = Map(3, 3);
+        Transform tile = gm.GetTileTrans(new IntVector2(2, 1));
+        Assert.NotNull(tile);
+
+        var above = new Vector3(2.2f, 1f, 0.9f);
+        Assert.Same(tile, gm.GetTileTransByVector3(above, LayerMask.GetMask("map")));
+        Assert.Equal(new IntVector2(2, 1), gm.GetTileIndexByVector3(above, LayerMask.GetMask("map")));
+        Assert.Equal(0.5f, gm.GetTileTransPos(new IntVector2(2, 1)).y);   // a unit stands on the tile's top
+
+        Assert.True(gm.IsValidTile(new IntVector2(2, 1)));
+        gm.RemoveTile(new IntVector2(2, 1));                               // an object stands there now
+        gm.AddValidTile(new IntVector2(2, 1));
+        Assert.Null(gm.GetTileTrans(new IntVector2(2, 1)));
+        Assert.False(gm.IsValidTile(new IntVector2(2, 1)));
+    }
+}
