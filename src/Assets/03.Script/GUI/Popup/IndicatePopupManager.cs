@@ -50,7 +50,7 @@ public class IndicatePopupManager : SingletonePopupManager
         indicateTrans.SetSiblingIndex(siblingIdx);
     }
 
-    public void StartPopup(Transform _indicateTrans, System.Action _doneAction)
+    public void StartPopup(Transform _indicateTrans, System.Action _doneAction = null)
     {
         if (null == set_popup)
         {
