@@ -25,7 +25,7 @@ namespace Host
     public sealed partial class Start : IDisposable
     {
         readonly HostSettings settings;
-        string dataFolder;
+        string dataFolder, oldDataPath, oldPersistentDataPath;
 
         public GameServer Server { get; private set; }
 
@@ -39,6 +39,8 @@ namespace Host
             Console.WriteLine("[host] stand-in game server on " + Server.Address);
 
             dataFolder = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+            oldDataPath = Application.dataPath;
+            oldPersistentDataPath = Application.persistentDataPath;
             Application.dataPath = dataFolder;
             Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
             Directory.CreateDirectory(Path.Combine(dataFolder, "Resources", "Script"));
@@ -97,7 +99,11 @@ namespace Host
             PlayerLoop.sceneBuilder = null;
             PlayerLoop.Reset();
             Server?.Dispose();
-            if (dataFolder != null && Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+            if (dataFolder == null) return;
+            PlayerPrefs.DeleteAll();
+            Application.dataPath = oldDataPath;
+            Application.persistentDataPath = oldPersistentDataPath;
+            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
         }
     }
 }
