@@ -55,9 +55,16 @@ namespace Host
             File.WriteAllText(Path.Combine(folder, "AccountHost_" + serviceType + ".txt"), Server.HttpUrl);
         }
 
-        // On the sign-in choice (the Account set of the intro), the guest button.
+        // On the sign-in choice (the Account set of the intro), the guest button; once the account server answered,
+        // "press to start": a tap anywhere (UI_Intro.Update reads Input.anyKeyDown; the engine stand-in needs a way
+        // to press for this, see notes/ui.md: Input.PressAnyKey is the proposed name).
         partial void Tap()
         {
+            if (VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin)
+            {
+                Input.PressAnyKey();
+                return;
+            }
             if (!HFramework.Singleton<UI_Control>.Instance.IsOpenUI(eGUISetID.Account)) return;
             if (HFramework.Singleton<VAccountManager>.Instance.GetAccountType() != 0) return;
             foreach (ButtonHelper button in HFramework.Singleton<UI_Control>.Instance.GetUIObj(eGUISetID.Account).GetComponentsInChildren<ButtonHelper>())
