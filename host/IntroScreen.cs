@@ -56,8 +56,8 @@ namespace Host
         }
 
         // On the sign-in choice (the Account set of the intro), the guest button; once the account server answered,
-        // "press to start": a tap anywhere (UI_Intro.Update reads Input.anyKeyDown; the engine stand-in needs a way
-        // to press for this, see notes/ui.md: Input.PressAnyKey is the proposed name).
+        // "press to start": a tap anywhere (UI_Intro.Update reads Input.anyKeyDown; the engine stand-in has a way
+        // to press for this: Input.PressAnyKey).
         partial void Tap()
         {
             if (VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin)

@@ -35,9 +35,12 @@ namespace UnityEngine
     public enum KeyCode { None = 0, Escape = 27 }
     public static partial class Input
     {
+        static int s_pressFrame = -1;
+        /// <summary>The player's part (not a Unity API): a key goes down in the next frame, as a person's tap would.</summary>
+        public static void PressAnyKey() => s_pressFrame = Time.frameCount + 1;
         public static Vector3 mousePosition => Vector3.zero;
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
+        public static bool anyKey => Time.frameCount == s_pressFrame;
+        public static bool anyKeyDown => Time.frameCount == s_pressFrame;
         public static bool GetKeyDown(KeyCode key) => false;
     }
 
