@@ -78,4 +78,20 @@ public class FieldTests
         Assert.Null(gm.GetTileTrans(new IntVector2(2, 1)));
         Assert.False(gm.IsValidTile(new IntVector2(2, 1)));
     }
+
+    [Fact]
+    public void AShatteredFaceIsMappedIntoTheAtlasCellOfTheBreakables()
+    {
+        var mapper = new GameObject("breakable").AddComponent<TargetUvMapper>();
+        var points = new List<Vector3> { new Vector3(-1, -1, 0), new Vector3(1, 1, 0), new Vector3(0, 0, 0) };
+
+        mapper.Map(points, Vector3.forward, out Vector2[] uvsA, out Vector2[] uvsB);
+
+        Assert.Same(uvsA, uvsB);
+        Assert.Equal(0.27f, uvsA[0].x, 4);   // the face's corners span the cell (0.26, 0.38) - (0.27, 0.39)
+        Assert.Equal(0.38f, uvsA[0].y, 4);
+        Assert.Equal(0.26f, uvsA[1].x, 4);
+        Assert.Equal(0.39f, uvsA[1].y, 4);
+        Assert.Equal(0.265f, uvsA[2].x, 4);  // the mesh's origin at the cell's centre
+    }
 }
