@@ -45,6 +45,7 @@ namespace HFramework.Net
 		public int ActionId { get { return Action.ActionId; } }
 		public int ErrorCode { get; internal set; }
 		public string ErrorInfo { get; internal set; }
+		public string ErrorMsg { get { return ErrorInfo; } }
 		public object UserData { get; private set; }
 		public bool HasLoading { get; private set; }
 

@@ -2,12 +2,14 @@ namespace VGameData
 {
     public partial class VUserManager
     {
-        // GameMode: 1 explore (4 in the tutorial), 2 dungeon, 3 PvP.
+        // GameMode: 1 explore (4 in the tutorial), 2 dungeon, 3 PvP, 6 raid, 7 guild PvP.
         public static class GAME_MODE
         {
             public const int EXPLORE = 1;
             public const int DUNGEON = 2;
             public const int PVP = 3;
+            public const int RAID = 6;
+            public const int GUILD_PVP = 7;
         }
 
         public static class eMode

@@ -435,7 +435,7 @@ namespace VGameData
 			return true;
 		}
 
-		public bool SetInvenChanage( VPlayerUnit _unitData , int _newInvenType , bool _isSave )
+		public bool SetInvenChanage( VPlayerUnit _unitData , int _newInvenType , bool _updateDatabase )
 		{
 			if ( _unitData.m_Data.m_invenType == _newInvenType )
 			{
@@ -462,7 +462,7 @@ namespace VGameData
 				return false;
 			}
 
-			if ( _isSave )
+			if ( _updateDatabase )
 			{
 				VPlayerManager.Instance.SavePrefs();
 			}

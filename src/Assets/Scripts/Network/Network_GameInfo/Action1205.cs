@@ -1,7 +1,6 @@
 using HFramework.Net;
 using System.Collections.Generic;
 using VGameData;
-using VGameDefine;
 
 /// <summary>
 /// 덱 조회

@@ -1,6 +1,5 @@
 using HFramework;
 using HFramework.Net;
-using Logger;
 using UnityEngine;
 using VGameData;
 

@@ -1,8 +1,6 @@
 using HFramework;
 using HFramework.Net;
-using Logger;
 using VGameData;
-using VGameDefine;
 
 /// <summary>
 /// 계정생성(닉네임생성)  req

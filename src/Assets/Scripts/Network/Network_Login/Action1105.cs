@@ -1,6 +1,5 @@
 using HFramework;
 using HFramework.Net;
-using Logger;
 using VGameData;
 
 public class Action1105 : GameAction

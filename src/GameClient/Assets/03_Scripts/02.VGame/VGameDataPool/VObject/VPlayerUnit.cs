@@ -1920,12 +1920,12 @@ namespace VGameData
             return m_Data.m_OptionList[0];
         }
 
-        public void SetLockType(int _value, bool _isSave)
+        public void SetLockType(int _value, bool saveData)
         {
             RefreshOptionList();
             m_Data.m_OptionList[0] = _value;
 
-            if (_isSave == true)
+            if (saveData == true)
             {
                 VPlayerManager.Instance.NetSaveUnit(GetUniqID(), 4, new string[] { "OptionList" });
             }
