@@ -209,12 +209,15 @@ public class Character : EventObj, iPawn
         return _FieldUnit != null && _FieldUnit.IsExistSkill(_index);
     }
 
-    public void SetCampPosition(bool _enemy, bool _pvp)
+    // The side of a monster or a player's unit: allies, an ally's summons, the enemy's monsters, an enemy player's units (PvP).
+    public void SetCampPosition(bool _monster, bool _enemySide)
     {
-        if (_enemy)
-            campPosition = _pvp ? defPvPCamp : defEnemyCamp;
+        if (_enemySide)
+            campPosition = _monster ? defEnemyCamp : defPvPCamp;
         else
-            campPosition = _pvp ? defAllyCamp : defAllySummons;
+            campPosition = _monster ? defAllySummons : defAllyCamp;
+        if (_FieldUnit != null)
+            _FieldUnit.IsEnemyCamp = _enemySide;
     }
 
     public void SetOrder(int _order, bool _isSave = true)
@@ -416,11 +419,12 @@ public class Character : EventObj, iPawn
         return value;
     }
 
-    public VUnitDefenceData GetDefenceData(int atkType, int spidx)
+    // atkType 1: normal attack (defence), 4: pure damage (none), else skill (magic defence); distance 1 is melee.
+    public VUnitDefenceData GetDefenceData(int atkType, int distance)
     {
         VUnitDefenceData data = new VUnitDefenceData();
         data.m_unitID = _uniqID;
-        float def;
+        float def = 0f;
         float orig;
         if (atkType == 1)
         {
@@ -429,7 +433,7 @@ public class Character : EventObj, iPawn
             if (NormDefBuffVal != null)
                 NormDefBuffVal(ref def, ref orig);
         }
-        else
+        else if (atkType != (int)DamageType.dtPure)
         {
             def = _FieldUnit.GetMagicDef();
             orig = def;
@@ -439,9 +443,9 @@ public class Character : EventObj, iPawn
         float dec = 0f;
         if (DmgDecBuffVal != null)
             DmgDecBuffVal(ref dec);
-        if (spidx <= 1 && MeleeDecBuffVal != null)
+        if (distance <= 1 && MeleeDecBuffVal != null)
             MeleeDecBuffVal(ref dec);
-        else if (spidx > 1 && RangeDecBuffVal != null)
+        else if (distance > 1 && RangeDecBuffVal != null)
             RangeDecBuffVal(ref dec);
         data.m_defValue = (int)def;
         data.m_decDmgRate = dec;
@@ -509,9 +513,12 @@ public class Character : EventObj, iPawn
         return !_checkCount || MoveCount > 0;
     }
 
+    // A unit moves two tiles a turn (the path and move areas count what is above two).
+    private const int defMoveCount = 2;
+
     public void ResetMoveCount()
     {
-        MoveCount = _FieldUnit != null ? _FieldUnit.MoveType() : 1;
+        MoveCount = defMoveCount;
         ActiveMove = true;
     }
 
@@ -580,10 +587,12 @@ public class Character : EventObj, iPawn
         OnUpdateChaStatus();
     }
 
+    // Takes the buff off (its components let go of the unit); BuffElement.Remove ends here too.
     public void RemoveBuff(BuffElement _buff)
     {
         if (!BuffContainer.Remove(_buff))
             return;
+        _buff.RemoveComp(this);
         if (endBuffAction != null)
             endBuffAction(this, _buff.ID, _buff.idx, _buff);
         OnUpdateChaStatus();
