@@ -10,22 +10,7 @@ namespace VGameData
         MART_USED = IF.INVEN_CATEGORY_6_PLAYER,
     }
 
-    // The party bag's tabs: Equip and Item are also the detail popup's slots (0 right, 1 left);
-    // Item is the bag's inventory and Material the storage's.
-    public enum StorageType
-    {
-        Equip = 0,
-        Item = IF.INVEN_CATEGORY_1_BAG,
-        Material = IF.INVEN_CATEGORY_2_STORAGE,
-    }
-
-    // m_humanType of a member (VPlayerUnit.ORDER): a plain human, a bitten one.
-    public enum PCType
-    {
-        HUMAN = VPlayerUnit.ORDER.NORMAL,
-        RARE = VPlayerUnit.ORDER.HUMAN_C,
-    }
-
+    // m_humanType of a unit (VPlayerUnit.ORDER): a bitten human, a vampire.
     public static class eHumanType
     {
         public const int HeroHuman = (int)VPlayerUnit.ORDER.HUMAN_C;
@@ -44,16 +29,6 @@ namespace VGameData
         public const int Already_Use_NickName = 10005;
         public const int Overflow_NickName_Length = 10006;
         public const int Lack_NickName_Length = 10007;
-    }
-
-    // A unit's grade (VPlayerUnit.GetGrade()).
-    public enum eCharGrade
-    {
-        GRADE_1 = 1,
-        GRADE_2 = 2,
-        GRADE_3 = 3,
-        GRADE_4 = 4,
-        GRADE_5 = 5,
     }
 
     // The cost kinds (defRewardType's numbers).
