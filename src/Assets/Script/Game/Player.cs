@@ -637,7 +637,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		}
 	}
 
-	public void SummonObjDead(Character _summonObj, int _delay)
+	public void SummonObjDead(Character _summonObj, int _delay = 0)
 	{
 		_summonObj.DeadRelease();
 
@@ -982,7 +982,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 			return;
 		}
 
-		if (VUserManager.Instance.GameMode == (int)VUserManager.GameMode.Dungeon)
+		if (VUserManager.Instance.GameMode == (int)VUserManager.GAME_MODE.DUNGEON)
 		{
 			CharacterContainer.Instance.LoopDeadAllies( iter => 
 			{
@@ -1008,7 +1008,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 				OnStageFail();
 			} );
 		}
-		else if (VUserManager.Instance.GameMode == (int)VUserManager.GameMode.Raid)
+		else if (VUserManager.Instance.GameMode == (int)VUserManager.GAME_MODE.RAID)
 		{
 			VFieldManager.Instance.NetResultGameMode((int)VFieldManager.DungeonState.Failed,
 
@@ -1031,7 +1031,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		}
 
 		// 길드 PvP 호출은 죽으면 바로 끝
-		else if (VUserManager.Instance.GameMode == (int)VUserManager.GameMode.GuildPvP)
+		else if (VUserManager.Instance.GameMode == (int)VUserManager.GAME_MODE.GUILD_PVP)
 		{
 			// 파티 상태 원상 복귀
 			for (int i = 0; i < deadAllies.Count; ++i)
@@ -1044,7 +1044,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		}
 
 		// 대륙 던전 패배
-		else if (VUserManager.Instance.GameMode == (int)VUserManager.GameMode.Pvp)
+		else if (VUserManager.Instance.GameMode == (int)VUserManager.GAME_MODE.PVP)
 		{
 		}
 	}

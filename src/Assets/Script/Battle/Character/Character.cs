@@ -419,8 +419,8 @@ public class Character : EventObj, iPawn
         return value;
     }
 
-    // atkType 1: normal attack (defence), 4: pure damage (none), else skill (magic defence); distance 1 is melee.
-    public VUnitDefenceData GetDefenceData(int atkType, int distance)
+    // atkType 1: normal attack (defence), 4: pure damage (none), else skill (magic defence); spidx: the distance (1 is melee; the tile damage names it spidx).
+    public VUnitDefenceData GetDefenceData(int atkType, int spidx)
     {
         VUnitDefenceData data = new VUnitDefenceData();
         data.m_unitID = _uniqID;
@@ -443,9 +443,9 @@ public class Character : EventObj, iPawn
         float dec = 0f;
         if (DmgDecBuffVal != null)
             DmgDecBuffVal(ref dec);
-        if (distance <= 1 && MeleeDecBuffVal != null)
+        if (spidx <= 1 && MeleeDecBuffVal != null)
             MeleeDecBuffVal(ref dec);
-        else if (distance > 1 && RangeDecBuffVal != null)
+        else if (spidx > 1 && RangeDecBuffVal != null)
             RangeDecBuffVal(ref dec);
         data.m_defValue = (int)def;
         data.m_decDmgRate = dec;

@@ -74,6 +74,12 @@ public class CharacterBuffStatPack
         }
     }
 
+    // By the fields' order (the stat viewer lists them); past the last one reads 0.
+    public float this[int _index]
+    {
+        get { return _index >= 0 && _index < s_fields.Length ? (float)s_fields[_index].GetValue(this) : 0f; }
+    }
+
     public void ApplyUnitStatID(int _statID, int _value)
     {
         if (_statID < 1 || _statID > s_fields.Length)

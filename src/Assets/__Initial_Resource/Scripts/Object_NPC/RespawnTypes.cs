@@ -18,3 +18,9 @@ public class TargetRangeAbility
         SPECIAL_OBJ = 2,
     }
 }
+
+// Area types of VSkillManager.GetAttackArea the spawner names: rush_2 = the tiles up to 2 steps up, down, left, right.
+public enum eEffectType
+{
+    rush_2 = 13,
+}
