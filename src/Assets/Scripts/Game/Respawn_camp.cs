@@ -1,4 +1,5 @@
 using GameAsset;
+using VGameData;
 using HFramework;
 using UnityEngine;
 
