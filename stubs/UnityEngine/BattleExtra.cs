@@ -32,12 +32,7 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    // The units' toon texture is set by the shader property's id (Hash.shader_matcapColor); the debug key by name.
-    public partial class Material
-    {
-        public void SetTexture(int nameID, Texture value) => m_properties[nameID] = value;
-    }
-
+    // The debug key by name (the units' toon texture by the shader property's id: ui's Material.SetTexture(int)).
     public static partial class Input
     {
         public static bool GetKeyDown(string name) => false;
