@@ -84,12 +84,6 @@ namespace VGameData
         public const int DARKNESS_BOX_OPEN = 78;
     }
 
-    // VSkillManager.GetAttackArea's kinds: 4 the cross two tiles long.
-    public enum eEffectType
-    {
-        rush_2 = 4,
-    }
-
     // VPlayerManager.NetSaveUnit's command: a plain save.
     public static class PlayerDataState
     {
@@ -111,12 +105,6 @@ namespace VGameData
     {
         MONSTERCOMBAT_FINISH = 1,
         ADVENTUREMODE_END = 2,
-    }
-
-    // The story triggers' _action_type (T_Story_Trigger_Table).
-    public enum TriggerActionType
-    {
-        ARROW,
     }
 }
 
