@@ -773,13 +773,13 @@ namespace VGameData
 		}
 		
 		public void SetItemIcon(string _eType, string _assetID, int _count, 
-			UISprite _img, UISprite _equipGrade, UISprite _grade, UILabel _level, UILabel _name)
+			UISprite _img, UISprite _equipGrade, UISprite _grade, UILabel _level, UILabel _name = null)
 		{
 			SetItemIcon(defRewardType.GetType(_eType), _assetID, _count, _img, _equipGrade, _grade, _level, _name);
 		}
 
 		public void SetItemIcon(int _eType, string _assetID, int _count, 
-			UISprite _img, UISprite _equipGrade, UISprite _grade, UILabel _level, UILabel _name)
+			UISprite _img, UISprite _equipGrade, UISprite _grade, UILabel _level, UILabel _name = null)
 		{
 			string strIconPath = string.Empty;
             bool isUniq = false;

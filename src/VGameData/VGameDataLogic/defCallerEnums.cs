@@ -44,6 +44,13 @@ namespace VGameData
         }
     }
 
+    // The user's game mode in a field (SetGameMode) and a zone's _mode: 1 exploring, 4 the story (eGameMode.Tutorial).
+    public enum VGameMode
+    {
+        ExploreMode = VUserManager.GAME_MODE.EXPLORE,
+        StoryMode = eGameMode.Tutorial,
+    }
+
     public static class GameMode_Type
     {
         public const int PVP_TEAM = VUserManager.GAME_MODE.PVP;
