@@ -29,3 +29,12 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    // The debug key by name (the units' toon texture by the shader property's id: ui's Material.SetTexture(int)).
+    public static partial class Input
+    {
+        public static bool GetKeyDown(string name) => false;
+    }
+}
