@@ -57,6 +57,42 @@ public class BattleCoreTests
         Assert.Empty(Singleton<PawnHandler>.Instance.GetPawnContainer);
     }
 
+    static int Blow(Character _attacker, Character _target)
+    {
+        return _target._Damage.Create(_attacker.GetAttackData(1, 1, 0, 1), _target.GetDefenceData(1, 1)).resultDamage;
+    }
+
+    [Fact]
+    public void ADamageDownBuffLowersTheBlowUntilItsTurnsRunOut()
+    {
+        Character attacker = Unit(4, 100, false);
+        Character target = Unit(5, 100, true);
+        var buff = new BuffElement(501, 0, attacker, b => target.RemoveBuff(b), null, 0, 1);
+        buff.SetComp(target, new DmgDecComp(50));
+        target.AddNewBuff(buff);
+        Assert.Equal(15, Blow(attacker, target));
+
+        // a counter turn does not count down; a normal turn does, and the next one finds it spent
+        Assert.Equal(BuffElement.BeginResult.None, buff.BeginAction(PawnObserver.TurnType.CounterTurn));
+        Assert.Equal(BuffElement.BeginResult.None, buff.BeginAction(PawnObserver.TurnType.NormalTurn));
+        Assert.Equal(15, Blow(attacker, target));
+        Assert.Equal(BuffElement.BeginResult.Remove, buff.BeginAction(PawnObserver.TurnType.NormalTurn));
+        Assert.Empty(target.BuffContainer);
+        Assert.Equal(30, Blow(attacker, target));
+    }
+
+    [Fact]
+    public void ADamageUpDebuffRaisesTheBlow()
+    {
+        Character attacker = Unit(6, 100, false);
+        Character target = Unit(7, 100, true);
+        var buff = new BuffElement(502, 0, attacker, null, null, 0, 2);
+        buff.SetComp(target, new DmgDecComp(50) { IsDebuff = true });
+        target.AddNewBuff(buff);
+        Assert.True(buff.isDebuff);
+        Assert.Equal(45, Blow(attacker, target));
+    }
+
     [Fact]
     public void AShieldTakesTheDamageFirst()
     {

@@ -59,7 +59,8 @@ namespace VGameData
     // A unit's damage reckoning (Character._Damage).
     public class VDamageCalc
     {
-        // The attack less the defence (at least 1), raised by a critical hit, lowered by the damage decrease (%).
+        // The attack less the defence (at least 1), raised by a critical hit, lowered by the damage decrease (%; a
+        // negative one, as a damage-down debuff gives, raises it).
         public VDamageData Create(VUnitAttackData _atk, VUnitDefenceData _def)
         {
             VDamageData data = new VDamageData();
@@ -70,7 +71,7 @@ namespace VGameData
             if (data.isCritical)
                 damage = damage * Mathf.Max(100f, _atk.m_criticalDamage) / 100f;
             data.realDamage = damage;
-            data.decDmgValue = Mathf.Clamp(_def.m_decDmgRate, 0f, 100f);
+            data.decDmgValue = Mathf.Min(_def.m_decDmgRate, 100f);
             data.resultDamage = Mathf.Max(1, (int)(damage * (100f - data.decDmgValue) / 100f));
             return data;
         }
