@@ -136,10 +136,3 @@ public enum eItemType
 {
     DEF_EXP = VGameData.IF.INVEN_CATEGORY_1_BAG,
 }
-
-// Item inventories: Normal the bag; Gift the detail popup's slot 0.
-public enum eItemCategory
-{
-    Gift = 0,
-    Normal = VGameData.IF.INVEN_CATEGORY_1_BAG,
-}
