@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using VGameData;
 
@@ -38,21 +37,27 @@ namespace Host
         public static bool LanguageShown()
         {
             UI_Intro intro = Object.FindObjectOfType<UI_Intro>();
-            return intro != null && intro.bt_language.GetChild(0).GetComponent<UISprite>().spriteName.StartsWith("icon_language_");
+            return intro != null && intro.bt_language.GetChild(0).GetComponent<UISprite>().spriteName?.StartsWith("icon_language_") == true;
         }
     }
 
     public sealed partial class Start
     {
-        // Resources/Script: GameSetup (version, package, service type) and AccountHost_<service type> = the account
-        // server's url, here the stand-in server on 127.0.0.1.
         partial void PrepareResources()
         {
-            string folder = Path.Combine(Application.dataPath, "Resources", "Script");
+            AddSetupTexts(Server.HttpUrl);
+            Prefabs.Add();
+        }
+
+        /// <summary>Resources/Script: GameSetup (version, package, service type) and AccountHost_<service type> =
+        /// the account server's url (a stand-in server on 127.0.0.1), as the build carries them
+        /// (VGameSetting.Load_SetupScript, VNetAccount.Load_HostIP read them).</summary>
+        public static void AddSetupTexts(string accountUrl)
+        {
             string serviceType = defVersionType.GetStrName(1);
-            File.WriteAllText(Path.Combine(folder, "GameSetup.txt"),
-                "{ \"Version\": \"" + Application.version + "\", \"PackageName\": \"" + Application.identifier + "\", \"ServiceTypeName\": \"" + serviceType + "\" }");
-            File.WriteAllText(Path.Combine(folder, "AccountHost_" + serviceType + ".txt"), Server.HttpUrl);
+            Resources.Add("Script/GameSetup", new TextAsset("{ \"Version\": \"" + Application.version + "\", \"PackageName\": \""
+                + Application.identifier + "\", \"ServiceTypeName\": \"" + serviceType + "\" }"));
+            Resources.Add("Script/AccountHost_" + serviceType, new TextAsset(accountUrl));
         }
 
         // On the sign-in choice (the Account set of the intro), the guest button; once the account server answered,
@@ -60,6 +65,7 @@ namespace Host
         // to press for this: Input.PressAnyKey).
         partial void Tap()
         {
+            if (Object.FindObjectOfType<UI_Intro>() == null) return;   // nothing to tap before the intro is up
             if (VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin)
             {
                 Input.PressAnyKey();
@@ -75,12 +81,14 @@ namespace Host
                 }
         }
 
+        // Read once the intro is up (the game's managers come with it), and on through the scenes after it.
         partial void ReadLoginState(ref StartState state)
         {
-            if (state < StartState.Intro) return;
-            if (Scenes.LanguageShown()) state = StartState.LanguageSet;
-            if (state < StartState.LanguageSet || HFramework.Singleton<VAccountManager>.Instance.GetAccountType() == 0) return;
-            state = StartState.SignedIn;
+            string scene = Application.loadedLevelName;
+            if (state < StartState.Intro && (scene == "Intro" || scene == "")) return;
+            if (state == StartState.Intro && Scenes.LanguageShown()) state = StartState.LanguageSet;
+            if (HFramework.Singleton<VAccountManager>.Instance.GetAccountType() == 0) return;
+            if (state < StartState.SignedIn) state = StartState.SignedIn;
             int process = VNetManager.Instance.GetLoginProcess();
             if (process >= defVLoginProcess.Try_GameLogin) state = StartState.AccountServer;
             if (process >= defVLoginProcess.Wait_GameLogin) state = StartState.GameServer;

@@ -43,7 +43,7 @@ namespace Host
             oldPersistentDataPath = Application.persistentDataPath;
             Application.dataPath = dataFolder;
             Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
-            Directory.CreateDirectory(Path.Combine(dataFolder, "Resources", "Script"));
+            Directory.CreateDirectory(Application.persistentDataPath);
             PlayerPrefs.DeleteAll();
             PrepareResources();
 
@@ -51,7 +51,8 @@ namespace Host
             Application.LoadLevel("Intro");
         }
 
-        // What the build would carry in Resources: the setup texts that point the game at the stand-in server.
+        // What the build would carry in Resources: the setup texts that point the game at the stand-in server, and the
+        // content of the prefabs the login path digs into.
         partial void PrepareResources();
 
         /// <summary>The furthest state the game is in now.</summary>

@@ -15,6 +15,7 @@ public class NetTests : IDisposable
     {
         PlayerLoop.Reset();
         server.Start();
+        Host.Start.AddSetupTexts(server.HttpUrl);   // the game's login actions read the build's setup texts
         NetWriter.SetUrl(server.Address);
         NetWriter.setUserID(0);
         NetWriter.setSessionID(string.Empty);
@@ -161,101 +162,5 @@ public class NetTests : IDisposable
         NetPackage ping = Ping("p3");
 
         Assert.True(ping.ErrorCode == NetPackage.ErrorConnect || ping.ErrorCode == NetPackage.ErrorDisconnect, "error " + ping.ErrorCode);
-    }
-}
-
-namespace NetTestActions
-{
-    // Action1001 (src/Assets/_HFramework/_Script/Net/ActionPacket/Action1001.cs) waits for the game's core (VNetManager,
-    // VAccountManager, VGameSetting); this is its request and answer, on the first commit's BaseAction.
-    public class Action1001 : VGameData.BaseAction
-    {
-        ActionResult actionResult;
-
-        public Action1001() : base(1001, null) { }
-
-        protected override void SendParameter(NetWriter writer, ActionParam actionParam)
-        {
-            writer.writeString("AuthToken", actionParam.Get<string>("AuthToken", string.Empty));
-            writer.writeInt64("AuthExpireTick", actionParam.Get<long>("AuthExpireTick", 0));
-            writer.writeInt32("AccountType", actionParam.Get<int>("AccountType", 0));
-            writer.writeInt32("LoginServerID", actionParam.Get<int>("LoginServerID", 0));
-            writer.writeString("AccountID", actionParam.Get<string>("AccountID", string.Empty));
-        }
-
-        protected override void DecodePackage(NetReader reader)
-        {
-            actionResult = new ActionResult();
-            actionResult["MemberID"] = reader.getInt();
-            actionResult["SessionID"] = reader.readString();
-            actionResult["AccountType"] = reader.getInt();
-            actionResult["LoginServerID"] = reader.getInt();
-            actionResult["AuthToken"] = reader.readString();
-            actionResult["AuthExpireTick"] = reader.getLong();
-            actionResult["GmLevel"] = reader.getInt();
-            actionResult["Nickname"] = reader.readString();
-            actionResult["UserSerial"] = reader.getLong();
-            actionResult["StopServiceType"] = reader.getInt();
-            actionResult["GameNotice"] = reader.readString();
-            NetWriter.setUserID((int)actionResult["MemberID"]);
-            NetWriter.setSessionID(actionResult.Get<string>("SessionID"));
-            HFramework.Net.Net.Instance.ReBuildHearbeat();
-        }
-
-        public override ActionResult GetResponseData() { return actionResult; }
-    }
-
-    // Action101 (account server, HTTP; waits for VNetManager, VNetAccount's VResAuthData): the part of its answer read here.
-    public class Action101 : VGameData.BaseAction
-    {
-        public class Answer { public string AuthToken { get; set; } public string serverListJson { get; set; } }
-
-        ActionResult actionResult;
-
-        public Action101() : base(101, null) { }
-
-        protected override void SendParameter(NetWriter writer, ActionParam actionParam)
-        {
-            writer.writeString("handler", "VAuthLogin");
-            writer.writeString("AccountID", actionParam.Get<string>("AccountID", string.Empty));
-            writer.writeInt32("ReqServerList", 1);
-        }
-
-        protected override void DecodePackage(NetReader reader)
-        {
-            Answer data = reader.httpReadValue<Answer>();
-            actionResult = new ActionResult();
-            actionResult["AuthToken"] = System.Uri.UnescapeDataString(data.AuthToken);
-            actionResult["serverListJson"] = System.Uri.UnescapeDataString(data.serverListJson);
-        }
-
-        public override ActionResult GetResponseData() { return actionResult; }
-    }
-
-    // Action1105 (ping; waits for VNetManager): its request and answer.
-    public class Action1105 : VGameData.BaseAction
-    {
-        ActionResult actionResult;
-
-        public Action1105() : base(1105, null) { }
-
-        protected override void SendParameter(NetWriter writer, ActionParam actionParam)
-        {
-            writer.writeInt32("ReqType", actionParam.Get<int>("ReqType", 0));
-            writer.writeString("StrParam1", actionParam.Get<string>("StrParam1", string.Empty));
-            writer.writeString("StrParam2", string.Empty);
-            writer.writeString("StrParam3", string.Empty);
-        }
-
-        protected override void DecodePackage(NetReader reader)
-        {
-            actionResult = new ActionResult();
-            actionResult["ReqType"] = reader.getInt();
-            actionResult["StrParam1"] = reader.readString();
-            actionResult["StrParam2"] = reader.readString();
-            actionResult["StrParam3"] = reader.readString();
-        }
-
-        public override ActionResult GetResponseData() { return actionResult; }
     }
 }

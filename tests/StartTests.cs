@@ -9,7 +9,7 @@ using Xunit;
 // The start (host/): boot from a clean run, and the game shell's own rules run by the frame loop.
 public class StartTests : IDisposable
 {
-    readonly Start start = new Start(new HostSettings { ServerPort = 0, RunSeconds = 1, FrameMilliseconds = 1 });
+    readonly Start start = new Start(new HostSettings { ServerPort = 0, RunSeconds = 20, FrameMilliseconds = 20 });
 
     public StartTests() { start.Boot(); }
     public void Dispose() { start.Dispose(); }
@@ -24,16 +24,15 @@ public class StartTests : IDisposable
         }
     }
 
-    // The furthest state a clean run reaches now is the intro (the login waits for UI_Intro and the core to join:
-    // host/IntroScreen.cs); raise the expectation to StartState.Lobby when they do.
+    // A clean run: the intro, the guest sign-in, the account server, the game server, and on to the lobby (Camp).
     [Fact]
-    public void CleanRunBootsToTheIntroWithTheStandInServerListening()
+    public void CleanRunSignsInAsAGuestAndReachesTheLobby()
     {
         StartState reached = start.Run();
 
-        Assert.True(reached >= StartState.Intro, "reached " + reached);
-        Assert.Equal("Intro", Application.loadedLevelName);
-        Assert.True(GameManager.Instance.IsIntro());
+        Assert.Equal(StartState.Lobby, reached);
+        Assert.Equal("Camp", Application.loadedLevelName);
+        Assert.True(GameManager.Instance.IsCamp());
         using (var client = new TcpClient())
         {
             client.Connect("127.0.0.1", start.Server.Port);

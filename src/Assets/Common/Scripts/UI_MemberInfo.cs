@@ -1921,7 +1921,7 @@ public class UI_MemberInfo : MonoBehaviour
 				else
 				{
 					CUserRewardPacket cUserRewardPacket = new CUserRewardPacket();
-					cUserRewardPacket.reqType = 23u;
+					cUserRewardPacket.reqType = 23;
 					cUserRewardPacket.paramStr = uniqID.ToString();
 					Singleton<VRewardManager>.Instance.SendRequest(cUserRewardPacket, delegate(NetPackage netPackage)
 					{
@@ -1942,7 +1942,7 @@ public class UI_MemberInfo : MonoBehaviour
 						Singleton<UI_Control>.Instance.UIOn_GetCharacter();
 						GameObject.FindWithTag("Respawn").SendMessage("DestroyMartCharacter", uniqID.ToString(), SendMessageOptions.DontRequireReceiver);
 						Singleton<UI_Control>.Instance.CloseUI(eGUISetID.MemberInfo);
-					}, null, 1u);
+					}, null, 1);
 				}
 			}
 		}, null, "icon_gold", cost.ToString());
@@ -1983,7 +1983,7 @@ public class UI_MemberInfo : MonoBehaviour
 				if (Singleton<VRewardManager>.Instance.IsValid(2, string.Empty, cost * -1, 1))
 				{
 					CUserRewardPacket cUserRewardPacket = new CUserRewardPacket();
-					cUserRewardPacket.reqType = 62u;
+					cUserRewardPacket.reqType = 62;
 					cUserRewardPacket.paramStr = this.pPlayerUnit.GetUniqID().ToString();
 					Singleton<VRewardManager>.Instance.SendRequest(cUserRewardPacket, delegate(NetPackage netPackage)
 					{
@@ -2002,7 +2002,7 @@ public class UI_MemberInfo : MonoBehaviour
 						this.pPlayerUnit.ResetCharPassiveSkill();
 						this.ShowStatUI(_changeTxtColor: false, _pointAni: true);
 						CommonPopupManager.Instance.SimpleError("msg_InitStat");
-					}, null, 1u);
+					}, null, 1);
 				}
 			}, null, "icon_gem", cost.ToString());
 			break;
@@ -2020,7 +2020,7 @@ public class UI_MemberInfo : MonoBehaviour
 				if (Singleton<VRewardManager>.Instance.IsValid(2, string.Empty, cost * -1, 1))
 				{
 					CUserRewardPacket cUserRewardPacket = new CUserRewardPacket();
-					cUserRewardPacket.reqType = 63u;
+					cUserRewardPacket.reqType = 63;
 					cUserRewardPacket.paramStr = this.pPlayerUnit.GetUniqID().ToString();
 					Singleton<VRewardManager>.Instance.SendRequest(cUserRewardPacket, delegate(NetPackage netPackage)
 					{
@@ -2040,7 +2040,7 @@ public class UI_MemberInfo : MonoBehaviour
 						this.RefreshNewIcon_skill();
 						this.ApplyPartySkill();
 						CommonPopupManager.Instance.SimpleError("msg_InitSkill");
-					}, null, 1u);
+					}, null, 1);
 				}
 			}, null, "icon_gem", cost.ToString());
 			break;
