@@ -7,9 +7,10 @@ namespace Host
     public static partial class Scenes
     {
         // The intro screen: the object tagged "ui" with UI_Intro, and the fields its scene wires.
-        static partial void BuildIntroScreen()
+        static partial void BuildIntroScreen(Transform uiRoot)
         {
             GameObject go = new GameObject("UI_Intro");
+            go.transform.SetParent(uiRoot, false);
             go.tag = "ui";
             go.SetActive(false);
             UI_Intro intro = go.AddComponent<UI_Intro>();
@@ -24,7 +25,7 @@ namespace Host
             intro.logo = Placeholder<UITexture>(t, "logo", true).transform;
             intro.logo_kr = new Texture2D(1, 1) { name = "logo_kr" };
             intro.logo_en = new Texture2D(1, 1) { name = "logo_en" };
-            intro.cam_UI = Placeholder<Camera>(t, "cam_UI", true);
+            intro.cam_UI = uiRoot.GetChild(0).GetComponent<Camera>();
             go.SetActive(true);
         }
 
@@ -54,9 +55,16 @@ namespace Host
             File.WriteAllText(Path.Combine(folder, "AccountHost_" + serviceType + ".txt"), Server.HttpUrl);
         }
 
-        // On the sign-in choice (the Account set of the intro), the guest button.
+        // On the sign-in choice (the Account set of the intro), the guest button; once the account server answered,
+        // "press to start": a tap anywhere (UI_Intro.Update reads Input.anyKeyDown; the engine stand-in has a way
+        // to press for this: Input.PressAnyKey).
         partial void Tap()
         {
+            if (VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin)
+            {
+                Input.PressAnyKey();
+                return;
+            }
             if (!HFramework.Singleton<UI_Control>.Instance.IsOpenUI(eGUISetID.Account)) return;
             if (HFramework.Singleton<VAccountManager>.Instance.GetAccountType() != 0) return;
             foreach (ButtonHelper button in HFramework.Singleton<UI_Control>.Instance.GetUIObj(eGUISetID.Account).GetComponentsInChildren<ButtonHelper>())
