@@ -113,6 +113,12 @@ namespace VGameData
         MONSTERCOMBAT_FINISH = 1,
         ADVENTUREMODE_END = 2,
     }
+
+    // The story triggers' _action_type (T_Story_Trigger_Table).
+    public enum TriggerActionType
+    {
+        ARROW,
+    }
 }
 
 namespace Defines.ServerEnumData
