@@ -38,23 +38,3 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) => false;
     }
 }
-
-namespace UnityEngine
-{
-    // The turn from one direction to another (Transform.up's setter: the torch of the battle screen stands upright).
-    public partial struct Quaternion
-    {
-        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            Vector3 axis = Vector3.Cross(fromDirection, toDirection);
-            float angle = Vector3.Angle(fromDirection, toDirection);
-            if (axis.magnitude < 1e-5f)
-            {
-                if (angle < 90f)
-                    return identity;
-                axis = Vector3.Cross(fromDirection, Mathf.Abs(fromDirection.x) < 0.9f ? Vector3.right : Vector3.forward);
-            }
-            return AngleAxis(angle, axis);
-        }
-    }
-}
