@@ -145,6 +145,12 @@ namespace VGameData
         ADVENTURE = VUserManager.GAME_MODE.EXPLORE,
     }
 
+    // The story triggers' _action_type (T_Story_Trigger_Table).
+    public enum TriggerActionType
+    {
+        ARROW,
+    }
+
     // Reward requests (CUserRewardPacket.reqType).
     public enum eRewardUpdate
     {
