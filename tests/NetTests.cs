@@ -10,17 +10,11 @@ using Xunit;
 public class NetTests : IDisposable
 {
     readonly GameServer server = new GameServer(0);
-    readonly string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "nettests-" + Guid.NewGuid().ToString("N"));
 
     public NetTests()
     {
         PlayerLoop.Reset();
-        // The game's actions (once they join, Net sends them, not the copies below) read the setup script
-        // (VGameSetting: Resources/Script/GameSetup) and act on the intro's screen when the intro is the scene.
-        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "Resources", "Script"));
-        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "Resources", "Script", "GameSetup.txt"),
-            "{ \"Version\": \"1.0.0\", \"PackageName\": \"com.test\", \"ServiceTypeName\": \"Develop\" }");
-        Application.dataPath = folder;
+        // The game's actions act on the intro's screen when the intro is the scene.
         PlayerLoop.sceneBuilder = null;
         Application.LoadLevel(string.Empty);     // no scene (a test before may have left the intro's name)
         PlayerLoop.Frame();
@@ -35,7 +29,6 @@ public class NetTests : IDisposable
     {
         PlayerLoop.Reset();
         server.Dispose();
-        System.IO.Directory.Delete(folder, true);
     }
 
     static void RunUntil(Func<bool> done)
