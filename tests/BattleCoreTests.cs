@@ -106,6 +106,25 @@ public class BattleCoreTests
         Assert.Equal(0, target.ApplyShieldDmg(0));
     }
 
+    [Fact]
+    public void UnitsTakeTheirTurnsByOrderAndADeadOneIsPassedOver()
+    {
+        var log = new List<string>();
+        Character slow = Unit(11, 100, true), fast = Unit(12, 100, true), dead = Unit(13, 100, true);
+        foreach (Character cha in new[] { slow, fast, dead })
+            cha.SetEvents((c, type) => { log.Add(c._name); c.NotifyTurnEnd(); }, null, null, null);
+        PawnHandler handler = Singleton<PawnHandler>.Instance;
+        handler.RegistEnemy(slow, 1);
+        handler.RegistEnemy(fast, 9);
+        handler.RegistEnemy(dead, 5);
+        dead.ChangeHp(-500, false);
+
+        handler.StartTurnSystem(3, null);
+        for (int i = 0; i < 10 && log.Count < 2; i++)   // stops inside the round: the handler keeps no round end
+            handler.Update();
+        Assert.Equal(new[] { "unit12", "unit11" }, log);
+    }
+
     class Pawn : iPawn
     {
         public PawnObserver observer;
