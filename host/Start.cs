@@ -45,6 +45,7 @@ namespace Host
             Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
             Directory.CreateDirectory(Application.persistentDataPath);
             PlayerPrefs.DeleteAll();
+            HFramework.Singleton<UI_Control>.Instance.ClearData();   // as a fresh process: no UI set of a run before
             PrepareResources();
 
             PlayerLoop.sceneBuilder = Scenes.Build;
