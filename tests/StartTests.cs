@@ -14,6 +14,7 @@ public class StartTests : IDisposable
     public StartTests() { start.Boot(); }
     public void Dispose() { start.Dispose(); }
 
+    // (Tests wait for Scenes.IntroReady, not the level name: a run before may have left it at "Intro".)
     static void RunUntil(Func<bool> done, float seconds = 5f)
     {
         Stopwatch watch = Stopwatch.StartNew();
@@ -40,10 +41,23 @@ public class StartTests : IDisposable
         }
     }
 
+    // No account kept and no tap: after the logo the intro opens the sign-in choice and waits there (the platform
+    // sign-ins answer "not signed in"; nothing is chosen for the player).
+    [Fact]
+    public void WithNoAccountKeptTheIntroWaitsAtTheSignInChoice()
+    {
+        UI_Control ui = HFramework.Singleton<UI_Control>.Instance;
+        RunUntil(() => ui.IsOpenUI(eGUISetID.Account));
+        for (int i = 0; i < 30; i++) PlayerLoop.Frame(0.1f);
+
+        Assert.True(ui.IsOpenUI(eGUISetID.Account));
+        Assert.Equal(StartState.LanguageSet, start.State);
+    }
+
     [Fact]
     public void MoveSceneGoesThroughTheLoadingSceneAndKeepsTheGameManager()
     {
-        RunUntil(() => Application.loadedLevelName == "Intro");
+        RunUntil(Scenes.IntroReady);
         GameManager gm = GameManager.Instance;
 
         gm.MoveScene("Camp");
@@ -62,7 +76,7 @@ public class StartTests : IDisposable
     [Fact]
     public void MoveSceneWithoutLoadingCallsTheLoadedActionOnceThere()
     {
-        RunUntil(() => Application.loadedLevelName == "Intro");
+        RunUntil(Scenes.IntroReady);
         bool loaded = false;
         GameManager.Instance.MoveScene("Stage", false, () => loaded = Application.loadedLevelName == "Stage");
         RunUntil(() => loaded);
@@ -72,7 +86,7 @@ public class StartTests : IDisposable
     [Fact]
     public void RestartClearingAllForgetsThePrefsAndBuildsTheIntroAnew()
     {
-        RunUntil(() => Application.loadedLevelName == "Intro");
+        RunUntil(Scenes.IntroReady);
         GameManager first = GameManager.Instance;
         PlayerPrefs.SetInt("accountType", 1);
         first.MoveScene("Camp");
@@ -115,7 +129,7 @@ public class StartTests : IDisposable
     [Fact]
     public void AGaugeWithLevelUpsFillsToTheEndOnceEachThenStopsAtItsTarget()
     {
-        RunUntil(() => Application.loadedLevelName == "Intro");
+        RunUntil(Scenes.IntroReady);
         UIProgressBar bar = new GameObject("bar").AddComponent<UIProgressBar>();
         var levels = new System.Collections.Generic.List<int>();
         GameManager.Instance.GaugeAnimation(bar, 0f, 1f, 0.5f, 0.25f, 2, (id, level) => { Assert.Equal(7L, id); levels.Add(level); }, 7);
