@@ -125,6 +125,21 @@ public class BattleCoreTests
         Assert.Equal(new[] { "unit12", "unit11" }, log);
     }
 
+    [Fact]
+    public void APassiveSkillAddsItsLevelledValueToTheUnitsStats()
+    {
+        VIFieldUnit unit = Unit(21, 100, false).GetFieldUnitData();
+        var skill = new T_Skill_Info { ID = 7001, _skill_option = "P_DEF_UP_PCT", _effect_base_1 = 5, _effect_factor_1 = 2 };
+        float before = unit.buffStat.Norm_DEF_Factor;
+
+        Singleton<SkillTriggerFactory>.Instance.CreateSkill(skill, unit, 3);   // 5 + (3 - 1) * 2
+        Assert.Equal(before + 9f, unit.buffStat.Norm_DEF_Factor);
+
+        skill._skill_option = "NO_SUCH_PASSIVE";
+        Singleton<SkillTriggerFactory>.Instance.CreateSkill(skill, unit, 3);
+        Assert.Equal(before + 9f, unit.buffStat.Norm_DEF_Factor);
+    }
+
     class Pawn : iPawn
     {
         public PawnObserver observer;
