@@ -6,8 +6,8 @@ using UnityEngine;
 using VGameData;
 using Xunit;
 
-// The battle core as it joins (Character, CharacterContainer, PawnHandler): a unit's damage and death, a turn passing.
-// Out of the test build (tests/Game.Tests.csproj) until the Player cluster compiles: see /work/notes/battle.md.
+// The battle core (Character, CharacterContainer, PawnHandler, buffs, the skill factory): a unit's damage and death,
+// buffs over turns, a turn passing, a passive skill.
 public class BattleCoreTests
 {
     public BattleCoreTests()
