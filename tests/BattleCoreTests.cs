@@ -140,6 +140,31 @@ public class BattleCoreTests
         Assert.Equal(before + 9f, unit.buffStat.Norm_DEF_Factor);
     }
 
+    [Fact]
+    public void AStunnedUnitsTurnEndsAtOnceInTheBeginState()
+    {
+        Character cha = Unit(31, 100, false);
+        AbnormalComp.SetStun(601, 0, cha, null, 2);
+        var stage = new GameObject("stage");
+        stage.SetActive(false);   // the battle screen's script, not woken: no scene around it
+        Player player = stage.AddComponent<Player>();
+        player.torchImpact = true;
+        Character ended = null;
+        var begin = new CharacterFarme.MoveSystem.BeginState(player) { exitAction = c => ended = c };
+        begin.SetCharacter(cha);
+        begin.InjectTurnType(PawnObserver.TurnType.MainTargetTurn);
+
+        begin.Update();
+        Assert.Same(cha, ended);
+        Assert.True(cha.isAnimDone);
+        Assert.Equal(1, cha.GetBuff(601)[0]._lifeTurn);
+
+        ended = null;   // stunned for two turns: the second is skipped too, and spends the stun
+        begin.Update();
+        Assert.Same(cha, ended);
+        Assert.Equal(0, cha.GetBuff(601)[0]._lifeTurn);
+    }
+
     class Pawn : iPawn
     {
         public PawnObserver observer;
