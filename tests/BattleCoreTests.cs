@@ -6,8 +6,8 @@ using UnityEngine;
 using VGameData;
 using Xunit;
 
-// The battle core as it joins (Character, CharacterContainer, PawnHandler): a unit's damage and death, a turn passing.
-// Out of the test build (tests/Game.Tests.csproj) until the Player cluster compiles: see /work/notes/battle.md.
+// The battle core (Character, CharacterContainer, PawnHandler, buffs, the skill factory): a unit's damage and death,
+// buffs over turns, a turn passing, a passive skill.
 public class BattleCoreTests
 {
     public BattleCoreTests()
@@ -123,6 +123,46 @@ public class BattleCoreTests
         for (int i = 0; i < 10 && log.Count < 2; i++)   // stops inside the round: the handler keeps no round end
             handler.Update();
         Assert.Equal(new[] { "unit12", "unit11" }, log);
+    }
+
+    [Fact]
+    public void APassiveSkillAddsItsLevelledValueToTheUnitsStats()
+    {
+        VIFieldUnit unit = Unit(21, 100, false).GetFieldUnitData();
+        var skill = new T_Skill_Info { ID = 7001, _skill_option = "P_DEF_UP_PCT", _effect_base_1 = 5, _effect_factor_1 = 2 };
+        float before = unit.buffStat.Norm_DEF_Factor;
+
+        Singleton<SkillTriggerFactory>.Instance.CreateSkill(skill, unit, 3);   // 5 + (3 - 1) * 2
+        Assert.Equal(before + 9f, unit.buffStat.Norm_DEF_Factor);
+
+        skill._skill_option = "NO_SUCH_PASSIVE";
+        Singleton<SkillTriggerFactory>.Instance.CreateSkill(skill, unit, 3);
+        Assert.Equal(before + 9f, unit.buffStat.Norm_DEF_Factor);
+    }
+
+    [Fact]
+    public void AStunnedUnitsTurnEndsAtOnceInTheBeginState()
+    {
+        Character cha = Unit(31, 100, false);
+        AbnormalComp.SetStun(601, 0, cha, null, 2);
+        var stage = new GameObject("stage");
+        stage.SetActive(false);   // the battle screen's script, not woken: no scene around it
+        Player player = stage.AddComponent<Player>();
+        player.torchImpact = true;
+        Character ended = null;
+        var begin = new CharacterFarme.MoveSystem.BeginState(player) { exitAction = c => ended = c };
+        begin.SetCharacter(cha);
+        begin.InjectTurnType(PawnObserver.TurnType.MainTargetTurn);
+
+        begin.Update();
+        Assert.Same(cha, ended);
+        Assert.True(cha.isAnimDone);
+        Assert.Equal(1, cha.GetBuff(601)[0]._lifeTurn);
+
+        ended = null;   // stunned for two turns: the second is skipped too, and spends the stun
+        begin.Update();
+        Assert.Same(cha, ended);
+        Assert.Equal(0, cha.GetBuff(601)[0]._lifeTurn);
     }
 
     class Pawn : iPawn
