@@ -114,47 +114,10 @@ namespace VGameData
         ADVENTUREMODE_END = 2,
     }
 
-    // The reward kinds a mart's goods are (defRewardType's numbers).
-    public enum eITEMFIELD
-    {
-        GOLD = 1,             // defRewardType.GOLD
-        ITEM = 20,            // defRewardType.ITEM
-        ITEM_MATERIAL = 40,   // defRewardType.MATERIAL
-    }
-
-    // The inventory an effect's keys and return scrolls are looked up in: the bag.
-    public static class eItemEffectType
-    {
-        public const int CAMP_BOX_OPENKEY = IF.INVEN_CATEGORY_1_BAG;
-    }
-
-    public enum eItemEffect
-    {
-        RETURN = IF.INVEN_CATEGORY_1_BAG,
-    }
-
-    // VRewardManager.SendRequest's showUI: 1 the rewards are shown as they come.
-    public enum eNetLoading
-    {
-        Show_Block = 1,
-    }
-
-    // The user's game mode (GameMode) while adventuring: exploring.
-    public enum eMode
-    {
-        ADVENTURE = VUserManager.GAME_MODE.EXPLORE,
-    }
-
     // The story triggers' _action_type (T_Story_Trigger_Table).
     public enum TriggerActionType
     {
         ARROW,
-    }
-
-    // Reward requests (CUserRewardPacket.reqType).
-    public enum eRewardUpdate
-    {
-        PVP_TICKET_BUY = 79,
     }
 }
 
