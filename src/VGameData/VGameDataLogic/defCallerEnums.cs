@@ -80,7 +80,7 @@ namespace VGameData
 
     public enum RequestType
     {
-        UnlockResearch = 72,
+        UnlockResearch = 80,
         LevelUpResearch = 73,
     }
 
