@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's runtime services: Debug (to the console), Application, Screen, PlayerPrefs
 // (kept in memory, saved to a file under Application.persistentDataPath), Resources (blank placeholders for the
-// art that is absent; text assets from the Resources folder) and the script attributes.
+// art that is absent; text assets from the Resources folder; the player (host/) gives the setup texts and the
+// content of the few prefabs whose children the game digs into) and the script attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -183,4 +184,29 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+
+    public static partial class Resources
+    {
+        /// <summary>The player's part (not a Unity API): the asset at this path of Resources from now on (it replaces
+        /// one loaded before). A prefab is built inactive (no behaviour wakes); it becomes an asset: active, out of
+        /// the frame loop, copied by Instantiate.</summary>
+        public static void Add(string path, Object asset)
+        {
+            if (asset is GameObject prefab)
+            {
+                var stack = new Stack<Transform>();
+                stack.Push(prefab.transform);
+                while (stack.Count > 0)
+                {
+                    Transform t = stack.Pop();
+                    PlayerLoop.Unregister(t.gameObject);
+                    foreach (Transform child in t.m_children) stack.Push(child);
+                }
+                prefab.m_activeSelf = true;
+            }
+            asset.name = System.IO.Path.GetFileName(path);
+            s_loaded[typeof(Object).FullName + ":" + path] = asset;
+            s_loaded[asset.GetType().FullName + ":" + path] = asset;
+        }
+    }
 }

@@ -337,4 +337,92 @@ namespace UnityEngine
         }
     }
     public partial class Material { public void SetColor(int nameID, Color value) => m_properties[nameID] = value; }
+
+    public static partial class Application
+    {
+        public static void LoadLevel(string name) => PlayerLoop.Schedule(Time.time, () => PlayerLoop.LoadScene(name));
+    }
+
+    public static partial class Screen
+    {
+        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
+    }
+
+    public partial class Camera
+    {
+        public int cullingMask { get; set; } = -1;
+        public Vector3 ScreenToWorldPoint(Vector3 screen)
+        {
+            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * screen.z;
+            return transform.TransformPoint(new Vector3((screen.x / Screen.width * 2 - 1) * h * aspect, (screen.y / Screen.height * 2 - 1) * h, screen.z));
+        }
+    }
+
+    public partial class AudioSource : Behaviour
+    {
+        float m_endTime = -1;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1;
+        public bool loop { get; set; }
+        public bool isPlaying => clip != null && (loop ? m_endTime >= 0 : Time.time < m_endTime);
+        public void Play() { m_endTime = clip == null ? -1 : Time.time + clip.length; }
+        public void Stop() { m_endTime = -1; }
+        public void PlayOneShot(AudioClip one, float volumeScale = 1) { }
+    }
+
+    public partial class Material
+    {
+        public Color GetColor(int nameID) => m_properties.TryGetValue(nameID, out object v) ? (Color)v : Color.white;
+        public void SetTexture(int nameID, Texture value) => m_properties[nameID] = value;
+    }
+
+    public partial class Animator
+    {
+        public void CrossFade(int stateNameHash, float transitionDuration) => Play(stateNameHash);
+    }
+
+    public partial class AnimatorOverrideController
+    {
+        readonly Dictionary<string, AnimationClip> m_overrides = new Dictionary<string, AnimationClip>();
+
+        public AnimatorOverrideController() { }
+        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
+
+        public AnimationClip this[string name]
+        {
+            get => m_overrides.TryGetValue(name, out AnimationClip c) ? c : null;
+            set => m_overrides[name] = value;
+        }
+
+        public AnimationClip this[AnimationClip clip]
+        {
+            get => clip == null ? null : this[clip.name];
+            set { if (clip != null) this[clip.name] = value; }
+        }
+    }
+
+    // The debug key by name (the units' toon texture by the shader property's id: ui's Material.SetTexture(int)).
+    public static partial class Input
+    {
+        public static bool GetKeyDown(string name) => false;
+    }
+
+    public partial class Camera
+    {
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 v = WorldToViewportPoint(p);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+        }
+    }
+
+    public partial class Mesh
+    {
+        public List<CombineInstance> combinedParts { get; } = new List<CombineInstance>();
+        public void CombineMeshes(CombineInstance[] combine)
+        {
+            combinedParts.Clear();
+            combinedParts.AddRange(combine);
+        }
+    }
 }
