@@ -14,7 +14,6 @@ public class StartTests : IDisposable
     public StartTests() { start.Boot(); }
     public void Dispose() { start.Dispose(); }
 
-    // (Tests wait for Scenes.IntroReady, not the level name: a run before may have left it at "Intro".)
     static void RunUntil(Func<bool> done, float seconds = 5f)
     {
         Stopwatch watch = Stopwatch.StartNew();
