@@ -24,12 +24,20 @@ namespace UnityEngine
             float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * local.z;
             return h == 0 ? new Vector3(0.5f, 0.5f, local.z) : new Vector3(0.5f + local.x / (h * aspect) * 0.5f, 0.5f + local.y / h * 0.5f, local.z);
         }
-        public Ray ScreenPointToRay(Vector3 screen)
+        public Vector3 WorldToScreenPoint(Vector3 p)
         {
-            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            var dir = new Vector3((screen.x / Screen.width * 2 - 1) * h * aspect, (screen.y / Screen.height * 2 - 1) * h, 1);
-            return new Ray(transform.position, transform.TransformDirection(dir));
+            Vector3 v = WorldToViewportPoint(p);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
+        public Ray ScreenPointToRay(Vector3 screen) => new Ray(transform.position, transform.TransformDirection(ScreenToCameraSpace(screen, 1)));
+        public Vector3 ScreenToWorldPoint(Vector3 screen) => transform.TransformPoint(ScreenToCameraSpace(screen, screen.z));
+        // The point of the screen at this depth, in the camera's own space (perspective by fieldOfView and aspect).
+        Vector3 ScreenToCameraSpace(Vector3 screen, float depth)
+        {
+            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * depth;
+            return new Vector3((screen.x / Screen.width * 2 - 1) * h * aspect, (screen.y / Screen.height * 2 - 1) * h, depth);
+        }
+        public int cullingMask { get; set; } = -1;
     }
 
     public enum KeyCode { None = 0, Escape = 27 }
@@ -348,16 +356,6 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
-    public partial class Camera
-    {
-        public int cullingMask { get; set; } = -1;
-        public Vector3 ScreenToWorldPoint(Vector3 screen)
-        {
-            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * screen.z;
-            return transform.TransformPoint(new Vector3((screen.x / Screen.width * 2 - 1) * h * aspect, (screen.y / Screen.height * 2 - 1) * h, screen.z));
-        }
-    }
-
     public partial class AudioSource : Behaviour
     {
         float m_endTime = -1;
@@ -405,15 +403,6 @@ namespace UnityEngine
     public static partial class Input
     {
         public static bool GetKeyDown(string name) => false;
-    }
-
-    public partial class Camera
-    {
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
     }
 
     public partial class Mesh
