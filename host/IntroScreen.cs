@@ -50,7 +50,7 @@ namespace Host
         }
 
         /// <summary>Resources/Script: GameSetup (version, package, service type) and AccountHost_<service type> =
-        /// the account server's url (a stand-in server on 127.0.0.1), as the build carries them
+        /// the account server's url (the stand-in server), as the build carries them
         /// (VGameSetting.Load_SetupScript, VNetAccount.Load_HostIP read them).</summary>
         public static void AddSetupTexts(string accountUrl)
         {

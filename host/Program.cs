@@ -8,7 +8,7 @@ namespace Host
         // dotnet run --project host [seconds]: boots the game, runs frames until the lobby is reached or the time is up.
         public static int Main(string[] args)
         {
-            HostSettings settings = HostSettings.Load(Path.Combine(AppContext.BaseDirectory, "hostsettings.json"));
+            HostSettings settings = HostSettings.Load();
             if (args.Length > 0 && double.TryParse(args[0], out double seconds)) settings.RunSeconds = seconds;
 
             using (var start = new Start(settings))

@@ -20,7 +20,7 @@ namespace Host
         Lobby,          // logged in, the lobby scene (Camp) is loaded
     }
 
-    /// <summary>The Unity player's part: a clean data folder, the stand-in game server on 127.0.0.1, the first scene's
+    /// <summary>The Unity player's part: a clean data folder, the stand-in game server (at the settings' address), the first scene's
     /// objects (scenes are not here: Scenes builds what a scene would hold), and frames, with a real short sleep each.</summary>
     public sealed partial class Start : IDisposable
     {
@@ -34,7 +34,7 @@ namespace Host
         public void Boot()
         {
             PlayerLoop.Reset();
-            Server = new GameServer(settings.ServerPort);
+            Server = new GameServer(settings.ServerAddress, settings.ServerPort);
             Server.Start();
             Console.WriteLine("[host] stand-in game server on " + Server.Address);
 

@@ -9,7 +9,7 @@ using Xunit;
 // HFramework.Net against the stand-in game server (stubs/Server) on loopback, answers handed over in the frame loop.
 public class NetTests : IDisposable
 {
-    readonly GameServer server = new GameServer(0);
+    readonly GameServer server = new GameServer(Host.HostSettings.Load().ServerAddress, 0);
 
     public NetTests()
     {
@@ -104,7 +104,7 @@ public class NetTests : IDisposable
     public void KeptPackage_NotFailedWhenUnsent_ResentAfterLogin()
     {
         string deadAddress;
-        using (GameServer gone = new GameServer(0)) { gone.Start(); deadAddress = gone.Address; }
+        using (GameServer gone = new GameServer(Host.HostSettings.Load().ServerAddress, 0)) { gone.Start(); deadAddress = gone.Address; }
         NetPackage done = null;
         ActionParam param = new ActionParam();
         param["StrParam1"] = "kept";

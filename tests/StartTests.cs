@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Net.Sockets;
 using System.Threading;
 using Host;
 using UnityEngine;
@@ -9,7 +8,7 @@ using Xunit;
 // The start (host/): boot from a clean run, and the game shell's own rules run by the frame loop.
 public class StartTests : IDisposable
 {
-    readonly Start start = new Start(new HostSettings { ServerPort = 0, RunSeconds = 20, FrameMilliseconds = 20 });
+    readonly Start start = new Start(new HostSettings { ServerAddress = HostSettings.Load().ServerAddress, RunSeconds = 20, FrameMilliseconds = 20 });
 
     public StartTests() { start.Boot(); }
     public void Dispose() { start.Dispose(); }
@@ -33,11 +32,6 @@ public class StartTests : IDisposable
         Assert.Equal(StartState.Lobby, reached);
         Assert.Equal("Camp", Application.loadedLevelName);
         Assert.True(GameManager.Instance.IsCamp());
-        using (var client = new TcpClient())
-        {
-            client.Connect("127.0.0.1", start.Server.Port);
-            Assert.True(client.Connected);
-        }
     }
 
     // No account kept and no tap: after the logo the intro opens the sign-in choice and waits there (the platform

@@ -1,12 +1,14 @@
 // Stand-in for the game's servers (absent here): the account server (HTTP, actions 101 and 102, JSON answers) and the
-// game server (TCP, the login actions 1001, 1002, 1101-1105), both on one listener on 127.0.0.1 at the port given
-// (0: a free port). It keeps a small state in memory: per account its member id, session, auth token and user.
+// game server (TCP), both on one listener at the address and port given (port 0: a free one). It keeps the accounts
+// and their users in memory. Each action is answered by a method marked [Action(id)] in one of the GameServer.*.cs
+// files (the login in GameServer.Login.cs); an action with none gets ErrorUnknownAction.
 //
 // Framing (the same as src/HFramework/Net/NetWriter.cs and NetReader.cs):
 //  request: UTF-8 text "k=v&k=v..." with escaped keys and values (MsgId, Sid, Uid, ActionId, then the action's fields,
 //    maybe "sign"); over TCP a frame = int32 little-endian byte count + the bytes; over HTTP the POST body or query string.
 //  answer over TCP: int32 byte count, then int32 ErrorCode (0 = ok), int32 MsgId, string ErrorInfo, int32 ActionId, then the
-//    action's fields in the order its DecodePackage reads them; int32/int64 little-endian, string = int32 byte count + UTF-8.
+//    action's fields in the order its DecodePackage reads them; int32/int64/float little-endian, string = int32 byte count +
+//    UTF-8, a record = int32 byte count + its fields. A push (a frame the client did not ask for) has MsgId 0.
 //  ActionId 1 is the heartbeat: no answer. Answer over HTTP: a JSON object of the action's fields (strings URL-escaped).
 using System;
 using System.Buffers.Binary;
@@ -14,38 +16,39 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
 
 namespace Stubs.Server
 {
-    public sealed class GameServer : IDisposable
+    /// <summary>Marks the method that answers an action of the game server: byte[] Method(Request r).</summary>
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    sealed class ActionAttribute : Attribute
+    {
+        public readonly int Id;
+        public ActionAttribute(int id) { Id = id; }
+    }
+
+    public sealed partial class GameServer : IDisposable
     {
         public const int ErrorUnknownAction = 10000;
-        public const int ErrorAuth = 10001;
-        public const int ErrorSession = 10002;
-        public const int ErrorAccountInUse = 10003;
-        public const int ErrorNickname = 10004;
-
-        sealed class Account
-        {
-            public int MemberId, AccountType, LoginServerId, SexType;
-            public string AccountId, AuthToken = "", SessionId = "", Nickname = "";
-            public long AuthExpireTick, UserSerial, RegistDate;
-        }
 
         readonly TcpListener listener;
         readonly object stateLock = new object();
-        readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
-        readonly Dictionary<int, Account> members = new Dictionary<int, Account>();
-        readonly List<TcpClient> clients = new List<TcpClient>();
-        int lastMemberId;
+        readonly List<Connection> connections = new List<Connection>();
+        readonly Dictionary<int, Func<Request, byte[]>> handlers = new Dictionary<int, Func<Request, byte[]>>();
         bool stopped;
 
-        public GameServer(int port = 0)
+        public GameServer(string address, int port = 0)
         {
-            listener = new TcpListener(IPAddress.Loopback, port);
+            listener = new TcpListener(IPAddress.Parse(address), port);
+            foreach (MethodInfo m in typeof(GameServer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+            {
+                foreach (ActionAttribute action in m.GetCustomAttributes<ActionAttribute>())
+                    handlers[action.Id] = (Func<Request, byte[]>)m.CreateDelegate(typeof(Func<Request, byte[]>), this);
+            }
         }
 
         public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -65,10 +68,23 @@ namespace Stubs.Server
             lock (stateLock)
             {
                 stopped = true;
-                foreach (TcpClient c in clients) c.Dispose();
-                clients.Clear();
+                foreach (Connection c in connections) c.Client.Dispose();
+                connections.Clear();
             }
             listener.Stop();
+        }
+
+        /// <summary>One client's socket; the account it logged in with (1001) once it has.</summary>
+        sealed class Connection
+        {
+            public TcpClient Client;
+            public NetworkStream Stream;
+            public Account Account;
+
+            public void Send(byte[] frame)
+            {
+                lock (this) Stream.Write(frame, 0, frame.Length);
+            }
         }
 
         void AcceptLoop()
@@ -80,41 +96,40 @@ namespace Stubs.Server
                 catch (SocketException) { return; }
                 catch (ObjectDisposedException) { return; }
                 catch (InvalidOperationException) { return; }
+                Connection c = new Connection { Client = client, Stream = client.GetStream() };
                 lock (stateLock)
                 {
                     if (stopped) { client.Dispose(); return; }
-                    clients.Add(client);
+                    connections.Add(c);
                 }
-                new Thread(() => Serve(client)) { IsBackground = true, Name = "GameServer.Client" }.Start();
+                new Thread(() => Serve(c)) { IsBackground = true, Name = "GameServer.Client" }.Start();
             }
         }
 
-        void Serve(TcpClient client)
+        void Serve(Connection c)
         {
             try
             {
-                using (client)
+                using (c.Client)
                 {
-                    NetworkStream stream = client.GetStream();
                     byte[] head = new byte[4];
-                    stream.ReadExactly(head, 0, 4);
+                    c.Stream.ReadExactly(head, 0, 4);
                     string start = Encoding.ASCII.GetString(head);
-                    if (start == "GET " || start == "POST") { ServeHttp(stream, start); return; }
+                    if (start == "GET " || start == "POST") { ServeHttp(c.Stream, start); return; }
                     while (true)
                     {
                         int length = BinaryPrimitives.ReadInt32LittleEndian(head);
-                        if (length < 0 || length > 1 << 20) return;
                         byte[] body = new byte[length];
-                        stream.ReadExactly(body, 0, length);
-                        byte[] answer = Answer(ParseParams(Encoding.UTF8.GetString(body)));
-                        if (answer != null) stream.Write(answer, 0, answer.Length);
-                        stream.ReadExactly(head, 0, 4);
+                        c.Stream.ReadExactly(body, 0, length);
+                        byte[] answer = Answer(c, ParseParams(Encoding.UTF8.GetString(body)));
+                        if (answer != null) c.Send(answer);
+                        c.Stream.ReadExactly(head, 0, 4);
                     }
                 }
             }
             catch (IOException) { }
             catch (ObjectDisposedException) { }
-            finally { lock (stateLock) clients.Remove(client); }
+            finally { lock (stateLock) connections.Remove(c); }
         }
 
         // ---- HTTP (account server) ----
@@ -146,122 +161,43 @@ namespace Stubs.Server
             stream.Write(content, 0, content.Length);
         }
 
-        Dictionary<string, object> AnswerHttp(Dictionary<string, string> p)
-        {
-            lock (stateLock)
-            {
-                switch (Int(p, "ActionId"))
-                {
-                    case 101: // VAuthLogin: the account (created on first sight) gets a new auth token
-                        {
-                            Account a = FindOrCreate(Str(p, "AccountID"), Int(p, "AccountType"));
-                            a.LoginServerId = Int(p, "LoginServerID");
-                            NewAuthToken(a);
-                            return new Dictionary<string, object>
-                            {
-                                ["AccountType"] = a.AccountType, ["LoginServerID"] = a.LoginServerId,
-                                ["AuthToken"] = Escape(a.AuthToken), ["AuthExpireTick"] = a.AuthExpireTick,
-                                ["GmLevel"] = 0, ["BlockType"] = 0, ["BlockMsg"] = string.Empty,
-                                ["serverListJson"] = Int(p, "ReqServerList") != 0 ? Escape(ServerListJson()) : string.Empty,
-                                ["userListJson"] = Int(p, "ReqUserList") != 0 ? Escape(UserListJson(a)) : string.Empty,
-                                ["ServerTick"] = Now(), ["RecommendID"] = 1, ["MinVersion"] = "0.0.0", ["Service"] = 1, ["Notice"] = string.Empty,
-                            };
-                        }
-                    case 102: // VHServerList
-                        return new Dictionary<string, object> { ["ReqType"] = Int(p, "ReqType"), ["serverListJson"] = Escape(ServerListJson()) };
-                    default:
-                        return null;
-                }
-            }
-        }
-
-        string ServerListJson() => JsonSerializer.Serialize(new[] { new Dictionary<string, object>
-            { ["ServerID"] = 1, ["ServerName"] = "Local", ["PublicIP"] = Address, ["ServerState"] = 1, ["UserState"] = 0, ["SortIndex"] = 1 } });
-
-        static string UserListJson(Account a) => a.UserSerial == 0 ? "[]" : JsonSerializer.Serialize(new[] { new Dictionary<string, object>
-            { ["ServerID"] = 1, ["UserSerial"] = a.UserSerial, ["Nickname"] = a.Nickname, ["Level"] = 1, ["RegistDate"] = a.RegistDate, ["LoginDate"] = Now() } });
-
         // ---- TCP (game server) ----
 
-        byte[] Answer(Dictionary<string, string> p)
+        /// <summary>One request: its parameters, the account of its session, the connection, and the answer being written.</summary>
+        sealed class Request
+        {
+            public Dictionary<string, string> P;
+            public Account Account;
+            public Connection Connection;
+            public Writer W;
+
+            public string Str(string key) => GameServer.Str(P, key);
+            public int Int(string key) => GameServer.Int(P, key);
+            public long Long(string key) => long.TryParse(Str(key), out long v) ? v : 0;
+        }
+
+        byte[] Answer(Connection c, Dictionary<string, string> p)
         {
             int actionId = Int(p, "ActionId");
             if (actionId == 1) return null;
-            Writer w = new Writer(Int(p, "MsgId"), actionId);
+            Request r = new Request { P = p, Connection = c, W = new Writer(Int(p, "MsgId"), actionId) };
             lock (stateLock)
             {
-                Account a = null;
                 if (actionId != 1001)
                 {
-                    members.TryGetValue(Int(p, "Uid"), out a);
-                    if (a == null || a.SessionId.Length == 0 || a.SessionId != Str(p, "Sid")) return w.Error(ErrorSession, "SessionInvalid");
+                    members.TryGetValue(Int(p, "Uid"), out r.Account);
+                    if (r.Account == null || r.Account.SessionId.Length == 0 || r.Account.SessionId != Str(p, "Sid")) return r.W.Error(ErrorSession, "SessionInvalid");
                 }
-                switch (actionId)
-                {
-                    case 1001: // game login: a new session for the account
-                        {
-                            string token = Str(p, "AuthToken");
-                            a = FindOrCreate(Str(p, "AccountID"), Int(p, "AccountType"));
-                            if (a.AuthToken.Length > 0 && token != a.AuthToken) return w.Error(ErrorAuth, "AuthTokenInvalid");
-                            if (a.AuthToken.Length == 0) NewAuthToken(a);
-                            if (Int(p, "LoginServerID") != 0) a.LoginServerId = Int(p, "LoginServerID");
-                            a.SessionId = Guid.NewGuid().ToString("N");
-                            return w.Int(a.MemberId).Str(a.SessionId).Int(a.AccountType).Int(a.LoginServerId).Str(a.AuthToken).Long(a.AuthExpireTick)
-                                .Int(0).Str(a.Nickname).Long(a.UserSerial).Int(0).Str(string.Empty).Done();
-                        }
-                    case 1002:
-                    case 1104: // link the account to another sign-in (a new account id and type)
-                        {
-                            string newId = Str(p, "NewAccountID");
-                            Account other;
-                            if (newId.Length == 0) return w.Error(ErrorAuth, "NewAccountIDEmpty");
-                            if (accounts.TryGetValue(newId, out other) && other != a) return w.Error(ErrorAccountInUse, "AccountInUse");
-                            accounts.Remove(a.AccountId);
-                            a.AccountId = newId;
-                            a.AccountType = Int(p, "NewAccountType");
-                            accounts[newId] = a;
-                            NewAuthToken(a);
-                            return w.Int(a.AccountType).Str(a.AccountId).Str(a.AuthToken).Long(a.AuthExpireTick).Done();
-                        }
-                    case 1101: // create the game user (nickname)
-                        {
-                            string nick = Str(p, "NickName");
-                            if (nick.Length == 0) return w.Error(ErrorNickname, "NickNameEmpty");
-                            foreach (Account other in members.Values)
-                                if (other != a && other.Nickname == nick) return w.Error(ErrorNickname, "NickNameInUse");
-                            if (a.UserSerial == 0) { a.UserSerial = 1000000L + a.MemberId; a.RegistDate = Now(); }
-                            a.Nickname = nick;
-                            a.SexType = Int(p, "SexType");
-                            return w.Long(a.UserSerial).Str(a.Nickname).Int(a.SexType).Done();
-                        }
-                    case 1102: // load the game user
-                        return w.Int(Int(p, "ReqType")).Done();
-                    case 1103: // server notify ack: echoed
-                        return w.Int(Int(p, "ServerCode")).Str(Str(p, "Param1")).Str(Str(p, "Param2")).Str(Str(p, "Param3")).Done();
-                    case 1105: // ping: echoed
-                        return w.Int(Int(p, "ReqType")).Str(Str(p, "StrParam1")).Str(Str(p, "StrParam2")).Str(Str(p, "StrParam3")).Done();
-                    default:
-                        return w.Error(ErrorUnknownAction, "UnknownAction");
-                }
+                Func<Request, byte[]> handler;
+                if (!handlers.TryGetValue(actionId, out handler)) return r.W.Error(ErrorUnknownAction, "UnknownAction");
+                return handler(r);
             }
         }
 
-        Account FindOrCreate(string accountId, int accountType)
+        /// <summary>Sends a frame the client did not ask for (MsgId 0) to the connection, before the answer being made.</summary>
+        static void Push(Request r, int actionId, Func<Writer, Writer> fields)
         {
-            Account a;
-            if (!accounts.TryGetValue(accountId, out a))
-            {
-                a = new Account { MemberId = ++lastMemberId, AccountId = accountId, AccountType = accountType };
-                accounts[accountId] = a;
-                members[a.MemberId] = a;
-            }
-            return a;
-        }
-
-        static void NewAuthToken(Account a)
-        {
-            a.AuthToken = Guid.NewGuid().ToString("N");
-            a.AuthExpireTick = Now() + 24 * 3600;
+            r.Connection.Send(fields(new Writer(0, actionId)).Done());
         }
 
         static long Now() => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -285,13 +221,37 @@ namespace Stubs.Server
         sealed class Writer
         {
             readonly MemoryStream body = new MemoryStream();
+            readonly Stack<long> records = new Stack<long>();
             readonly int msgId, actionId;
 
             public Writer(int msgId, int actionId) { this.msgId = msgId; this.actionId = actionId; }
 
             public Writer Int(int v) { Span<byte> b = stackalloc byte[4]; BinaryPrimitives.WriteInt32LittleEndian(b, v); body.Write(b); return this; }
             public Writer Long(long v) { Span<byte> b = stackalloc byte[8]; BinaryPrimitives.WriteInt64LittleEndian(b, v); body.Write(b); return this; }
+            public Writer Float(float v) { Span<byte> b = stackalloc byte[4]; BinaryPrimitives.WriteSingleLittleEndian(b, v); body.Write(b); return this; }
+            public Writer Byte(byte v) { body.WriteByte(v); return this; }
             public Writer Str(string v) { byte[] s = Encoding.UTF8.GetBytes(v ?? string.Empty); Int(s.Length); body.Write(s); return this; }
+
+            /// <summary>A record: its fields, written by the action, behind their byte count.</summary>
+            public Writer Record(Action<Writer> fields)
+            {
+                long start = body.Position;
+                Int(0);
+                fields(this);
+                long end = body.Position;
+                body.Position = start;
+                Int((int)(end - start - 4));
+                body.Position = end;
+                return this;
+            }
+
+            /// <summary>A count, then a record of each item.</summary>
+            public Writer List<T>(ICollection<T> items, Action<Writer, T> fields)
+            {
+                Int(items.Count);
+                foreach (T item in items) Record(w => fields(w, item));
+                return this;
+            }
 
             public byte[] Done() => Frame(0, string.Empty);
             public byte[] Error(int code, string info) { body.SetLength(0); return Frame(code, info); }
