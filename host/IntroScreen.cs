@@ -46,7 +46,6 @@ namespace Host
         partial void PrepareResources()
         {
             AddSetupTexts(Server.HttpUrl);
-            Prefabs.Add();
         }
 
         /// <summary>Resources/Script: GameSetup (version, package, service type) and AccountHost_<service type> =

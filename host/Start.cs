@@ -25,7 +25,7 @@ namespace Host
     public sealed partial class Start : IDisposable
     {
         readonly HostSettings settings;
-        string dataFolder, oldDataPath, oldPersistentDataPath;
+        string dataFolder, oldPersistentDataPath;
 
         public GameServer Server { get; private set; }
 
@@ -39,9 +39,7 @@ namespace Host
             Console.WriteLine("[host] stand-in game server on " + Server.Address);
 
             dataFolder = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
-            oldDataPath = Application.dataPath;
             oldPersistentDataPath = Application.persistentDataPath;
-            Application.dataPath = dataFolder;
             Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
             Directory.CreateDirectory(Application.persistentDataPath);
             PlayerPrefs.DeleteAll();
@@ -52,8 +50,8 @@ namespace Host
             Application.LoadLevel("Intro");
         }
 
-        // What the build would carry in Resources: the setup texts that point the game at the stand-in server, and the
-        // content of the prefabs the login path digs into.
+        // What the build would carry in Resources beside what it holds (src/Resources): the setup texts that point the
+        // game at the stand-in server.
         partial void PrepareResources();
 
         /// <summary>The furthest state the game is in now.</summary>
@@ -103,7 +101,6 @@ namespace Host
             Server?.Dispose();
             if (dataFolder == null) return;
             PlayerPrefs.DeleteAll();
-            Application.dataPath = oldDataPath;
             Application.persistentDataPath = oldPersistentDataPath;
             if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
         }

@@ -5,19 +5,27 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[System.Serializable]
 public partial class EventDelegate
 {
     public delegate void Callback();
     readonly Callback mCallback;
+    // As a prefab saves it: a behaviour and the name of its method (no parameters).
+    MonoBehaviour mTarget;
+    string mMethodName;
 
     public EventDelegate() { }
     public EventDelegate(Callback call) { mCallback = call; }
+    public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
 
     /// <summary>Runs the callback; false where there is none.</summary>
     public bool Execute()
     {
-        if (mCallback == null) return false;
-        mCallback();
+        if (mCallback != null) mCallback();
+        else if (mTarget != null)
+            mTarget.GetType().GetMethod(mMethodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null).Invoke(mTarget, null);
+        else return false;
         return true;
     }
 

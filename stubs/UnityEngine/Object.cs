@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's object model: UnityEngine.Object (Destroy, Instantiate, FindObjectOfType,
 // DontDestroyOnLoad, the "destroyed equals null" rule), GameObject, Component and Behaviour.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -313,6 +314,23 @@ namespace UnityEngine
             }
             return go;
         }
+        // A list of serialized objects (such as NGUI's EventDelegate) is copied, its items too, as Unity copies them;
+        // the items' references inside the copied hierarchy point at their copies.
+        static IList CopySerializedList(IList list, Dictionary<Object, Object> map)
+        {
+            var copy = (IList)Activator.CreateInstance(list.GetType());
+            MethodInfo clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (object item in list)
+            {
+                if (item == null) { copy.Add(null); continue; }
+                object itemCopy = clone.Invoke(item, null);
+                for (Type t = item.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (f.GetValue(item) is Object o && map.TryGetValue(o, out Object m)) f.SetValue(itemCopy, m);
+                copy.Add(itemCopy);
+            }
+            return copy;
+        }
         static void RemapFields(Component c, Dictionary<Object, Object> map)
         {
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
@@ -320,6 +338,9 @@ namespace UnityEngine
                 {
                     object v = f.GetValue(c);
                     if (v is Object o && map.TryGetValue(o, out Object m)) f.SetValue(c, m);
+                    else if (v is IList list && !f.FieldType.IsArray && f.FieldType.IsGenericType
+                        && f.FieldType.GetGenericArguments()[0].IsDefined(typeof(SerializableAttribute), false))
+                        f.SetValue(c, CopySerializedList(list, map));
                     else if (v is Object[] arr && f.FieldType.IsArray)
                     {
                         var copy = (Array)arr.Clone();

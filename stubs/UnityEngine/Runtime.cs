@@ -150,6 +150,12 @@ namespace UnityEngine
             string file = Directory.Exists(Path.GetDirectoryName(Path.Combine(Root, path)) ?? Root)
                 ? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(Root, path)), Path.GetFileName(path) + ".*").FirstOrDefault()
                 : null;
+            if (file != null && file.EndsWith(".prefab") && type != typeof(TextAsset))
+            {
+                GameObject prefab = Prefab.Read(file);
+                MakeAsset(prefab);
+                return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);
+            }
             if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
             // The art is absent: a prefab or any other asset is a blank placeholder of the asked type.
@@ -192,21 +198,24 @@ namespace UnityEngine
         /// the frame loop, copied by Instantiate.</summary>
         public static void Add(string path, Object asset)
         {
-            if (asset is GameObject prefab)
-            {
-                var stack = new Stack<Transform>();
-                stack.Push(prefab.transform);
-                while (stack.Count > 0)
-                {
-                    Transform t = stack.Pop();
-                    PlayerLoop.Unregister(t.gameObject);
-                    foreach (Transform child in t.m_children) stack.Push(child);
-                }
-                prefab.m_activeSelf = true;
-            }
+            if (asset is GameObject prefab) MakeAsset(prefab);
             asset.name = System.IO.Path.GetFileName(path);
             s_loaded[typeof(Object).FullName + ":" + path] = asset;
             s_loaded[asset.GetType().FullName + ":" + path] = asset;
+        }
+
+        // A prefab built inactive becomes an asset: active, out of the frame loop.
+        static void MakeAsset(GameObject prefab)
+        {
+            var stack = new Stack<Transform>();
+            stack.Push(prefab.transform);
+            while (stack.Count > 0)
+            {
+                Transform t = stack.Pop();
+                PlayerLoop.Unregister(t.gameObject);
+                foreach (Transform child in t.m_children) stack.Push(child);
+            }
+            prefab.m_activeSelf = true;
         }
     }
 }
