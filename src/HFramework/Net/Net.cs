@@ -289,10 +289,27 @@ namespace HFramework.Net
 		private void OnAnswer(NetReader reader)
 		{
 			NetPackage package;
-			if (!waiting.TryGetValue(reader.MsgId, out package)) return;
+			if (!waiting.TryGetValue(reader.MsgId, out package))
+			{
+				OnPush(reader);
+				return;
+			}
 			waiting.Remove(reader.MsgId);
 			sendList.Remove(package as SocketPackage);
 			package.Complete(eNetReceiveType.Socket, reader);
+		}
+
+		/// <summary>A frame that answers no request (a push, MsgId 0): decoded by the action class of its id and handed to
+		/// the callback that class binds.</summary>
+		private static void OnPush(NetReader reader)
+		{
+			GameAction action = GameAction.Create(reader.ActionId);
+			if (action == null || reader.ErrorCode != 0 || !action.Decode(reader, new ActionParam()))
+			{
+				Debug.LogWarningFormat("Push dropped. actionId={0}, errorCode={1}", reader.ActionId, reader.ErrorCode);
+				return;
+			}
+			if (action.Callback != null) action.Callback(eNetReceiveType.Socket, action);
 		}
 
 		/// <summary>The connection dropped: requests waiting for an answer fail (in the next Update), except those kept for resending.</summary>

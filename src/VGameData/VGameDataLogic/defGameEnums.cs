@@ -85,13 +85,13 @@ namespace VGameData
         CHAPTER1_START = 1,
     }
 
-    // CmdType of the field's game mode action (1309).
+    // CmdType of the field's game mode action (1309). VPvPManager starts a match with 2; the others follow in order.
     public enum eGameModeCmdType
     {
-        START = 1,
-        MOVE = 2,
-        CONTINUE = 3,
-        RESULT = 4,
+        START = 2,
+        MOVE = 3,
+        CONTINUE = 4,
+        RESULT = 5,
     }
 
     // CmdType of the player unit action (1304).
@@ -190,13 +190,13 @@ namespace VGameData
         }
     }
 
-    // User commands (VUserManager.NetCommand).
+    // User commands (VUserManager.NetCommand, action 1302) as VRecvUser.ResUpdateUserInfo reads them; 1 is NetSaveCommand.
     public static class VGNetCommand
     {
         public static class eType
         {
-            public const int GamePlayTime = 1;
-            public const int ReqTodayDate = 2;
+            public const int GamePlayTime = 2;
+            public const int ReqTodayDate = 3;
         }
     }
 
