@@ -4,11 +4,12 @@ using System.Text.Json;
 namespace Host
 {
     /// <summary>The start's settings (hostsettings.json beside the program): the stand-in server's address and port
-    /// (0: a free one), the longest run and the length of a frame.</summary>
+    /// (0: a free one), the folder of the data it sends (none: the program's Data folder), the longest run and the length of a frame.</summary>
     public sealed class HostSettings
     {
         public string ServerAddress { get; set; }
         public int ServerPort { get; set; }
+        public string DataFolder { get; set; }
         public double RunSeconds { get; set; } = 60;
         public int FrameMilliseconds { get; set; } = 33;
 

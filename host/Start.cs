@@ -31,18 +31,23 @@ namespace Host
 
         public Start(HostSettings settings) { this.settings = settings; }
 
+        /// <summary>Starts the game on a clean device; booted again, the game starts anew on the same device (its prefs kept)
+        /// against the server of the first boot, still running.</summary>
         public void Boot()
         {
             PlayerLoop.Reset();
-            Server = new GameServer(settings.ServerAddress, settings.ServerPort);
-            Server.Start();
-            Console.WriteLine("[host] stand-in game server on " + Server.Address);
+            if (Server == null)
+            {
+                Server = new GameServer(settings.ServerAddress, settings.ServerPort, settings.DataFolder ?? Path.Combine(AppContext.BaseDirectory, "Data"));
+                Server.Start();
+                Console.WriteLine("[host] stand-in game server on " + Server.Address);
 
-            dataFolder = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
-            oldPersistentDataPath = Application.persistentDataPath;
-            Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
-            Directory.CreateDirectory(Application.persistentDataPath);
-            PlayerPrefs.DeleteAll();
+                dataFolder = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+                oldPersistentDataPath = Application.persistentDataPath;
+                Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
+                Directory.CreateDirectory(Application.persistentDataPath);
+                PlayerPrefs.DeleteAll();
+            }
             HFramework.Singleton<UI_Control>.Instance.ClearData();   // as a fresh process: no UI set of a run before
             PrepareResources();
 

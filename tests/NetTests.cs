@@ -1,18 +1,23 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using HFramework.Net;
 using Stubs.Server;
 using UnityEngine;
+using VGameData;
 using Xunit;
 
 // HFramework.Net against the stand-in game server (stubs/Server) on loopback, answers handed over in the frame loop.
 public class NetTests : IDisposable
 {
-    readonly GameServer server = new GameServer(Host.HostSettings.Load().ServerAddress, 0);
+    readonly string dataFolder = Path.Combine(Path.GetTempPath(), "net-data-" + Guid.NewGuid().ToString("N"));
+    readonly GameServer server;
 
     public NetTests()
     {
+        GameWithData.WriteDataFolder(dataFolder);
+        server = new GameServer(Host.HostSettings.Load().ServerAddress, 0, dataFolder);
         PlayerLoop.Reset();
         // The game's actions act on the intro's screen when the intro is the scene.
         PlayerLoop.sceneBuilder = null;
@@ -29,6 +34,7 @@ public class NetTests : IDisposable
     {
         PlayerLoop.Reset();
         server.Dispose();
+        Directory.Delete(dataFolder, true);
     }
 
     static void RunUntil(Func<bool> done)
@@ -56,6 +62,14 @@ public class NetTests : IDisposable
         RunUntil(() => result != null || fail != null);
         failed = fail;
         return result;
+    }
+
+    static NetPackage Send(int actionId, ActionParam param, Action<NetPackage> answered = null)
+    {
+        NetPackage done = null;
+        Net.Instance.SendPackage(Net.Instance.CreateSendPackage(actionId, param, false, (type, action) => { }, p => { answered?.Invoke(p); done = p; }, p => done = p));
+        RunUntil(() => done != null);
+        return done;
     }
 
     NetPackage Ping(string text)
@@ -166,5 +180,51 @@ public class NetTests : IDisposable
         NetPackage ping = Ping("p3");
 
         Assert.True(ping.ErrorCode == NetPackage.ErrorConnect || ping.ErrorCode == NetPackage.ErrorDisconnect, "error " + ping.ErrorCode);
+    }
+
+    // The server's pushes at the load of a user (1102): 1103 (1000), the parts, 1103 (1001) reach their actions' callbacks
+    // though no request waits for them (MsgId 0): the loading is done before the 1102's own answer comes.
+    [Fact]
+    public void PushedServerNotify1103_ReachesResServerNotify_BeforeTheLoadsAnswer()
+    {
+        NetPackage failed;
+        Login("device-h", out failed);
+        VUserManager.Instance.ClearData();
+        ActionParam load = new ActionParam();
+        load["ReqType"] = 1;
+        NetPackage early = Send(1102, load);   // no game user yet: refused, nothing pushed
+        ActionParam user = new ActionParam();
+        user["NickName"] = "Pushed";
+        user["ReqType"] = 1;
+        Send(1101, user);
+        bool loadedAtAnswer = false;
+
+        Send(1102, load, p => loadedAtAnswer = VUserManager.Instance.m_netLoadingComplete);
+
+        Assert.Equal(GameServer.ErrorNoUser, early.ErrorCode);
+        Assert.True(loadedAtAnswer);
+        Assert.True(VUserManager.Instance.m_loadGameUserData);
+    }
+
+    // 1309 (the field's game mode) sent by VFieldManager as the world map starts a stage; the answer carries the fields
+    // its callers read (CmdType, StrParam1-4).
+    [Fact]
+    public void GameModeStart1309_FromVFieldManager_ReachesItsCallbackWithItsFields()
+    {
+        using (GameWithData game = new GameWithData())
+        {
+            game.CreateUser("Starter", 0);
+            NetPackage refused = null, started = null;
+            VFieldManager.Instance.NetStartGameMode(VUserManager.GAME_MODE.EXPLORE, 1, 9, null, p => refused = p);   // no deck 9
+            VFieldManager.Instance.NetStartGameMode(VUserManager.GAME_MODE.EXPLORE, 1, 1, p => started = p);
+            GameWithData.RunUntil(() => refused != null && started != null);
+
+            Assert.Equal(GameServer.ErrorBadRequest, refused.ErrorCode);
+            ActionResult answer = started.GetResponseData();
+            Assert.Equal((int)eGameModeCmdType.START, answer.Get<int>("CmdType"));
+            Assert.Equal("1", answer.Get<string>("StrParam2"));
+            Assert.Equal("1", answer.Get<string>("StrParam3"));
+            Assert.Equal(string.Empty, answer.Get<string>("StrParam4"));
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace HFramework
     // What the game asks of the device it runs on: its kind, and an ID made once per install (the guest account).
     public static class PlatformUtil
     {
-        private const string SaveKey_DeviceID = "PlatformUtil_DeviceID";
+        private const string SaveKey_DeviceID = "s_DeviceID";   // the key VGameSetting.DeleteAll_SaveData keeps
 
         // 1 Android, 2 iOS, 0 anything else.
         public static int MobileType

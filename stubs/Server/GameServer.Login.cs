@@ -1,5 +1,6 @@
-// Stand-in for the game's servers: the accounts and the login (account server 101, 102; game server 1001, 1002/1104,
-// 1101, 1102, 1103, 1105). Per account its member id, session, auth token and game user.
+// Stand-in for the game's servers: the accounts and the login (account server 101, 102; game server 1001 with the table
+// data and config pushed, 1002/1104, 1101 making the game user, 1103, 1105). Per account its member id, session, auth
+// token and game user (GameServer.User.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -70,6 +71,7 @@ namespace Stubs.Server
             if (r.Int("LoginServerID") != 0) a.LoginServerId = r.Int("LoginServerID");
             a.SessionId = Guid.NewGuid().ToString("N");
             r.Connection.Account = a;
+            PushData(r);
             return r.W.Int(a.MemberId).Str(a.SessionId).Int(a.AccountType).Int(a.LoginServerId).Str(a.AuthToken).Long(a.AuthExpireTick)
                 .Int(0).Str(a.Nickname).Long(a.UserSerial).Int(0).Str(string.Empty).Done();
         }
@@ -90,7 +92,7 @@ namespace Stubs.Server
             return r.W.Int(a.AccountType).Str(a.AccountId).Str(a.AuthToken).Long(a.AuthExpireTick).Done();
         }
 
-        [Action(1101)] // create the game user (nickname)
+        [Action(1101)] // the game user: ReqType 0 checks a nickname (the tutorial's), 1 makes the user (a new game) or renames it
         byte[] CreateUser(Request r)
         {
             Account a = r.Account;
@@ -98,14 +100,18 @@ namespace Stubs.Server
             if (nick.Length == 0) return r.W.Error(ErrorNicknameTooShort, "NickNameEmpty");
             foreach (Account other in members.Values)
                 if (other != a && other.Nickname == nick) return r.W.Error(ErrorNicknameInUse, "NickNameInUse");
-            if (a.UserSerial == 0) { a.UserSerial = 1000000L + a.MemberId; a.RegistDate = Now(); }
+            if (r.Int("ReqType") == 0) return r.W.Long(a.UserSerial).Str(nick).Int(r.Int("SexType")).Done();
             a.Nickname = nick;
-            a.SexType = r.Int("SexType");
+            if (a.User == null)
+            {
+                a.UserSerial = 1000000L + a.MemberId;
+                a.RegistDate = Now();
+                a.SexType = r.Int("SexType");
+                a.User = NewUser(a);
+            }
+            a.User.Info["Nickname"] = nick;
             return r.W.Long(a.UserSerial).Str(a.Nickname).Int(a.SexType).Done();
         }
-
-        [Action(1102)] // load the game user
-        byte[] LoadUser(Request r) => r.W.Int(r.Int("ReqType")).Done();
 
         [Action(1103)] // server notify ack: echoed
         byte[] NotifyAck(Request r) => r.W.Int(r.Int("ServerCode")).Str(r.Str("Param1")).Str(r.Str("Param2")).Str(r.Str("Param3")).Done();

@@ -1,7 +1,9 @@
 // Stand-in for the game's servers (absent here): the account server (HTTP, actions 101 and 102, JSON answers) and the
 // game server (TCP), both on one listener at the address and port given (port 0: a free one). It keeps the accounts
-// and their users in memory. Each action is answered by a method marked [Action(id)] in one of the GameServer.*.cs
-// files (the login in GameServer.Login.cs); an action with none gets ErrorUnknownAction.
+// and their game users in memory, and sends the table data and the config of the data folder given (GameServer.Data.cs).
+// Each action is answered by a method marked [Action(id)] in one of the GameServer.*.cs files (the login in
+// GameServer.Login.cs, the user's state and its load in GameServer.User.cs, its saves in GameServer.UserSave.cs);
+// an action with none gets ErrorUnknownAction.
 //
 // Framing (the same as src/HFramework/Net/NetWriter.cs and NetReader.cs):
 //  request: UTF-8 text "k=v&k=v..." with escaped keys and values (MsgId, Sid, Uid, ActionId, then the action's fields,
@@ -41,9 +43,11 @@ namespace Stubs.Server
         readonly Dictionary<int, Func<Request, byte[]>> handlers = new Dictionary<int, Func<Request, byte[]>>();
         bool stopped;
 
-        public GameServer(string address, int port = 0)
+        /// <param name="dataFolder">Tables/&lt;RowClassName&gt;.json and Config.json (none: no tables, an empty config).</param>
+        public GameServer(string address, int port = 0, string dataFolder = null)
         {
             listener = new TcpListener(IPAddress.Parse(address), port);
+            LoadData(dataFolder);
             foreach (MethodInfo m in typeof(GameServer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
             {
                 foreach (ActionAttribute action in m.GetCustomAttributes<ActionAttribute>())

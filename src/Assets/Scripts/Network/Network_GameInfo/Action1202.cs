@@ -25,7 +25,7 @@ public class Action1202 : GameAction
         actionResult = new ActionResult();
 
         actionResult[EnumPacket.UserSerial.ToString()] = reader.getLong();
-        actionResult[EnumPacket.NickName.ToString()] = reader.readString();
+        actionResult["Nickname"] = reader.readString();   // the column names VUserManager.NetLoadData copies
         actionResult[EnumPacket.SexType.ToString()] = reader.getInt();
 
         actionResult[EnumPacket.Gold.ToString()] = reader.getInt();
@@ -40,7 +40,7 @@ public class Action1202 : GameAction
         actionResult[EnumPacket.MemberInvenLv.ToString()] = reader.getInt();
 
         actionResult[EnumPacket.GameMode.ToString()] = reader.getInt();
-        actionResult[EnumPacket.ActiveTick.ToString()] = reader.getLong();
+        actionResult["ActiveDate"] = reader.getLong();
 
         actionResult[EnumPacket.SceneType.ToString()] = reader.getInt();
         actionResult[EnumPacket.ScenarioID.ToString()] = reader.getInt();

@@ -1,0 +1,22 @@
+// Stand-in for the game's servers: the field's game mode (1309, VFieldManager). START (CmdType 2, as eGameModeCmdType
+// numbers it) keeps the user's game mode and answers the request's parameters; the other commands and PvP's start
+// belong to the field's and PvP's own parts, not kept here yet.
+namespace Stubs.Server
+{
+    public sealed partial class GameServer
+    {
+        const int GameModeStart = 2, GameModePvp = 3;   // eGameModeCmdType.START, VUserManager.GAME_MODE.PVP
+
+        [Action(1309)] // game mode START: StrParam1 the mode, StrParam2 the zone, StrParam3 the deck index (0: the active deck)
+        byte[] GameMode(Request r)
+        {
+            User u = r.Account.User;
+            if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
+            if (r.Int("CmdType") != GameModeStart || !int.TryParse(r.Str("StrParam1"), out int mode) || mode == GameModePvp) return Refuse(r, "UnknownCommand");
+            int deck = (int)ToLong(r.Str("StrParam3"));
+            if (deck != 0 && u.Decks.Find(d => d.Int("DeckIndex") == deck) == null) return Refuse(r, "NoSuchDeck");
+            u.Info["GameMode"] = mode;
+            return Command(r).Str(string.Empty).Done();
+        }
+    }
+}
