@@ -25,7 +25,10 @@ public class UserServerTests : IDisposable
         Assert.Equal(eErrorCode.Lack_NickName_Length, refused.ErrorCode);
         Assert.Equal(0, made.ErrorCode);
         Assert.True(VAccountManager.Instance.IsLoadCharacter());
-        Assert.Equal(100001, VPlayerManager.Instance.m_UnitList.Single().m_Data.m_assetID);
+        VPlayerUnit main = VPlayerManager.Instance.m_UnitList.Single();
+        Assert.Equal(100001, main.m_Data.m_assetID);
+        Assert.Equal(main.GetMaxHP(), main.GetHP());   // at full health as the client reckons it
+        Assert.Equal(main.GetMaxMP(), main.GetMP());
         Assert.Equal(500, VUserManager.Instance.GetGold());   // NewGame_Gold of the config
     }
 

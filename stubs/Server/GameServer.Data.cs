@@ -4,6 +4,7 @@
 // (1225 Load_AssetData, 1201 ResLoadConfigInfo, both as pushes) and as the answer of 1225.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -32,6 +33,8 @@ namespace Stubs.Server
 
         /// <summary>A config value as the game reads it (VGConfig.Get(key, fallback)).</summary>
         int ConfigInt(string key, int fallback) => config.TryGetValue(key, out string v) && int.TryParse(v, out int n) ? n : fallback;
+        float ConfigFloat(string key, float fallback) =>
+            config.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float n) ? n : fallback;
 
         /// <summary>The first row of a table (its JSON object) whose column holds the value given, or null.</summary>
         JsonElement? TableRow(string table, string column, string value)
