@@ -101,8 +101,11 @@ public class StartTests : IDisposable
         popups.StartPopup(CommonPopupManager.ePopupType.YESNO, "first", () => answers += "1y", () => answers += "1n");
         popups.StartPopup(CommonPopupManager.ePopupType.YESNO, "second", () => answers += "2y", () => answers += "2n");
 
-        popups.OnClick_Yes();
+        Assert.Equal("second", popups.txt_message.text);
+        popups.bt_yes.SendMessage("OnClick");
+        Assert.Equal("first", popups.txt_message.text);
         Assert.True(popups.IsClose());
+        Assert.False(popups.set_popup.activeSelf);
         Assert.False(popups.IsClose());
         Assert.Equal("2y1n", answers);
     }

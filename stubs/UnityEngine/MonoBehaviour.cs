@@ -20,7 +20,49 @@ namespace UnityEngine
             var c = (MonoBehaviour)base.CloneComponent();
             c.m_awoken = c.m_started = c.m_onEnableCalled = false;
             c.m_coroutines = new List<Coroutine>();
+            // A script's fields are copied as Unity serializes them: public or [SerializeField] fields of a serializable
+            // type (lists, arrays and [Serializable] objects as copies); the others as a new instance has them.
+            // The stand-ins' own components (this assembly) keep all their state, as the real ones serialize it.
+            MonoBehaviour fresh = null;
+            for (Type t = GetType(); t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (IsSerialized(f)) { f.SetValue(c, CopySerialized(f.GetValue(this))); continue; }
+                    fresh ??= (MonoBehaviour)Activator.CreateInstance(GetType(), true);
+                    f.SetValue(c, f.GetValue(fresh));
+                }
             return c;
+        }
+
+        static bool IsSerialized(FieldInfo f) => !f.IsInitOnly && !f.IsNotSerialized
+            && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType, true);
+
+        static bool IsSerializable(Type t, bool collection)
+        {
+            if (collection && t.IsArray) return IsSerializable(t.GetElementType(), false);
+            if (collection && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0], false);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || (t.IsValueType && t.Namespace == "UnityEngine") || (!t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false));
+        }
+
+        static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        static object CopySerialized(object v)
+        {
+            if (v is Array a)
+            {
+                var copy = (Array)a.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(CopySerialized(copy.GetValue(i)), i);
+                return copy;
+            }
+            if (v is IList list && v.GetType().IsGenericType)
+            {
+                var copy = (IList)Activator.CreateInstance(v.GetType());
+                foreach (object item in list) copy.Add(CopySerialized(item));
+                return copy;
+            }
+            if (v == null || v is Object || v is string || v.GetType().IsValueType) return v;
+            return s_memberwiseClone.Invoke(v, null);      // a [Serializable] object
         }
 
         // ---- life cycle, driven by GameObject activation, enabled and PlayerLoop ----

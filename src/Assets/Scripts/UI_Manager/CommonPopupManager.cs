@@ -4,10 +4,19 @@ using System.Collections.Generic;
 
 // The common popups: a message with a confirm button (CONFIRM), yes/no buttons (YESNO), a button that leads somewhere
 // (ACTION), an offer to watch an ad (ADS), or a toast that goes by itself (TOAST). Popups stack: the last one shown is
-// answered first. The popup's look (a prefab of the scene) is absent here: the message goes to the log and the buttons
-// are OnClick_Yes / OnClick_No.
+// answered first. The manager stands on the root of its view, the prefab UI/popup_common: the last popup's texts on
+// its labels, its buttons wired to OnClick_Yes / OnClick_No.
 public class CommonPopupManager : MonoBehaviour
 {
+	public GameObject	set_popup;
+	public UILabel		txt_title;
+	public UILabel		txt_message;
+	public UILabel		txt_yes;
+	public UILabel		txt_no;
+	public UISprite		icon;
+	public GameObject	bt_yes;
+	public GameObject	bt_no;
+
 	public enum ePopupType
 	{
 		CONFIRM,
@@ -43,9 +52,11 @@ public class CommonPopupManager : MonoBehaviour
 				s_instance = FindObjectOfType<CommonPopupManager>();
 			if (s_instance == null)
 			{
-				GameObject obj = new GameObject("CommonPopupManager");
+				GameObject obj = (GameObject)Instantiate(Resources.Load("UI/popup_common"));
+				obj.name = "CommonPopupManager";
 				DontDestroyOnLoad(obj);
-				s_instance = obj.AddComponent<CommonPopupManager>();
+				s_instance = obj.GetComponent<CommonPopupManager>();
+				s_instance.Refresh();
 			}
 			return s_instance;
 		}
@@ -56,8 +67,9 @@ public class CommonPopupManager : MonoBehaviour
 		get { return popupStack.Count > 0 ? popupStack[popupStack.Count - 1] : null; }
 	}
 
+	// _iconName and _yesText: the yes button's icon and text (a cost beside its icon, or where an ACTION leads).
 	public void StartPopup(ePopupType _type, string _message, System.Action _yesAction = null, System.Action _noAction = null,
-		string _title = "", string _yesText = "", string _noText = "", string _iconName = "")
+		string _iconName = "", string _yesText = "", string _title = "", string _noText = "")
 	{
 		PopupInfo info = new PopupInfo();
 		info.type = _type;
@@ -77,13 +89,33 @@ public class CommonPopupManager : MonoBehaviour
 			return;
 		}
 		popupStack.Add(info);
+		Refresh();
 	}
 
 	private IEnumerator Toast_Coroutine(PopupInfo _info)
 	{
 		popupStack.Add(_info);
+		Refresh();
 		yield return new WaitForSeconds(ToastTime);
 		popupStack.Remove(_info);
+		Refresh();
+	}
+
+	// The view shows the last popup: a toast has no buttons, a confirm no "no".
+	private void Refresh()
+	{
+		PopupInfo info = CurrentPopup;
+		set_popup.SetActive(info != null);
+		if (info == null)
+			return;
+		txt_title.text = info.title;
+		txt_message.text = info.message;
+		txt_yes.text = info.yesText;
+		txt_no.text = info.noText;
+		icon.spriteName = info.iconName;
+		icon.gameObject.SetActive(!string.IsNullOrEmpty(info.iconName));
+		bt_yes.SetActive(info.type != ePopupType.TOAST);
+		bt_no.SetActive(info.type != ePopupType.TOAST && info.type != ePopupType.CONFIRM);
 	}
 
 	// An error: the key's text of the localization (the key itself where it has none), as a toast.
@@ -137,6 +169,7 @@ public class CommonPopupManager : MonoBehaviour
 		if (info == null)
 			return;
 		popupStack.RemoveAt(popupStack.Count - 1);
+		Refresh();
 
 		System.Action action = (_yes || info.type == ePopupType.CONFIRM) ? info.yesAction : info.noAction;
 		if (action != null)
