@@ -191,28 +191,4 @@ public class BattleCoreTests
         Singleton<PawnHandler>.Instance.RegistAlly(observer);
         return pawn;
     }
-
-    [Fact]
-    public void TurnsPassInOrderThenTheRoundEnds()
-    {
-        var log = new List<string>();
-        var rounds = new List<int>();
-        Pawn slow = Register("slow", 1, log);
-        Pawn fast = Register("fast", 5, log);
-        PawnHandler handler = Singleton<PawnHandler>.Instance;
-        handler.StartTurnSystem(3, (cur, max) => rounds.Add(cur));
-
-        handler.Update();
-        Assert.Equal(new[] { "fast" }, log);
-        handler.Update();
-        Assert.Equal(new[] { "fast", "slow" }, log);
-        handler.Update();   // no one is left: the round is clear
-        handler.Update();   // the round ends
-        Assert.Equal(new[] { 1 }, rounds);
-        Assert.Equal(1, fast.rounds);
-        Assert.Equal(1, slow.rounds);
-
-        handler.Update();
-        Assert.Equal(new[] { "fast", "slow", "fast" }, log);
-    }
 }

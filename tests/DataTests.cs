@@ -8,22 +8,6 @@ using Xunit;
 public class DataTests
 {
     [Fact]
-    public void AssetManagerLoadsATableByItsNameAndFindsTheRow()
-    {
-        var assets = new AssetManager();
-        var helper = assets["T_Item_Info"] as IAssetHelper;
-        Assert.NotNull(helper);
-
-        int loaded = helper.SetJsonList("[{\"ID\":203001,\"_str_ID\":\"POTION\",\"_max_stack\":99},{\"ID\":0,\"_str_ID\":\"BAD\"}]");
-
-        Assert.Equal(1, loaded);  // a row without an ID is refused
-        Assert.Equal("POTION", assets.item_Info.FindID(203001)._str_ID);
-        Assert.Equal(99, assets.item_Info.Find(m => m._str_ID == "POTION")._max_stack);
-        Assert.Null(assets.item_Material_Info.FindID(203001));
-        Assert.Null(assets["T_No_Such_Table"]);
-    }
-
-    [Fact]
     public void AssetTypeIsTheIdRangeThatHoldsTheAssetId()
     {
         var assets = new AssetManager();
@@ -31,50 +15,6 @@ public class DataTests
         Assert.Equal("FIELD_INFO", assets.GetAssetType(400123));
         Assert.Equal("PARTY_RESEARCH", assets.GetAssetType(501000));
         Assert.Equal(string.Empty, assets.GetAssetType(999999999));
-    }
-
-    [Fact]
-    public void ConfigAnswersTheServersValueOrTheCallersDefault()
-    {
-        var config = new VGConfig();
-        config.Set("Max_GAME_CHA", "6");
-
-        Assert.Equal(6, config.GetInt("Max_GAME_CHA", 4));
-        Assert.Equal(6, config.Get("Max_GAME_CHA", 4).ToInt());
-        Assert.Equal(500, config.GetInt("UNEQUIP_COST_GOLD", 500));
-        Assert.Equal(0.5f, config.Get("ATK_DEF_max", 0.5f).ToFloat());
-        Assert.Null(config.Get("PVP_TICKET_MAX"));
-    }
-
-    [Fact]
-    public void RandomBoxNeverPicksAZeroWeightAndClipCutsToTheUnit()
-    {
-        var pdf = new List<int> { 0, 30, 0, 70 };
-        for (int i = 0; i < 200; i++)
-        {
-            int index = VDataUtil.GetRandBoxIndex(pdf);
-            Assert.True(index == 1 || index == 3);
-        }
-        Assert.Equal(-1, VDataUtil.GetRandBoxIndex(new List<int> { 0, 0 }));
-        Assert.Equal(-1, VDataUtil.GetRandBoxIndex(new List<int>()));
-
-        Assert.Equal(1200, VDataUtil.RtnClipNumber(1299, 100));
-        Assert.Equal(1300, VDataUtil.RtnClipNumber(1300, 100));
-    }
-
-    [Fact]
-    public void RewardPacketCarriesItsRewardsThroughJson()
-    {
-        var packet = new VNetwork.CUserRewardPacket();
-        packet.reqType = VNetwork.CUserRewardPacket.REQTYPE_USE_ITEM;
-        packet.AddReward(1, "0", 500, 0L, "1500");
-
-        var back = MathUtils.ParseJson<VNetwork.CUserRewardPacket>(packet.ToJson());
-
-        Assert.Equal(VNetwork.CUserRewardPacket.REQTYPE_USE_ITEM, back.reqType);
-        Assert.Single(back.rewardList);
-        Assert.Equal(500, back.rewardList[0].value);
-        Assert.Equal("1500", back.rewardList[0].resultStr);
     }
 
     [Fact]

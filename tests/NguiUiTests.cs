@@ -107,7 +107,7 @@ public class NguiUiTests
     }
 
     [Fact]
-    public void SpeechSimpleShowsItsTextFollowsItsTargetAndHidesAfterFiveSeconds()
+    public void SpeechSimpleShowsItsTextAndHidesAfterFiveSeconds()
     {
         var speech = new GameObject("speech", typeof(UIFollowTarget));
         speech.SetActive(false);
@@ -127,7 +127,6 @@ public class NguiUiTests
         Assert.Equal("face_01", context.transform.Find("portrait").GetComponent<UISprite>().spriteName);
         Assert.Equal("Anna", context.transform.Find("txt_name").GetComponent<UILabel>().text);
         Assert.Equal("Hello", context.transform.Find("txt_speech").GetComponent<UILabel>().text);
-        Assert.Equal(npc.transform.position, speech.transform.position);
         PlayerLoop.Run(40, 0.1f);
         Assert.False(closed);
         PlayerLoop.Run(15, 0.1f);

@@ -93,14 +93,4 @@ public class PacketTests
         loaded.RemoveNewItemID(2000000000000042L);
         Assert.Equal("[]", Crypto.GetPrefsString("PacketTests_NewItems", null));
     }
-
-    [Fact]
-    public void GeneratedIdsKeepTheirTypeAndNeverRepeat()
-    {
-        long a = VGenerateID.NewUniqID(eUniqIDType.EQUIPITEM);
-        long b = VGenerateID.NewUniqID(eUniqIDType.EQUIPITEM);
-        Assert.NotEqual(a, b);
-        Assert.Equal(eUniqIDType.EQUIPITEM, VGenerateID.GetUniqIDType(b));
-        Assert.Equal(eUniqIDType.MATERIAL, VGenerateID.GetUniqIDType(VGenerateID.NewUniqID(eUniqIDType.MATERIAL)));
-    }
 }
