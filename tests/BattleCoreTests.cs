@@ -16,12 +16,16 @@ public class BattleCoreTests
         Singleton<PawnHandler>.Instance.Clear();
         Singleton<CharacterContainer>.Instance.Clear();
         ((IAssetHelper)Singleton<AssetManager>.Instance["T_Field_Monster"]).SetJsonList(
-            "[{\"ID\":9001,\"_lv\":3,\"_hp\":100,\"_mp\":10,\"_atk\":40,\"_def\":10,\"_accuracy\":100,\"_evasion\":0,\"_critical\":0,\"_critical_damage\":150}]");
+            "[{\"ID\":9001,\"_lv\":3,\"_hp\":100,\"_mp\":10,\"_atk\":40,\"_def\":10,\"_accuracy\":100,\"_evasion\":0,\"_critical\":0,\"_critical_damage\":150},"
+            + "{\"ID\":9002,\"_lv\":3,\"_hp\":100,\"_mp\":10,\"_atk\":40,\"_skill1_ID\":8001,\"_skill1_lv\":1}]");
+        ((IAssetHelper)Singleton<AssetManager>.Instance["T_Skill_Info"]).SetJsonList(
+            "[{\"ID\":8001,\"_skill_option\":\"DAMAGE_ATK_DEF_DOWN\",\"_damage_type\":\"ATK_DAMAGE\",\"_is_active\":1,\"_skill_range\":1,\"_need_MP_base\":5,"
+            + "\"_bonus_stat_type_1\":\"0\",\"_bonus_stat_type_2\":\"0\"}]");
     }
 
-    static Character Unit(long _uID, int _hp, bool _enemy)
+    static Character Unit(long _uID, int _hp, bool _enemy, int _assetID = 9001)
     {
-        var data = new VDataMonsterUnit { m_uniqID = _uID, m_assetID = 9001, m_hp = _hp };
+        var data = new VDataMonsterUnit { m_uniqID = _uID, m_assetID = _assetID, m_hp = _hp, m_mp = 10 };
         var cha = new Character();
         cha._trans = new GameObject("unit" + _uID).transform;
         cha._name = "unit" + _uID;
@@ -163,6 +167,59 @@ public class BattleCoreTests
         begin.Update();
         Assert.Same(cha, ended);
         Assert.Equal(0, cha.GetBuff(601)[0]._lifeTurn);
+    }
+
+    [Fact]
+    public void AnActiveSkillTakesTheUnitInSightAndWithNoneItIsRefused()
+    {
+        Character caster = Unit(41, 100, true, 9002), ally = Unit(42, 100, false);
+        caster._tileIndex = new IntVector2(3, 4);
+        ally._tileIndex = new IntVector2(3, 3);
+        Singleton<CharacterContainer>.Instance.AddAlly(ally);
+        caster._activeSkillIndex = 0;
+        T_Skill_Info skill = caster.GetUnitData().GetSkillAsset(0);
+        caster.skillComponent = Singleton<SkillComponentFactory>.Instance.GetSkillComponet(skill, caster);
+        Assert.IsType<DAMAGE_ATK_DEF_DOWN>(caster.skillComponent);
+
+        Assert.Equal(Character.SkillUseAvail.TargetNone, caster.IsUseSkillActive());   // no one in sight
+        caster._targetEnemy = ally;
+        Assert.Equal(Character.SkillUseAvail.skillOK, caster.IsUseSkillActive());
+        Assert.Same(ally, caster.skillComponent.GetSkillTarget(ally._tileIndex));
+
+        // an option no class implements: the caller falls back to a plain damage skill
+        skill._skill_option = "NO_SUCH_ACTIVE";
+        Assert.Null(Singleton<SkillComponentFactory>.Instance.GetSkillComponet(skill, caster));
+    }
+
+    [Fact]
+    public void ATurnTakesItsForcedTargetInSightAndARushMovesFurther()
+    {
+        Character cha = Unit(51, 100, false), foe = Unit(52, 100, true);
+        Singleton<CharacterContainer>.Instance.AddAlly(cha);
+        Singleton<CharacterContainer>.Instance.AddBattleReadyEnemy(foe);
+        Singleton<PawnHandler>.Instance.RegistEnemy(foe, 1);
+        cha.StartTurn(PawnObserver.TurnType.InstanceAttackTurn, foe.Observer);
+        Assert.Same(foe, cha._targetEnemy);
+
+        cha.ResetMoveCount();
+        Assert.Equal(2, cha.MoveCount);
+        AbnormalComp.SetRush(602, 0, cha, null, 2, 2);
+        cha.ResetMoveCount();
+        Assert.Equal(4, cha.MoveCount);
+    }
+
+    [Fact]
+    public void IceHurtsAndHealsAsItBreaksNotWhenItIsCast()
+    {
+        Character cha = Unit(61, 50, false);
+        new SkillTriggerSys.Ice(cha, 10, 50) { ID = 603, lifeTurn = 1 }.Apply(cha);
+        Assert.IsType<ImmuneAbnormalState>(cha.AbnormalState);
+        Assert.Equal(50, cha.GetHP());
+
+        BuffElement ice = cha.GetBuff(603)[0];
+        ice.BeginAction(PawnObserver.TurnType.NormalTurn);
+        Assert.Equal(BuffElement.BeginResult.Remove, ice.BeginAction(PawnObserver.TurnType.NormalTurn));
+        Assert.Equal(90, cha.GetHP());   // 50 - 10 + 50 % of 100
     }
 
     class Pawn : iPawn

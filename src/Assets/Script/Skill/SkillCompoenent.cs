@@ -20,9 +20,10 @@ public class SkillCompoenent
     {
         ID = info.ID;
         caster = _caster;
-        if (defaultTarget == null)
-            defaultTarget = _caster;
-        targetTile = _caster._targetSkillTile;
+        // the skill goes on the unit the caster has in sight (CharMoveManager sets it), or on the caster itself
+        defaultTarget = forAlly || _caster._targetEnemy == null ? _caster : _caster._targetEnemy;
+        targetTile = defaultTarget._tileIndex;
+        skillArea = HFramework.Singleton<VGameData.VSkillManager>.Instance.GetAttackArea(info._skill_range, targetTile, _caster);
         targetList.Clear();
         CharacterContainer container = HFramework.Singleton<CharacterContainer>.Instance;
         SetTargetList(container.GetAllies(_caster), container.GetBattleEnemies(_caster));

@@ -2,14 +2,16 @@ using System;
 using System.Reflection;
 using GameAsset;
 
-// Makes the skill component a skill names in its _skill_option (the class name: HEAL, DAMAGE_MAGIC_AREA...),
+// Makes the skill component a skill names in its _skill_option (the class name: HEAL, DAMAGE_MAGIC_AREA...;
+// null for an option no class implements: the caller falls back to SkillDealDamage),
 // and gives a skill's two effect values at the caster's skill level.
 public class SkillComponentFactory : HFramework.Singleton<SkillComponentFactory>
 {
     public SkillCompoenent GetSkillComponet(T_Skill_Info _info, Character _caster)
     {
-        SkillCompoenent comp = Create(_info._skill_option) ?? new SkillCompoenent();
-        comp.Setup(_info, _caster);
+        SkillCompoenent comp = Create(_info._skill_option);
+        if (comp != null)
+            comp.Setup(_info, _caster);
         return comp;
     }
 

@@ -380,8 +380,15 @@ namespace SkillTriggerSys
                 return;
             AbnormalComp.SetImmune(ID, idx, _target, hitCue, lifeTurn);
             BuffElement buff = _target.GetBuff<ImmuneAbnormalState>();
-            if (buff != null && healVal > 0)
-                buff.GetApplyComp<ImmuneAbnormalState>().SetDestroyChainAction(caster, new HpRegen(caster, healVal, true));
+            Action end = EndAction();
+            if (buff != null && end != null)
+                buff.GetApplyComp<ImmuneAbnormalState>().SetDestroyChainAction(caster, end);
+        }
+
+        // What the unit takes as the immunity ends.
+        protected virtual Action EndAction()
+        {
+            return healVal > 0 ? new HpRegen(caster, healVal, true) : null;
         }
     }
 
@@ -395,11 +402,26 @@ namespace SkillTriggerSys
             dmgVal = _dmgVal;
         }
 
-        protected override void OnApply(Character _target)
+        protected override Action EndAction()
         {
-            base.OnApply(_target);
-            if (dmgVal > 0 && _target.IsLive)
-                _target.ChangeHp(-dmgVal, true);
+            Action heal = base.EndAction();
+            if (dmgVal <= 0)
+                return heal;
+            List<Action> acts = new List<Action> { new Break { dmgVal = dmgVal } };
+            if (heal != null)
+                acts.Add(heal);
+            return new CastMultiAct(caster, acts);
+        }
+
+        private class Break : Action
+        {
+            public int dmgVal;
+
+            protected override void OnApply(Character _target)
+            {
+                if (_target.IsLive)
+                    _target.ChangeHp(-dmgVal, true);
+            }
         }
     }
 

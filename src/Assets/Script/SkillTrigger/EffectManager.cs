@@ -60,10 +60,10 @@ public class EffectManager : MonoBehaviour
             script_player.SkillDamage(_countPerTile, _tiles, _curCount);
     }
 
-    // A skill's effect starts (its start sound: no sound is played here, it is logged).
+    // A skill's effect starts with its start sound.
     public void SkillStart(AudioClip _sfx)
     {
-        Debug.Log("Skill effect start" + (_sfx != null ? ": " + _sfx.name : string.Empty));
+        UI_Control.Instance.GetSoundObj().TempSound(_sfx);
     }
 
     public Character GetSkillCha() { return script_player.GetSkillCha(); }

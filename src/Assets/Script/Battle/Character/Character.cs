@@ -5,6 +5,12 @@ using GameAsset;
 using VGameData;
 using Assets.script.Turn;
 
+// The turn a buff waits for (OneMoreActComp): Next is the unit's own next turn.
+public static class TurnType
+{
+    public const PawnObserver.TurnType Next = PawnObserver.TurnType.NormalTurn;
+}
+
 // A unit on the battle field: its pawn in the turn order, its unit data (hp, mp, stats), its buffs and
 // the battle flags the move states, skills and buff components read and set.
 public class Character : EventObj, iPawn
@@ -513,12 +519,14 @@ public class Character : EventObj, iPawn
         return !_checkCount || MoveCount > 0;
     }
 
-    // A unit moves two tiles a turn (the path and move areas count what is above two).
+    // A unit moves two tiles a turn (the path and move areas count what is above two), more in a rush.
     private const int defMoveCount = 2;
 
     public void ResetMoveCount()
     {
         MoveCount = defMoveCount;
+        for (int i = 0; _rush != null && i < _rush.Count; i++)
+            MoveCount = Mathf.Max(MoveCount, defMoveCount + _rush[i].rushInc);
         ActiveMove = true;
     }
 
@@ -660,6 +668,8 @@ public class Character : EventObj, iPawn
         int needMp = (int)(_FieldUnit.GetSkillNeedMP(_activeSkillIndex) * (NeedMpRate / 100f));
         if (GetMP() < needMp)
             return SkillUseAvail.NotEnoughMP;
+        if (skillComponent != null)
+            skillComponent.Setup(_FieldUnit.GetSkillAsset(_activeSkillIndex), this);   // the targets as they stand now
         if (skillComponent != null && skillComponent.GetTargetsCount() == 0)
             return SkillUseAvail.TargetNone;
         return SkillUseAvail.skillOK;
@@ -784,6 +794,8 @@ public class Character : EventObj, iPawn
     public void StartTurn(PawnObserver.TurnType _turnType, PawnObserver _forceTarget)
     {
         turnType = _turnType;
+        if (_forceTarget != null)
+            _targetEnemy = HFramework.Singleton<CharacterContainer>.Instance.GetLiveCha(_forceTarget.uID);
         OnUpdateChaStatus();
         if (beginTurnAction != null)
             beginTurnAction(this, _turnType);

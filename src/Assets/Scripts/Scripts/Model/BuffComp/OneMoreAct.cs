@@ -27,7 +27,7 @@ public class OneMoreActComp : BuffComp {
         var targetList = new List<Character>();
         targetList.Add(this.caster);
         script_player.ShowPrecastingEffect(caster, targetList, ID, caster._activeSkillIndex, () => {
-            if (_attackCha.turnType == Character.TurnType.NONE)
+            if (_attackCha.turnType == TurnType.Next)
                 script_player.PlayDoubleAttack(_attackCha);
         });
     }
