@@ -44,9 +44,10 @@ public class EffectManager : MonoBehaviour
             Spawn(castPrefabs, (int)_type, _caster.position, _caster);
     }
 
-    // The hit effect on the tile, then the skill's damage there (none in the preview).
+    // The hit effect and sound on the tile, then the skill's damage there (none in the preview).
     public void SkillDamage(FXTYPE _type, Vector3 _hitPos, IntVector2 _tile, AudioClip _sfx, int _countPerTile, int _curCount)
     {
+        UI_Control.Instance.GetSoundObj().TempSound(_sfx);
         EffectOn(_type, ExistTileTrans(_tile) ? GetTileTransPos(_tile) : _hitPos);
         if (!previewMode && script_player != null)
             script_player.SkillDamage(_countPerTile, _tile, _curCount);
@@ -54,6 +55,7 @@ public class EffectManager : MonoBehaviour
 
     public void SkillDamage(FXTYPE _type, Vector3 _hitPos, List<IntVector2> _tiles, AudioClip _sfx, int _countPerTile, int _curCount)
     {
+        UI_Control.Instance.GetSoundObj().TempSound(_sfx);
         for (int i = 0; i < _tiles.Count; i++)
             EffectOn(_type, ExistTileTrans(_tiles[i]) ? GetTileTransPos(_tiles[i]) : _hitPos);
         if (!previewMode && script_player != null)
