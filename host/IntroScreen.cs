@@ -93,7 +93,7 @@ namespace Host
             if (process >= defVLoginProcess.Wait_GameLogin) state = StartState.GameServer;
             if (!VNetManager.Instance.m_bLoginCompleted) return;
             state = StartState.LoggedIn;
-            if (GameManager.Instance.IsCamp() && GameManager.Instance.CheckDataLoad()) state = StartState.Lobby;
+            if (GameManager.Instance.IsCamp() && GameManager.Instance.CheckDataLoad() && Scenes.LobbyFrameUp()) state = StartState.Lobby;
         }
     }
 }

@@ -14,6 +14,8 @@ namespace Host
             {
                 case "Intro": BuildIntro(); break;
                 case "Loading": new GameObject("UI_Loading").AddComponent<UI_Loading>(); break;
+                case "Camp": BuildCamp(BuildCommon()); break;
+                case "Stage": BuildStage(BuildCommon()); break;
             }
         }
 
@@ -30,8 +32,13 @@ namespace Host
                 gm.obj_blackCurtain = Placeholder<Transform>(go.transform, "obj_blackCurtain").gameObject;
                 go.SetActive(true);
             }
-            // What the intro's UI looks up: the NGUI root (tag "uiRoot", its camera first), the main camera with the
-            // blur behind open UI sets, and the sounds (tag "sound").
+            BuildIntroScreen(BuildCommon());
+        }
+
+        // What every scene's UI looks up: the NGUI root (tag "uiRoot", its camera first), the main camera with the
+        // blur behind open UI sets, and the sounds (tag "sound"). Returns the UI Root.
+        static Transform BuildCommon()
+        {
             GameObject root = new GameObject("UI Root");
             root.tag = "uiRoot";
             root.AddComponent<UIPanel>();
@@ -49,9 +56,11 @@ namespace Host
             sounds.source_temp = Placeholder<AudioSource>(sound.transform, "temp", true);
             sounds.source_voice = Placeholder<AudioSource>(sound.transform, "voice", true);
             sound.SetActive(true);
-
-            BuildIntroScreen(root.transform);
+            return root.transform;
         }
+
+        static partial void BuildCamp(Transform uiRoot);
+        static partial void BuildStage(Transform uiRoot);
 
         // The intro screen (UI_Intro and what it looks up), once it is in the build.
         static partial void BuildIntroScreen(Transform uiRoot);

@@ -84,6 +84,7 @@ public class StartTests : IDisposable
         PlayerPrefs.SetInt("accountType", 1);
         first.MoveScene("Camp");
         RunUntil(() => first.IsCamp());
+        PlayerLoop.Frame(0.1f);   // the camp's scripts start
 
         first.ApplicationRestart(true);
         RunUntil(() => Application.loadedLevelName == "Intro" && UnityEngine.Object.FindObjectOfType<GameManager>() != null);

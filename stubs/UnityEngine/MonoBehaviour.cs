@@ -27,6 +27,7 @@ namespace UnityEngine
         internal void OnBecameActive()
         {
             if (m_destroyed) return;
+            if (PlayerLoop.s_loadingScene != null) { if (!PlayerLoop.s_loadingScene.Contains(this)) PlayerLoop.s_loadingScene.Add(this); return; }
             if (!m_awoken)
             {
                 m_awoken = true;

@@ -258,13 +258,18 @@ namespace UnityEngine
 
     public static partial class PlayerLoop
     {
-        /// <summary>The scenes are not here: the player (host/) builds the objects of a scene by its name.</summary>
+        /// <summary>The scenes are not here: the player (host/) builds the objects of a scene by its name. As Unity
+        /// loads a scene, every object of it is there before the first Awake: the behaviours wake once it is built.</summary>
         public static Action<string> sceneBuilder;
+        internal static List<MonoBehaviour> s_loadingScene;
         internal static void LoadScene(string name)
         {
             foreach (GameObject root in RootGameObjects()) if (!root.m_dontDestroyOnLoad) Object.DestroyImmediate(root);
             Application.SetLoadedLevel(name);
-            sceneBuilder?.Invoke(name);
+            List<MonoBehaviour> waking = s_loadingScene = new List<MonoBehaviour>();
+            try { sceneBuilder?.Invoke(name); }
+            finally { s_loadingScene = null; }
+            foreach (MonoBehaviour mb in waking) if (mb.gameObject != null && mb.gameObject.activeInHierarchy) mb.OnBecameActive();
         }
     }
 
