@@ -147,12 +147,14 @@ namespace UnityEngine
 
         static Object LoadAsset(string path, Type type)
         {
-            string file = Directory.Exists(Path.GetDirectoryName(Path.Combine(Root, path)) ?? Root)
-                ? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(Root, path)), Path.GetFileName(path) + ".*").FirstOrDefault()
-                : null;
+            string folder = Path.GetDirectoryName(Path.Combine(Root, path)) ?? Root;
+            string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+            // The art is absent: a folder's _.prefab is the one blank model of every name it holds no file for.
+            if (file == null && type != typeof(TextAsset) && File.Exists(Path.Combine(folder, "_.prefab"))) file = Path.Combine(folder, "_.prefab");
             if (file != null && file.EndsWith(".prefab") && type != typeof(TextAsset))
             {
                 GameObject prefab = Prefab.Read(file);
+                prefab.name = Path.GetFileName(path);
                 MakeAsset(prefab);
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);
             }
