@@ -71,9 +71,9 @@ public class StartTests : IDisposable
     {
         RunUntil(Scenes.IntroReady);
         bool loaded = false;
-        GameManager.Instance.MoveScene("Stage", false, () => loaded = Application.loadedLevelName == "Stage");
+        GameManager.Instance.MoveScene("Depot", false, () => loaded = Application.loadedLevelName == "Depot");
         RunUntil(() => loaded);
-        Assert.True(GameManager.Instance.IsStage());
+        Assert.True(GameManager.Instance.CheckDataLoad());
     }
 
     [Fact]
