@@ -98,6 +98,7 @@ namespace Host
         {
             PlayerLoop.sceneBuilder = null;
             PlayerLoop.Reset();
+            HFramework.Singleton<UI_Control>.Instance.ClearData();   // the run's UI sets go with its objects
             Server?.Dispose();
             if (dataFolder == null) return;
             PlayerPrefs.DeleteAll();
