@@ -71,9 +71,9 @@ public class StartTests : IDisposable
     {
         RunUntil(Scenes.IntroReady);
         bool loaded = false;
-        GameManager.Instance.MoveScene("Stage", false, () => loaded = Application.loadedLevelName == "Stage");
+        GameManager.Instance.MoveScene("Depot", false, () => loaded = Application.loadedLevelName == "Depot");
         RunUntil(() => loaded);
-        Assert.True(GameManager.Instance.IsStage());
+        Assert.True(GameManager.Instance.CheckDataLoad());
     }
 
     [Fact]
@@ -84,6 +84,7 @@ public class StartTests : IDisposable
         PlayerPrefs.SetInt("accountType", 1);
         first.MoveScene("Camp");
         RunUntil(() => first.IsCamp());
+        PlayerLoop.Frame(0.1f);   // the camp's scripts start
 
         first.ApplicationRestart(true);
         RunUntil(() => Application.loadedLevelName == "Intro" && UnityEngine.Object.FindObjectOfType<GameManager>() != null);
