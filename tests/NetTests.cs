@@ -11,13 +11,10 @@ using Xunit;
 // HFramework.Net against the stand-in game server (stubs/Server) on loopback, answers handed over in the frame loop.
 public class NetTests : IDisposable
 {
-    readonly string dataFolder = Path.Combine(Path.GetTempPath(), "net-data-" + Guid.NewGuid().ToString("N"));
-    readonly GameServer server;
+    readonly GameServer server = new GameServer(Host.HostSettings.Load().ServerAddress, 0, Path.Combine(AppContext.BaseDirectory, "Data"));
 
     public NetTests()
     {
-        GameWithData.WriteDataFolder(dataFolder);
-        server = new GameServer(Host.HostSettings.Load().ServerAddress, 0, dataFolder);
         PlayerLoop.Reset();
         // The game's actions act on the intro's screen when the intro is the scene.
         PlayerLoop.sceneBuilder = null;
@@ -34,7 +31,6 @@ public class NetTests : IDisposable
     {
         PlayerLoop.Reset();
         server.Dispose();
-        Directory.Delete(dataFolder, true);
     }
 
     static void RunUntil(Func<bool> done)
@@ -211,13 +207,15 @@ public class NetTests : IDisposable
     [Fact]
     public void GameModeStart1309_FromVFieldManager_ReachesItsCallbackWithItsFields()
     {
-        using (GameWithData game = new GameWithData())
+        using (GameRun run = new GameRun())
         {
-            game.CreateUser("Starter", 0);
+            run.ToLobby();
+            UserRun.OpenNicknameScreen();
+            UserRun.NewUser("Starter", 0);
             NetPackage refused = null, started = null;
             VFieldManager.Instance.NetStartGameMode(VUserManager.GAME_MODE.EXPLORE, 1, 9, null, p => refused = p);   // no deck 9
             VFieldManager.Instance.NetStartGameMode(VUserManager.GAME_MODE.EXPLORE, 1, 1, p => started = p);
-            GameWithData.RunUntil(() => refused != null && started != null);
+            GameRun.RunUntil(() => refused != null && started != null);
 
             Assert.Equal(GameServer.ErrorBadRequest, refused.ErrorCode);
             ActionResult answer = started.GetResponseData();

@@ -71,9 +71,9 @@ public class StartTests : IDisposable
     {
         RunUntil(Scenes.IntroReady);
         bool loaded = false;
-        GameManager.Instance.MoveScene("Stage", false, () => loaded = Application.loadedLevelName == "Stage");
+        GameManager.Instance.MoveScene("Depot", false, () => loaded = Application.loadedLevelName == "Depot");
         RunUntil(() => loaded);
-        Assert.True(GameManager.Instance.IsStage());
+        Assert.True(GameManager.Instance.CheckDataLoad());
     }
 
     [Fact]
@@ -84,6 +84,7 @@ public class StartTests : IDisposable
         PlayerPrefs.SetInt("accountType", 1);
         first.MoveScene("Camp");
         RunUntil(() => first.IsCamp());
+        PlayerLoop.Frame(0.1f);   // the camp's scripts start
 
         first.ApplicationRestart(true);
         RunUntil(() => Application.loadedLevelName == "Intro" && UnityEngine.Object.FindObjectOfType<GameManager>() != null);
@@ -101,8 +102,11 @@ public class StartTests : IDisposable
         popups.StartPopup(CommonPopupManager.ePopupType.YESNO, "first", () => answers += "1y", () => answers += "1n");
         popups.StartPopup(CommonPopupManager.ePopupType.YESNO, "second", () => answers += "2y", () => answers += "2n");
 
-        popups.OnClick_Yes();
+        Assert.Equal("second", popups.txt_message.text);
+        popups.bt_yes.SendMessage("OnClick");
+        Assert.Equal("first", popups.txt_message.text);
         Assert.True(popups.IsClose());
+        Assert.False(popups.set_popup.activeSelf);
         Assert.False(popups.IsClose());
         Assert.Equal("2y1n", answers);
     }

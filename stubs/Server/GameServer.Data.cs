@@ -28,7 +28,8 @@ namespace Stubs.Server
             if (!File.Exists(configFile)) return;
             using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(configFile)))
                 foreach (JsonProperty p in doc.RootElement.EnumerateObject())
-                    config[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
+                    if (!p.Name.StartsWith("_"))   // "_note": the file's own remark, no config
+                        config[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
         }
 
         /// <summary>A config value as the game reads it (VGConfig.Get(key, fallback)).</summary>
