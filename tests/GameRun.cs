@@ -24,6 +24,17 @@ public sealed class GameRun : IDisposable
         return this;
     }
 
+    /// <summary>A new guest's start to the lobby with its game user made (the nickname screen) and loaded: where every
+    /// job's test begins.</summary>
+    public GameRun ToLobbyWithUser(string nickname = "Hero", int sex = 0)
+    {
+        ToLobby();
+        UserRun.OpenNicknameScreen();
+        UserRun.NewUser(nickname, sex);
+        RunFrames(5);
+        return this;
+    }
+
     /// <summary>Frames (a tenth of a second each, the server's answers come in between) until done.</summary>
     public static void RunUntil(Func<bool> done, string what = "", float seconds = 10f)
     {
