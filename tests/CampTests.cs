@@ -1,0 +1,79 @@
+using System;
+using System.Linq;
+using HFramework;
+using Stubs.Server;
+using UnityEngine;
+using VGameData;
+using Xunit;
+using Xunit.Abstractions;
+
+// The camp's own jobs, from the lobby as a player runs them: the dark box, the darkness, the coffin ...
+public class CampTests : IDisposable
+{
+    readonly GameRun run = new GameRun();
+    readonly ITestOutputHelper output;
+    public CampTests(ITestOutputHelper o) { output = o; }
+    public void Dispose() { run.Dispose(); }
+
+    static int Count(string strId) => VMaterialManager.Instance.GetItemCount(1, strId);
+
+    // The dark box from the camp's side menu: with a key it gives one of its rewards and uses the key; without one the
+    // game refuses it (Popup_DarkBox's own check) and nothing is sent.
+    [Fact]
+    public void TheDarkBoxOpensWithItsKey()
+    {
+        CampRun.ToCamp(run, server => server.GiveMaterial("DARK_CHEST_KEY", 1));
+        GameRun.Tap("bt_darkBox");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.DarkBox), "the dark box open");
+        Assert.Equal("1", GameRun.Find("num_key").GetComponent<UILabel>().text);
+        int before = GameAsset.AssetManager.Instance.darknessReward.GetList().Sum(r => Count(r._reward_strID));
+
+        GameRun.Tap("bt_openKey");
+        GameRun.RunUntil(() => Count("DARK_CHEST_KEY") == 0, "the key used");
+        Assert.Contains(GameAsset.AssetManager.Instance.darknessReward.GetList(), r => Count(r._reward_strID) == r._reward_value);
+        Assert.Equal(before + 1, GameAsset.AssetManager.Instance.darknessReward.GetList().Count(r => Count(r._reward_strID) > 0));
+
+        GameRun.Tap("bt_openKey");
+        Assert.Equal("error_noEnoughDarkKey", CommonPopupManager.Instance.CurrentPopup.message);
+    }
+}
+
+/// <summary>The camp as a returning player finds it.</summary>
+static class CampRun
+{
+    /// <summary>A player past the tutorial (the server's user at chapter 3, as the game leaves it once the tutorial is
+    /// done) with what the fixture gives, logged in again: the lobby, the screens it opened closed.</summary>
+    public static void ToCamp(GameRun run, Action<GameServer> fixture = null)
+    {
+        run.ToLobbyWithUser();
+        run.Start.Server.SetUserColumn("ScenarioID", 3);
+        run.Start.Server.SetUserSave("OPEN_DAILY_CHECK", "False");   // the player's choice: no daily board at the login
+        fixture?.Invoke(run.Start.Server);
+        // The game starts again on this device, its local save data gone (as UserRun.StartAgain), the shop it shows on a
+        // device's first visit seen before.
+        VGameSetting.Instance.DeleteAll_SaveData(true);
+        VUserManager.Instance.ClearAllData();
+        PlayerPrefs.SetInt("ShowShop", 1);
+        run.Start.Boot();
+        GameRun.RunUntil(() =>
+        {
+            if (UnityEngine.Object.FindObjectOfType<UI_Intro>() != null && VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin) Input.PressAnyKey();
+            return Application.loadedLevelName == "Camp" && VUserManager.Instance.m_netLoadingComplete && GameManager.Instance.CheckDataLoad();
+        }, "logged in again", 20f);
+        GameRun.RunFrames(5);
+        GameRun.RunUntil(() =>
+        {
+            if (UI_Control.Instance.GetOpenUICount() > 0) GameRun.Tap("bt_close");
+            return UI_Control.Instance.GetOpenUICount() == 0;
+        }, "the lobby's screens closed");
+        GameRun.RunFrames(5);
+    }
+
+    /// <summary>A tap on the camp's building of that name (its collider), as the camera shows it.</summary>
+    public static void TapBuilding(string name)
+    {
+        Collider building = UnityEngine.Object.FindObjectsOfType<Collider>().First(c => c.name == name);
+        Input.PressAt(Camera.main.WorldToScreenPoint(building.bounds.center));
+        GameRun.RunFrames(3);
+    }
+}
