@@ -36,6 +36,40 @@ public class CampTests : IDisposable
         GameRun.Tap("bt_openKey");
         Assert.Equal("error_noEnoughDarkKey", CommonPopupManager.Instance.CurrentPopup.message);
     }
+
+    // The darkness from its area of the camp (the left one): its screen shows the keys held; entering, with a return
+    // feather and the adventure's areas cleared, starts the darkness's game mode (1309) and moves to the stage.
+    [Fact]
+    public void TheDarknessIsEnteredFromItsAreaOfTheCamp()
+    {
+        CampRun.ToCamp(run, server => { server.GiveItem("RETURN_FEATHER", 1); server.GiveClearedZones(20, 0); server.GiveMaterial("DARK_CHEST_KEY", 2); });
+        GameRun.Tap("bt_left");
+        GameRun.RunUntil(() => GameRun.Find("bt_Darkness") != null, "the darkness's area");
+        GameRun.Tap("bt_Darkness");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Darkness), "the darkness open");
+        Assert.Equal("2", GameRun.Find("num_key").GetComponent<UILabel>().text);
+
+        GameRun.Tap("bt_join");
+        CampRun.Answer();
+        GameRun.RunUntil(() => Application.loadedLevelName == "Stage", "the darkness's stage");
+    }
+
+    // The darkness is for those who cleared the adventure's areas (its zone's _need_zone): one area short, the game
+    // refuses it and stays in the camp.
+    [Fact]
+    public void TheDarknessWaitsUntilTheAdventuresAreasAreCleared()
+    {
+        CampRun.ToCamp(run, server => { server.GiveItem("RETURN_FEATHER", 1); server.GiveClearedZones(19, 0); });
+        GameRun.Tap("bt_left");
+        GameRun.RunUntil(() => GameRun.Find("bt_Darkness") != null, "the darkness's area");
+        GameRun.Tap("bt_Darkness");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Darkness), "the darkness open");
+        GameRun.Tap("bt_join");
+        CampRun.Answer();
+        Assert.Equal("error_not_clear_all_stage", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.RunFrames(5);
+        Assert.Equal("Camp", Application.loadedLevelName);
+    }
 }
 
 /// <summary>The camp as a returning player finds it.</summary>
@@ -67,6 +101,14 @@ static class CampRun
             return UI_Control.Instance.GetOpenUICount() == 0;
         }, "the lobby's screens closed");
         GameRun.RunFrames(5);
+    }
+
+    /// <summary>The common popup's answer once it shows: a tap on its yes (or no) button.</summary>
+    public static void Answer(bool yes = true)
+    {
+        GameObject button = yes ? CommonPopupManager.Instance.bt_yes : CommonPopupManager.Instance.bt_no;
+        GameRun.RunUntil(() => button.activeInHierarchy, "the popup's answer");
+        GameRun.Tap(button.transform);
     }
 
     /// <summary>A tap on the camp's building of that name (its collider), as the camera shows it.</summary>

@@ -12,6 +12,17 @@ namespace Stubs.Server
 {
     public sealed partial class GameServer
     {
+        // The user's zone records (1211, VPacketZoneRecord): its clears and cubes of each zone, the cube rewards taken.
+        const string ZoneColumns = "uID:l AssetID:i CubeCount:i CubeReward:s ClearCnt:i";
+
+        sealed partial class User
+        {
+            public readonly List<Row> Zones = new List<Row>();
+        }
+
+        /// <summary>The zone records pushed at the user's load (1211, ReqType 0: all of them).</summary>
+        static void PushZones(Request r, User u) => Push(r, 1211, w => w.Int(0).Int(0).List(u.Zones, (c, row) => row.Write(c)));
+
         User LastUser()
         {
             lock (stateLock) return members.Values.Where(a => a.User != null).OrderBy(a => a.MemberId).Last().User;
@@ -35,6 +46,29 @@ namespace Stubs.Server
             lock (stateLock) return AddMaterial(LastUser(), strId, count).Long("ItemSerial");
         }
 
+        /// <summary>Fixture: the first zones of the adventure (T_Field_Zone_Info's ids from 490001) cleared once, the cubes
+        /// found in each.</summary>
+        internal void GiveClearedZones(int zones, int cubes)
+        {
+            lock (stateLock)
+            {
+                User u = LastUser();
+                for (int i = 1; i <= zones; i++)
+                    u.Zones.Add(new Row(ZoneColumns, "uID", u.NewId(KindObject), "AssetID", 490000 + i, "CubeCount", cubes, "CubeReward", "[]", "ClearCnt", 1));
+            }
+        }
+
+        /// <summary>Fixture: a count of the item (its string ID, T_Item_Info) given to the last user.</summary>
+        internal void GiveItem(string strId, int count)
+        {
+            lock (stateLock)
+            {
+                User u = LastUser();
+                int assetId = TableRow("T_Item_Info", "_str_ID", strId).Value.GetProperty("ID").GetInt32();
+                u.Items.Add(new Row(ItemColumns, "ItemSerial", u.NewId(KindItem), "InvenType", InvenBag, "AssetID", assetId, "Count", count, "CreateDate", Now()));
+            }
+        }
+
         /// <summary>Fixture: a unit of the character asset given to the last user, of that human type; its unique ID.</summary>
         internal long GiveUnit(int assetId, int humanType)
         {
@@ -48,7 +82,7 @@ namespace Stubs.Server
             }
         }
 
-        const int KindMaterial = 4;   // eUniqIDType.MATERIAL
+        const int KindItem = 3, KindMaterial = 4, KindObject = 5;   // eUniqIDType
         // The reward types of the answer's list as VRewardManager.OnReceive applies them (defRewardType).
         const int RewardGold = 1, RewardGem = 2, RewardMaterial = 240;
         const int ReqDarkBoxOpen = 78;   // eUserRewardType.DARKNESS_BOX_OPEN
