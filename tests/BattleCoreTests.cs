@@ -14,6 +14,7 @@ public class BattleCoreTests
     {
         PlayerLoop.Reset();
         Singleton<PawnHandler>.Instance.Clear();
+        Singleton<PawnHandler>.Instance.PlayingCheck = null;   // a stage's Player of a test before sets it
         Singleton<CharacterContainer>.Instance.Clear();
         ((IAssetHelper)Singleton<AssetManager>.Instance["T_Field_Monster"]).SetJsonList(
             "[{\"ID\":9001,\"_lv\":3,\"_hp\":100,\"_mp\":10,\"_atk\":40,\"_def\":10,\"_accuracy\":100,\"_evasion\":0,\"_critical\":0,\"_critical_damage\":150},"

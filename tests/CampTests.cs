@@ -38,7 +38,7 @@ public class CampTests : IDisposable
     }
 
     // The darkness from its area of the camp (the left one): its screen shows the keys held; entering, with a return
-    // feather and the adventure's areas cleared, starts the darkness's game mode (1309) and moves to the stage.
+    // feather and the adventure's areas cleared, starts the darkness's game mode (1309) and the move to the stage.
     [Fact]
     public void TheDarknessIsEnteredFromItsAreaOfTheCamp()
     {
@@ -51,7 +51,7 @@ public class CampTests : IDisposable
 
         GameRun.Tap("bt_join");
         CampRun.Answer();
-        GameRun.RunUntil(() => Application.loadedLevelName == "Stage", "the darkness's stage");
+        GameRun.RunUntil(() => GameManager.Instance.nextSceneName == "Stage", "the move to the darkness's stage");   // its play: the battle's
     }
 
     // The darkness is for those who cleared the adventure's areas (its zone's _need_zone): one area short, the game
