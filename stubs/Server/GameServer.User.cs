@@ -36,7 +36,7 @@ namespace Stubs.Server
 
         /// <summary>One record of the user's state: its columns by the client's names ("Name:t ...", t = i int, l long
         /// (times in unix seconds), s string), written in that order.</summary>
-        sealed class Row
+        sealed partial class Row
         {
             static readonly Dictionary<string, string[]> schemas = new Dictionary<string, string[]>();
             readonly string[] names;

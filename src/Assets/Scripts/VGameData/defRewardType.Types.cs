@@ -1,40 +1,41 @@
 namespace VGameData
 {
-    // The reward types the reward packets carry by number (CRewardData.rewardType) beside the table's names.
+    // VRewardManager's names of the reward types: the same numbers as the table's names (UIRefreshManager.ShowGetItem and
+    // IsItemType/IsCharacterType read them as those).
     public static partial class defRewardType
     {
         public const int EMPTY = None;
-        public const int GOLD2 = 201;
-        public const int SOUL_CRISTAL = 202;
-        public const int STAGE_CUBE = 203;
+        public const int GOLD2 = GOLD_BATTLE;
+        public const int SOUL_CRISTAL = SEARCH_CRYSTAL;
+        public const int STAGE_CUBE = CUBE;
         public const int T_VAMP_COIN = VAMP_COIN;
         public const int T_ADVERTISING = 205;
 
-        public const int ADD_CHARACTER = 210;
-        public const int ADD_CHARACTER_EQUIP_1 = 211;
-        public const int ADD_CHARACTER_EQUIP_2 = 212;
-        public const int ADD_CHARACTER_EQUIP_3 = 213;
-        public const int ADD_CHARACTER_EQUIP_4 = 214;
-        public const int ADD_CHARACTER_BOX = 215;
-        public const int ADD_CHARACTER_SOUL_BOX = 216;
+        public const int ADD_CHARACTER = CHARACTER_1;
+        public const int ADD_CHARACTER_EQUIP_1 = CHARACTER_2;
+        public const int ADD_CHARACTER_EQUIP_2 = CHARACTER_3;
+        public const int ADD_CHARACTER_EQUIP_3 = CHARACTER_4;
+        public const int ADD_CHARACTER_EQUIP_4 = CHARACTER_5;
+        public const int ADD_CHARACTER_BOX = CHARACTER_BOX;
+        public const int ADD_CHARACTER_SOUL_BOX = PREMIUM_CHARACTER_BOX;
 
-        public const int ADD_ITEM = 220;
-        public const int ADD_ITEM_INFO = 221;
-        public const int ADD_ITEM_BOX = 222;
-        public const int ADD_EQUIP = 230;
-        public const int ADD_EQUIP_INFO = 231;
-        public const int ADD_EQUIP_BOX = 232;
-        public const int ADD_MATERIAL = 240;
-        public const int ADD_MATERIAL_INFO = 241;
-        public const int ADD_MATERIAL_BOX = 242;
+        public const int ADD_ITEM = ITEM;
+        public const int ADD_ITEM_INFO = ITEMID;
+        public const int ADD_ITEM_BOX = ITEM_BOX;
+        public const int ADD_EQUIP = EQUIP;
+        public const int ADD_EQUIP_INFO = EQUIPID;
+        public const int ADD_EQUIP_BOX = EQUIP_BOX;
+        public const int ADD_MATERIAL = MATERIAL;
+        public const int ADD_MATERIAL_INFO = MATERIALID;
+        public const int ADD_MATERIAL_BOX = MATERIAL_BOX;
 
-        public const int BONUS_HP = 250;
-        public const int BONUS_MP = 251;
-        public const int BONUS_Exp = 252;
-        public const int BONUS_TorchLight = 253;
+        public const int BONUS_HP = HP_RECOVERY;
+        public const int BONUS_MP = MP_RECOVERY;
+        public const int BONUS_Exp = REWARD_PARTY_EXP;
+        public const int BONUS_TorchLight = TORCH_INCREASE;
 
-        public const int CHANGE_SKIN = 260;
-        public const int CHANGE_SKIN_INFO_ID = 261;
+        public const int CHANGE_SKIN = SKIN;
+        public const int CHANGE_SKIN_INFO_ID = SKIN_ID;
 
         public const int PIECE = 270;
         public const int SHARD = 271;
