@@ -22,7 +22,7 @@ public class CampTests : IDisposable
     [Fact]
     public void TheDarkBoxOpensWithItsKey()
     {
-        CampRun.ToCamp(run, server => server.GiveMaterial("DARK_CHEST_KEY", 1));
+        CampRun.ToCamp(run, server => server.Give(defRewardType.MATERIAL, "DARK_CHEST_KEY", 1));
         GameRun.Tap("bt_darkBox");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.DarkBox), "the dark box open");
         Assert.Equal("1", GameRun.Find("num_key").GetComponent<UILabel>().text);
@@ -42,7 +42,7 @@ public class CampTests : IDisposable
     [Fact]
     public void TheDarknessIsEnteredFromItsAreaOfTheCamp()
     {
-        CampRun.ToCamp(run, server => { server.GiveItem("RETURN_FEATHER", 1); server.GiveClearedZones(20, 0); server.GiveMaterial("DARK_CHEST_KEY", 2); });
+        CampRun.ToCamp(run, server => { server.Give(defRewardType.ITEM, "RETURN_FEATHER", 1); server.GiveClearedZones(20, 0); server.Give(defRewardType.MATERIAL, "DARK_CHEST_KEY", 2); });
         GameRun.Tap("bt_left");
         GameRun.RunUntil(() => GameRun.Find("bt_Darkness") != null, "the darkness's area");
         GameRun.Tap("bt_Darkness");
@@ -59,7 +59,7 @@ public class CampTests : IDisposable
     [Fact]
     public void TheDarknessWaitsUntilTheAdventuresAreasAreCleared()
     {
-        CampRun.ToCamp(run, server => { server.GiveItem("RETURN_FEATHER", 1); server.GiveClearedZones(19, 0); });
+        CampRun.ToCamp(run, server => { server.Give(defRewardType.ITEM, "RETURN_FEATHER", 1); server.GiveClearedZones(19, 0); });
         GameRun.Tap("bt_left");
         GameRun.RunUntil(() => GameRun.Find("bt_Darkness") != null, "the darkness's area");
         GameRun.Tap("bt_Darkness");
