@@ -70,6 +70,35 @@ public class CampTests : IDisposable
         GameRun.RunFrames(5);
         Assert.Equal("Camp", Application.loadedLevelName);
     }
+
+    // Research at the camp's desk (it stands once an area is cleared): a research's next level paid in gold (1400
+    // LevelUpResearch); opening early one whose level the main character lacks, dearer than the gold held, the server
+    // refuses (UnlockResearch) and nothing changes.
+    [Fact]
+    public void AResearchIsLevelledAtTheCampsDesk()
+    {
+        CampRun.ToCamp(run, server => server.GiveClearedZones(1, 0));
+        int gold = VUserManager.Instance.GetGold();
+        CampRun.TapBuilding("col_desk");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PartySkill), "the research open");
+
+        GameRun.Tap(Research(3).Find("set_lock/bt_unlock"));   // 501003: main level 3, opened early for 3000 gold
+        CampRun.Answer();
+        GameRun.RunFrames(5);
+        Assert.Equal(-1, VMPartySkill.Instance.GetLevel(501003));
+        Assert.Equal(gold, VUserManager.Instance.GetGold());
+
+        GameRun.Tap(Research(1).Find("set_level/bt_research"));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PartySkillUpgrade), "the research's next level");
+        GameRun.Tap("Btn");
+        CampRun.Answer();
+        GameRun.RunUntil(() => VMPartySkill.Instance.GetLevel(501001) == 1, "the research levelled");
+        Assert.Equal(gold - 500, VUserManager.Instance.GetGold());   // 501001: 500 at level 0
+    }
+
+    /// <summary>The research list's item of that _index.</summary>
+    static Transform Research(int index) =>
+        UnityEngine.Object.FindObjectsOfType<ButtonHelper>().First(b => b.name == "bt_research(Clone)" && b.index == index).transform;
 }
 
 /// <summary>The camp as a returning player finds it.</summary>

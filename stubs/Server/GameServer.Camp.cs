@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the camp's own rules, answered from the user's state (GameServer.User.cs) and the
 // camp's tables (the data folder): the user's zone records (1211, pushed at the load), the dark box (1400
-// DARKNESS_BOX_OPEN, a [RewardRule] of GameServer.Reward.cs).
+// DARKNESS_BOX_OPEN), research (1400 UnlockResearch, LevelUpResearch): [RewardRule]s of GameServer.Reward.cs.
 // The tests' fixtures (a state the game reaches by play a test does not repeat: past the tutorial, a unit fallen in a
 // stage, a key found in the darkness) are set on the last user made.
 using System;
@@ -73,6 +73,8 @@ namespace Stubs.Server
 
         const int KindObject = 5;          // eUniqIDType.OBJECT
         const int ReqDarkBoxOpen = 78;     // eUserRewardType.DARKNESS_BOX_OPEN
+        const int ReqResearchLevelUp = 73, ReqResearchUnlock = 80;   // RequestType
+        const int KindPartySkill = 6;      // eUniqIDType.PARTY_SKILL
 
         // The dark box (Popup_DarkBox): paramStr 1 opened with a key (a material of effect OPEN_DARK_CHEST), 2 with gems
         // (T_Camp_Darkness_Chest_Open by the user's openings so far today); it gives one of T_Camp_Darkness_Chest_Reward.
@@ -103,6 +105,63 @@ namespace Stubs.Server
             List<JsonElement> rewards = TableRows("T_Camp_Darkness_Chest_Reward", null, null);
             JsonElement reward = rewards[Random.Shared.Next(rewards.Count)];
             p.Add(RewardMaterial, reward.GetProperty("_reward_strID").GetString(), reward.GetProperty("_reward_value").GetInt32());
+        }
+
+        // ---- research (the party's skills, T_Party_Research_Info; UI_PartySkill, UI_PartySkillUpgrade) ----
+
+        /// <summary>A research's level as VMPartySkill.GetLevel reckons it: the user's, else 0 once the main character has the
+        /// level it needs, -1 before.</summary>
+        int ResearchLevel(User u, JsonElement info)
+        {
+            Row skill = u.Find(u.PartySkills, "AssetID", info.GetProperty("ID").GetInt32());
+            if (skill != null) return skill.Int("Level");
+            Row main = u.Units.Find(unit => unit.Int("HumanType") == HumanMain);
+            return main != null && main.Int("Level") >= info.GetProperty("_need_character_lv").GetInt32() ? 0 : -1;
+        }
+
+        /// <summary>A cost of a table's type name (GOLD, GEM) in the answer; refused here when the user lacks it, as the level
+        /// it pays for is kept before the list is applied.</summary>
+        static void Cost(User u, RewardPacket p, string type, int value)
+        {
+            string column = type == "GOLD" ? "Gold" : type == "GEM" ? "Gem" : null;
+            if (column == null) throw Missing("CostType");
+            if (u.Info.Int(column) < value) throw Short(column);
+            p.Add(column == "Gold" ? RewardGold : RewardGem, string.Empty, -value);
+        }
+
+        void SetResearchLevel(User u, RewardPacket p, int id, int level)
+        {
+            Row skill = u.Find(u.PartySkills, "AssetID", id);
+            if (skill == null) u.PartySkills.Add(skill = new Row(PartySkillColumns, "uID", u.NewId(KindPartySkill), "AssetID", id));
+            skill["Level"] = level;
+            p.resultStr1 = level.ToString();
+        }
+
+        JsonElement Research(RewardPacket p) => TableRow("T_Party_Research_Info", "ID", p.paramStr) ?? throw Missing("Research");
+
+        [RewardRule(ReqResearchUnlock)] // a research opened before the main character has its level: paramStr the research; its open cost
+        void ResearchUnlock(Request r, User u, RewardPacket p)
+        {
+            JsonElement info = Research(p);
+            if (ResearchLevel(u, info) >= 0) throw new Refusal(ErrorBadRequest, "ResearchOpen");
+            Cost(u, p, info.GetProperty("_open_cost_type").GetString(), info.GetProperty("_open_cost_value").GetInt32());
+            SetResearchLevel(u, p, info.GetProperty("ID").GetInt32(), 0);
+        }
+
+        [RewardRule(ReqResearchLevelUp)] // a research's next level: paramStr the research; base + level * factor, less the research's cost cut
+        void ResearchLevelUp(Request r, User u, RewardPacket p)
+        {
+            JsonElement info = Research(p);
+            int level = ResearchLevel(u, info);
+            if (level < 0) throw new Refusal(ErrorBadRequest, "ResearchLocked");
+            if (level >= info.GetProperty("_max_lv").GetInt32()) throw new Refusal(ErrorBadRequest, "ResearchMaxLevel");
+            int reduce = 0;   // VMPartySkill's RESEARCH_COST_DOWN: its effect at the level researched
+            foreach (JsonElement cut in TableRows("T_Party_Research_Info", "_strID", "RESEARCH_COST_DOWN"))
+                if (ResearchLevel(u, cut) is int cutLevel && cutLevel > 0)
+                    reduce += cut.GetProperty("_effect_base").GetInt32() + cut.GetProperty("_effect_factor").GetInt32() * (cutLevel - 1);
+            float cost = (info.GetProperty("_lv_up_cost_value_base").GetInt32() + level * info.GetProperty("_lv_up_cost_value_factor").GetInt32()) * (1 - reduce / 100f);
+            Cost(u, p, info.GetProperty("_lv_up_cost_type").GetString(), Math.Max(1, (int)cost));
+            SetResearchLevel(u, p, info.GetProperty("ID").GetInt32(), level + 1);
         }
     }
 }

@@ -35,7 +35,7 @@ public class UI_PartySkill : MonoBehaviour {
 
         for(int i = 0; i < wrapContent.transform.childCount; i++) {
             int _index = wrapContent.transform.GetChild(i).GetComponent<ButtonHelper>().index;
-            wrapContent.UpdateItem(wrapContent.transform.GetChild(i), _index);
+            wrapContent.UpdateItem(wrapContent.transform.GetChild(i), _index - 1);   // the item's row: its research's _index less one
         }
 
         if(GameHelper.Instance.JudgeShowHelper(GameHelper.eHelpType.research)) {
