@@ -18,7 +18,7 @@ public class CampTests : IDisposable
     static int Count(string strId) => VMaterialManager.Instance.GetItemCount(1, strId);
 
     // The dark box from the camp's side menu: with a key it gives one of its rewards and uses the key; without one the
-    // game refuses it (Popup_DarkBox's own check) and nothing is sent.
+    // game refuses it (Popup_DarkBox's own check) and nothing is sent. Its list shows what it may give.
     [Fact]
     public void TheDarkBoxOpensWithItsKey()
     {
@@ -35,6 +35,11 @@ public class CampTests : IDisposable
 
         GameRun.Tap("bt_openKey");
         Assert.Equal("error_noEnoughDarkKey", CommonPopupManager.Instance.CurrentPopup.message);
+
+        GameRun.Tap("bt_rewardList");   // what it may give (DarknessReward): the chest's rewards, five a row
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.DarknessReward), "the dark box's rewards");
+        Assert.Equal(5, GameRun.Find("List_2").childCount);
+        Assert.Equal(3, GameRun.Find("List_1").childCount);
     }
 
     // The darkness from its area of the camp (the left one): its screen shows the keys held; entering, with a return
