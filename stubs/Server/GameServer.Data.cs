@@ -20,6 +20,7 @@ namespace Stubs.Server
         void LoadData(string folder)
         {
             if (string.IsNullOrEmpty(folder)) return;
+            LoadEvents(folder);
             string tableFolder = Path.Combine(folder, "Tables");
             if (Directory.Exists(tableFolder))
                 foreach (string file in Directory.GetFiles(tableFolder, "*.json"))

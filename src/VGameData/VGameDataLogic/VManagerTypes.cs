@@ -23,11 +23,11 @@ namespace VGameData
             GHOST_MODE = 5,
         }
 
-        // Keys of the achievement lists (GetAcheiveInfoList).
+        // Keys of the achievement lists (GetAcheiveInfoList): the 1213 ReqType each board tab asks its list with.
         public enum eDailyMissionType
         {
-            Daily_Mission = 1,
-            Achieve = 2,
+            Achieve = 1,
+            Daily_Mission = 2,
         }
 
         // The event check kinds (EvtType of the event check list).
