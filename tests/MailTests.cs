@@ -16,7 +16,11 @@ public class MailTests : System.IDisposable
         run.ToLobbyWithUser();
         VUserManager.Instance.m_userInfo.m_Data.m_scenarioID = 3;   // the chapter after the tutorial's (UI_Create's skip)
         VUserManager.Instance.NetSaveCommand(1, "ScenarioID");
-        GameRun.RunFrames(3);
+        StartAgain();
+    }
+
+    void StartAgain()
+    {
         UserRun.StartAgain(run);
         GameRun.RunUntil(() => VMailManager.Instance.IsLoaded(), "the mail box loaded");
         GameRun.Tap("bt_close");
@@ -24,24 +28,87 @@ public class MailTests : System.IDisposable
     }
 
     static Transform TopMenu(int index) => GameRun.Find("set_topMenu(Clone)").GetChild(index);
+    static bool Marked(Transform button) => button.Find("icon_new").gameObject.activeSelf;
 
-    // The lobby loads the mail box (1210) and marks its button; the box lists the new user's mail.
+    /// <summary>The shown mail of that ID (its item's ButtonHelper_Long).</summary>
+    static Transform Mail(long id) => System.Array.Find(GameRun.Find("set_list").GetComponentsInChildren<ButtonHelper_Long>(), m => m.index == id).transform;
+
+    /// <summary>Whether the shown check day (its item's ButtonHelper) is stamped done.</summary>
+    static bool Stamped(int day) =>
+        System.Array.Find(GameRun.Find("set_dailyList").GetComponentsInChildren<ButtonHelper>(), d => d.index == day).transform.Find("txt_done").gameObject.activeSelf;
+
+    // The lobby loads the box (1210) and marks its button; a mail taken (1310) gives its item to the user and is gone,
+    // once however often its button is tapped; "take all" takes the rest; the mark goes with the last mail.
     [Fact]
-    public void TheLobbyMarksNewMailAndTheBoxListsIt()
+    public void TakingAMailGivesItsItemAndTheMailIsGone()
     {
         ToLobbyPastTutorial();
         Transform mail = UIRefreshManager.Instance.GetButton_Mail();
-        Assert.True(mail.Find("icon_new").gameObject.activeSelf);
+        GameRun.RunUntil(() => Marked(mail), "the lobby's mail mark");
         Assert.Equal(VMailManager.Instance.GetCount(), VUserManager.Instance.GetMailCount());   // the load's count (1202)
 
         GameRun.Tap(mail);
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.MailBox) && GameRun.Find("bt_receive") != null, "the mail box's list");
-        Assert.Equal(VMailManager.Instance.GetCount().ToString(), GameRun.Find("num_mailCount").GetComponent<UILabel>().text);
         VPacketMailInfo welcome = VMailManager.Instance.m_mailList.Find(m => m.MailType == defMailType.TutorialReward);
-        Assert.Equal("HP_POTION_1", welcome.ItemCode);
+        Transform take = Mail(welcome.uID).Find("bt_receive");
+        GameRun.Tap(take);
+        GameRun.Tap(take);                          // again before the answer: the server has no such mail any more
+        GameRun.RunUntil(() => VMailManager.Instance.FindMail(welcome.uID) == null, "the mail taken");
+        GameRun.RunFrames(5);
+        Assert.Equal(welcome.ItemCount, VItemManager.Instance.FindStrID(1, welcome.ItemCode).m_Data.m_count);   // in the bag (InvenType_Bag)
 
-        GameRun.Tap("bt_shopMail");                 // the shop's mails: none
-        Assert.Equal("emptyMail", GameRun.Find("txt_guide").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_allread");
+        GameRun.RunUntil(() => VMailManager.Instance.GetCount() == 0, "every mail taken");
+        Assert.Equal("0", GameRun.Find("num_mailCount").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_close");
+        GameRun.RunUntil(() => !Marked(mail), "the mark gone");
+    }
+
+    // The lobby's first start of the day opens the board, which takes the day's check (1400): its reward comes by mail,
+    // the day is stamped; a start again the same day takes nothing more (1215: taken today).
+    [Fact]
+    public void TheDailyCheckIsTakenOnceADayAndItsRewardComesByMail()
+    {
+        ToLobbyPastTutorial();
+        Assert.Equal(1, VUserManager.Instance.GetDailyValueInfo((int)VUserManager.eDailyValueType.DAILY));
+        Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
+
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
+        Assert.True(Stamped(1));
+        Assert.False(Stamped(2));
+
+        StartAgain();
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board again");
+        GameRun.RunFrames(5);
+        Assert.Equal(1, VUserManager.Instance.GetDailyValueInfo((int)VUserManager.eDailyValueType.DAILY));
+        Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
+    }
+
+    // The lobby marks a ready achievement (1213); its reward is taken once (1400), a second tap before the list is
+    // refreshed is refused, and the achievement moves to its next level.
+    [Fact]
+    public void AnAchievementsRewardIsTakenOnce()
+    {
+        ToLobbyPastTutorial();
+        GameRun.RunUntil(() => Marked(TopMenu(3)), "the lobby's achievement mark");
+        int gems = VUserManager.Instance.GetGem();
+
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
+        GameRun.Tap(GameRun.Find("tabs").GetChild(3));
+        GameRun.RunUntil(() => GameRun.Find("bt") != null, "a ready achievement");
+        VPacketAchieveInfo gold = VUserManager.Instance.GetAcheiveInfoList((int)VUserManager.eDailyMissionType.Achieve).Find(a => a.RewardType == 1);
+        Transform take = GameRun.Find("bt");
+        Assert.Equal(gold.AssetID, take.GetComponent<ButtonHelper>().index);
+        GameRun.Tap(take);
+        GameRun.Tap(take);
+        GameRun.RunUntil(() => GameRun.Find("bt") == null, "the reward taken");
+        Assert.Equal(gems + gold.rValue, VUserManager.Instance.GetGem());
+        VPacketAchieveInfo next = VUserManager.Instance.GetAcheiveInfoList((int)VUserManager.eDailyMissionType.Achieve).Find(a => a.AssetID == gold.AssetID);
+        Assert.Equal(gold.Level + 1, next.Level);
+        Assert.Equal(0, next.RewardType);
     }
 
     // The coupon popup from the option's sub menu answers as the game has it: no coupon is taken.

@@ -76,10 +76,12 @@ static class UserRun
         WaitLoaded("the new user loaded");
     }
 
-    /// <summary>The game starts again on this device with its local save data gone (the device's account kept, as the
-    /// game's own DeleteAll_SaveData keeps it), the server still running: "press to start", the login, the user's load.</summary>
+    /// <summary>Once the game's requests are answered, the game starts again on this device with its local save data
+    /// gone (the device's account kept, as the game's own DeleteAll_SaveData keeps it), the server still running:
+    /// "press to start", the login, the user's load.</summary>
     public static void StartAgain(GameRun run)
     {
+        GameRun.RunUntil(() => Net.Instance.GetSendPackageCount() == 0, "the requests answered");   // the saves made
         VGameSetting.Instance.DeleteAll_SaveData(true);
         VUserManager.Instance.ClearAllData();
         run.Start.Boot();

@@ -157,5 +157,36 @@ namespace Stubs.Server
             return r.W.Int(reqType).Int(assetId).List(list, (c, a) => c.Int(a.AssetID).Int(a.ModeType).Int(a.Level).Int(a.MaxLevel).Int(a.Achieve)
                 .Int(a.Require).Int(a.RewardType).Str(a.rType).Str(a.rID).Int(a.rValue)).Done();
         }
+
+        [RewardRule(RecvDailyCheck), RewardRule(RecvEventCheck)] // the check of the game day: the next day's reward by mail, resultStr1 the day
+        void TakeEventCheck(Request r, User u, RewardPacket p)
+        {
+            int evtType = p.reqType == RecvDailyCheck ? EventDaily : EventSpecial;
+            JsonElement ev = Events().Find(e => e.GetProperty("EvtType").GetInt32() == evtType);
+            if (ev.ValueKind == JsonValueKind.Undefined) throw Missing("Event");
+            Row row = u.EventChecks.Find(c => c.Int("EvtType") == evtType);
+            if (row != null && row.Long("UpdateTick") >= DayStart()) throw new Refusal(ErrorBadRequest, "CheckedToday");
+            if (row == null) u.EventChecks.Add(row = new Row(EventColumns, "uID", u.NewId(0), "EvtType", evtType, "StrID", Text(ev, "StrID")));
+            List<JsonElement> rewards = new List<JsonElement>(ev.GetProperty("Rewards").EnumerateArray());
+            int day = row.Int("Value") % rewards.Count + 1;   // after the last day the days start again
+            row["Value"] = day;
+            row["UpdateTick"] = Now();
+            row["RewardType"] = 0;
+            JsonElement reward = rewards[day - 1];
+            SendMail(u, ev.GetProperty("MailType").GetInt32(), Text(reward, "RewardType"), Text(reward, "RewardId"), reward.GetProperty("RewardValue").GetInt32());
+            p.rewardList.Clear();
+            p.resultStr1 = day.ToString();
+        }
+
+        [RewardRule(RecvAchievement)] // an achievement's ready reward (paramStr its ID), taken once: it moves to its next level
+        void TakeAchievement(Request r, User u, RewardPacket p)
+        {
+            Achievement a = Achievements(u).Find(x => x.List == AchieveList && x.AssetID.ToString() == p.paramStr);
+            if (a == null) throw Missing("Achievement");
+            if (a.RewardType != 1) throw new Refusal(ErrorBadRequest, a.RewardType == 2 ? "AchievementTaken" : "AchievementNotDone");
+            p.rewardList.Clear();
+            p.Add(RewardTypeOf(a.rType), a.rID, a.rValue);
+            u.AchieveTaken[a.AssetID] = a.Level;
+        }
     }
 }

@@ -21,10 +21,10 @@ namespace Stubs.Server
             public readonly List<Row> Mails = new List<Row>();
         }
 
-        /// <summary>A mail with its reward into the user's box (KeepTime seconds, 0: kept until taken).</summary>
-        Row SendMail(User u, int mailType, string itemType, string itemCode, int count, int keepTime = 0)
+        /// <summary>A mail with its reward into the user's box, kept until taken (KeepTime 0).</summary>
+        Row SendMail(User u, int mailType, string itemType, string itemCode, int count)
         {
-            Row mail = new Row(MailColumns, "uID", u.NewId(0), "MailType", mailType, "ReceiveTick", Now(), "KeepTime", keepTime,
+            Row mail = new Row(MailColumns, "uID", u.NewId(0), "MailType", mailType, "ReceiveTick", Now(),
                 "ItemType", itemType, "ItemCode", itemCode, "ItemCount", count);
             u.Mails.Add(mail);
             u.Info["MailCount"] = u.Mails.Count;
@@ -39,12 +39,25 @@ namespace Stubs.Server
                     m.GetProperty("ItemCount").GetInt32());
         }
 
-        /// <summary>The box without the mails whose time is out.</summary>
-        static List<Row> Mailbox(User u)
+        /// <summary>A reward type by the tables' name (defRewardType.GetType), 0 for one no reward type applies.</summary>
+        static int RewardTypeOf(string name)
         {
-            u.Mails.RemoveAll(m => m.Int("KeepTime") > 0 && m.Long("ReceiveTick") + m.Int("KeepTime") <= Now());
-            u.Info["MailCount"] = u.Mails.Count;
-            return u.Mails;
+            switch (name)
+            {
+                case "GOLD": return RewardGold;
+                case "GOLD_BATTLE": return RewardGoldBattle;
+                case "GEM": return RewardGem;
+                case "SEARCH_CRYSTAL": return RewardCrystal;
+                case "SKIN": return RewardSkin;
+                case "SKIN_ID": return RewardSkinId;
+                case "ITEM": return RewardItem;
+                case "ITEMID": return RewardItemId;
+                case "EQUIP": return RewardEquip;
+                case "EQUIPID": return RewardEquipId;
+                case "MATERIAL": return RewardMaterial;
+                case "MATERIALID": return RewardMaterialId;
+            }
+            return name.StartsWith("CHARACTER_") && int.TryParse(name.Substring(10), out int grade) && grade >= 1 && grade <= 5 ? RewardCharacter1 + grade - 1 : 0;
         }
 
         [Action(1210)] // the mail box: ReqType 0 all of it, 1 the mails after ReqLastMailID
@@ -53,8 +66,31 @@ namespace Stubs.Server
             User u = r.Account.User;
             if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
             long last = r.Long("ReqLastMailID");
-            List<Row> mails = Mailbox(u).FindAll(m => r.Int("ReqType") == 0 || m.Long("uID") > last);
+            List<Row> mails = u.Mails.FindAll(m => r.Int("ReqType") == 0 || m.Long("uID") > last);
             return r.W.Int(r.Int("ReqType")).Long(last).List(mails, (c, m) => m.Write(c)).Done();
+        }
+
+        [Action(1310)] // a mail taken (CmdType 1, MailID): its reward applied as 1400 applies one, the mail gone; StrParam1 the reward
+        byte[] MailUpdate(Request r)
+        {
+            User u = r.Account.User;
+            if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
+            if (r.Int("CmdType") != MailReceive) return Refuse(r, "UnknownCommand");
+            Row mail = u.Find(u.Mails, "uID", r.Long("MailID"));
+            if (mail == null) return Refuse(r, "NoSuchMail");
+            RewardPacket p = new RewardPacket();
+            Reward e = p.Add(RewardTypeOf(mail.Str("ItemType")), mail.Str("ItemCode"), mail.Int("ItemCount"));
+            Action putBack = u.Keep();
+            try { Apply(u, p); }
+            catch (Refusal no)
+            {
+                putBack();
+                return r.W.Error(no.Code, no.Message);
+            }
+            u.Mails.Remove(mail);
+            u.Info["MailCount"] = u.Mails.Count;
+            PushStacks(r, u, p);
+            return r.W.Int(MailReceive).Long(mail.Long("uID")).Str(JsonSerializer.Serialize(e, RewardJson)).Str(string.Empty).Str(string.Empty).Done();
         }
     }
 }

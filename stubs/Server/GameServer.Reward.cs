@@ -112,23 +112,37 @@ namespace Stubs.Server
             {
                 if (rewardRules.TryGetValue(p.reqType, out Action<Request, User, RewardPacket> rule)) rule(r, u, p);
                 else if (p.rewardList.Count == 0) throw new Refusal(ErrorBadRequest, "UnknownRequest");
-                foreach (Reward e in p.rewardList)
-                {
-                    e.assetID ??= string.Empty;
-                    if (!rewardTypes.TryGetValue(e.rewardType, out Action<User, Reward, RewardPacket> apply)) throw Missing("RewardType");
-                    apply(u, e, p);
-                }
+                Apply(u, p);
             }
             catch (Refusal no)
             {
                 putBack();
                 return r.W.Error(no.Code, no.Message);
             }
+            PushStacks(r, u, p);
+            return r.W.Int(p.reqType).Str(JsonSerializer.Serialize(p, RewardJson)).Done();
+        }
+
+        /// <summary>Each entry of the packet checked and applied by its type (a Refusal when one can't be).</summary>
+        void Apply(User u, RewardPacket p)
+        {
+            if (rewardTypes == null) FindRewardMethods();
+            foreach (Reward e in p.rewardList)
+            {
+                e.assetID ??= string.Empty;
+                if (!rewardTypes.TryGetValue(e.rewardType, out Action<User, Reward, RewardPacket> apply)) throw Missing("RewardType");
+                apply(u, e, p);
+            }
+        }
+
+        /// <summary>The item stacks whose count changed and stayed, pushed (1208) before the answer: counts the client's
+        /// AddNewItem leaves as they were (an item it has already).</summary>
+        static void PushStacks(Request r, User u, RewardPacket p)
+        {
             List<Row> items = p.Updated.FindAll(row => u.Items.Contains(row));
-            if (items.Count > 0)   // counts the client's AddNewItem leaves as they were (an item it has already)
+            if (items.Count > 0)
                 Push(r, 1208, w => w.Long(0).Int(items[0].Int("InvenType")).Long(items[0].Long("ItemSerial"))
                     .List(items, (c, row) => row.Write(c)).List(new Row[0], (c, row) => row.Write(c)));
-            return r.W.Int(p.reqType).Str(JsonSerializer.Serialize(p, RewardJson)).Done();
         }
 
         // ---- the reward types ----
