@@ -64,12 +64,14 @@ public class MailTests : System.IDisposable
         GameRun.RunUntil(() => !Marked(mail), "the mark gone");
     }
 
-    // The lobby's first start of the day opens the board, which takes the day's check (1400): its reward comes by mail,
-    // the day is stamped; a start again the same day takes nothing more (1215: taken today).
+    // The events come with the user's load (1214, 1215, 1224: the soul search's rate-up event is on). The lobby's first
+    // start of the day opens the board, which takes the day's check (1400): its reward comes by mail, the day is
+    // stamped; a start again the same day takes nothing more (1215: taken today).
     [Fact]
     public void TheDailyCheckIsTakenOnceADayAndItsRewardComesByMail()
     {
         ToLobbyPastTutorial();
+        Assert.True(UIRefreshManager.Instance.GetSoulRateUpEventOn());
         Assert.Equal(1, VUserManager.Instance.GetDailyValueInfo((int)VUserManager.eDailyValueType.DAILY));
         Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
 
@@ -84,6 +86,24 @@ public class MailTests : System.IDisposable
         GameRun.RunFrames(5);
         Assert.Equal(1, VUserManager.Instance.GetDailyValueInfo((int)VUserManager.eDailyValueType.DAILY));
         Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
+    }
+
+    // The event check (the board's second tab) is taken by the player's tap; its mail comes with the box's update as
+    // the game asks for it after a purchase (1210 ReqType 1: the mails after the last one it has), the others kept.
+    [Fact]
+    public void TheEventChecksMailComesWithTheBoxsUpdate()
+    {
+        ToLobbyPastTutorial();
+        int had = VMailManager.Instance.GetCount();
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
+        GameRun.Tap(GameRun.Find("tabs").GetChild(1));
+        GameRun.RunUntil(() => Stamped(1), "the event's first day taken");
+        VMailManager.Instance.SendLoadMail(1);
+        GameRun.RunUntil(() => VMailManager.Instance.GetCount() > had, "the box updated");
+        GameRun.RunFrames(3);
+        Assert.Equal(had + 1, VMailManager.Instance.GetCount());
+        Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.SpecialAttend));
     }
 
     // The lobby marks a ready achievement (1213); its reward is taken once (1400), a second tap before the list is
