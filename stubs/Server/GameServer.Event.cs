@@ -2,8 +2,8 @@
 // folder's Events.json (the server's own tables: the events with their day rewards, the server events, the
 // achievements with their levels, the new user's mails). Pushed at the user's load and answered on request: 1214 the
 // running events and their rewards, 1215 the user's progress in them, 1224 the running server events. The daily and
-// event checks are taken once a game day (from the config's InitHour) through 1400 (ReqType 51, 52): the next day's
-// reward goes by mail. 1213 lists the achievements (ReqType 1; 3 one of them; 5 those whose reward is ready) with the
+// event checks are taken once a game day (from the config's InitHour) through 1400 (ReqType 51, 52): the next day of
+// the event, its reward by mail. 1213 lists the achievements (ReqType 1; 3 one of them; 5 those whose reward is ready) with the
 // progress the user's state holds; 1400 ReqType 54 takes a ready reward once and moves the achievement to its next level.
 using System;
 using System.Collections.Generic;
@@ -44,7 +44,11 @@ namespace Stubs.Server
             return rows;
         }
 
-        static string Text(JsonElement row, string name) => row.GetProperty(name).ValueKind == JsonValueKind.String ? row.GetProperty(name).GetString() : row.GetProperty(name).GetRawText();
+        static string Text(JsonElement row, string name)
+        {
+            JsonElement v = row.GetProperty(name);
+            return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+        }
 
         static bool Running(JsonElement row, string start, string end)
         {
@@ -64,16 +68,18 @@ namespace Stubs.Server
         Writer EventInfo(Writer w, int reqType)
         {
             List<JsonElement> events = Events();
-            w.Int(reqType).List(events, (c, e) => c.Int(e.GetProperty("EvtType").GetInt32()).Str(Text(e, "StrID")).Str(Text(e, "StartDate")).Str(Text(e, "EndDate")));
-            List<(JsonElement, int, JsonElement)> rewards = new List<(JsonElement, int, JsonElement)>();
+            w.Int(reqType).List(events, (c, e) => c.Int(e.GetProperty("EvtType").GetInt32()).Str(Text(e, "StrID")).Str(Text(e, "StartDate"))
+                .Str(Text(e, "EndDate")));
+            List<(int evtType, string strId, int day, JsonElement reward)> rewards = new List<(int, string, int, JsonElement)>();
             foreach (JsonElement e in events)
             {
                 int day = 0;
-                foreach (JsonElement reward in e.GetProperty("Rewards").EnumerateArray()) rewards.Add((e, ++day, reward));
+                foreach (JsonElement reward in e.GetProperty("Rewards").EnumerateArray())
+                    rewards.Add((e.GetProperty("EvtType").GetInt32(), Text(e, "StrID"), ++day, reward));
             }
             // a reward's AssetID: the event's type times 1000 plus its day (the stand-in's own numbering)
-            w.List(rewards, (c, x) => c.Int(x.Item1.GetProperty("EvtType").GetInt32() * 1000 + x.Item2).Int(x.Item1.GetProperty("EvtType").GetInt32())
-                .Str(Text(x.Item1, "StrID")).Int(x.Item2).Str(Text(x.Item3, "RewardType")).Str(Text(x.Item3, "RewardId")).Int(x.Item3.GetProperty("RewardValue").GetInt32()));
+            w.List(rewards, (c, x) => c.Int(x.evtType * 1000 + x.day).Int(x.evtType).Str(x.strId).Int(x.day).Str(Text(x.reward, "RewardType"))
+                .Str(Text(x.reward, "RewardId")).Int(x.reward.GetProperty("RewardValue").GetInt32()));
             return w.Int(0);   // no relay event (the Hoochiri gift's) kept
         }
 
@@ -158,7 +164,7 @@ namespace Stubs.Server
                 .Int(a.Require).Int(a.RewardType).Str(a.rType).Str(a.rID).Int(a.rValue)).Done();
         }
 
-        [RewardRule(RecvDailyCheck), RewardRule(RecvEventCheck)] // the check of the game day: the next day's reward by mail, resultStr1 the day
+        [RewardRule(RecvDailyCheck), RewardRule(RecvEventCheck)] // the check of the game day: the next day, its reward by mail; resultStr1 the day
         void TakeEventCheck(Request r, User u, RewardPacket p)
         {
             int evtType = p.reqType == RecvDailyCheck ? EventDaily : EventSpecial;
@@ -173,12 +179,15 @@ namespace Stubs.Server
             row["UpdateTick"] = Now();
             row["RewardType"] = 0;
             JsonElement reward = rewards[day - 1];
-            SendMail(u, ev.GetProperty("MailType").GetInt32(), Text(reward, "RewardType"), Text(reward, "RewardId"), reward.GetProperty("RewardValue").GetInt32());
+            SendMail(u, ev.GetProperty("MailType").GetInt32(), Text(reward, "RewardType"), Text(reward, "RewardId"),
+                reward.GetProperty("RewardValue").GetInt32());
             p.rewardList.Clear();
             p.resultStr1 = day.ToString();
         }
 
-        [RewardRule(RecvAchievement)] // an achievement's ready reward (paramStr its ID), taken once: it moves to its next level
+        // An achievement's ready reward (paramStr its ID), taken once: it moves to its next level. (Kept before the reward is
+        // applied: the data's rewards are gold or gems, gains never refused.)
+        [RewardRule(RecvAchievement)]
         void TakeAchievement(Request r, User u, RewardPacket p)
         {
             Achievement a = Achievements(u).Find(x => x.List == AchieveList && x.AssetID.ToString() == p.paramStr);

@@ -21,14 +21,13 @@ namespace Stubs.Server
             public readonly List<Row> Mails = new List<Row>();
         }
 
-        /// <summary>A mail with its reward into the user's box, kept until taken (KeepTime 0).</summary>
-        Row SendMail(User u, int mailType, string itemType, string itemCode, int count)
+        /// <summary>A mail with its reward into the user's box, kept until taken (KeepTime 0); its ID rises with each
+        /// (kind 0: no eUniqIDType of the client's).</summary>
+        void SendMail(User u, int mailType, string itemType, string itemCode, int count)
         {
-            Row mail = new Row(MailColumns, "uID", u.NewId(0), "MailType", mailType, "ReceiveTick", Now(),
-                "ItemType", itemType, "ItemCode", itemCode, "ItemCount", count);
-            u.Mails.Add(mail);
+            u.Mails.Add(new Row(MailColumns, "uID", u.NewId(0), "MailType", mailType, "ReceiveTick", Now(),
+                "ItemType", itemType, "ItemCode", itemCode, "ItemCount", count));
             u.Info["MailCount"] = u.Mails.Count;
-            return mail;
         }
 
         /// <summary>The new user's mails (the data's NewUserMail).</summary>
