@@ -72,19 +72,18 @@ public class MailTests : System.IDisposable
     {
         ToLobbyPastTutorial();
         Assert.True(UIRefreshManager.Instance.GetSoulRateUpEventOn());
-        Assert.Equal(1, VUserManager.Instance.GetDailyValueInfo((int)VUserManager.eDailyValueType.DAILY));
-        Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
-
         GameRun.Tap(TopMenu(3));
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
-        Assert.True(Stamped(1));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard) && Stamped(1), "the board's first day stamped");
         Assert.False(Stamped(2));
 
         StartAgain();
+        Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
         GameRun.Tap(TopMenu(3));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board again");
         GameRun.RunFrames(5);
         Assert.Equal(1, VUserManager.Instance.GetDailyValueInfo((int)VUserManager.eDailyValueType.DAILY));
+        Assert.True(Stamped(1));
+        Assert.False(Stamped(2));
         Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
     }
 
