@@ -1,0 +1,144 @@
+using HFramework;
+using UnityEngine;
+using VGameData;
+using Xunit;
+
+// The mail box, the event board (daily check, achievements) and the coupon popup, from the lobby with the player's taps.
+public class MailTests : System.IDisposable
+{
+    readonly GameRun run = new GameRun();
+    public void Dispose() { run.Dispose(); }
+
+    /// <summary>A new user past the tutorial back in the lobby: the story's end saved as the game saves its columns
+    /// (1302), the game started again on this device, the shop it opens at the day's first start closed.</summary>
+    void ToLobbyPastTutorial()
+    {
+        run.ToLobbyWithUser();
+        VUserManager.Instance.m_userInfo.m_Data.m_scenarioID = 3;   // the chapter after the tutorial's (UI_Create's skip)
+        VUserManager.Instance.NetSaveCommand(1, "ScenarioID");
+        StartAgain();
+    }
+
+    void StartAgain()
+    {
+        UserRun.StartAgain(run);
+        GameRun.RunUntil(() => VMailManager.Instance.IsLoaded(), "the mail box loaded");
+        GameRun.Tap("bt_close");
+        GameRun.RunUntil(() => GameRun.Find("set_topMenu(Clone)") != null, "the lobby's menu");
+    }
+
+    static Transform TopMenu(int index) => GameRun.Find("set_topMenu(Clone)").GetChild(index);
+    static bool Marked(Transform button) => button.Find("icon_new").gameObject.activeSelf;
+
+    /// <summary>The shown mail of that ID (its item's ButtonHelper_Long).</summary>
+    static Transform Mail(long id) => System.Array.Find(GameRun.Find("set_list").GetComponentsInChildren<ButtonHelper_Long>(), m => m.index == id).transform;
+
+    /// <summary>Whether the shown check day (its item's ButtonHelper) is stamped done.</summary>
+    static bool Stamped(int day) =>
+        System.Array.Find(GameRun.Find("set_dailyList").GetComponentsInChildren<ButtonHelper>(), d => d.index == day).transform.Find("txt_done").gameObject.activeSelf;
+
+    // The lobby loads the box (1210) and marks its button; a mail taken (1310) gives its item to the user and is gone,
+    // once however often its button is tapped; "take all" takes the rest; the mark goes with the last mail.
+    [Fact]
+    public void TakingAMailGivesItsItemAndTheMailIsGone()
+    {
+        ToLobbyPastTutorial();
+        Transform mail = UIRefreshManager.Instance.GetButton_Mail();
+        GameRun.RunUntil(() => Marked(mail), "the lobby's mail mark");
+        Assert.Equal(VMailManager.Instance.GetCount(), VUserManager.Instance.GetMailCount());   // the load's count (1202)
+
+        GameRun.Tap(mail);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.MailBox) && GameRun.Find("bt_receive") != null, "the mail box's list");
+        VPacketMailInfo welcome = VMailManager.Instance.m_mailList.Find(m => m.MailType == defMailType.TutorialReward);
+        Transform take = Mail(welcome.uID).Find("bt_receive");
+        GameRun.Tap(take);
+        GameRun.Tap(take);                          // again before the answer: the server has no such mail any more
+        GameRun.RunUntil(() => VMailManager.Instance.FindMail(welcome.uID) == null, "the mail taken");
+        GameRun.RunFrames(5);
+        Assert.Equal(welcome.ItemCount, VItemManager.Instance.FindStrID(1, welcome.ItemCode).m_Data.m_count);   // in the bag (InvenType_Bag)
+
+        GameRun.Tap("bt_allread");
+        GameRun.RunUntil(() => VMailManager.Instance.GetCount() == 0, "every mail taken");
+        Assert.Equal("0", GameRun.Find("num_mailCount").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_close");
+        GameRun.RunUntil(() => !Marked(mail), "the mark gone");
+    }
+
+    // The events come with the user's load (1214, 1215, 1224: the soul search's rate-up event is on). The lobby's first
+    // start of the day opens the board, which takes the day's check (1400): its reward comes by mail, the day is
+    // stamped; a start again the same day takes nothing more (1215: taken today).
+    [Fact]
+    public void TheDailyCheckIsTakenOnceADayAndItsRewardComesByMail()
+    {
+        ToLobbyPastTutorial();
+        Assert.True(UIRefreshManager.Instance.GetSoulRateUpEventOn());
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard) && Stamped(1), "the board's first day stamped");
+        Assert.False(Stamped(2));
+
+        StartAgain();
+        Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board again");
+        GameRun.RunFrames(5);
+        Assert.Equal(1, VUserManager.Instance.GetDailyValueInfo((int)VUserManager.eDailyValueType.DAILY));
+        Assert.True(Stamped(1));
+        Assert.False(Stamped(2));
+        Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
+    }
+
+    // The event check (the board's second tab) is taken by the player's tap; its mail comes with the box's update as
+    // the game asks for it after a purchase (1210 ReqType 1: the mails after the last one it has), the others kept.
+    [Fact]
+    public void TheEventChecksMailComesWithTheBoxsUpdate()
+    {
+        ToLobbyPastTutorial();
+        int had = VMailManager.Instance.GetCount();
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
+        GameRun.Tap(GameRun.Find("tabs").GetChild(1));
+        GameRun.RunUntil(() => Stamped(1), "the event's first day taken");
+        VMailManager.Instance.SendLoadMail(1);
+        GameRun.RunUntil(() => VMailManager.Instance.GetCount() > had, "the box updated");
+        GameRun.RunFrames(3);
+        Assert.Equal(had + 1, VMailManager.Instance.GetCount());
+        Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.SpecialAttend));
+    }
+
+    // The lobby marks a ready achievement (1213); its reward is taken once (1400), a second tap before the list is
+    // refreshed is refused, and the achievement moves to its next level.
+    [Fact]
+    public void AnAchievementsRewardIsTakenOnce()
+    {
+        ToLobbyPastTutorial();
+        GameRun.RunUntil(() => Marked(TopMenu(3)), "the lobby's achievement mark");
+        int gems = VUserManager.Instance.GetGem();
+
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
+        GameRun.Tap(GameRun.Find("tabs").GetChild(3));
+        GameRun.RunUntil(() => GameRun.Find("bt") != null, "a ready achievement");
+        VPacketAchieveInfo gold = VUserManager.Instance.GetAcheiveInfoList((int)VUserManager.eDailyMissionType.Achieve).Find(a => a.RewardType == 1);
+        Transform take = GameRun.Find("bt");
+        Assert.Equal(gold.AssetID, take.GetComponent<ButtonHelper>().index);
+        GameRun.Tap(take);
+        GameRun.Tap(take);
+        GameRun.RunUntil(() => GameRun.Find("bt") == null, "the reward taken");
+        Assert.Equal(gems + gold.rValue, VUserManager.Instance.GetGem());
+        VPacketAchieveInfo next = VUserManager.Instance.GetAcheiveInfoList((int)VUserManager.eDailyMissionType.Achieve).Find(a => a.AssetID == gold.AssetID);
+        Assert.Equal(gold.Level + 1, next.Level);
+        Assert.Equal(0, next.RewardType);
+    }
+
+    // The coupon popup from the option's sub menu answers as the game has it: no coupon is taken.
+    [Fact]
+    public void TheCouponPopupAnswersNoCoupon()
+    {
+        ToLobbyPastTutorial();
+        GameRun.Tap(TopMenu(0));
+        GameRun.Tap("bt_coupon");
+        Assert.True(GameRun.IsOpen(eGUISetID.Popup_Coupon));
+        GameRun.Tap("bt_enter");
+        Assert.Equal("error_coupon1", CommonPopupManager.Instance.CurrentPopup.message);
+    }
+}
