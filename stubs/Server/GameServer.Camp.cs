@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the camp's own rules, answered from the user's state (GameServer.User.cs) and the
 // camp's tables (the data folder): the user's zone records (1211, pushed at the load), the dark box (1400
-// DARKNESS_BOX_OPEN), research (1400 UnlockResearch, LevelUpResearch): [RewardRule]s of GameServer.Reward.cs.
+// DARKNESS_BOX_OPEN), research (1400 UnlockResearch, LevelUpResearch), a zone's cubes (1400 BUY_CUBE_REWARD,
+// RESET_CUBE_COUNT): [RewardRule]s of GameServer.Reward.cs.
 // The tests' fixtures (a state the game reaches by play a test does not repeat: past the tutorial, a unit fallen in a
 // stage, a key found in the darkness) are set on the last user made.
 using System;
@@ -75,6 +76,7 @@ namespace Stubs.Server
         const int ReqDarkBoxOpen = 78;     // eUserRewardType.DARKNESS_BOX_OPEN
         const int ReqResearchLevelUp = 73, ReqResearchUnlock = 80;   // RequestType
         const int KindPartySkill = 6;      // eUniqIDType.PARTY_SKILL
+        const int ReqCubeOpen = 5, ReqCubeReset = 7;   // eUserRewardReqType.BUY_CUBE_REWARD, RESET_CUBE_COUNT
 
         // The dark box (Popup_DarkBox): paramStr 1 opened with a key (a material of effect OPEN_DARK_CHEST), 2 with gems
         // (T_Camp_Darkness_Chest_Open by the user's openings so far today); it gives one of T_Camp_Darkness_Chest_Reward.
@@ -162,6 +164,62 @@ namespace Stubs.Server
             float cost = (info.GetProperty("_lv_up_cost_value_base").GetInt32() + level * info.GetProperty("_lv_up_cost_value_factor").GetInt32()) * (1 - reduce / 100f);
             Cost(u, p, info.GetProperty("_lv_up_cost_type").GetString(), Math.Max(1, (int)cost));
             SetResearchLevel(u, p, info.GetProperty("ID").GetInt32(), level + 1);
+        }
+
+        // ---- the cube rewards of a zone (UI_CubeReward, VFieldRewardManager; T_Field_Cube_Reward by the zone's _cube_type) ----
+
+        /// <summary>The zone's record named by paramStr, and its cube rewards taken (VCubeReward: aID, Count).</summary>
+        Row Zone(User u, RewardPacket p, out Dictionary<int, int> taken)
+        {
+            Row zone = u.Find(u.Zones, "AssetID", ToLong(p.paramStr)) ?? throw Missing("Zone");
+            taken = new Dictionary<int, int>();
+            using (JsonDocument doc = JsonDocument.Parse(zone.Str("CubeReward") is { Length: > 0 } json ? json : "[]"))
+                foreach (JsonElement cube in doc.RootElement.EnumerateArray())
+                    taken[cube.GetProperty("aID").GetInt32()] = cube.GetProperty("Count").GetInt32();
+            return zone;
+        }
+
+        static void SetTaken(Row zone, Dictionary<int, int> taken) =>
+            zone["CubeReward"] = JsonSerializer.Serialize(taken.Select(kv => new { aID = kv.Key, Count = kv.Value }));
+
+        [RewardRule(ReqCubeOpen)] // a cube of the zone paramStr opened: one of its cube type's rewards not taken to its _max_count,
+        // by _pdf (a material box gives one of its materials); resultStr1 the cubes left, 2 the reward, 3 the times it was taken
+        void CubeOpen(Request r, User u, RewardPacket p)
+        {
+            Row zone = Zone(u, p, out Dictionary<int, int> taken);
+            if (zone.Int("CubeCount") <= 0) throw Short("Cube");
+            string type = TableRow("T_Field_Zone_Info", zone.Int("AssetID"))?.GetProperty("_cube_type").GetString();
+            JsonElement reward = Pick(TableRows("T_Field_Cube_Reward", "_str_ID", type).FindAll(c =>
+                !taken.TryGetValue(c.GetProperty("ID").GetInt32(), out int n) || n < c.GetProperty("_max_count").GetInt32())) ?? throw Missing("CubeReward");
+            string strId = reward.GetProperty("_reward_strID").GetString();
+            int value = reward.GetProperty("_reward_value").GetInt32();
+            switch (reward.GetProperty("_reward_type").GetString())
+            {
+                case "GOLD": p.Add(RewardGold, string.Empty, value); break;
+                case "GEM": p.Add(RewardGem, string.Empty, value); break;
+                case "ITEM": p.Add(RewardItem, strId, value); break;
+                case "MATERIAL": p.Add(RewardMaterial, strId, value); break;
+                case "MATERIAL_BOX":
+                    JsonElement content = Pick(TableRows("T_Item_Material_Box", "_str_ID", strId)) ?? throw Missing("Box");
+                    p.Add(RewardMaterialId, content.GetProperty("_item_ID").GetInt32().ToString(), value);
+                    break;
+                default: throw Missing("RewardType");
+            }
+            int id = reward.GetProperty("ID").GetInt32();
+            taken[id] = taken.GetValueOrDefault(id) + 1;
+            SetTaken(zone, taken);
+            zone["CubeCount"] = zone.Int("CubeCount") - 1;
+            p.resultStr1 = zone.Int("CubeCount").ToString();
+            p.resultStr2 = id.ToString();
+            p.resultStr3 = taken[id].ToString();
+        }
+
+        [RewardRule(ReqCubeReset)] // the cube rewards taken in the zone paramStr counted anew
+        void CubeReset(Request r, User u, RewardPacket p)
+        {
+            Row zone = Zone(u, p, out Dictionary<int, int> taken);
+            if (taken.Values.All(n => n == 0)) throw Missing("CubeRewardTaken");
+            SetTaken(zone, new Dictionary<int, int>());
         }
     }
 }
