@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the camp's own rules, answered from the user's state (GameServer.User.cs) and the
 // camp's tables (the data folder): the user's zone records (1211, pushed at the load), the dark box (1400
 // DARKNESS_BOX_OPEN), research (1400 UnlockResearch, LevelUpResearch), a zone's cubes (1400 BUY_CUBE_REWARD,
-// RESET_CUBE_COUNT): [RewardRule]s of GameServer.Reward.cs.
+// RESET_CUBE_COUNT), the coffin (1304 in GameServer.UserSave.cs; 1400 its sleep cut short, its slots opened):
+// [RewardRule]s of GameServer.Reward.cs.
 // The tests' fixtures (a state the game reaches by play a test does not repeat: past the tutorial, a unit fallen in a
 // stage, a key found in the darkness) are set on the last user made.
 using System;
@@ -23,6 +24,24 @@ namespace Stubs.Server
 
         /// <summary>The zone records pushed at the user's load (1211, ReqType 0: all of them).</summary>
         static void PushZones(Request r, User u) => Push(r, 1211, w => w.Int(0).Int(0).List(u.Zones, (c, row) => row.Write(c)));
+
+        readonly Dictionary<string, List<JsonElement>> campTables = new Dictionary<string, List<JsonElement>>();
+
+        /// <summary>The rows of a table whose column holds the value (all for a null column): the data folder's, else the
+        /// game's own rows in code (its GameAsset.&lt;table&gt;_Helper, as the client builds them).</summary>
+        List<JsonElement> CampRows(string table, string column = null, string value = null)
+        {
+            if (!campTables.TryGetValue(table, out List<JsonElement> rows))
+            {
+                rows = TableRows(table, null, null);
+                Type helper = rows.Count > 0 ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("GameAsset." + table + "_Helper")).FirstOrDefault(t => t != null);
+                if (helper != null)
+                    using (JsonDocument doc = JsonDocument.Parse((string)helper.GetMethod("GetJsonList").Invoke(Activator.CreateInstance(helper), null)))
+                        rows = doc.RootElement.EnumerateArray().Select(row => row.Clone()).ToList();
+                campTables[table] = rows;
+            }
+            return column == null ? rows : rows.FindAll(row => row.TryGetProperty(column, out JsonElement v) && (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText()) == value);
+        }
 
         User LastUser()
         {
@@ -77,6 +96,7 @@ namespace Stubs.Server
         const int ReqResearchLevelUp = 73, ReqResearchUnlock = 80;   // RequestType
         const int KindPartySkill = 6;      // eUniqIDType.PARTY_SKILL
         const int ReqCubeOpen = 5, ReqCubeReset = 7;   // eUserRewardReqType.BUY_CUBE_REWARD, RESET_CUBE_COUNT
+        const int ReqCoffinSlot = 8, ReqCoffinHasten = 38;   // VCoffinManager.ExpandCoffin, DecTime
 
         // The dark box (Popup_DarkBox): paramStr 1 opened with a key (a material of effect OPEN_DARK_CHEST), 2 with gems
         // (T_Camp_Darkness_Chest_Open by the user's openings so far today); it gives one of T_Camp_Darkness_Chest_Reward.
@@ -188,7 +208,8 @@ namespace Stubs.Server
         {
             Row zone = Zone(u, p, out Dictionary<int, int> taken);
             if (zone.Int("CubeCount") <= 0) throw Short("Cube");
-            string type = TableRow("T_Field_Zone_Info", zone.Int("AssetID"))?.GetProperty("_cube_type").GetString();
+            string type = CampRows("T_Field_Zone_Info", "ID", zone.Int("AssetID").ToString()).FirstOrDefault() is JsonElement info && info.ValueKind == JsonValueKind.Object
+                ? info.GetProperty("_cube_type").GetString() : throw Missing("ZoneInfo");
             JsonElement reward = Pick(TableRows("T_Field_Cube_Reward", "_str_ID", type).FindAll(c =>
                 !taken.TryGetValue(c.GetProperty("ID").GetInt32(), out int n) || n < c.GetProperty("_max_count").GetInt32())) ?? throw Missing("CubeReward");
             string strId = reward.GetProperty("_reward_strID").GetString();
@@ -200,7 +221,7 @@ namespace Stubs.Server
                 case "ITEM": p.Add(RewardItem, strId, value); break;
                 case "MATERIAL": p.Add(RewardMaterial, strId, value); break;
                 case "MATERIAL_BOX":
-                    JsonElement content = Pick(TableRows("T_Item_Material_Box", "_str_ID", strId)) ?? throw Missing("Box");
+                    JsonElement content = Pick(CampRows("T_Item_Material_Box", "_str_ID", strId)) ?? throw Missing("Box");
                     p.Add(RewardMaterialId, content.GetProperty("_item_ID").GetInt32().ToString(), value);
                     break;
                 default: throw Missing("RewardType");
@@ -220,6 +241,40 @@ namespace Stubs.Server
             Row zone = Zone(u, p, out Dictionary<int, int> taken);
             if (taken.Values.All(n => n == 0)) throw Missing("CubeRewardTaken");
             SetTaken(zone, new Dictionary<int, int>());
+        }
+
+        // ---- the coffin (VCoffinManager, UI_CoffinRecover; T_Camp_Coffin_Recovery_Cost, T_Camp_Coffin_Slot) ----
+
+        /// <summary>The recovery row of a unit's grade.</summary>
+        JsonElement CoffinCost(Row unit) => TableRow("T_Camp_Coffin_Recovery_Cost", "_character_grade", unit.Int("Grade").ToString()) ?? throw Missing("CoffinCost");
+
+        /// <summary>The seconds a unit in the coffin has still to sleep (its grade's _need_time from its CoffinDate).</summary>
+        long CoffinLeft(Row unit) => unit.Long("CoffinDate") + CoffinCost(unit).GetProperty("_need_time").GetInt32() - Now();
+
+        [RewardRule(ReqCoffinHasten)] // a unit's sleep cut short: paramStr the unit, resultStr1 the holy water of its grade used, an
+        // hour each; resultStr1 its coffin date after
+        void CoffinHasten(Request r, User u, RewardPacket p)
+        {
+            Row unit = u.Find(u.Units, "UnitSerial", ToLong(p.paramStr));
+            if (unit == null || unit.Int("HumanType") != HumanCoffin) throw Missing("UnitInCoffin");
+            int count = (int)ToLong(p.resultStr1);
+            if (count <= 0) throw Missing("Count");
+            string water = CoffinCost(unit).GetProperty("_usable_material_strID").GetString();
+            Row held = u.Materials.Find(m => m.Int("AssetID") == AssetId("T_Item_Material_Info", "_str_ID", water));
+            if (held == null || held.Int("Count") < count) throw Short(water);
+            p.Add(RewardMaterial, water, -count, held.Long("ItemSerial"));
+            unit["CoffinDate"] = unit.Long("CoffinDate") - count * 3600L;
+            p.resultStr1 = unit.Long("CoffinDate").ToString();
+        }
+
+        [RewardRule(ReqCoffinSlot)] // the next coffin slot opened: T_Camp_Coffin_Slot's row after the user's open ones (CoffinSlot + 1
+        // are open) paid; resultStr1 the user's CoffinSlot after
+        void CoffinSlot(Request r, User u, RewardPacket p)
+        {
+            JsonElement slot = TableRow("T_Camp_Coffin_Slot", "_index", (u.Info.Int("CoffinSlot") + 2).ToString()) ?? throw Full("Coffin");
+            Cost(u, p, slot.GetProperty("_cost_type").GetString(), slot.GetProperty("_cost_value").GetInt32());
+            u.Info["CoffinSlot"] = u.Info.Int("CoffinSlot") + 1;
+            p.resultStr1 = u.Info.Int("CoffinSlot").ToString();
         }
     }
 }

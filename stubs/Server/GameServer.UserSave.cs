@@ -3,13 +3,14 @@
 // A command answers CmdType and StrParam1-3 (the request's, or what the client's caller reads from them).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 
 namespace Stubs.Server
 {
     public sealed partial class GameServer
     {
-        const int HumanParty = 3, HumanNormal = 0, HumanCoffin = -2;   // VPlayerManager.eHumanType.Add, ORDER.NORMAL, the coffin as VCoffinManager.LoadData counts it
+        const int HumanParty = 3, HumanNormal = 0, HumanDead = -1, HumanCoffin = -2;   // VPlayerManager.eHumanType.Add, VPlayerUnit.ORDER's NORMAL, DEAD, SLEEP (in the coffin)
         const int InvenBag = 1, InvenPlayer = 6;                        // IF.INVEN_CATEGORY_1_BAG, INVEN_CATEGORY_6_PLAYER
         const int SaveServer = 1;                                       // eUserSaveType.Server
 
@@ -60,7 +61,8 @@ namespace Stubs.Server
             return Refuse(r, "UnknownCommand");
         }
 
-        [Action(1304)] // unit commands on the unit StrParam1: 1 columns saved (StrParam3), 3 stat points, 9/10/11 coffin in/cancelled/recovered, 13 skin
+        [Action(1304)] // unit commands on the unit StrParam1: 1 columns saved (StrParam3), 3 stat points, 9/10/11 coffin in (a dead unit,
+        // a slot free)/cancelled/recovered (its time passed, GameServer.Camp.cs), 13 skin
         byte[] UnitCommand(Request r)
         {
             User u = r.Account.User;
@@ -88,12 +90,15 @@ namespace Stubs.Server
                         return Command(r, r.Str("StrParam1"), JsonSerializer.Serialize(stats), left.ToString()).Done();
                     }
                 case 9:
+                    if (unit.Int("HumanType") != HumanDead) return Refuse(r, "NotDead");
+                    if (u.Units.Count(x => x.Int("HumanType") == HumanCoffin) > u.Info.Int("CoffinSlot")) return Refuse(r, "CoffinFull");   // CoffinSlot + 1 open (VCoffinManager)
                     unit["HumanType"] = HumanCoffin;
                     unit["CoffinDate"] = Now();
                     return Command(r, r.Str("StrParam1"), unit.Long("CoffinDate").ToString(), string.Empty).Done();
                 case 10:
                 case 11:
                     if (unit.Int("HumanType") != HumanCoffin) return Refuse(r, "NotInCoffin");
+                    if (r.Int("CmdType") == 11 && CoffinLeft(unit) > 0) return Refuse(r, "NotRecovered");
                     unit["HumanType"] = r.Int("CmdType") == 10 ? HumanParty : HumanNormal;
                     return Command(r).Done();
                 case 13:

@@ -96,11 +96,12 @@ namespace VGameData
 
     public partial class VPlayerUnit
     {
-        // The order of m_humanType: dead, sleeping (in the coffin), human, bitten human, vampire.
+        // The order of m_humanType: sleeping (in the coffin, -2 as VCoffinManager counts it), dead (-1, as a stage's
+        // death leaves a unit), human, bitten human, vampire.
         public enum ORDER
         {
-            DEAD = -2,
-            SLEEP = -1,
+            SLEEP = -2,
+            DEAD = -1,
             NORMAL = 0,
             HUMAN_C = 1,
             VAMPIRE = 2,

@@ -16,7 +16,7 @@ namespace VGameData
         // 1 and up the bitten, below 0 the dead and the sleeping.
         public enum eHumanType
         {
-            DEAD = -2,
+            DEAD = -1,
             None = 0,
             Npc = 1,
             Main = 2,
