@@ -101,6 +101,36 @@ public class CampTests : IDisposable
         Assert.Equal(gold - 500, VUserManager.Instance.GetGold());   // 501001: 500 at level 0
     }
 
+    // Soul search from the camp's side menu: a crystal finds two souls (1400, the souls pushed by 1212); one too dear in
+    // gold the game refuses itself (error_shortGold); hired for its gems instead, the unit joins the user.
+    [Fact]
+    public void SoulsFoundWithACrystalAreHired()
+    {
+        CampRun.ToCamp(run);
+        int crystals = VUserManager.Instance.GetCrystal(), gem = VUserManager.Instance.GetGem();
+        GameRun.Tap("bt_soul");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.SoulSearch), "the soul search open");
+        Assert.NotNull(GameRun.Find("txt_noSoul"));
+
+        GameRun.Tap("bt_refresh");
+        GameRun.RunUntil(() => VUserManager.Instance.GetScoutCharCnt() == 2 && GameRun.IsOpen(eGUISetID.SoulSearch), "two souls found", 20f);
+        Assert.Equal(crystals - 1, VUserManager.Instance.GetCrystal());
+        Assert.Null(GameRun.Find("txt_noSoul"));
+
+        GameRun.Tap("bt_Scout");   // its _init_cost, 2000 gold: more than a new user holds
+        CampRun.Answer();
+        Assert.Equal("error_shortGold", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.Single(VPlayerManager.Instance.m_UnitList);
+
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.SoulSearch), "the soul search closed");
+        GameRun.Tap("bt_soul");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.SoulSearch), "the soul search open again");
+        GameRun.Tap("bt_ScoutNow");
+        CampRun.Answer();
+        GameRun.RunUntil(() => VPlayerManager.Instance.m_UnitList.Count == 2, "the soul hired");
+        Assert.Equal(gem - 50, VUserManager.Instance.GetGem());   // T_Scout_Hire_Cost: 50 gems for a soul of grade 1
+    }
+
     /// <summary>The research list's item of that _index.</summary>
     static Transform Research(int index) =>
         UnityEngine.Object.FindObjectsOfType<ButtonHelper>().First(b => b.name == "bt_research(Clone)" && b.index == index).transform;

@@ -2,7 +2,7 @@
 // camp's tables (the data folder): the user's zone records (1211, pushed at the load), the dark box (1400
 // DARKNESS_BOX_OPEN), research (1400 UnlockResearch, LevelUpResearch), a zone's cubes (1400 BUY_CUBE_REWARD,
 // RESET_CUBE_COUNT), the coffin (1304 in GameServer.UserSave.cs; 1400 its sleep cut short, its slots opened):
-// [RewardRule]s of GameServer.Reward.cs.
+// soul search (1212 the souls found, pushed at the load; 1400 found anew, hired): [RewardRule]s of GameServer.Reward.cs.
 // The tests' fixtures (a state the game reaches by play a test does not repeat: past the tutorial, a unit fallen in a
 // stage, a key found in the darkness) are set on the last user made.
 using System;
@@ -17,13 +17,20 @@ namespace Stubs.Server
         // The user's zone records (1211, VPacketZoneRecord): its clears and cubes of each zone, the cube rewards taken.
         const string ZoneColumns = "uID:l AssetID:i CubeCount:i CubeReward:s ClearCnt:i";
 
+        // The user's souls found (1212, VPacketScoutInfo): two slots (VScoutSlotData) and the units that talked with them.
+        const string ScoutColumns = "uID:l SlotData1:s SlotData2:s ScoutList:s";
+
         sealed partial class User
         {
             public readonly List<Row> Zones = new List<Row>();
+            public Row Scout = new Row(ScoutColumns, "ScoutList", "[]");
         }
 
         /// <summary>The zone records pushed at the user's load (1211, ReqType 0: all of them).</summary>
         static void PushZones(Request r, User u) => Push(r, 1211, w => w.Int(0).Int(0).List(u.Zones, (c, row) => row.Write(c)));
+
+        /// <summary>The souls found (1212), pushed at the user's load and when they change.</summary>
+        static void PushScout(Request r, User u) => Push(r, 1212, w => { u.Scout.Write(w.Int(0)); return w; });
 
         readonly Dictionary<string, List<JsonElement>> campTables = new Dictionary<string, List<JsonElement>>();
 
@@ -97,6 +104,7 @@ namespace Stubs.Server
         const int KindPartySkill = 6;      // eUniqIDType.PARTY_SKILL
         const int ReqCubeOpen = 5, ReqCubeReset = 7;   // eUserRewardReqType.BUY_CUBE_REWARD, RESET_CUBE_COUNT
         const int ReqCoffinSlot = 8, ReqCoffinHasten = 38;   // VCoffinManager.ExpandCoffin, DecTime
+        const int ReqScoutByGold = 48, ReqScoutByGem = 49, ReqScoutRefresh = 50;   // UI_SoulSearch's requests
 
         // The dark box (Popup_DarkBox): paramStr 1 opened with a key (a material of effect OPEN_DARK_CHEST), 2 with gems
         // (T_Camp_Darkness_Chest_Open by the user's openings so far today); it gives one of T_Camp_Darkness_Chest_Reward.
@@ -275,6 +283,65 @@ namespace Stubs.Server
             Cost(u, p, slot.GetProperty("_cost_type").GetString(), slot.GetProperty("_cost_value").GetInt32());
             u.Info["CoffinSlot"] = u.Info.Int("CoffinSlot") + 1;
             p.resultStr1 = u.Info.Int("CoffinSlot").ToString();
+        }
+
+        // ---- soul search (UI_SoulSearch: souls found with a crystal or gems, hired for gold or gems) ----
+
+        const int ScoutTalks = 3;   // the stand-in's choice: three units may talk a soul's price down (VScoutSlotData.negoCnt)
+
+        /// <summary>A slot of the souls found (0 or 1), and its data.</summary>
+        Row ScoutSlot(User u, string index, out JsonElement slot)
+        {
+            string column = index == "0" ? "SlotData1" : index == "1" ? "SlotData2" : throw Missing("Slot");
+            if (u.Scout.Str(column).Length == 0) throw Missing("Soul");
+            using (JsonDocument doc = JsonDocument.Parse(u.Scout.Str(column))) slot = doc.RootElement.Clone();
+            if (slot.GetProperty("slotType").GetInt32() != 1) throw Missing("Soul");   // hired already
+            return u.Scout;
+        }
+
+        [RewardRule(ReqScoutRefresh)] // new souls: paramStr 0 for a crystal, 1 for SCOUT_PURCHASE_GEM gems; two characters of
+        // CHARACTER_BOX_TOTAL_1 by _pdf, each at its grade's end level (T_Character_Grade_Info) for its _init_cost in gold
+        void ScoutRefresh(Request r, User u, RewardPacket p)
+        {
+            if (p.paramStr == "1") Cost(u, p, "GEM", ConfigInt("SCOUT_PURCHASE_GEM", 50));
+            else
+            {
+                Row info = u.Info.Clone();
+                Crystal(u, new Reward { rewardType = RewardCrystal, value = -1 }, p);   // refused here when none is left
+                u.Info["Crystal"] = info.Int("Crystal");
+                u.Info["CryRefillDate"] = info.Long("CryRefillDate");
+                p.Add(RewardCrystal, string.Empty, -1);
+            }
+            List<JsonElement> souls = CampRows("T_Character_Box", "_str_ID", "CHARACTER_BOX_TOTAL_1").FindAll(box =>
+                CampRows("T_Character_Info", "ID", box.GetProperty("_Character_ID").GetInt32().ToString()).Exists(c => c.GetProperty("_grade").GetInt32() is >= 1 and <= 5));
+            foreach (string column in new[] { "SlotData1", "SlotData2" })
+            {
+                JsonElement soul = CampRows("T_Character_Info", "ID", Pick(souls).Value.GetProperty("_Character_ID").GetInt32().ToString())[0];
+                int grade = soul.GetProperty("_grade").GetInt32();
+                JsonElement end = CampRows("T_Character_Grade_Info", "_index", grade.ToString())[0];
+                int min = end.GetProperty("_end_LV_min").GetInt32(), max = end.GetProperty("_end_LV_max").GetInt32();
+                u.Scout[column] = JsonSerializer.Serialize(new { slotType = 1, rType = RewardCharacter1 + grade - 1, rID = soul.GetProperty("ID").GetInt32().ToString(),
+                    maxLv = min + Random.Shared.Next(max - min + 1), negoCnt = ScoutTalks, price = soul.GetProperty("_init_cost").GetInt32(), bonusCnt = 0 });
+            }
+            if (u.Scout.Long("uID") == 0) u.Scout["uID"] = u.NewId(KindObject);
+            u.Scout["ScoutList"] = "[]";
+            PushScout(r, u);
+        }
+
+        [RewardRule(ReqScoutByGold), RewardRule(ReqScoutByGem)] // a soul hired: paramStr its slot; its price in gold, or its grade's gems
+        // (T_Scout_Hire_Cost); the unit given, the slot hired
+        void ScoutHire(Request r, User u, RewardPacket p)
+        {
+            Row scout = ScoutSlot(u, p.paramStr, out JsonElement slot);
+            if (u.Units.Count >= Slots("T_Party_Member_Cost", u.Info.Int("MemberInvenLv"), 100)) throw Full("Units");   // before the slot is marked
+            int grade = slot.GetProperty("rType").GetInt32() - RewardCharacter1 + 1;
+            if (p.reqType == ReqScoutByGold) Cost(u, p, "GOLD", slot.GetProperty("price").GetInt32());
+            else Cost(u, p, "GEM", (TableRow("T_Scout_Hire_Cost", "_index", grade.ToString()) ?? throw Missing("HireCost")).GetProperty("_gem").GetInt32());
+            p.Add(slot.GetProperty("rType").GetInt32(), slot.GetProperty("rID").GetString(), 1);
+            string column = p.paramStr == "0" ? "SlotData1" : "SlotData2";
+            Dictionary<string, object> hired = JsonSerializer.Deserialize<Dictionary<string, object>>(scout.Str(column));
+            hired["slotType"] = 2;
+            scout[column] = JsonSerializer.Serialize(hired);
         }
     }
 }

@@ -167,6 +167,7 @@ namespace Stubs.Server
             // no field in progress (ZoneIdx 0): the client makes its first field itself
             Push(r, 1209, w => w.Long(0).Int(0).Int(0).Str("[]").Int(0).Int(0).Str(string.Empty).Str(string.Empty).Str("[]").Str("[]").Int(0).Int(0));
             PushZones(r, u);
+            PushScout(r, u);
             PushEvents(r, u);
             Push(r, 1103, w => w.Int(1001).Str(string.Empty).Str(string.Empty).Str(string.Empty));
             return r.W.Int(r.Int("ReqType")).Done();
