@@ -113,7 +113,8 @@ public class CampTests : IDisposable
         Assert.NotNull(GameRun.Find("txt_noSoul"));
 
         GameRun.Tap("bt_refresh");
-        GameRun.RunUntil(() => VUserManager.Instance.GetScoutCharCnt() == 2 && GameRun.IsOpen(eGUISetID.SoulSearch), "two souls found", 20f);
+        GameRun.RunUntil(() => GameRun.Find("bt_Scout") != null, "two souls found and shown after the search's show", 20f);
+        Assert.Equal(2, VUserManager.Instance.GetScoutCharCnt());
         Assert.Equal(crystals - 1, VUserManager.Instance.GetCrystal());
         Assert.Null(GameRun.Find("txt_noSoul"));
 
