@@ -27,9 +27,7 @@ public class ItemsTests : System.IDisposable
         Assert.True(GameRun.Find("txt_empty").gameObject.activeInHierarchy);
         GameRun.Tap("bt_close");
 
-        GameRun.Tap(ItemsRun.Slot(1));                 // the level-1 sword, onto the main character
-        GameRun.Tap("bt_select");
-        GameRun.RunUntil(() => main.m_Equip.GetItem(0).IsValid(), "the sword worn");
+        ItemsRun.Wear(1);                               // the level-1 sword, onto the main character
 
         VGEquipInfo sword = main.m_Equip.GetItem(0);
         Assert.Equal("SWORD_1_1", sword.m_Asset._strID);
@@ -39,6 +37,30 @@ public class ItemsTests : System.IDisposable
 
         UserRun.StartAgain(run);                        // the server keeps it worn
         Assert.Equal(sword.GetUniqID(), VPlayerManager.Instance.m_UnitList.Single().m_Equip.GetItem(0).GetUniqID());
+    }
+
+    [Fact]
+    public void TakingOffEquipmentCostsGoldAndPutsItBackInTheBag()
+    {
+        ItemsRun.ToLobby(run);
+        ItemsRun.Gain(defRewardType.EQUIP, "SWORD_1_1");
+        ItemsRun.Pay(VUserManager.Instance.GetGold() - 100);
+        VPlayerUnit main = VPlayerManager.Instance.m_UnitList.Single();
+        ItemsRun.OpenBag();
+        ItemsRun.Wear(0);
+        int cost = VGConfig.Instance.GetInt("UNEQUIP_COST_GOLD", 500) * main.m_Equip.GetItem(0).NeedLevel;
+
+        ItemsRun.TakeOff();                             // 100 gold is short of the cost: refused, its popup closed
+        Assert.Equal("error_shortGold", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.False(ItemPopupManager.Instance.IsOpenPopup((int)StorageType.Item));
+        Assert.True(main.m_Equip.GetItem(0).IsValid());
+
+        ItemsRun.Pay(-cost);
+        long sword = main.m_Equip.GetItem(0).GetUniqID();
+        ItemsRun.TakeOff();
+        GameRun.RunUntil(() => !main.m_Equip.GetItem(0).IsValid(), "the sword taken off");
+        Assert.Equal(sword, VEquipManager.Instance.m_inven_Bag.Single().GetUniqID());
+        Assert.Equal(100, VUserManager.Instance.GetGold());
     }
 }
 
@@ -67,6 +89,34 @@ static class ItemsRun
         VRewardManager.Instance.SendRequest(packet, p => done = p, p => done = p, 0);
         GameRun.RunUntil(() => done != null, "the gain");
         Assert.Equal(0, done.ErrorCode);
+    }
+
+    /// <summary>The user pays that much gold (a negative sum: gains it).</summary>
+    public static void Pay(int gold)
+    {
+        CUserRewardPacket packet = new CUserRewardPacket();
+        packet.AddReward(defRewardType.GOLD, string.Empty, -gold, 0, string.Empty);
+        NetPackage done = null;
+        VRewardManager.Instance.SendRequest(packet, p => done = p, p => done = p, 0);
+        GameRun.RunUntil(() => done != null, "the payment");
+        Assert.Equal(0, done.ErrorCode);
+    }
+
+    /// <summary>On the open bag: the equipment of the slot given, worn by the first unit listed.</summary>
+    public static void Wear(int slot)
+    {
+        GameRun.Tap(Slot(slot));
+        GameRun.Tap("bt_select");
+        VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(GameRun.Find("bt_select").GetComponentInParent<ButtonHelper_Long>().index);
+        GameRun.RunUntil(() => unit.m_Equip.GetItem(0).IsValid() && !CommonPopupManager.Instance.IsPopup(), "the weapon worn, its toast gone");
+    }
+
+    /// <summary>On the open bag: the first unit's weapon popped up, taken off, the cost agreed to.</summary>
+    public static void TakeOff()
+    {
+        GameRun.Tap("bt_weapon");
+        GameRun.Tap("bt_unequip");
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
     }
 
     public static void OpenBag()

@@ -182,7 +182,8 @@ namespace Stubs.Server
                 return;
             }
             if (!int.TryParse(e.assetID, out int assetId) || assetId <= 0 || e.value == 0) throw Missing("Character");
-            if (u.Units.Count >= Slots("T_Party_Member_Cost", u.Info.Int("MemberInvenLv"), 100)) throw Full("Units");   // VPlayerManager.IsEmptyUnitSlot
+            JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv").ToString());
+            if (u.Units.Count >= (slots == null ? 100 : slots.Value.GetProperty("_max_slot").GetInt32())) throw Full("Units");   // VPlayerManager.IsEmptyUnitSlot (100 its fallback)
             int maxLevel = ConfigInt("MaxUnitLevel", 200);
             Row row = new Row(UnitColumns, "UnitSerial", u.NewId(KindCharacter), "AssetID", assetId, "Level", 1, "Grade", e.rewardType - RewardCharacter1 + 1,
                 "MaxLevel", maxLevel, "SkillLevelList", "[1,1,1,1]", "Thirst", ConfigInt("Def_Vampire_Thirst", 1000), "CreateDate", Now(), "OptionList", "[]");
@@ -207,7 +208,7 @@ namespace Stubs.Server
         void Item(User u, Reward e, RewardPacket p)
         {
             JsonElement info = Asset(e, "T_Item_Info", "_str_ID", RewardItemId, "Item");
-            if (e.value > 0 && BagCount(u.Items) >= Slots("T_Party_Bag_Item_Cost", u.Info.Int("ItemBagLv"), 16)) throw Full("ItemBag");   // VRewardManager.IsValid_Inven
+            if (e.value > 0 && IsFull(u, InvenBag, false)) throw Full("ItemBag");   // VRewardManager.IsValid_Inven
             Stack(u, u.Items, info, KindItem, e, p);
         }
 
@@ -251,7 +252,7 @@ namespace Stubs.Server
                 return;
             }
             if (e.value == 0) throw Missing("Count");
-            if (BagCount(u.Equips) >= Slots("T_Party_Bag_Equip_Cost", u.Info.Int("PartyBagLv"), 16)) throw Full("EquipBag");   // VEquipManager.IsMaxInventory
+            if (IsFull(u, InvenBag, true)) throw Full("EquipBag");   // VEquipManager.IsMaxInventory
             Row row = NewEquip(u, info, e.value);
             e.itemId = row.Long("ItemSerial");
             e.resultStr = JsonSerializer.Serialize(new
@@ -302,16 +303,6 @@ namespace Stubs.Server
             JsonElement? row = TableRow(table, strColumn, strId);
             return row == null ? 0 : row.Value.GetProperty("ID").GetInt32();
         }
-
-        /// <summary>The slots of a bag at its level (the cost table's _max_slot, its first row's, or the client's own fallback).</summary>
-        int Slots(string table, int level, int fallback)
-        {
-            JsonElement? row = TableRow(table, "_index", level.ToString());
-            if (row == null) { List<JsonElement> all = TableRows(table, null, null); row = all.Count > 0 ? all[0] : (JsonElement?)null; }
-            return row == null ? fallback : row.Value.GetProperty("_max_slot").GetInt32();
-        }
-
-        static int BagCount(List<Row> rows) => rows.FindAll(row => row.Int("InvenType") == InvenBag).Count;
 
         /// <summary>The rows of a table whose column holds the value given (all rows for a null column).</summary>
         List<JsonElement> TableRows(string table, string column, string value)

@@ -10,7 +10,7 @@ namespace Stubs.Server
     public sealed partial class GameServer
     {
         const int HumanParty = 3, HumanNormal = 0, HumanCoffin = -2;   // VPlayerManager.eHumanType.Add, ORDER.NORMAL, the coffin as VCoffinManager.LoadData counts it
-        const int InvenBag = 1, InvenPlayer = 6;                        // IF.INVEN_CATEGORY_1_BAG, INVEN_CATEGORY_6_PLAYER
+        const int InvenBag = 1, InvenPlayer = 100;                      // IF.INVEN_CATEGORY_1_BAG, INVEN_CATEGORY_6_PLAYER
         const int SaveServer = 1;                                       // eUserSaveType.Server
 
         static Writer Command(Request r, string p1, string p2, string p3) => r.W.Int(r.Int("CmdType")).Str(p1).Str(p2).Str(p3);
@@ -167,6 +167,7 @@ namespace Stubs.Server
                 case 1:
                     int inven = (int)ToLong(r.Str("StrParam2"));
                     if (inven == InvenPlayer || inven == item.Int("InvenType")) return Refuse(r, "BadInventory");
+                    if (IsFull(u, inven, true)) return Refuse(r, "InventoryFull");
                     item["InvenType"] = inven;
                     item["OwnerID"] = 0;
                     return Command(r).Done();
@@ -205,6 +206,7 @@ namespace Stubs.Server
             int inven = (int)ToLong(r.Str("StrParam2"));
             if (item == null) return Refuse(r, "NoSuchItem");
             if (inven == item.Int("InvenType")) return Refuse(r, "BadInventory");
+            if (u.Items.Contains(item) && IsFull(u, inven, false)) return Refuse(r, "InventoryFull");
             item["InvenType"] = inven;
             return Command(r).Done();
         }

@@ -54,6 +54,6 @@ namespace VGameData
         public const int INVEN_CATEGORY_3_MAIL = 3;
         public const int INVEN_CATEGORY_4_GROUND = 4;
         public const int INVEN_CATEGORY_5_MART = 5;
-        public const int INVEN_CATEGORY_6_PLAYER = 6;
+        public const int INVEN_CATEGORY_6_PLAYER = 100;   // worn: the number VGEquipInfo.IsEquipItem and UI_MemberInfo compare
     }
 }
