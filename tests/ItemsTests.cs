@@ -62,6 +62,31 @@ public class ItemsTests : System.IDisposable
         Assert.Equal(sword, VEquipManager.Instance.m_inven_Bag.Single().GetUniqID());
         Assert.Equal(100, VUserManager.Instance.GetGold());
     }
+
+    [Fact]
+    public void UsingAPouchFromTheBagGivesItsGoldAndShowsTheGain()
+    {
+        ItemsRun.ToLobby(run);
+        ItemsRun.Gain(defRewardType.ITEM, "GOLD_POUCH", "RETURN_FEATHER");
+        int gold = VUserManager.Instance.GetGold();
+        ItemsRun.OpenBag();
+        GameRun.Tap("bt_tabItem");
+
+        GameRun.Tap(ItemsRun.Slot(1));                 // the feather is for a stage only: nothing is used in the camp
+        GameRun.Tap("bt_use");
+        GameRun.RunFrames(3);
+        Assert.Equal(2, VItemManager.Instance.m_inven_Bag.Count);
+        GameRun.Tap("bt_close");
+
+        GameRun.Tap(ItemsRun.Slot(0));
+        GameRun.Tap("bt_use");
+        GameRun.RunUntil(() => VItemManager.Instance.m_inven_Bag.Count == 1, "the pouch used");
+        Assert.True(GameRun.IsOpen(eGUISetID.Popup_GetItemEf));
+        int gained = VUserManager.Instance.GetGold() - gold;
+        Assert.InRange(gained, 1, AssetManager.Instance.item_Info.Find(m => m._str_ID == "GOLD_POUCH")._effect_value);
+        GameRun.RunUntil(() => GameRun.Find("bt_rewardItem(Clone)") != null, "the gain shown");   // after the gain's effect (Popup_GetItemEf)
+        Assert.Equal(gained.ToString(), GameRun.Find("bt_rewardItem(Clone)").Find("txt_count").GetComponent<UILabel>().text);
+    }
 }
 
 /// <summary>The lobby past the story, the party bag opened by its button, the user's gains.</summary>

@@ -147,8 +147,13 @@ namespace UnityEngine
 
         static Object LoadAsset(string path, Type type)
         {
-            string folder = Path.GetDirectoryName(Path.Combine(Root, path)) ?? Root;
-            string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+            // Unity's Resources paths do not heed the case of their letters.
+            string folder = Root;
+            foreach (string part in (Path.GetDirectoryName(path) ?? string.Empty).Split('/', '\\', StringSplitOptions.RemoveEmptyEntries))
+                folder = (Directory.Exists(folder) ? Directory.GetDirectories(folder).FirstOrDefault(d => string.Equals(Path.GetFileName(d), part, StringComparison.OrdinalIgnoreCase)) : null)
+                    ?? Path.Combine(folder, part);
+            string file = Directory.Exists(folder) ? Directory.GetFiles(folder).FirstOrDefault(f =>
+                string.Equals(Path.GetFileNameWithoutExtension(f), Path.GetFileName(path), StringComparison.OrdinalIgnoreCase)) : null;
             // The art is absent: a folder's _.prefab is the one blank model of every name it holds no file for.
             if (file == null && type != typeof(TextAsset) && File.Exists(Path.Combine(folder, "_.prefab"))) file = Path.Combine(folder, "_.prefab");
             if (file != null && file.EndsWith(".prefab") && type != typeof(TextAsset))
