@@ -87,6 +87,50 @@ public class ItemsTests : System.IDisposable
         GameRun.RunUntil(() => GameRun.Find("bt_rewardItem(Clone)") != null, "the gain shown");   // after the gain's effect (Popup_GetItemEf)
         Assert.Equal(gained.ToString(), GameRun.Find("bt_rewardItem(Clone)").Find("txt_count").GetComponent<UILabel>().text);
     }
+
+    [Fact]
+    public void SellingChosenEquipmentGivesItsPrice()
+    {
+        ItemsRun.ToLobby(run);
+        ItemsRun.Gain(defRewardType.EQUIP, "SWORD_5_1", "SWORD_1_1", "HELMET1_1_1");
+        int gold = VUserManager.Instance.GetGold();
+        ItemsRun.OpenBag();
+        GameRun.Tap("bt_sell");
+
+        GameRun.Tap("bt_sellAll");                     // nothing chosen yet: nothing to agree to
+        Assert.False(CommonPopupManager.Instance.IsPopup());
+
+        GameRun.Tap(ItemsRun.Slot(0));
+        GameRun.Tap(ItemsRun.Slot(2));
+        Assert.Equal("600", GameRun.Find("num_sellPrice").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_sellAll");
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.RunUntil(() => VEquipManager.Instance.m_inven_Bag.Count == 1, "the two sold");
+
+        Assert.Equal(gold + 600, VUserManager.Instance.GetGold());
+        Assert.Equal("SWORD_1_1", VEquipManager.Instance.m_inven_Bag.Single().m_Asset._strID);
+    }
+
+    [Fact]
+    public void ExtendingTheBagPaysItsNextLevelAndGivesItsSlots()
+    {
+        ItemsRun.ToLobby(run);
+        ItemsRun.OpenBag();
+        Transform slots = GameRun.Find("bt_extension").Find("txt_count");
+        Assert.Equal("0 / 20", slots.GetComponent<UILabel>().text);
+
+        GameRun.Tap("bt_extension");                   // the next level costs 5000 gold: short of it
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        Assert.Equal("error_shortGold", CommonPopupManager.Instance.CurrentPopup.message);
+
+        ItemsRun.Pay(-5000);
+        int gold = VUserManager.Instance.GetGold();
+        ItemsRun.OpenBag();
+        GameRun.Tap("bt_extension");
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.RunUntil(() => slots.GetComponent<UILabel>().text == "0 / 25", "the bag extended");
+        Assert.Equal(gold - 5000, VUserManager.Instance.GetGold());
+    }
 }
 
 /// <summary>The lobby past the story, the party bag opened by its button, the user's gains.</summary>
