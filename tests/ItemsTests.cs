@@ -131,6 +131,31 @@ public class ItemsTests : System.IDisposable
         GameRun.RunUntil(() => slots.GetComponent<UILabel>().text == "0 / 25", "the bag extended");
         Assert.Equal(gold - 5000, VUserManager.Instance.GetGold());
     }
+
+    [Fact]
+    public void CraftingTakesTheMaterialsAndGoldAndGivesWhatItMakes()
+    {
+        ItemsRun.ToLobby(run);
+        ItemsRun.Gain(defRewardType.MATERIAL, Enumerable.Repeat("1_STAR_SEALED_STONE", 5).ToArray());
+        int gold = VUserManager.Instance.GetGold();
+        ItemsRun.OpenBag();
+        GameRun.Tap("bt_tabMaterial");
+        GameRun.Tap(ItemsRun.Slot(0));
+        GameRun.Tap("bt_combine");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CraftItem), "the craft table open");
+
+        GameRun.Tap("bt_inc");                          // two crafts take six stones: five are held
+        GameRun.Tap("bt_compose");
+        Assert.Equal("error_NotEnoughNeedItem", CommonPopupManager.Instance.CurrentPopup.message);
+
+        GameRun.Tap("bt_dec");
+        GameRun.Tap("bt_compose");
+        GameRun.RunUntil(() => VMaterialManager.Instance.GetItemCount(1, "2_STAR_SEALED_STONE") == 1, "the stone made");
+        Assert.Equal(2, VMaterialManager.Instance.GetItemCount(1, "1_STAR_SEALED_STONE"));
+        Assert.Equal(gold - 100, VUserManager.Instance.GetGold());
+        GameRun.RunUntil(() => GameRun.Find("bt_rewardItem(Clone)") != null, "the stone shown");
+        Assert.Equal("x 1", GameRun.Find("bt_rewardItem(Clone)").Find("txt_count").GetComponent<UILabel>().text);
+    }
 }
 
 /// <summary>The lobby past the story, the party bag opened by its button, the user's gains.</summary>
