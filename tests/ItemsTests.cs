@@ -156,6 +156,32 @@ public class ItemsTests : System.IDisposable
         GameRun.RunUntil(() => GameRun.Find("bt_rewardItem(Clone)") != null, "the stone shown");
         Assert.Equal("x 1", GameRun.Find("bt_rewardItem(Clone)").Find("txt_count").GetComponent<UILabel>().text);
     }
+
+    // The server's own checks behind the screens': what the bag can't hold, a sale of what the user has not, a craft of
+    // more than the materials held; each refused whole.
+    [Fact]
+    public void TheServerRefusesWhatTheBagCannotHoldOrTheUserHasNot()
+    {
+        run.ToLobbyWithUser();
+        ItemsRun.Gain(defRewardType.EQUIP, Enumerable.Repeat("SWORD_1_1", 20).ToArray());
+        CUserRewardPacket more = new CUserRewardPacket();
+        more.AddReward(defRewardType.EQUIPID, "210001", 1, 0, string.Empty);
+        Assert.Equal(Stubs.Server.GameServer.ErrorBadRequest, ItemsRun.Request(more).ErrorCode);
+        Assert.Equal(20, VEquipManager.Instance.m_inven_Bag.Count);
+
+        CUserRewardPacket sale = new CUserRewardPacket { reqType = 15, paramStr = "[2000001000001999999]" };
+        Assert.Equal(Stubs.Server.GameServer.ErrorBadRequest, ItemsRun.Request(sale).ErrorCode);
+
+        ItemsRun.Gain(defRewardType.MATERIAL, Enumerable.Repeat("1_STAR_SEALED_STONE", 5).ToArray());
+        VGMaterialInfo stones = VMaterialManager.Instance.m_itemList.Single();
+        int gold = VUserManager.Instance.GetGold();
+        CUserRewardPacket craft = new CUserRewardPacket { reqType = 72, paramStr = stones.GetUniqID().ToString(), resultStr1 = "2" };
+        Assert.Equal(Stubs.Server.GameServer.ErrorShort, ItemsRun.Request(craft).ErrorCode);
+        craft.resultStr1 = "1";
+        Assert.Equal(0, ItemsRun.Request(craft).ErrorCode);
+        Assert.Equal(2, stones.GetCount());
+        Assert.Equal(gold - 100, VUserManager.Instance.GetGold());   // the refused craft took nothing
+    }
 }
 
 /// <summary>The lobby past the story, the party bag opened by its button, the user's gains.</summary>
@@ -174,15 +200,21 @@ static class ItemsRun
         CommonPopupManager.Instance.IsClose();
     }
 
+    /// <summary>A reward request (1400) as the game's managers send one, answered.</summary>
+    public static NetPackage Request(CUserRewardPacket packet)
+    {
+        NetPackage done = null;
+        VRewardManager.Instance.SendRequest(packet, p => done = p, p => done = p, 0);
+        GameRun.RunUntil(() => done != null, "the answer of 1400");
+        return done;
+    }
+
     /// <summary>The user gains what is named (a reward the server gives, 1400), one of each.</summary>
     public static void Gain(int rewardType, params string[] assets)
     {
         CUserRewardPacket packet = new CUserRewardPacket();
         foreach (string asset in assets) packet.AddReward(rewardType, asset, 1, 0, string.Empty);
-        NetPackage done = null;
-        VRewardManager.Instance.SendRequest(packet, p => done = p, p => done = p, 0);
-        GameRun.RunUntil(() => done != null, "the gain");
-        Assert.Equal(0, done.ErrorCode);
+        Assert.Equal(0, Request(packet).ErrorCode);
     }
 
     /// <summary>The user pays that much gold (a negative sum: gains it).</summary>
@@ -190,10 +222,7 @@ static class ItemsRun
     {
         CUserRewardPacket packet = new CUserRewardPacket();
         packet.AddReward(defRewardType.GOLD, string.Empty, -gold, 0, string.Empty);
-        NetPackage done = null;
-        VRewardManager.Instance.SendRequest(packet, p => done = p, p => done = p, 0);
-        GameRun.RunUntil(() => done != null, "the payment");
-        Assert.Equal(0, done.ErrorCode);
+        Assert.Equal(0, Request(packet).ErrorCode);
     }
 
     /// <summary>On the open bag: the equipment of the slot given, worn by the first unit listed.</summary>
