@@ -67,7 +67,7 @@ public class ItemsTests : System.IDisposable
     public void UsingAPouchFromTheBagGivesItsGoldAndShowsTheGain()
     {
         ItemsRun.ToLobby(run);
-        ItemsRun.Gain(defRewardType.ITEM, "GOLD_POUCH", "RETURN_FEATHER");
+        ItemsRun.Gain(defRewardType.ITEM, "GOLD_POUCH", "GOLD_POUCH", "RETURN_FEATHER");   // two pouches in one stack
         int gold = VUserManager.Instance.GetGold();
         ItemsRun.OpenBag();
         GameRun.Tap("bt_tabItem");
@@ -80,7 +80,8 @@ public class ItemsTests : System.IDisposable
 
         GameRun.Tap(ItemsRun.Slot(0));
         GameRun.Tap("bt_use");
-        GameRun.RunUntil(() => VItemManager.Instance.m_inven_Bag.Count == 1, "the pouch used");
+        VGItemInfo pouches = VItemManager.Instance.m_inven_Bag[0];
+        GameRun.RunUntil(() => pouches.GetCount() == 1, "a pouch used");
         Assert.True(GameRun.IsOpen(eGUISetID.Popup_GetItemEf));
         int gained = VUserManager.Instance.GetGold() - gold;
         Assert.InRange(gained, 1, AssetManager.Instance.item_Info.Find(m => m._str_ID == "GOLD_POUCH")._effect_value);
