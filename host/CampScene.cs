@@ -63,6 +63,7 @@ namespace Host
             spawn.pt_creatObj = Placeholder<ParticleSystem>(respawn.transform, "pt_creatObj", true).transform;
 
             Camera.main.transform.position = new Vector3(0f, 10f, -10f);
+            Camera.main.transform.rotation = Quaternion.Euler(45f, 0f, 0f);   // looking down on the camp's buildings
         }
 
         /// <summary>The lobby frame is up: the camp's baseUI shows the top menu (UI_Camp.Start shows it).</summary>

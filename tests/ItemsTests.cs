@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GameAsset;
+using HFramework;
 using HFramework.Net;
 using UnityEngine;
 using VGameData;
@@ -183,22 +184,64 @@ public class ItemsTests : System.IDisposable
         Assert.Equal(2, stones.GetCount());
         Assert.Equal(gold - 100, VUserManager.Instance.GetGold());   // the refused craft took nothing
     }
+
+    // The storage from its building in the camp's left area (the bag in its out box mode): an item moved there (1308);
+    // back into a full bag the game offers the bag's extension instead.
+    [Fact]
+    public void ItemsMoveBetweenTheBagAndTheStorageWithinTheirSlots()
+    {
+        ItemsRun.ToLobby(run);
+        ItemsRun.Gain(defRewardType.ITEM, AssetManager.Instance.item_Info.GetList().Take(20).Select(m => m._str_ID).ToArray());
+        GameRun.Tap("bt_left");
+        GameRun.RunFrames(20);
+        ItemsRun.TapBuilding("col_outBox");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PartyBag) && GameRun.Find("set_outBox") != null, "the storage open");
+        GameRun.Tap("bt_tabItemBox");
+
+        long moved = VItemManager.Instance.m_inven_Bag[0].GetUniqID();
+        GameRun.Tap(ItemsRun.Slot(0));
+        GameRun.Tap("bt_toOutbox");
+        GameRun.RunUntil(() => VItemManager.Instance.m_inven_Storage.Count == 1, "the item in the storage");
+        Assert.Equal(moved, VItemManager.Instance.m_inven_Storage[0].GetUniqID());
+        Assert.Equal(19, VItemManager.Instance.m_inven_Bag.Count);
+
+        ItemsRun.Gain(defRewardType.ITEM, "GIFT_31");         // the bag full again
+        GameRun.Tap("bt_tabItemBox");
+        GameRun.Tap(GameRun.Find("set_itemsOutBox").GetChild(0));
+        GameRun.Tap("bt_toBag");
+        Assert.Equal("confirm_expend_bag", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.Tap(CommonPopupManager.Instance.bt_no.transform);
+        GameRun.RunFrames(3);
+        Assert.Equal(1, VItemManager.Instance.m_inven_Storage.Count);
+        UserRun.StartAgain(run);                        // the server keeps where it is
+        Assert.Equal(moved, VItemManager.Instance.m_inven_Storage.Single().GetUniqID());
+    }
 }
 
 /// <summary>The lobby past the story, the party bag opened by its button, the user's gains.</summary>
 static class ItemsRun
 {
-    /// <summary>A new user's lobby once the story's first chapters are behind it (as the nickname screen's skip leaves
-    /// it: scenario 3, the story past chapter 2): the lobby's side menu is up.</summary>
+    /// <summary>A new user's lobby once the tutorial is behind it: its scenario saved as 3 (as the game saves its columns,
+    /// 1302) and the daily board put off (the board's own choice, 1319), the game started again on this device (its
+    /// local data gone, the shop's first showing seen): the lobby with its side menu, no screen open.</summary>
     public static void ToLobby(GameRun run)
     {
         run.ToLobbyWithUser();
         VUserManager.Instance.m_userInfo.m_Data.m_scenarioID = 3;
-        List<T_Story_Trigger_Table> chapter2 = AssetManager.Instance.story_trigger.FindAll(m => m._chapter_index == 2);
-        VUserManager.Instance.CurrentScenarioID = chapter2[chapter2.Count - 1].ID + 1;
-        GameManager.Instance.MoveScene("Camp");
-        GameRun.RunUntil(() => GameObject.FindWithTag("uiRoot") != null && GameRun.Find("bt_bag") != null, "the lobby's bag button");
-        CommonPopupManager.Instance.IsClose();
+        VUserManager.Instance.NetSaveCommand(1, "ScenarioID");
+        VGSaveData.Instance.SetValue("OPEN_DAILY_CHECK", false, true);
+        GameRun.RunFrames(5);
+        VGameSetting.Instance.DeleteAll_SaveData(true);
+        VUserManager.Instance.ClearAllData();
+        PlayerPrefs.SetInt("ShowShop", 1);
+        run.Start.Boot();
+        GameRun.RunUntil(() =>
+        {
+            if (Object.FindObjectOfType<UI_Intro>() != null && VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin) Input.PressAnyKey();
+            return Application.loadedLevelName == "Camp" && VUserManager.Instance.m_netLoadingComplete && GameManager.Instance.CheckDataLoad()
+                && GameRun.Find("bt_bag") != null;
+        }, "the lobby again", 20f);
+        Assert.Equal(0, UI_Control.Instance.GetOpenUICount());
     }
 
     /// <summary>A reward request (1400) as the game's managers send one, answered.</summary>
@@ -241,6 +284,14 @@ static class ItemsRun
         GameRun.Tap("bt_weapon");
         GameRun.Tap("bt_unequip");
         GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+    }
+
+    /// <summary>A tap on the camp's building of that name (its collider), as the camera shows it.</summary>
+    public static void TapBuilding(string name)
+    {
+        Collider building = Object.FindObjectsOfType<Collider>().First(c => c.name == name);
+        Input.PressAt(Camera.main.WorldToScreenPoint(building.bounds.center));
+        GameRun.RunFrames(3);
     }
 
     public static void OpenBag()
