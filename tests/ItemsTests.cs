@@ -82,7 +82,8 @@ public class ItemsTests : System.IDisposable
         GameRun.Tap(ItemsRun.Slot(0));
         GameRun.Tap("bt_use");
         VGItemInfo pouches = VItemManager.Instance.m_inven_Bag[0];
-        GameRun.RunUntil(() => pouches.GetCount() == 1, "a pouch used");
+        GameRun.RunUntil(() => VUserManager.Instance.GetGold() > gold, "a pouch used");
+        Assert.Equal(1, pouches.GetCount());
         Assert.True(GameRun.IsOpen(eGUISetID.Popup_GetItemEf));
         int gained = VUserManager.Instance.GetGold() - gold;
         Assert.InRange(gained, 1, AssetManager.Instance.item_Info.Find(m => m._str_ID == "GOLD_POUCH")._effect_value);
@@ -191,7 +192,8 @@ public class ItemsTests : System.IDisposable
     public void ItemsMoveBetweenTheBagAndTheStorageWithinTheirSlots()
     {
         ItemsRun.ToLobby(run);
-        ItemsRun.Gain(defRewardType.ITEM, AssetManager.Instance.item_Info.GetList().Take(20).Select(m => m._str_ID).ToArray());
+        string[] twenty = new[] { "HP_POTION_", "MP_POTION_", "EXP_BOOK_", "GIFT_" }.SelectMany(n => Enumerable.Range(1, 5).Select(i => n + i)).ToArray();
+        ItemsRun.Gain(defRewardType.ITEM, twenty);    // the bag's 20 slots full (a potion first: its popup's text)
         GameRun.Tap("bt_left");
         GameRun.RunFrames(20);
         ItemsRun.TapBuilding("col_outBox");
@@ -258,7 +260,8 @@ static class ItemsRun
     {
         CUserRewardPacket packet = new CUserRewardPacket();
         foreach (string asset in assets) packet.AddReward(rewardType, asset, 1, 0, string.Empty);
-        Assert.Equal(0, Request(packet).ErrorCode);
+        NetPackage done = Request(packet);
+        Assert.True(done.ErrorCode == 0, done.ErrorInfo);
     }
 
     /// <summary>The user pays that much gold (a negative sum: gains it).</summary>
