@@ -147,13 +147,13 @@ namespace UnityEngine
 
         static Object LoadAsset(string path, Type type)
         {
-            // Unity's Resources paths do not heed the case of their letters.
-            string folder = Root;
-            foreach (string part in (Path.GetDirectoryName(path) ?? string.Empty).Split('/', '\\', StringSplitOptions.RemoveEmptyEntries))
-                folder = (Directory.Exists(folder) ? Directory.GetDirectories(folder).FirstOrDefault(d => string.Equals(Path.GetFileName(d), part, StringComparison.OrdinalIgnoreCase)) : null)
-                    ?? Path.Combine(folder, part);
-            string file = Directory.Exists(folder) ? Directory.GetFiles(folder).FirstOrDefault(f =>
-                string.Equals(Path.GetFileNameWithoutExtension(f), Path.GetFileName(path), StringComparison.OrdinalIgnoreCase)) : null;
+            // Unity's Resources paths are not case sensitive.
+            string folder = Path.GetDirectoryName(Path.Combine(Root, path)) ?? Root;
+            string name = Path.GetFileName(path) + ".";
+            string parent = Path.GetDirectoryName(folder) ?? Root;
+            if (!Directory.Exists(folder) && Directory.Exists(parent))
+                folder = Directory.EnumerateDirectories(parent).FirstOrDefault(d => string.Equals(d, folder, StringComparison.OrdinalIgnoreCase)) ?? folder;
+            string file = Directory.Exists(folder) ? Directory.GetFiles(folder).FirstOrDefault(f => Path.GetFileName(f).StartsWith(name, StringComparison.OrdinalIgnoreCase)) : null;
             // The art is absent: a folder's _.prefab is the one blank model of every name it holds no file for.
             if (file == null && type != typeof(TextAsset) && File.Exists(Path.Combine(folder, "_.prefab"))) file = Path.Combine(folder, "_.prefab");
             if (file != null && file.EndsWith(".prefab") && type != typeof(TextAsset))
