@@ -40,6 +40,27 @@ public class ItemsTests : System.IDisposable
         Assert.Equal(sword.GetUniqID(), VPlayerManager.Instance.m_UnitList.Single().m_Equip.GetItem(0).GetUniqID());
     }
 
+    // A weapon chosen for a unit that wears one: the worn one is shown beside it, the change agreed to; the worn one goes
+    // back to the bag (as the server keeps it, 1307).
+    [Fact]
+    public void ChangingAWornWeaponPutsTheOldOneBackInTheBag()
+    {
+        ItemsRun.ToLobby(run);
+        ItemsRun.Gain(defRewardType.EQUIP, "SWORD_1_1", "SWORD_1_1");
+        VPlayerUnit main = VPlayerManager.Instance.m_UnitList.Single();
+        ItemsRun.OpenBag();
+        ItemsRun.Wear(0);
+        long old = main.m_Equip.GetItem(0).GetUniqID(), next = VEquipManager.Instance.m_inven_Bag.Single().GetUniqID();
+
+        GameRun.Tap(ItemsRun.Slot(0));
+        GameRun.Tap("bt_weapon");                       // the unit's weapon: the worn one shown, the new one ready to equip
+        GameRun.Tap("bt_equip");
+        Assert.Equal("confirm_equip_over", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.RunUntil(() => main.m_Equip.GetItem(0).GetUniqID() == next, "the new weapon worn");
+        Assert.Equal(old, VEquipManager.Instance.m_inven_Bag.Single().GetUniqID());
+    }
+
     [Fact]
     public void TakingOffEquipmentCostsGoldAndPutsItBackInTheBag()
     {

@@ -684,7 +684,7 @@ namespace VGameData
                 if (pEquipItem.GetUniqID() == _targetItem.GetUniqID())
                     return false;
 
-                RemoveItem(pEquipItem, _isSave);
+                SetMoveInven(pEquipItem, IF.INVEN_CATEGORY_1_BAG, _isSave);
             }
 
             RemoveItem(_targetItem, true);
