@@ -89,7 +89,10 @@ public class ItemsTests : System.IDisposable
     public void UsingAPouchFromTheBagGivesItsGoldAndShowsTheGain()
     {
         ItemsRun.ToLobby(run);
-        ItemsRun.Gain(defRewardType.ITEM, "GOLD_POUCH", "GOLD_POUCH", "RETURN_FEATHER");   // two pouches in one stack
+        CUserRewardPacket gain = new CUserRewardPacket();
+        gain.AddReward(defRewardType.ITEM, "GOLD_POUCH", 2, 0, string.Empty);       // two pouches in one stack
+        gain.AddReward(defRewardType.ITEM, "RETURN_FEATHER", 1, 0, string.Empty);
+        Assert.Equal(0, ItemsRun.Request(gain).ErrorCode);
         int gold = VUserManager.Instance.GetGold();
         ItemsRun.OpenBag();
         GameRun.Tap("bt_tabItem");

@@ -229,13 +229,15 @@ namespace Stubs.Server
         [RewardType(RewardMaterial), RewardType(RewardMaterialId)] // a material: VMaterialManager.AddNewItem sets the count of its serial
         void Material(User u, Reward e, RewardPacket p) => Stack(u, u.Materials, Asset(e, "T_Item_Material_Info", "_str_ID", RewardMaterialId, "Material"), KindMaterial, e, p);
 
-        /// <summary>A count added to the stack of the asset with room, or a new stack (in the bag); a cost taken from the stack
-        /// named (itemId) or one that holds enough; itemId and resultStr: the stack's serial and count.</summary>
+        /// <summary>A gain: a new stack in the bag (an item: the client's AddNewItem takes a new serial only), or added to the
+        /// stack of the material with room; a cost taken from the stack named (itemId) or one that holds enough; itemId and
+        /// resultStr: the stack's serial and count.</summary>
         void Stack(User u, List<Row> rows, JsonElement info, int kind, Reward e, RewardPacket p)
         {
             int assetId = info.GetProperty("ID").GetInt32(), max = info.TryGetProperty("_max_stack", out JsonElement m) ? m.GetInt32() : int.MaxValue;
             if (e.value == 0) throw Missing("Count");
             Row row = e.value < 0 && e.itemId != 0 ? u.Find(rows, "ItemSerial", e.itemId)
+                : e.value > 0 && kind == KindItem ? null
                 : rows.Find(s => s.Int("AssetID") == assetId && s.Int("Count") + e.value >= 0 && s.Int("Count") + e.value <= max);
             if (e.value < 0)
             {
