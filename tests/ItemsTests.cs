@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
 using GameAsset;
-using HFramework;
 using HFramework.Net;
 using UnityEngine;
 using VGameData;
@@ -244,7 +242,7 @@ public class ItemsTests : System.IDisposable
     }
 }
 
-/// <summary>The lobby past the story, the party bag opened by its button, the user's gains.</summary>
+/// <summary>The lobby past the tutorial, the party bag opened by its button, the user's gains and taps in the bag.</summary>
 static class ItemsRun
 {
     /// <summary>A new user's lobby once the tutorial is behind it: its scenario saved as 3 (as the game saves its columns,
