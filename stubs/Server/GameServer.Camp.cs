@@ -333,7 +333,8 @@ namespace Stubs.Server
         void ScoutHire(Request r, User u, RewardPacket p)
         {
             Row scout = ScoutSlot(u, p.paramStr, out JsonElement slot);
-            if (u.Units.Count >= Slots("T_Party_Member_Cost", u.Info.Int("MemberInvenLv"), 100)) throw Full("Units");   // before the slot is marked
+            JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv").ToString());   // the unit's room, before the slot is marked
+            if (u.Units.Count >= (slots == null ? 100 : slots.Value.GetProperty("_max_slot").GetInt32())) throw Full("Units");
             int grade = slot.GetProperty("rType").GetInt32() - RewardCharacter1 + 1;
             if (p.reqType == ReqScoutByGold) Cost(u, p, "GOLD", slot.GetProperty("price").GetInt32());
             else Cost(u, p, "GEM", (TableRow("T_Scout_Hire_Cost", "_index", grade.ToString()) ?? throw Missing("HireCost")).GetProperty("_gem").GetInt32());

@@ -11,7 +11,7 @@ namespace Stubs.Server
     public sealed partial class GameServer
     {
         const int HumanParty = 3, HumanNormal = 0, HumanDead = -1, HumanCoffin = -2;   // VPlayerManager.eHumanType.Add, VPlayerUnit.ORDER's NORMAL, DEAD, SLEEP (in the coffin)
-        const int InvenBag = 1, InvenPlayer = 6;                        // IF.INVEN_CATEGORY_1_BAG, INVEN_CATEGORY_6_PLAYER
+        const int InvenBag = 1, InvenPlayer = 100;                      // IF.INVEN_CATEGORY_1_BAG, INVEN_CATEGORY_6_PLAYER
         const int SaveServer = 1;                                       // eUserSaveType.Server
 
         static Writer Command(Request r, string p1, string p2, string p3) => r.W.Int(r.Int("CmdType")).Str(p1).Str(p2).Str(p3);
@@ -172,6 +172,7 @@ namespace Stubs.Server
                 case 1:
                     int inven = (int)ToLong(r.Str("StrParam2"));
                     if (inven == InvenPlayer || inven == item.Int("InvenType")) return Refuse(r, "BadInventory");
+                    if (IsFull(u, inven, true)) return Refuse(r, "InventoryFull");
                     item["InvenType"] = inven;
                     item["OwnerID"] = 0;
                     return Command(r).Done();
@@ -210,6 +211,7 @@ namespace Stubs.Server
             int inven = (int)ToLong(r.Str("StrParam2"));
             if (item == null) return Refuse(r, "NoSuchItem");
             if (inven == item.Int("InvenType")) return Refuse(r, "BadInventory");
+            if (u.Items.Contains(item) && IsFull(u, inven, false)) return Refuse(r, "InventoryFull");
             item["InvenType"] = inven;
             return Command(r).Done();
         }
