@@ -132,6 +132,31 @@ public class CampTests : IDisposable
         Assert.Equal(gem - 50, VUserManager.Instance.GetGem());   // T_Scout_Hire_Cost: 50 gems for a soul of grade 1
     }
 
+    // The cube rewards from the world map (the adventure's start): a cube of a cleared zone opened gives one of the zone's
+    // rewards (1400 BUY_CUBE_REWARD) and one cube less; a zone with no cube the game refuses itself.
+    [Fact]
+    public void ACubeOfAClearedZoneIsOpenedForItsReward()
+    {
+        CampRun.ToCamp(run, server => server.GiveClearedZones(1, 2));
+        GameRun.Tap("bt_Adventure");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.World), "the world map");
+        GameRun.Tap("bt_cubeReward");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CubeReward), "the cube rewards");
+        Assert.Equal("2", GameRun.Find("holdCount").GetChild(0).GetComponent<UILabel>().text);
+        int gold = VUserManager.Instance.GetGold(), gem = VUserManager.Instance.GetGem(), materials = VMaterialManager.Instance.m_itemList.Count;
+
+        GameRun.Tap("bt_open");
+        GameRun.RunUntil(() => VFieldRewardManager.Instance.GetCubeCountByAID(490001) == 1, "a cube opened");
+        Assert.Equal(1, Enumerable.Range(0, 3).Sum(i => VFieldRewardManager.Instance.GetItemReceivedCount(490001, i)));
+        Assert.True(VUserManager.Instance.GetGold() > gold || VUserManager.Instance.GetGem() > gem || VMaterialManager.Instance.m_itemList.Count > materials);
+        GameRun.RunUntil(() => GameRun.Find("holdCount") != null, "the cube rewards shown again after the gain's show");
+        Assert.Equal("1", GameRun.Find("holdCount").GetChild(0).GetComponent<UILabel>().text);
+
+        GameRun.Tap(UnityEngine.Object.FindObjectsOfType<ButtonHelper>().First(b => b.index == 490002 && b.GetComponentInParent<UI_CubeReward>() != null).transform);
+        GameRun.Tap("bt_open");
+        Assert.Equal("emptyCube", CommonPopupManager.Instance.CurrentPopup.message);
+    }
+
     /// <summary>The research list's item of that _index.</summary>
     static Transform Research(int index) =>
         UnityEngine.Object.FindObjectsOfType<ButtonHelper>().First(b => b.name == "bt_research(Clone)" && b.index == index).transform;
