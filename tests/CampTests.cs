@@ -5,14 +5,11 @@ using Stubs.Server;
 using UnityEngine;
 using VGameData;
 using Xunit;
-using Xunit.Abstractions;
 
 // The camp's own jobs, from the lobby as a player runs them: the dark box, the darkness, the coffin ...
 public class CampTests : IDisposable
 {
     readonly GameRun run = new GameRun();
-    readonly ITestOutputHelper output;
-    public CampTests(ITestOutputHelper o) { output = o; }
     public void Dispose() { run.Dispose(); }
 
     static int Count(string strId) => VMaterialManager.Instance.GetItemCount(1, strId);
