@@ -1,6 +1,7 @@
 // Stand-in for NGUI (Tasharen's Unity UI plug-in): EventDelegate and the controls that run them. NGUI's UICamera
 // sends OnClick / OnPress messages to the touched object; here a caller (or a test) sends them with SendMessage.
-// UIButton runs its onClick delegates, UIToggle flips its value, UIProgressBar/UISlider and UIInput hold theirs;
+// UIButton runs its onClick delegates, UIToggle flips its value, UIProgressBar/UISlider and UIInput hold theirs (an
+// input's label shows its value);
 // UIFollowTarget (NGUI's HUD Text add-on) keeps its object at its target.
 using System.Collections.Generic;
 using UnityEngine;
@@ -117,8 +118,10 @@ public partial class UISlider : UIProgressBar { }
 
 public partial class UIInput : MonoBehaviour
 {
+    /// <summary>The label that shows what is typed.</summary>
+    public UILabel label;
     string mValue = "";
-    public string value { get => mValue; set => mValue = value ?? ""; }
+    public string value { get => mValue; set { mValue = value ?? ""; if (label != null) label.text = mValue; } }
 }
 
 public partial class UIFollowTarget : MonoBehaviour

@@ -60,11 +60,12 @@ namespace Stubs.Server
             return Refuse(r, "UnknownCommand");
         }
 
-        [Action(1304)] // unit commands on the unit StrParam1: 1 columns saved (StrParam3), 3 stat points, 9/10/11 coffin in/cancelled/recovered, 13 skin
+        [Action(1304)] // unit commands on the unit StrParam1: 1 columns saved (StrParam3), 2 breed, 3 stat points, 9/10/11 coffin in/cancelled/recovered, 13 skin
         byte[] UnitCommand(Request r)
         {
             User u = r.Account.User;
             if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
+            if (r.Int("CmdType") == 2) return Breed(r, u);   // ePLAYER_CommandType.Breed: the units in StrParam1 (GameServer.Character.cs)
             Row unit = u.Find(u.Units, "UnitSerial", ToLong(r.Str("StrParam1")));
             if (unit == null) return Refuse(r, "NoSuchUnit");
             switch (r.Int("CmdType"))

@@ -46,7 +46,10 @@ namespace UnityEngine
         static int s_pressFrame = -1;
         /// <summary>The player's part (not a Unity API): a key goes down in the next frame, as a person's tap would.</summary>
         public static void PressAnyKey() => s_pressFrame = Time.frameCount + 1;
-        public static Vector3 mousePosition => Vector3.zero;
+        /// <summary>The player's part (not a Unity API): a tap at that screen point in the next frame.</summary>
+        public static void TapAt(Vector3 screen) { s_mouse = screen; PressAnyKey(); }
+        static Vector3 s_mouse;
+        public static Vector3 mousePosition => s_mouse;
         public static bool anyKey => Time.frameCount == s_pressFrame;
         public static bool anyKeyDown => Time.frameCount == s_pressFrame;
         public static bool GetKeyDown(KeyCode key) => false;

@@ -88,6 +88,7 @@ public partial class GameManager : MonoBehaviour
 		sceneLoadedAction = _loadedAction;
 		curScene = eSceneType.Loading;
 		OnMoveScene(_sceneName);
+		HFramework.Singleton<UI_Control>.Instance.ClearData();   // the scene's UI sets go with its objects
 		SetNetWorking(false);
 		SetLoadingGauge(0f, string.Empty);
 

@@ -1,0 +1,129 @@
+using System.Linq;
+using HFramework;
+using UnityEngine;
+using VGameData;
+using Xunit;
+
+// The characters' jobs from the lobby, as a player runs them: the camp's character list, a unit's info, the party, the
+// comment board, breeding, the costs of the jobs that the server takes from the user's state.
+public class CharacterTests : System.IDisposable
+{
+    readonly GameRun run = new GameRun();
+    public void Dispose() { run.Dispose(); }
+
+    [Fact]
+    public void APartyMemberLeavesThePartyOnTheCharacterListAndTheDeckIsSaved()
+    {
+        CharRun.Lobby(run);
+        long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
+        CharRun.OpenCharacterList();
+        CharRun.TapUnit(main);
+        Assert.Equal("Party Out", GameRun.Find("bt_join").GetChild(0).GetComponent<UILabel>().text);
+        GameRun.Tap("bt_join");
+        GameRun.Tap("bt_confirm");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
+        Assert.DoesNotContain(main, VPlayerManager.Instance.GetDeck().GetIDList());
+
+        UserRun.StartAgain(run);
+        Assert.DoesNotContain(main, VPlayerManager.Instance.GetDeck().GetIDList());
+    }
+
+    [Fact]
+    public void ACommentIsWrittenAndTheCharacterRatedOnItsBoard()
+    {
+        CharRun.Lobby(run);
+        CharRun.OpenBook();
+        GameRun.Tap(CharRun.BookItem(100002).Find("set_info/bt_info"));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Assess), "the board open");
+
+        GameRun.Tap("bt_write");
+        GameRun.Tap("bt_done");                     // nothing typed: the game's own check refuses it
+        Assert.Equal("error_emptyComment", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.Find("input").GetComponent<UIInput>().value = "Fangs!";
+        GameRun.Tap("bt_done");
+        GameRun.RunUntil(() => GameRun.Find("bt_comment(Clone)") != null, "the comment shown");
+        Assert.Contains("Hero : Fangs! (0)", GameRun.Find("bt_comment(Clone)").GetChild(0).GetComponent<UILabel>().text);
+
+        GameRun.Tap("bt_rate");
+        GameRun.Tap("bt_dec");
+        GameRun.Tap("bt_confirm");
+        GameRun.RunUntil(() => GameRun.Find("num_grade").GetComponent<UILabel>().text == "4.0", "the grade shown");
+    }
+}
+
+/// <summary>The characters' screens as a player reaches them from the lobby.</summary>
+static class CharRun
+{
+    /// <summary>The lobby of a new user once the story of chapter 1 is over (until ToLobbyWithUser plays it through,
+    /// branch tutorial): its speech tapped on, the screens the lobby opened closed, the camp's party in place.</summary>
+    public static void Lobby(GameRun run)
+    {
+        run.ToLobbyWithUser();
+        GameRun.RunUntil(() =>
+        {
+            Transform next = GameRun.Find("bt_next");   // the story's speech tapped on
+            if (next != null) GameRun.Tap(next);
+            GameRun.RunFrames(2);
+            return !CutSceneReader.Instance.IsPlayingChapter1();
+        }, "the story over", 30f);
+        UI_Control.Instance.CloseAllUI();
+        GameRun.RunFrames(2);
+        UI_Camp camp = Object.FindObjectOfType<UI_Camp>();
+        camp.SetArea(0);
+        camp.SetNick(false);
+        GameRun.RunFrames(5);
+    }
+
+    /// <summary>The book of characters from the top menu (its second button).</summary>
+    public static void OpenBook()
+    {
+        GameRun.Tap(GameRun.Find("set_topMenu(Clone)").GetChild(1));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Book), "the book open");
+    }
+
+    /// <summary>The book's item of a character.</summary>
+    public static Transform BookItem(int assetID) =>
+        GameRun.Find("list").Cast<Transform>().First(t => t.GetComponent<ButtonHelper>().index == assetID);
+
+    /// <summary>A tap on a camp building (CampObj objIndex: 0 the character list, 1 the coffin ...).</summary>
+    public static void TapCamp(int objIndex)
+    {
+        CampObj building = Object.FindObjectsOfType<CampObj>().First(c => c.objIndex == objIndex);
+        Input.TapAt(Camera.main.WorldToScreenPoint(building.transform.position));
+        GameRun.RunFrames(3);
+    }
+
+    /// <summary>The guide's messages tapped through, as a player does.</summary>
+    public static void PassGuide()
+    {
+        for (int i = 0; i < 20 && GameHelper.Instance.IsOpenHelper(); i++)
+        {
+            Input.PressAnyKey();
+            GameRun.RunFrames(8);
+        }
+    }
+
+    public static void OpenCharacterList()
+    {
+        TapCamp(0);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CharacterSelect), "the character list open");
+        PassGuide();
+    }
+
+    /// <summary>A tap on the unit's slot of the open character list.</summary>
+    public static void TapUnit(long unit)
+    {
+        Transform slot = GameRun.Find("grid").Cast<Transform>().First(t => t.GetComponent<ButtonHelper_Long>().index == unit);
+        GameRun.Tap(slot);
+    }
+
+    /// <summary>The unit's info from the character list's sub menu.</summary>
+    public static void OpenMemberInfo(long unit)
+    {
+        OpenCharacterList();
+        TapUnit(unit);
+        GameRun.Tap("bt_memberInfo");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.MemberInfo), "the member info open");
+        PassGuide();
+    }
+}
