@@ -15,8 +15,6 @@ namespace Stubs.Server
     public sealed partial class GameServer
     {
         const int HumanBitten = 1, HumanSleep = -1;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human), SLEEP
-        const int RewardGold = 1, RewardGem = 2, RewardCharacter = 210, RewardMaterial = 240;   // defRewardType
-        const int KindMaterial = 4;                          // eUniqIDType.MATERIAL
 
         // ---- tables ----
 
