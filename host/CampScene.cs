@@ -62,6 +62,9 @@ namespace Host
                 spawn.maps[i] = Resources.Load<GameObject>("Camp/area_" + i).transform;
             spawn.pt_creatObj = Placeholder<ParticleSystem>(respawn.transform, "pt_creatObj", true).transform;
 
+            // The skill effects (the member info's skill preview): no battle screen or tiles in the camp.
+            new GameObject("EffectManager").AddComponent<EffectManager>();
+
             Camera.main.transform.position = new Vector3(0f, 10f, -10f);
         }
 

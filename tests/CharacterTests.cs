@@ -28,6 +28,36 @@ public class CharacterTests : System.IDisposable
         Assert.DoesNotContain(main, VPlayerManager.Instance.GetDeck().GetIDList());
     }
 
+    // A unit's skill 0 (its job's) upgraded on the member info's skill tab: T_Skill_Upgrade's gold and skill point
+    // taken, the level up; the next level's gold the user has not: the game's own check refuses it, nothing changes.
+    [Fact]
+    public void ASkillUpgradeTakesItsGoldAndRaisesTheSkillLevel()
+    {
+        CharRun.Lobby(run);
+        long raven = run.Start.Server.GiveForTest(11, "100002", 1);   // CHARACTER_1: a grade 1 unit
+        run.Start.Server.SetUnitForTest(raven, "SkillPoint", 2);
+        CharRun.Again(run);
+        VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(raven);
+        CharRun.OpenMemberInfo(raven);
+        GameRun.Tap("tab_skill");
+        GameRun.Tap(GameRun.Find("bt_skill(Clone)0").Find("bt_upgrade"));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SkillUpgrade), "the upgrade open");
+        Assert.Equal(1000, VUserManager.Instance.GetGold());
+
+        GameRun.Tap("bt_skillUpgrade");
+        GameRun.RunUntil(() => unit.GetSkillLevel(0) == 2, "the skill upgraded");
+        Assert.Equal(0, VUserManager.Instance.GetGold());
+        Assert.Equal(1, unit.m_Data.m_skillPoint);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SkillUpgrade), "the upgrade shown again after its effect");
+
+        GameRun.Tap("bt_skillUpgrade");             // 2000 gold for level 2: refused
+        GameRun.RunFrames(5);
+        Assert.Equal("error_shortGold", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.Equal(2, unit.GetSkillLevel(0));
+        Assert.Equal(0, VUserManager.Instance.GetGold());
+        Assert.Equal(1, unit.m_Data.m_skillPoint);
+    }
+
     [Fact]
     public void ACommentIsWrittenAndTheCharacterRatedOnItsBoard()
     {
@@ -59,6 +89,18 @@ static class CharRun
     public static void Lobby(GameRun run)
     {
         run.ToLobbyWithUser();
+        StoryOver();
+    }
+
+    /// <summary>The game started again on this device (the server keeps the user), to its lobby.</summary>
+    public static void Again(GameRun run)
+    {
+        UserRun.StartAgain(run);
+        StoryOver();
+    }
+
+    static void StoryOver()
+    {
         GameRun.RunUntil(() =>
         {
             Transform next = GameRun.Find("bt_next");   // the story's speech tapped on

@@ -196,6 +196,263 @@ namespace Stubs.Server
             }
         }
 
+        // ---- the characters' costs (1400 rules) ----
+
+        /// <summary>The user's unit named by the request, refused when the user has not.</summary>
+        static Row UnitOf(User u, string id) => u.Find(u.Units, "UnitSerial", ToLong(id)) ?? throw Missing("Unit");
+
+        JsonElement Need(string table, string column, object value) => CharRow(table, column, value) ?? throw Missing(table);
+
+        /// <summary>A cost by its table's type name (GOLD, GEM, MATERIAL and its string ID) into the packet's list.</summary>
+        static void Cost(RewardPacket p, string type, string strId, int value)
+        {
+            if (value <= 0) return;
+            switch (type)
+            {
+                case "GOLD": p.Add(RewardGold, string.Empty, -value); break;
+                case "GEM": p.Add(RewardGem, string.Empty, -value); break;
+                case "MATERIAL": p.Add(RewardMaterial, strId, -value); break;
+                default: throw Missing("CostType");
+            }
+        }
+
+        /// <summary>The costs of the packet the user can pay, checked before a part the refusal does not put back changes.</summary>
+        void CanPay(User u, RewardPacket p)
+        {
+            foreach (Reward e in p.rewardList)
+            {
+                int have = e.rewardType == RewardGold ? u.Info.Int("Gold") : e.rewardType == RewardGem ? u.Info.Int("Gem")
+                    : e.rewardType == RewardMaterial ? u.Materials.FindAll(m => m.Int("AssetID") == AssetId("T_Item_Material_Info", "_str_ID", e.assetID)).Sum(m => m.Int("Count")) : int.MaxValue;
+                if (have + e.value < 0) throw Short(e.rewardType == RewardMaterial ? "Material" : "Money");
+            }
+        }
+
+        static List<int> SkillLevels(Row unit) => JsonSerializer.Deserialize<List<int>>(unit.Str("SkillLevelList")) ?? new List<int> { 1, 1, 1, 1 };
+
+        /// <summary>The skill a unit has in a slot (VPlayerUnit.IsExistSkill): the main its job's and the ones it learned once
+        /// their slots open with its level; the others their job's and their own as their grade opens the slots.</summary>
+        int SkillOf(User u, Row unit, int index)
+        {
+            if (index < 0 || index > 3) return 0;
+            JsonElement info = Need("T_Character_Info", "ID", unit.Int("AssetID"));
+            bool main = unit.Int("HumanType") == HumanMain;
+            int job = main ? u.Info.Int("Job_ID") : ColInt(info, "_job_ID");
+            if (index == 0) return ColInt(Need("T_Character_Job_Info", "ID", job), "_job_skill_ID");
+            if (main)
+                return unit.Int("Level") >= ConfigInt("MAIN_CHARACTER_SLOT" + index + "_OPEN", 999) ? u.Info.Int("Skill_ID" + index) : 0;
+            JsonElement? grade = CharRows("T_Character_Grade_Info").OrderBy(g => ColInt(g, "_index")).Cast<JsonElement?>().FirstOrDefault(g => index <= ColInt(g.Value, "_skill_slot_open"));
+            return grade != null && ColInt(grade.Value, "_index") <= unit.Int("Grade") ? ColInt(info, "_skill_ID_" + index) : 0;
+        }
+
+        [RewardRule(32)] // skill upgrade: the unit paramStr, its skill resultStr1; T_Skill_Upgrade's gold and skill points, its
+        // success rate; answers success (resultStr2 1 or 0) and the skill points left (resultStr3)
+        void SkillUpgrade(Request r, User u, RewardPacket p)
+        {
+            Row unit = UnitOf(u, p.paramStr);
+            int index = (int)ToLong(p.resultStr1);
+            List<int> levels = SkillLevels(unit);
+            if (SkillOf(u, unit, index) == 0 || index >= levels.Count) throw Missing("Skill");
+            if (levels[index] >= ConfigInt("skill_level_max", 10)) throw new Refusal(ErrorBadRequest, "MaxSkillLevel");
+            JsonElement upgrade = Need("T_Skill_Upgrade", "_skill_LV", levels[index]);
+            int sp = unit.Int("SkillPoint") - ColInt(upgrade, "_need_SP");
+            if (sp < 0) throw Short("SkillPoint");
+            p.Add(RewardGold, string.Empty, -ColInt(upgrade, "_need_gold"));
+            bool success = Random.Shared.Next(100) < ColInt(upgrade, "_success_pct");
+            if (success)
+            {
+                levels[index]++;
+                unit["SkillLevelList"] = JsonSerializer.Serialize(levels);
+                unit["SkillPoint"] = sp;
+            }
+            p.resultStr2 = success ? "1" : "0";
+            p.resultStr3 = unit.Int("SkillPoint").ToString();
+        }
+
+        [RewardRule(33)] // skill learn: the main paramStr learns into its slot resultStr1 the skill resultStr3 of the unit
+        // resultStr2 (of the main's job) at its level, for LEARN_SKILL_COST_FACTOR gold a level; answers the slot, skill, level
+        void SkillLearn(Request r, User u, RewardPacket p)
+        {
+            Row main = UnitOf(u, p.paramStr), from = UnitOf(u, p.resultStr2);
+            int slot = (int)ToLong(p.resultStr1), index = (int)ToLong(p.resultStr3);
+            if (main.Int("HumanType") != HumanMain || from == main || slot < 0 || slot > 3) throw Missing("Skill");
+            if (ColInt(Need("T_Character_Info", "ID", from.Int("AssetID")), "_job_ID") != u.Info.Int("Job_ID")) throw new Refusal(ErrorBadRequest, "OtherJob");
+            int skill = SkillOf(u, from, index);
+            if (skill == 0 || (slot == 0) != (index == 0)) throw Missing("Skill");
+            int level = SkillLevels(from)[index];
+            p.Add(RewardGold, string.Empty, -ColInt(Need("T_Character_Common", "_strID", "LEARN_SKILL_COST_FACTOR"), "_value") * level);
+            if (slot > 0) u.Info["Skill_ID" + slot] = skill;
+            List<int> levels = SkillLevels(main);
+            levels[slot] = level;
+            main["SkillLevelList"] = JsonSerializer.Serialize(levels);
+            p.resultStr1 = slot.ToString();
+            p.resultStr2 = skill.ToString();
+            p.resultStr3 = level.ToString();
+        }
+
+        [RewardRule(34)] // job change: the main paramStr to the job resultStr1 (open at its level, not its own), its level times
+        // JOB_CHANGE_FACTOR gold; answers the job
+        void JobChange(Request r, User u, RewardPacket p)
+        {
+            Row main = UnitOf(u, p.paramStr);
+            int jobId = (int)ToLong(p.resultStr1);
+            JsonElement job = Need("T_Character_Job_Info", "ID", jobId);
+            if (main.Int("HumanType") != HumanMain || jobId == u.Info.Int("Job_ID") || ColInt(job, "_is_sealed") >= 1) throw new Refusal(ErrorBadRequest, "CannotChangeJob");
+            if (main.Int("Level") < ColInt(job, "_need_level")) throw Short("Level");
+            p.Add(RewardGold, string.Empty, -main.Int("Level") * ColInt(Need("T_Character_Common", "_strID", "JOB_CHANGE_FACTOR"), "_value"));
+            u.Info["Job_ID"] = jobId;
+            p.resultStr1 = jobId.ToString();
+        }
+
+        [RewardRule(43)] // element: the unit paramStr raises its plate resultStr1 (of its character's plate) a level, for the
+        // element's material; answers the plate and its level
+        void ElementUp(Request r, User u, RewardPacket p)
+        {
+            Row unit = UnitOf(u, p.paramStr);
+            int plateId = (int)ToLong(p.resultStr1), charAID = unit.Int("AssetID");
+            JsonElement plate = Need("T_Character_Element_Plate", "ID", plateId);
+            if (Col(plate, "_plate_type") != Col(Need("T_Character_Info", "ID", charAID), "_plate_type")) throw Missing("Plate");
+            JsonElement element = Need("T_Character_Element", "ID", ColInt(plate, "_ele_ID"));
+            Row row = u.Elements.Find(e => e.Int("CharAID") == charAID && e.Int("AssetID") == plateId);
+            int level = row == null ? 0 : row.Int("Level");
+            if (level >= ColInt(element, "_max_lv")) throw new Refusal(ErrorBadRequest, "MaxElementLevel");
+            // VUnitElement.GetLevelupCost
+            Cost(p, Col(element, "_lv_up_cost_type"), Col(element, "_lv_up_cost_strID"),
+                ColInt(element, "_lv_up_cost_value_base") + (level > 0 ? ColInt(element, "_lv_up_cost_value_factor") * level : 0));
+            CanPay(u, p);
+            if (row == null) u.Elements.Add(row = new Row(ElementColumns, "CharAID", charAID, "AssetID", plateId));
+            row["Level"] = level + 1;
+            p.resultStr1 = plateId.ToString();
+            p.resultStr2 = (level + 1).ToString();
+        }
+
+        [RewardRule(62)] // stat points back: the unit paramStr (above level 1), STAT_POINT_INIT_COST gem; answers its points
+        void StatReset(Request r, User u, RewardPacket p)
+        {
+            Row unit = UnitOf(u, p.paramStr);
+            if (unit.Int("Level") <= 1) throw new Refusal(ErrorBadRequest, "Level1");
+            p.Add(RewardGem, string.Empty, -ColInt(Need("T_Character_Common", "_strID", "STAT_POINT_INIT_COST"), "_value"));
+            unit["IncreasePoint"] = unit.Int("IncreasePoint") + unit.Int("IncreaseSTR") + unit.Int("IncreaseAGI") + unit.Int("IncreaseINT");
+            unit["IncreaseSTR"] = unit["IncreaseAGI"] = unit["IncreaseINT"] = 0;
+            p.resultStr1 = unit.Int("IncreasePoint").ToString();
+        }
+
+        [RewardRule(63)] // skill points back: the unit paramStr, SKILL_POINT_INIT_COST gem; its skills at level 1; answers its points
+        void SkillReset(Request r, User u, RewardPacket p)
+        {
+            Row unit = UnitOf(u, p.paramStr);
+            p.Add(RewardGem, string.Empty, -ColInt(Need("T_Character_Common", "_strID", "SKILL_POINT_INIT_COST"), "_value"));
+            List<int> levels = SkillLevels(unit);
+            unit["SkillPoint"] = unit.Int("SkillPoint") + levels.Sum(l => l - 1);
+            unit["SkillLevelList"] = JsonSerializer.Serialize(levels.ConvertAll(l => 1));
+            p.resultStr1 = unit.Int("SkillPoint").ToString();
+        }
+
+        [RewardRule(74)] // soul upgrade: the unit paramStr (a human below its grade's last max level), T_Character_Unsealing's
+        // gold and material; answers its new max level
+        void SoulUpgrade(Request r, User u, RewardPacket p)
+        {
+            Row unit = UnitOf(u, p.paramStr);
+            int grade = unit.Int("Grade"), max = ColInt(Need("T_Character_Grade_Info", "_index", grade), "_end_LV_max");
+            if (unit.Int("HumanType") != HumanNormal || unit.Int("MaxLevel") >= max) throw new Refusal(ErrorBadRequest, "MaxSoulUpgrade");
+            JsonElement unsealing = Need("T_Character_Unsealing", "_character_grade", grade);
+            Cost(p, Col(unsealing, "_need_type"), Col(unsealing, "_need_strID"), ColInt(unsealing, "_need_value"));
+            p.Add(RewardGold, string.Empty, -ColInt(unsealing, "_need_gold"));
+            // the screen shows the new max level as the range up to the grade's last: it falls within it
+            unit["MaxLevel"] = Random.Shared.Next(unit.Int("MaxLevel") + 1, max + 1);
+            p.resultStr1 = unit.Int("MaxLevel").ToString();
+        }
+
+        [RewardRule(71)] // soul awakening: the unit paramStr at its grade's last max level and at it, T_Character_Awakening's gold
+        // and material; a grade up, the next grade's first max level, the grade's friendship points; answers the grade,
+        // the max level, the friendship
+        void SoulAwaken(Request r, User u, RewardPacket p)
+        {
+            Row unit = UnitOf(u, p.paramStr);
+            int grade = unit.Int("Grade");
+            JsonElement info = Need("T_Character_Info", "ID", unit.Int("AssetID"));
+            if (unit.Int("HumanType") != HumanNormal || grade >= 5 || unit.Int("MaxLevel") < ColInt(Need("T_Character_Grade_Info", "_index", grade), "_end_LV_max")
+                || unit.Int("Level") < unit.Int("MaxLevel")) throw new Refusal(ErrorBadRequest, "CannotAwaken");
+            string jobType = Col(Need("T_Character_Job_Info", "ID", ColInt(info, "_job_ID")), "_job_type");
+            JsonElement awakening = CharRows("T_Character_Awakening").Find(a => ColInt(a, "_character_grade") == grade && Col(a, "_character_job_type") == jobType);
+            if (awakening.ValueKind == JsonValueKind.Undefined) throw Missing("Awakening");
+            Cost(p, Col(awakening, "_need_type"), Col(awakening, "_need_strID"), ColInt(awakening, "_need_value"));
+            p.Add(RewardGold, string.Empty, -ColInt(awakening, "_need_gold"));
+            CanPay(u, p);
+            unit["Grade"] = grade + 1;
+            unit["MaxLevel"] = ColInt(Need("T_Character_Grade_Info", "_index", grade + 1), "_end_LV_min");
+            Row friendship = Friendship(u, unit.Int("AssetID"));
+            friendship["Intimacy"] = friendship.Int("Intimacy") + ColInt(Need("T_Character_Friendship_Acq_Point", "_index", grade + 1), "_value");
+            friendship["Grade"] = Math.Max(friendship.Int("Grade"), grade + 1);
+            p.resultStr1 = unit.Int("Grade").ToString();
+            p.resultStr2 = unit.Int("MaxLevel").ToString();
+            p.resultStr3 = friendship.Int("Intimacy").ToString();
+        }
+
+        [RewardRule((int)69)] // dismissal: the units of paramStr (a JSON list; not the main) leave, each giving its grade's
+        // T_Character_Dismissal_Reward; answers them (VPacketResult_Dismiss list) in resultStr1
+        void Dismiss(Request r, User u, RewardPacket p)
+        {
+            List<long> ids;
+            try { ids = JsonSerializer.Deserialize<List<long>>(p.paramStr); }
+            catch (JsonException) { ids = null; }
+            if (ids == null || ids.Count == 0 || ids.Distinct().Count() != ids.Count) throw Missing("Unit");
+            var result = new List<Dictionary<string, int>>();
+            foreach (long id in ids)
+            {
+                Row unit = UnitOf(u, id.ToString());
+                int grade = unit.Int("Grade");
+                p.Add(RewardCharacter1 + Math.Clamp(grade, 1, 5) - 1, unit.Int("AssetID").ToString(), -1, id);
+                JsonElement? reward = CharRow("T_Character_Dismissal_Reward", "_character_grade", grade);
+                if (reward != null && Col(reward.Value, "_reward_type") == "MATERIAL")
+                    p.Add(RewardMaterial, Col(reward.Value, "_reward_strID"), ColInt(reward.Value, "_reward_value"));
+                result.Add(new Dictionary<string, int> { { "assetID", unit.Int("AssetID") }, { "grade", grade } });
+            }
+            p.resultStr1 = JsonSerializer.Serialize(result);
+        }
+
+        /// <summary>A new unit's max level: its grade's first (T_Character_Grade_Info's _end_LV_min; soul upgrades raise it
+        /// to the grade's last, _end_LV_max, where it can awaken to the next grade).</summary>
+        int FirstMaxLevel(int grade)
+        {
+            JsonElement? row = CharRow("T_Character_Grade_Info", "_index", grade);
+            return row == null ? ConfigInt("MaxUnitLevel", 200) : ColInt(row.Value, "_end_LV_min");
+        }
+
+        // ---- friendship (the 1206 load's intimacy records) ----
+
+        const string FriendshipColumns = "CharAID:i Intimacy:i Rank:i PrevPoint:i PrevRank:i MedalCnt:i HonorPoint:i Grade:i";
+
+        sealed partial class User
+        {
+            public readonly List<Row> Friendships = new List<Row>();
+        }
+
+        static Row Friendship(User u, int charAID)
+        {
+            Row row = u.Friendships.Find(f => f.Int("CharAID") == charAID);
+            if (row == null) u.Friendships.Add(row = new Row(FriendshipColumns, "CharAID", charAID));
+            return row;
+        }
+
+        /// <summary>The tests' own preparation of a user's past (not the game's): a reward (its type, asset, value) given to
+        /// every user of this server, as the game's rewards give it; the last one's serial (a unit's, an item's ...).</summary>
+        internal long GiveForTest(int rewardType, string assetId, int value)
+        {
+            long given = 0;
+            lock (stateLock)
+            {
+                if (rewardTypes == null) FindRewardMethods();
+                foreach (Account a in accounts.Values)
+                {
+                    if (a.User == null) continue;
+                    Reward e = new Reward { rewardType = rewardType, assetID = assetId, value = value };
+                    rewardTypes[rewardType](a.User, e, new RewardPacket());
+                    given = e.itemId;
+                }
+            }
+            return given;
+        }
+
         /// <summary>The tests' own preparation of a user's past (not the game's): columns of a unit of any account.</summary>
         internal void SetUnitForTest(long unitSerial, params object[] columns)
         {

@@ -183,7 +183,7 @@ namespace Stubs.Server
             }
             if (!int.TryParse(e.assetID, out int assetId) || assetId <= 0 || e.value == 0) throw Missing("Character");
             if (u.Units.Count >= Slots("T_Party_Member_Cost", u.Info.Int("MemberInvenLv"), 100)) throw Full("Units");   // VPlayerManager.IsEmptyUnitSlot
-            int maxLevel = ConfigInt("MaxUnitLevel", 200);
+            int maxLevel = FirstMaxLevel(e.rewardType - RewardCharacter1 + 1);   // GameServer.Character.cs
             Row row = new Row(UnitColumns, "UnitSerial", u.NewId(KindCharacter), "AssetID", assetId, "Level", 1, "Grade", e.rewardType - RewardCharacter1 + 1,
                 "MaxLevel", maxLevel, "SkillLevelList", "[1,1,1,1]", "Thirst", ConfigInt("Def_Vampire_Thirst", 1000), "CreateDate", Now(), "OptionList", "[]");
             u.Units.Add(row);

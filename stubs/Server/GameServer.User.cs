@@ -160,7 +160,7 @@ namespace Stubs.Server
             Push(r, 1203, w => w.Long(0).Long(0).List(u.PartySkills, (c, row) => row.Write(c)));
             Push(r, 1204, w => w.Long(0).Long(0).List(u.Units, (c, row) => row.Write(c)).List(u.Skins, (c, row) => row.Write(c)));
             Push(r, 1205, w => w.Int(0).Int(0).List(u.Decks, (c, row) => row.Write(c)));
-            Push(r, 1206, w => w.Int(0).Int(0).Int(0).Int(0).List(u.Elements, (c, row) => row.Write(c)));   // no friendship records
+            Push(r, 1206, w => w.Int(0).Int(0).Int(0).List(u.Friendships, (c, row) => row.Write(c)).List(u.Elements, (c, row) => row.Write(c)));
             Push(r, 1207, w => w.Long(0).Int(0).Long(0).List(u.Equips, (c, row) => row.Write(c)));
             Push(r, 1208, w => w.Long(0).Int(0).Long(0).List(u.Items, (c, row) => row.Write(c)).List(u.Materials, (c, row) => row.Write(c, "InvenType")));
             // no field in progress (ZoneIdx 0): the client makes its first field itself

@@ -314,22 +314,21 @@ namespace UnityEngine
             }
             return go;
         }
-        // A list of serialized objects (such as NGUI's EventDelegate) is copied, its items too, as Unity copies them;
-        // the items' references inside the copied hierarchy point at their copies.
+        // A serialized object (such as NGUI's EventDelegate) or a list of them is copied, its items too, as Unity copies
+        // them; the items' references inside the copied hierarchy point at their copies.
         static IList CopySerializedList(IList list, Dictionary<Object, Object> map)
         {
             var copy = (IList)Activator.CreateInstance(list.GetType());
-            MethodInfo clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-            foreach (object item in list)
-            {
-                if (item == null) { copy.Add(null); continue; }
-                object itemCopy = clone.Invoke(item, null);
-                for (Type t = item.GetType(); t != null && t != typeof(object); t = t.BaseType)
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (f.GetValue(item) is Object o && map.TryGetValue(o, out Object m)) f.SetValue(itemCopy, m);
-                copy.Add(itemCopy);
-            }
+            foreach (object item in list) copy.Add(item == null ? null : CopySerialized(item, map));
             return copy;
+        }
+        static object CopySerialized(object item, Dictionary<Object, Object> map)
+        {
+            object itemCopy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, null);
+            for (Type t = item.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.GetValue(item) is Object o && map.TryGetValue(o, out Object m)) f.SetValue(itemCopy, m);
+            return itemCopy;
         }
         static void RemapFields(Component c, Dictionary<Object, Object> map)
         {
@@ -341,6 +340,9 @@ namespace UnityEngine
                     else if (v is IList list && !f.FieldType.IsArray && f.FieldType.IsGenericType
                         && f.FieldType.GetGenericArguments()[0].IsDefined(typeof(SerializableAttribute), false))
                         f.SetValue(c, CopySerializedList(list, map));
+                    else if (v != null && !(v is Object) && !(v is Delegate) && f.FieldType.IsClass && f.FieldType.Assembly != typeof(object).Assembly
+                        && f.FieldType.IsDefined(typeof(SerializableAttribute), false))
+                        f.SetValue(c, CopySerialized(v, map));
                     else if (v is Object[] arr && f.FieldType.IsArray)
                     {
                         var copy = (Array)arr.Clone();
