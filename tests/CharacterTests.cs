@@ -58,6 +58,60 @@ public class CharacterTests : System.IDisposable
         Assert.Equal(1, unit.m_Data.m_skillPoint);
     }
 
+    // Bonus points spent on the member info's stats (1304 CmdType 3): more than the unit has is refused by the game's own
+    // check, the others kept by the server.
+    [Fact]
+    public void StatPointsAreSpentOnTheMemberInfo()
+    {
+        CharRun.Lobby(run);
+        long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
+        run.Start.Server.SetUnitForTest(main, "Level", 2, "IncreasePoint", 2);
+        CharRun.Again(run);
+        VPlayerUnit unit = VPlayerManager.Instance.GetMainUnit();
+        CharRun.OpenMemberInfo(main);
+        Transform str = GameRun.Find("set_statPoint").Find("str/bt_plus");
+        GameRun.Tap(str);
+        GameRun.Tap(str);
+        GameRun.Tap(str);                           // a third point the unit has not
+        Assert.Equal("error_shortStatPoint", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.Tap(GameRun.Find("bts_confirm").Find("bt_confirm"));
+        GameRun.RunUntil(() => !GameRun.Find("bts_confirm")?.gameObject.activeInHierarchy ?? true, "the points confirmed");
+
+        CharRun.Again(run);
+        unit = VPlayerManager.Instance.GetMainUnit();
+        Assert.Equal(2, unit.m_Data.m_increaseSTR);
+        Assert.Equal(0, unit.m_Data.m_increasePoint);
+    }
+
+    // The main character bites a unit on the breeding list (set_mainLv's tap): the unit a bitten human, the main's
+    // experience from T_MainChar_Acq_Info and its level up with a bonus and a skill point; nothing chosen is refused.
+    [Fact]
+    public void TheMainCharacterBitesAUnitAndLevelsUp()
+    {
+        CharRun.Lobby(run);
+        long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
+        long raven = run.Start.Server.GiveForTest(11, "100002", 1);
+        run.Start.Server.SetUnitForTest(main, "Exp", 220);        // level 2 at 230 (T_Character_Exp_Table, the main's)
+        CharRun.Again(run);
+        GameRun.Tap("set_mainLv(Clone)");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CharacterSelect), "the breeding list open");
+        CharRun.PassGuide();
+        GameRun.Tap("bt_breed");
+        Assert.Equal("mainChaLvUpErrMsg1", CommonPopupManager.Instance.CurrentPopup.message);
+
+        CharRun.TapUnit(raven);
+        GameRun.Tap("bt_breed");
+        CharRun.Yes();
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.BreedResult), "the bite shown");
+        VPlayerUnit unit = VPlayerManager.Instance.GetMainUnit();
+        Assert.Equal(2, unit.GetLevel());
+        Assert.Equal(240, unit.m_Data.m_exp);
+        Assert.Equal(1, unit.m_Data.m_increasePoint);
+        Assert.Equal(1, unit.m_Data.m_skillPoint);
+        Assert.Equal(1, VPlayerManager.Instance.FindUniqID(raven).m_Data.m_humanType);
+        GameRun.RunUntil(() => GameRun.Find("bt_close") != null, "the result's close button");
+    }
+
     [Fact]
     public void ACommentIsWrittenAndTheCharacterRatedOnItsBoard()
     {
@@ -85,7 +139,8 @@ public class CharacterTests : System.IDisposable
 static class CharRun
 {
     /// <summary>The lobby of a new user once the story of chapter 1 is over (until ToLobbyWithUser plays it through,
-    /// branch tutorial): its speech tapped on, the screens the lobby opened closed, the camp's party in place.</summary>
+    /// branch tutorial): its speech tapped on, the screens the lobby opened closed, the camp's party and the lobby's
+    /// frame in place as the camp shows them once the story is over.</summary>
     public static void Lobby(GameRun run)
     {
         run.ToLobbyWithUser();
@@ -113,7 +168,17 @@ static class CharRun
         UI_Camp camp = Object.FindObjectOfType<UI_Camp>();
         camp.SetArea(0);
         camp.SetNick(false);
+        UIRefreshManager.Instance.RefreshMainLv();   // the lobby's frame as UI_Camp.Start shows it after the story
+        UIRefreshManager.Instance.ShowSideMenu(true);
         GameRun.RunFrames(5);
+    }
+
+    /// <summary>The common popup's question answered yes, once it shows (after a toast before it).</summary>
+    public static void Yes()
+    {
+        GameObject yes = CommonPopupManager.Instance.bt_yes;
+        GameRun.RunUntil(() => yes.activeInHierarchy, "the question shown");
+        GameRun.Tap(yes.transform);
     }
 
     /// <summary>The book of characters from the top menu (its second button).</summary>
