@@ -112,6 +112,50 @@ public class CharacterTests : System.IDisposable
         GameRun.RunUntil(() => GameRun.Find("bt_close") != null, "the result's close button");
     }
 
+    // A unit dismissed from its info (1400 ReqType 69): it leaves the user, its grade's sealed stones come; a locked
+    // unit is refused by the game's own check.
+    [Fact]
+    public void ADismissedUnitLeavesAndGivesItsSealedStones()
+    {
+        CharRun.Lobby(run);
+        long raven = run.Start.Server.GiveForTest(11, "100002", 1);
+        CharRun.Again(run);
+        CharRun.OpenMemberInfo(raven);
+        GameRun.Tap("bt_lock");
+        GameRun.Tap("bt_dismiss");
+        Assert.Equal("error_Locked_character", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.Tap("bt_lock");
+        GameRun.Tap("bt_dismiss");
+        CharRun.Yes();
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.DismissResult), "the dismissal shown");
+        Assert.Null(VPlayerManager.Instance.FindUniqID(raven));
+        Assert.Equal(2, VMaterialManager.Instance.GetItemCount(1, "1_STAR_SEALED_STONE"));
+    }
+
+    // An element of the main's plate raised from its info (1400 ReqType 43) for its material; the next level's material
+    // the user has not: the game's own check refuses it.
+    [Fact]
+    public void AnElementIsRaisedForItsMaterial()
+    {
+        CharRun.Lobby(run);
+        run.Start.Server.GiveForTest(40, "ELE_Watch_Tree", 1);   // MATERIAL
+        CharRun.Again(run);
+        long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
+        CharRun.OpenMemberInfo(main);
+        GameRun.Tap("bt_element");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Element), "the elements open");
+        const int plate = 116512;                  // EP_MAIN's first: ELE_Watch_Tree, 1 a level then 1 more
+        GameRun.Tap(GameRun.Find("plateGroup").GetComponentsInChildren<ButtonHelper>().First(b => b.index == plate).transform);
+        GameRun.Tap("bt_upgrade");
+        GameRun.RunUntil(() => VMUnitElement.Instance.FindUnit(100000).GetLevel(plate) == 1, "the element raised");
+        Assert.Equal(0, VMaterialManager.Instance.GetItemCount(1, "ELE_Watch_Tree"));
+
+        GameRun.Tap("bt_upgrade");
+        Assert.Equal("error_notEnoughMaterial", CommonPopupManager.Instance.CurrentPopup.message);
+        CharRun.Again(run);
+        Assert.Equal(1, VMUnitElement.Instance.FindUnit(100000).GetLevel(plate));
+    }
+
     [Fact]
     public void ACommentIsWrittenAndTheCharacterRatedOnItsBoard()
     {
