@@ -156,6 +156,33 @@ public class CharacterTests : System.IDisposable
         Assert.Equal(1, VMUnitElement.Instance.FindUnit(100000).GetLevel(plate));
     }
 
+    // The main's job changed from its info (1400 ReqType 34) for its level times JOB_CHANGE_FACTOR gold; a "no" to the
+    // question changes nothing.
+    [Fact]
+    public void TheMainChangesItsJobForGold()
+    {
+        CharRun.Lobby(run);
+        VPlayerUnit main = VPlayerManager.Instance.GetMainUnit();
+        CharRun.OpenMemberInfo(main.GetUniqID());
+        GameRun.Tap("bt_job");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.JobChange), "the jobs open");
+        CharRun.PassGuide();
+        Transform change = GameRun.Find("101004").Find("info/bt_jobChange");   // a melee job open at level 1
+        GameRun.Tap(change);
+        GameObject no = CommonPopupManager.Instance.bt_no;
+        GameRun.RunUntil(() => no.activeInHierarchy, "the question shown");
+        GameRun.Tap(no.transform);
+        Assert.Equal(101001, main.m_AssetJob.ID);
+
+        GameRun.Tap(change);
+        CharRun.Yes();
+        GameRun.RunUntil(() => main.m_AssetJob.ID == 101004, "the job changed");
+        Assert.Equal(900, VUserManager.Instance.GetGold());
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_JobChangeEf), "the change shown");
+        CharRun.Again(run);
+        Assert.Equal(101004, VPlayerManager.Instance.GetMainUnit().m_AssetJob.ID);
+    }
+
     [Fact]
     public void ACommentIsWrittenAndTheCharacterRatedOnItsBoard()
     {
