@@ -183,6 +183,59 @@ public class CharacterTests : System.IDisposable
         Assert.Equal(101004, VPlayerManager.Instance.GetMainUnit().m_AssetJob.ID);
     }
 
+    // A unit's max level raised by its soul upgrade (1400 ReqType 74) for T_Character_Unsealing's stones and gold,
+    // within its grade's; without the stones the game's own check refuses the next one.
+    [Fact]
+    public void ASoulUpgradeRaisesTheMaxLevelForItsStones()
+    {
+        CharRun.Lobby(run);
+        long raven = run.Start.Server.GiveForTest(11, "100002", 1);
+        run.Start.Server.GiveForTest(40, "1_STAR_SEALED_STONE", 10);
+        CharRun.Again(run);
+        VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(raven);
+        Assert.Equal(21, unit.GetMaxLevel());     // grade 1's first max level
+        CharRun.OpenMemberInfo(raven);
+        GameRun.Tap("bt_upgrade");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SoulUpgrade), "the soul upgrade open");
+        GameRun.Tap("bt_ok");
+        CharRun.Yes();
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_GetCharacter), "the upgrade shown");
+        Assert.InRange(unit.GetMaxLevel(), 22, 40);
+        Assert.Equal(500, VUserManager.Instance.GetGold());
+        Assert.Equal(0, VMaterialManager.Instance.GetItemCount(1, "1_STAR_SEALED_STONE"));
+    }
+
+    // A unit at its grade's last max level awakened (1400 ReqType 71) for T_Character_Awakening's stones and gold: the
+    // next grade, its first max level, the friendship of the grade; below its grade's last the game refuses it.
+    [Fact]
+    public void ASoulAwakeningRaisesTheGrade()
+    {
+        CharRun.Lobby(run);
+        long raven = run.Start.Server.GiveForTest(11, "100002", 1);   // a ranged unit
+        long other = run.Start.Server.GiveForTest(11, "100003", 1);
+        run.Start.Server.SetUnitForTest(raven, "Level", 40, "MaxLevel", 40);
+        run.Start.Server.GiveForTest(40, "AWAKEN_STONE_RANGE", 10);
+        CharRun.Again(run);
+        CharRun.OpenMemberInfo(other);
+        GameRun.Tap("bt_awaken");
+        GameRun.Tap("bt_ok");
+        Assert.StartsWith("error_maxSoulAwaken1", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.Tap(CommonPopupManager.Instance.bt_no.transform);
+        CharRun.CloseAll();
+
+        CharRun.OpenMemberInfo(raven);
+        GameRun.Tap("bt_awaken");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SoulAwaken), "the awakening open");
+        GameRun.Tap("bt_ok");
+        CharRun.Yes();
+        VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(raven);
+        GameRun.RunUntil(() => unit.GetGrade() == 2, "the unit awakened");
+        Assert.Equal(41, unit.GetMaxLevel());
+        Assert.Equal(10, VFriendshipManager.Instance.GetFriendshipValue(100002));
+        CharRun.Again(run);
+        Assert.Equal(2, VPlayerManager.Instance.FindUniqID(raven).GetGrade());
+    }
+
     [Fact]
     public void ACommentIsWrittenAndTheCharacterRatedOnItsBoard()
     {
@@ -242,6 +295,17 @@ static class CharRun
         UIRefreshManager.Instance.RefreshMainLv();   // the lobby's frame as UI_Camp.Start shows it after the story
         UIRefreshManager.Instance.ShowSideMenu(true);
         GameRun.RunFrames(5);
+    }
+
+    /// <summary>The open screens closed by their close button, the last first.</summary>
+    public static void CloseAll()
+    {
+        GameRun.RunUntil(() =>
+        {
+            GameRun.Tap("bt_close");
+            GameRun.RunFrames(2);
+            return UI_Control.Instance.GetOpenUICount() == 0;
+        }, "the screens closed");
     }
 
     /// <summary>The common popup's question answered yes, once it shows (after a toast before it).</summary>
