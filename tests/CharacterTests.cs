@@ -331,7 +331,7 @@ static class CharRun
     public static void TapCamp(int objIndex)
     {
         CampObj building = Object.FindObjectsOfType<CampObj>().First(c => c.objIndex == objIndex);
-        Input.TapAt(Camera.main.WorldToScreenPoint(building.transform.position));
+        Input.PressAt(Camera.main.WorldToScreenPoint(building.transform.position));
         GameRun.RunFrames(3);
     }
 

@@ -314,8 +314,8 @@ namespace UnityEngine
             }
             return go;
         }
-        // A serialized object (such as NGUI's EventDelegate) or a list of them is copied, its items too, as Unity copies
-        // them; the items' references inside the copied hierarchy point at their copies.
+        // A serialized object (such as NGUI's EventDelegate), alone or in a list, is copied, as Unity copies them; its
+        // references inside the copied hierarchy point at their copies.
         static IList CopySerializedList(IList list, Dictionary<Object, Object> map)
         {
             var copy = (IList)Activator.CreateInstance(list.GetType());
@@ -324,7 +324,8 @@ namespace UnityEngine
         }
         static object CopySerialized(object item, Dictionary<Object, Object> map)
         {
-            object itemCopy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, null);
+            MethodInfo clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+            object itemCopy = clone.Invoke(item, null);
             for (Type t = item.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (f.GetValue(item) is Object o && map.TryGetValue(o, out Object m)) f.SetValue(itemCopy, m);
