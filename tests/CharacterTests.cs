@@ -236,6 +236,33 @@ public class CharacterTests : System.IDisposable
         Assert.Equal(2, VPlayerManager.Instance.FindUniqID(raven).GetGrade());
     }
 
+    // The main learns into its first slot the skill of a unit of its job (1400 ReqType 33) for LEARN_SKILL_COST_FACTOR
+    // gold a level; learning it again at no higher level is refused by the game's own check.
+    [Fact]
+    public void TheMainLearnsTheSkillOfAUnitOfItsJob()
+    {
+        CharRun.Lobby(run);
+        run.Start.Server.GiveForTest(11, "100003", 1);   // a unit of the main's job (101001), its skill 1 open at grade 1
+        CharRun.Again(run);
+        VPlayerUnit main = VPlayerManager.Instance.GetMainUnit();
+        CharRun.OpenMemberInfo(main.GetUniqID());
+        GameRun.Tap("tab_skill");
+        GameRun.Tap(GameRun.Find("bt_skill(Clone)1").Find("bt_upgrade"));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SkillLearn), "the skills to learn open");
+        CharRun.PassGuide();
+        Transform learn = GameRun.Find("bt_skill_learn0").Find("bt_learn");
+        GameRun.Tap(learn);
+        CharRun.Yes();
+        GameRun.RunUntil(() => VUserManager.Instance.m_userInfo.m_Data.m_skill_ID1 == 312104, "the skill learned");
+        Assert.Equal(0, VUserManager.Instance.GetGold());
+
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SkillLearn), "the skills shown again after the effect");
+        GameRun.Tap(learn);
+        Assert.Equal("error_already_existSkill", CommonPopupManager.Instance.CurrentPopup.message);
+        CharRun.Again(run);
+        Assert.Equal(312104, VUserManager.Instance.m_userInfo.m_Data.m_skill_ID1);
+    }
+
     [Fact]
     public void ACommentIsWrittenAndTheCharacterRatedOnItsBoard()
     {

@@ -236,13 +236,16 @@ namespace Stubs.Server
             if (index < 0 || index > 3) return 0;
             JsonElement info = Need("T_Character_Info", "ID", unit.Int("AssetID"));
             bool main = unit.Int("HumanType") == HumanMain;
-            int job = main ? u.Info.Int("Job_ID") : ColInt(info, "_job_ID");
+            int job = main ? MainJob(u, info) : ColInt(info, "_job_ID");
             if (index == 0) return ColInt(Need("T_Character_Job_Info", "ID", job), "_job_skill_ID");
             if (main)
                 return unit.Int("Level") >= ConfigInt("MAIN_CHARACTER_SLOT" + index + "_OPEN", 999) ? u.Info.Int("Skill_ID" + index) : 0;
             JsonElement? grade = CharRows("T_Character_Grade_Info").OrderBy(g => ColInt(g, "_index")).Cast<JsonElement?>().FirstOrDefault(g => index <= ColInt(g.Value, "_skill_slot_open"));
             return grade != null && ColInt(grade.Value, "_index") <= unit.Int("Grade") ? ColInt(info, "_skill_ID_" + index) : 0;
         }
+
+        /// <summary>The main's job: the user's (Job_ID, once changed), else its character's.</summary>
+        static int MainJob(User u, JsonElement info) => u.Info.Int("Job_ID") != 0 ? u.Info.Int("Job_ID") : ColInt(info, "_job_ID");
 
         [RewardRule(32)] // skill upgrade: the unit paramStr, its skill resultStr1; T_Skill_Upgrade's gold and skill points, its
         // success rate; answers success (resultStr2 1 or 0) and the skill points left (resultStr3)
@@ -275,7 +278,8 @@ namespace Stubs.Server
             Row main = UnitOf(u, p.paramStr), from = UnitOf(u, p.resultStr2);
             int slot = (int)ToLong(p.resultStr1), index = (int)ToLong(p.resultStr3);
             if (main.Int("HumanType") != HumanMain || from == main || slot < 0 || slot > 3) throw Missing("Skill");
-            if (ColInt(Need("T_Character_Info", "ID", from.Int("AssetID")), "_job_ID") != u.Info.Int("Job_ID")) throw new Refusal(ErrorBadRequest, "OtherJob");
+            if (ColInt(Need("T_Character_Info", "ID", from.Int("AssetID")), "_job_ID") != MainJob(u, Need("T_Character_Info", "ID", main.Int("AssetID"))))
+                throw new Refusal(ErrorBadRequest, "OtherJob");
             int skill = SkillOf(u, from, index);
             if (skill == 0 || (slot == 0) != (index == 0)) throw Missing("Skill");
             int level = SkillLevels(from)[index];
@@ -296,7 +300,8 @@ namespace Stubs.Server
             Row main = UnitOf(u, p.paramStr);
             int jobId = (int)ToLong(p.resultStr1);
             JsonElement job = Need("T_Character_Job_Info", "ID", jobId);
-            if (main.Int("HumanType") != HumanMain || jobId == u.Info.Int("Job_ID") || ColInt(job, "_is_sealed") >= 1) throw new Refusal(ErrorBadRequest, "CannotChangeJob");
+            if (main.Int("HumanType") != HumanMain || jobId == MainJob(u, Need("T_Character_Info", "ID", main.Int("AssetID"))) || ColInt(job, "_is_sealed") >= 1)
+                throw new Refusal(ErrorBadRequest, "CannotChangeJob");
             if (main.Int("Level") < ColInt(job, "_need_level")) throw Short("Level");
             p.Add(RewardGold, string.Empty, -main.Int("Level") * ColInt(Need("T_Character_Common", "_strID", "JOB_CHANGE_FACTOR"), "_value"));
             u.Info["Job_ID"] = jobId;
