@@ -263,6 +263,46 @@ public class CharacterTests : System.IDisposable
         Assert.Equal(312104, VUserManager.Instance.m_userInfo.m_Data.m_skill_ID1);
     }
 
+    // A skin the user has put on its unit on the unit's skins (kept by the server, 1304 CmdType 13, as the screen
+    // closes); an empty skin slot chooses nothing.
+    [Fact]
+    public void ASkinIsPutOnItsUnit()
+    {
+        CharRun.Lobby(run);
+        long raven = run.Start.Server.GiveForTest(11, "100002", 1);
+        run.Start.Server.GiveForTest(10, "140001", 1);   // SKIN_ID: SKIN_RAVEN_1
+        CharRun.Again(run);
+        CharRun.OpenMemberInfo(raven);
+        GameRun.Tap("bt_skin");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.SkinSetup), "the skins open");
+        ButtonHelper[] skins = GameRun.Find("grid").GetComponentsInChildren<ButtonHelper>();
+        GameRun.Tap(skins.Last().transform);        // an empty slot
+        Assert.False(VMSkin.Instance.IsEnableSkin(100002));
+        GameRun.Tap(skins.First(b => b.index == 140001).transform);
+        GameRun.Tap("bt_close");
+        GameRun.RunUntil(() => VMSkin.Instance.IsEnableSkin(100002), "the skin on");
+
+        CharRun.Again(run);
+        Assert.True(VMSkin.Instance.IsEnableSkin(100002));
+    }
+
+    // The book of characters from the top menu; a character's friendship from it, a gift for one the user has not
+    // refused by the game's own check.
+    [Fact]
+    public void TheBookShowsTheCharactersAndTheirFriendship()
+    {
+        CharRun.Lobby(run);
+        CharRun.OpenBook();
+        Assert.Equal(58, GameRun.Find("list").childCount);   // the characters but the two mains and the NPCs
+
+        GameRun.Tap(CharRun.BookItem(100003).Find("set_info/bt_friends"));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Friendship), "the friendship open");
+        CharRun.PassGuide();
+        Assert.Equal("0 / 0", GameRun.Find("num_needPoint").GetComponent<UILabel>().text);
+        GameRun.Tap(GameRun.Find("grid").GetChild(0));
+        Assert.Equal("error_giftPossessCha", CommonPopupManager.Instance.CurrentPopup.message);
+    }
+
     [Fact]
     public void ACommentIsWrittenAndTheCharacterRatedOnItsBoard()
     {
