@@ -11,21 +11,32 @@ public class CharacterTests : System.IDisposable
     readonly GameRun run = new GameRun();
     public void Dispose() { run.Dispose(); }
 
+    // The party set on the camp's character list: a unit joins, a second of the same character is refused by the
+    // game's own check, the main leaves; the deck is saved (1305) and loaded again.
     [Fact]
-    public void APartyMemberLeavesThePartyOnTheCharacterListAndTheDeckIsSaved()
+    public void ThePartyIsSetOnTheCharacterListAndSaved()
     {
         CharRun.Lobby(run);
+        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
+        long twin = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
+        CharRun.Again(run);
         long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
         CharRun.OpenCharacterList();
+        CharRun.TapUnit(raven);
+        Assert.Equal("Party In", GameRun.Find("bt_join").GetChild(0).GetComponent<UILabel>().text);
+        GameRun.Tap("bt_join");
+        CharRun.TapUnit(twin);
+        GameRun.Tap("bt_join");
+        Assert.Equal("error_PartySameMemeber", CommonPopupManager.Instance.CurrentPopup.message);
         CharRun.TapUnit(main);
         Assert.Equal("Party Out", GameRun.Find("bt_join").GetChild(0).GetComponent<UILabel>().text);
         GameRun.Tap("bt_join");
         GameRun.Tap("bt_confirm");
         GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
-        Assert.DoesNotContain(main, VPlayerManager.Instance.GetDeck().GetIDList());
+        Assert.Equal(new[] { raven, 0, 0, 0 }, VPlayerManager.Instance.GetDeck().GetIDList());
 
-        UserRun.StartAgain(run);
-        Assert.DoesNotContain(main, VPlayerManager.Instance.GetDeck().GetIDList());
+        CharRun.Again(run);
+        Assert.Equal(new[] { raven, 0, 0, 0 }, VPlayerManager.Instance.GetDeck().GetIDList());
     }
 
     // A unit's skill 0 (its job's) upgraded on the member info's skill tab: T_Skill_Upgrade's gold and skill point
@@ -34,7 +45,7 @@ public class CharacterTests : System.IDisposable
     public void ASkillUpgradeTakesItsGoldAndRaisesTheSkillLevel()
     {
         CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(11, "100002", 1);   // CHARACTER_1: a grade 1 unit
+        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);   // a grade 1 unit
         run.Start.Server.SetUnitForTest(raven, "SkillPoint", 2);
         CharRun.Again(run);
         VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(raven);
@@ -90,7 +101,7 @@ public class CharacterTests : System.IDisposable
     {
         CharRun.Lobby(run);
         long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
-        long raven = run.Start.Server.GiveForTest(11, "100002", 1);
+        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
         run.Start.Server.SetUnitForTest(main, "Exp", 220);        // level 2 at 230 (T_Character_Exp_Table, the main's)
         CharRun.Again(run);
         GameRun.Tap("set_mainLv(Clone)");
@@ -118,7 +129,7 @@ public class CharacterTests : System.IDisposable
     public void ADismissedUnitLeavesAndGivesItsSealedStones()
     {
         CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(11, "100002", 1);
+        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
         CharRun.Again(run);
         CharRun.OpenMemberInfo(raven);
         GameRun.Tap("bt_lock");
@@ -138,7 +149,7 @@ public class CharacterTests : System.IDisposable
     public void AnElementIsRaisedForItsMaterial()
     {
         CharRun.Lobby(run);
-        run.Start.Server.GiveForTest(40, "ELE_Watch_Tree", 1);   // MATERIAL
+        run.Start.Server.GiveForTest(defRewardType.MATERIAL, "ELE_Watch_Tree", 1);
         CharRun.Again(run);
         long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
         CharRun.OpenMemberInfo(main);
@@ -189,8 +200,8 @@ public class CharacterTests : System.IDisposable
     public void ASoulUpgradeRaisesTheMaxLevelForItsStones()
     {
         CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(11, "100002", 1);
-        run.Start.Server.GiveForTest(40, "1_STAR_SEALED_STONE", 10);
+        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
+        run.Start.Server.GiveForTest(defRewardType.MATERIAL, "1_STAR_SEALED_STONE", 10);
         CharRun.Again(run);
         VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(raven);
         Assert.Equal(21, unit.GetMaxLevel());     // grade 1's first max level
@@ -211,10 +222,10 @@ public class CharacterTests : System.IDisposable
     public void ASoulAwakeningRaisesTheGrade()
     {
         CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(11, "100002", 1);   // a ranged unit
-        long other = run.Start.Server.GiveForTest(11, "100003", 1);
+        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);   // a ranged unit
+        long other = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100003", 1);
         run.Start.Server.SetUnitForTest(raven, "Level", 40, "MaxLevel", 40);
-        run.Start.Server.GiveForTest(40, "AWAKEN_STONE_RANGE", 10);
+        run.Start.Server.GiveForTest(defRewardType.MATERIAL, "AWAKEN_STONE_RANGE", 10);
         CharRun.Again(run);
         CharRun.OpenMemberInfo(other);
         GameRun.Tap("bt_awaken");
@@ -242,7 +253,7 @@ public class CharacterTests : System.IDisposable
     public void TheMainLearnsTheSkillOfAUnitOfItsJob()
     {
         CharRun.Lobby(run);
-        run.Start.Server.GiveForTest(11, "100003", 1);   // a unit of the main's job (101001), its skill 1 open at grade 1
+        run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100003", 1);   // a unit of the main's job (101001), its skill 1 open at grade 1
         CharRun.Again(run);
         VPlayerUnit main = VPlayerManager.Instance.GetMainUnit();
         CharRun.OpenMemberInfo(main.GetUniqID());
@@ -269,8 +280,8 @@ public class CharacterTests : System.IDisposable
     public void ASkinIsPutOnItsUnit()
     {
         CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(11, "100002", 1);
-        run.Start.Server.GiveForTest(10, "140001", 1);   // SKIN_ID: SKIN_RAVEN_1
+        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
+        run.Start.Server.GiveForTest(defRewardType.SKIN_ID, "140001", 1);   // SKIN_RAVEN_1
         CharRun.Again(run);
         CharRun.OpenMemberInfo(raven);
         GameRun.Tap("bt_skin");
@@ -323,6 +334,61 @@ public class CharacterTests : System.IDisposable
         GameRun.Tap("bt_dec");
         GameRun.Tap("bt_confirm");
         GameRun.RunUntil(() => GameRun.Find("num_grade").GetComponent<UILabel>().text == "4.0", "the grade shown");
+    }
+}
+
+// The server's own checks behind the characters' jobs, where the game's screens would not send the request: each
+// refused, the user's state as it was.
+public class CharacterServerTests : System.IDisposable
+{
+    readonly GameRun run = new GameRun();
+    public void Dispose() { run.Dispose(); }
+
+    static bool Answered(System.Action<System.Action<bool>> request)
+    {
+        bool? ok = null;
+        request(answer => ok = answer);
+        GameRun.RunUntil(() => ok != null, "the answer");
+        return ok == true;
+    }
+
+    static bool Refused(VNetwork.CUserRewardPacket packet) =>
+        !Answered(done => VRewardManager.Instance.SendRequest(packet, _ => done(true), _ => done(false)));
+
+    [Fact]
+    public void TheCharactersCostsAreRefusedWhenTheUserLacksThem()
+    {
+        CharRun.Lobby(run);
+        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
+        CharRun.Again(run);
+        long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
+
+        // a skill upgrade without the skill point T_Skill_Upgrade asks
+        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 32, paramStr = raven.ToString(), resultStr1 = "0" }));
+        // a job the main's level has not reached (101006 opens at 5), and its own job
+        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 34, paramStr = main.ToString(), resultStr1 = "101006" }));
+        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 34, paramStr = main.ToString(), resultStr1 = "101001" }));
+        // an awakening below the grade's last max level, a soul upgrade without its stones
+        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 71, paramStr = raven.ToString() }));
+        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 74, paramStr = raven.ToString() }));
+        // the main dismissed
+        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 69, paramStr = "[" + main + "]" }));
+        Assert.Equal(1000, VUserManager.Instance.GetGold());
+
+        // the main biting itself (1304 CmdType 2)
+        Assert.False(Answered(done => VPlayerManager.Instance.NetRequest(2, "[" + main + "]", string.Empty, string.Empty, _ => done(true), _ => done(false))));
+
+        // on the comment board: a rating past 5, a like of one's own comment (once written)
+        Assert.False(Answered(done => VRecvUser.ReqUnitBoardRating(100002, 6, _ => done(true), _ => done(false))));
+        Assert.True(Answered(done => VRecvUser.ReqUnitBoardWriteText(100002, "Mine", _ => done(true), _ => done(false))));
+        long mine = VUserManager.Instance.tempUnitBoardNewList.Last().uID;
+        Assert.False(Answered(done => VRecvUser.ReqUnitBoardCommantLike(100002, mine, _ => done(true), _ => done(false))));
+
+        CharRun.Again(run);
+        Assert.Equal(1000, VUserManager.Instance.GetGold());
+        Assert.Equal(2, VPlayerManager.Instance.m_UnitList.Count);
+        Assert.Equal(1, VPlayerManager.Instance.FindUniqID(raven).GetSkillLevel(0));
+        Assert.Equal(21, VPlayerManager.Instance.FindUniqID(raven).GetMaxLevel());
     }
 }
 
