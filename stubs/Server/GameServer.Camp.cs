@@ -32,23 +32,8 @@ namespace Stubs.Server
         /// <summary>The souls found (1212), pushed at the user's load and when they change.</summary>
         static void PushScout(Request r, User u) => Push(r, 1212, w => { u.Scout.Write(w.Int(0)); return w; });
 
-        readonly Dictionary<string, List<JsonElement>> campTables = new Dictionary<string, List<JsonElement>>();
-
-        /// <summary>The rows of a table whose column holds the value (all for a null column): the data folder's, else the
-        /// game's own rows in code (its GameAsset.&lt;table&gt;_Helper, as the client builds them).</summary>
-        List<JsonElement> CampRows(string table, string column = null, string value = null)
-        {
-            if (!campTables.TryGetValue(table, out List<JsonElement> rows))
-            {
-                rows = TableRows(table, null, null);
-                Type helper = rows.Count > 0 ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("GameAsset." + table + "_Helper")).FirstOrDefault(t => t != null);
-                if (helper != null)
-                    using (JsonDocument doc = JsonDocument.Parse((string)helper.GetMethod("GetJsonList").Invoke(Activator.CreateInstance(helper), null)))
-                        rows = doc.RootElement.EnumerateArray().Select(row => row.Clone()).ToList();
-                campTables[table] = rows;
-            }
-            return column == null ? rows : rows.FindAll(row => row.TryGetProperty(column, out JsonElement v) && (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText()) == value);
-        }
+        /// <summary>The rows of a table (the data folder's, else the game's own in code: CharRows) whose column holds the value.</summary>
+        List<JsonElement> CampRows(string table, string column, string value) => CharRows(table).FindAll(row => Col(row, column) == value);
 
         User LastUser()
         {
@@ -216,8 +201,7 @@ namespace Stubs.Server
         {
             Row zone = Zone(u, p, out Dictionary<int, int> taken);
             if (zone.Int("CubeCount") <= 0) throw Short("Cube");
-            string type = CampRows("T_Field_Zone_Info", "ID", zone.Int("AssetID").ToString()).FirstOrDefault() is JsonElement info && info.ValueKind == JsonValueKind.Object
-                ? info.GetProperty("_cube_type").GetString() : throw Missing("ZoneInfo");
+            string type = Col(CharRow("T_Field_Zone_Info", "ID", zone.Int("AssetID")) ?? throw Missing("ZoneInfo"), "_cube_type");
             JsonElement reward = Pick(TableRows("T_Field_Cube_Reward", "_str_ID", type).FindAll(c =>
                 !taken.TryGetValue(c.GetProperty("ID").GetInt32(), out int n) || n < c.GetProperty("_max_count").GetInt32())) ?? throw Missing("CubeReward");
             string strId = reward.GetProperty("_reward_strID").GetString();
