@@ -154,6 +154,45 @@ public class CampTests : IDisposable
         Assert.Equal("emptyCube", CommonPopupManager.Instance.CurrentPopup.message);
     }
 
+    // The coffin at the camp: a unit fallen in a stage is put in (1304), its sleep cut short by a holy water (1400, an hour
+    // of its grade's ten minutes), and taken out recovered (1304); the next slot, dearer than the gold held, the game
+    // refuses itself.
+    [Fact]
+    public void AFallenUnitIsRecoveredInTheCoffin()
+    {
+        long fallen = 0;
+        CampRun.ToCamp(run, server =>
+        {
+            fallen = server.Give(defRewardType.CHARACTER_1, "100002", 1);
+            server.SetUnitColumn(fallen, "HumanType", (int)VPlayerUnit.ORDER.DEAD);
+            server.Give(defRewardType.MATERIAL, "HOLY_WATER_1", 1);
+        });
+        CampRun.TapBuilding("col_coffin");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CharacterSelect), "the coffin's list");
+        GameRun.Tap(UnityEngine.Object.FindObjectsOfType<ButtonHelper_Long>().First(b => b.index == fallen && b.GetComponent<UIButton>() != null).transform);
+        GameRun.Tap("bt_recovery");
+        GameRun.RunUntil(() => VPlayerManager.Instance.FindUniqID(fallen).m_Data.m_humanType == (int)VPlayerUnit.ORDER.SLEEP, "the unit in the coffin");
+
+        GameRun.Tap("bt_expend");   // the second slot: 5000 gold (T_Camp_Coffin_Slot)
+        CampRun.Answer();
+        Assert.Equal("error_shortGold", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.Equal(0, VUserManager.Instance.m_userInfo.m_Data.m_coffinSlot);
+
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed with the refusal");
+        CampRun.TapBuilding("col_coffin");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CharacterSelect), "the coffin's list again");
+        Transform slot = GameRun.Find("set_slots").GetChild(0);
+        GameRun.Tap(slot);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_Coffin), "the coffin's popup");
+        GameRun.Tap("bt_useItem");
+        CampRun.Answer();
+        GameRun.RunUntil(() => VMaterialManager.Instance.GetItemCount(1, "HOLY_WATER_1") == 0 && !GameRun.IsOpen(eGUISetID.Popup_Coffin), "the sleep cut short");
+
+        GameRun.Tap(slot);
+        GameRun.RunUntil(() => VPlayerManager.Instance.FindUniqID(fallen).IsAliveType(), "the unit recovered");
+        Assert.Equal("recovery_done", CommonPopupManager.Instance.CurrentPopup.message);
+    }
+
     /// <summary>The research list's item of that _index.</summary>
     static Transform Research(int index) =>
         UnityEngine.Object.FindObjectsOfType<ButtonHelper>().First(b => b.name == "bt_research(Clone)" && b.index == index).transform;
