@@ -98,8 +98,9 @@ public class CampTests : IDisposable
         Assert.Equal(gold - 500, VUserManager.Instance.GetGold());   // 501001: 500 at level 0
     }
 
-    // Soul search from the camp's side menu: a crystal finds two souls (1400, the souls pushed by 1212); one too dear in
-    // gold the game refuses itself (error_shortGold); hired for its gems instead, the unit joins the user.
+    // Soul search from the camp's side menu: a crystal finds two souls (1400, the souls pushed by 1212); the main
+    // character talks one's price down; too dear in gold still, the game refuses it itself (error_shortGold); hired for
+    // its gems instead, the unit joins the user.
     [Fact]
     public void SoulsFoundWithACrystalAreHired()
     {
@@ -114,6 +115,18 @@ public class CampTests : IDisposable
         Assert.Equal(2, VUserManager.Instance.GetScoutCharCnt());
         Assert.Equal(crystals - 1, VUserManager.Instance.GetCrystal());
         Assert.Null(GameRun.Find("txt_noSoul"));
+
+        long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
+        GameRun.Tap("bt_Nego");   // the main character talks the first soul's price down
+        GameRun.RunUntil(() => GameRun.Find("bt_negotiate") != null, "the units to talk with it");
+        GameRun.Tap("bt_negotiate");
+        GameRun.RunUntil(() => VUserManager.Instance.IsUsedCharacter(main), "the talk");
+        Assert.Equal(2, VUserManager.Instance.GetScoutCount(0));
+        GameRun.RunUntil(() =>   // its words read on (the speech's next) until the souls show again
+        {
+            if (GameRun.Find("bt_next") != null) GameRun.Tap("bt_next");
+            return GameRun.Find("bt_Scout") != null;
+        }, "the souls shown again");
 
         GameRun.Tap("bt_Scout");   // its _init_cost, 2000 gold: more than a new user holds
         CampRun.Answer();

@@ -2,7 +2,7 @@
 // camp's tables (the data folder): the user's zone records (1211, pushed at the load), the dark box (1400
 // DARKNESS_BOX_OPEN), research (1400 UnlockResearch, LevelUpResearch), a zone's cubes (1400 BUY_CUBE_REWARD,
 // RESET_CUBE_COUNT), the coffin (1304 in GameServer.UserSave.cs; 1400 its sleep cut short, its slots opened):
-// soul search (1212 the souls found, pushed at the load; 1400 found anew, hired): [RewardRule]s of GameServer.Reward.cs.
+// soul search (1212 the souls found, pushed at the load; 1400 found anew, talked down, hired): [RewardRule]s of GameServer.Reward.cs.
 // The tests' fixtures (a state the game reaches by play a test does not repeat: past the tutorial, a unit fallen in a
 // stage, a key found in the darkness) are set on the last user made.
 using System;
@@ -89,7 +89,7 @@ namespace Stubs.Server
         const int KindPartySkill = 6;      // eUniqIDType.PARTY_SKILL
         const int ReqCubeOpen = 5, ReqCubeReset = 7;   // eUserRewardReqType.BUY_CUBE_REWARD, RESET_CUBE_COUNT
         const int ReqCoffinSlot = 8, ReqCoffinHasten = 38;   // VCoffinManager.ExpandCoffin, DecTime
-        const int ReqScoutByGold = 48, ReqScoutByGem = 49, ReqScoutRefresh = 50;   // UI_SoulSearch's requests
+        const int ReqScoutTalk = 47, ReqScoutByGold = 48, ReqScoutByGem = 49, ReqScoutRefresh = 50;   // UI_SoulSearch's requests
 
         // The dark box (Popup_DarkBox): paramStr 1 opened with a key (a material of effect OPEN_DARK_CHEST), 2 with gems
         // (T_Camp_Darkness_Chest_Open by the user's openings so far today); it gives one of T_Camp_Darkness_Chest_Reward.
@@ -272,6 +272,8 @@ namespace Stubs.Server
         // ---- soul search (UI_SoulSearch: souls found with a crystal or gems, hired for gold or gems) ----
 
         const int ScoutTalks = 3;   // the stand-in's choice: three units may talk a soul's price down (VScoutSlotData.negoCnt)
+        // The stand-in's choice: the price cut of a talk by the units' synergy, as UI_SoulSearch ranks it.
+        static readonly Dictionary<string, int> ScoutCut = new Dictionary<string, int> { ["GREAT"] = 30, ["GOOD"] = 20, ["NORMAL"] = 10, ["BAD"] = 0 };
 
         /// <summary>A slot of the souls found (0 or 1), and its data.</summary>
         Row ScoutSlot(User u, string index, out JsonElement slot)
@@ -327,6 +329,36 @@ namespace Stubs.Server
             Dictionary<string, object> hired = JsonSerializer.Deserialize<Dictionary<string, object>>(scout.Str(column));
             hired["slotType"] = 2;
             scout[column] = JsonSerializer.Serialize(hired);
+        }
+
+        /// <summary>A character's job type (T_Character_Info's job, T_Character_Job_Info).</summary>
+        string JobType(int character) =>
+            Col(CharRow("T_Character_Job_Info", "ID", Col(CharRow("T_Character_Info", "ID", character) ?? throw Missing("Character"), "_job_ID")) ?? throw Missing("Job"), "_job_type");
+
+        [RewardRule(ReqScoutTalk)] // a unit talks a soul's price down: paramStr the slot, resultStr1 the unit (alive, not talked
+        // before); the cut by their synergy (the same job GREAT, the same job type GOOD, else T_Scout_Bonus); resultStr2 the
+        // slot after (VScoutResultData)
+        void ScoutTalk(Request r, User u, RewardPacket p)
+        {
+            Row scout = ScoutSlot(u, p.paramStr, out JsonElement slot);
+            Row unit = u.Find(u.Units, "UnitSerial", ToLong(p.resultStr1));
+            List<long> talked = JsonSerializer.Deserialize<List<long>>(scout.Str("ScoutList"));
+            if (unit == null || unit.Int("HumanType") < 0) throw Missing("Unit");
+            if (slot.GetProperty("negoCnt").GetInt32() <= 0 || talked.Contains(unit.Long("UnitSerial"))) throw new Refusal(ErrorBadRequest, "TalkedAlready");
+            int soul = int.Parse(slot.GetProperty("rID").GetString()), talker = unit.Int("AssetID");
+            string synergy = Col(CharRow("T_Character_Info", "ID", soul) ?? throw Missing("Character"), "_job_ID") == Col(CharRow("T_Character_Info", "ID", talker) ?? throw Missing("Character"), "_job_ID") ? "GREAT"
+                : JobType(soul) == JobType(talker) ? "GOOD" : Col(CharRow("T_Scout_Bonus", "_strID", JobType(soul) + "_BY_" + JobType(talker)) ?? throw Missing("Bonus"), "_nego_value");
+            int price = slot.GetProperty("price").GetInt32() * (100 - ScoutCut.GetValueOrDefault(synergy)) / 100;
+            string column = p.paramStr == "0" ? "SlotData1" : "SlotData2";
+            Dictionary<string, object> after = JsonSerializer.Deserialize<Dictionary<string, object>>(scout.Str(column));
+            after["negoCnt"] = slot.GetProperty("negoCnt").GetInt32() - 1;
+            after["price"] = price;
+            scout[column] = JsonSerializer.Serialize(after);
+            talked.Add(unit.Long("UnitSerial"));
+            scout["ScoutList"] = JsonSerializer.Serialize(talked);
+            p.resultStr1 = unit.Long("UnitSerial").ToString();
+            p.resultStr2 = JsonSerializer.Serialize(new { errCode = 0, slotIndex = int.Parse(p.paramStr), negoCnt = after["negoCnt"], price, bonusCnt = slot.GetProperty("bonusCnt").GetInt32(),
+                unitId = unit.Long("UnitSerial"), dialogueId = soul });
         }
     }
 }
