@@ -26,6 +26,12 @@ namespace Host
             script.tileLayer = LayerMask.GetMask("map", "map_exit");
             script.guiLayer = 1 << 5;   // Unity's UI layer
             script.defaultLayer = 1;
+            // The leader's torch: its model, its light and the flame it leaves on the ground in a battle.
+            script.torch = Placeholder<Transform>(player.transform, "torch");
+            foreach (string part in new[] { "model", "light", "flame" })
+                Placeholder<Transform>(script.torch, part);
+            // The torch's light follows the leader (it runs its coroutines: active, with its light).
+            script.script_torchLight = Placeholder<Light>(player.transform, "script_torchLight", true).gameObject.AddComponent<TorchLight>();
             WireBlanks(script, player.transform);
 
             GameObject respawn = new GameObject("Respawn");
@@ -37,6 +43,8 @@ namespace Host
             // The sign over the exit: its text mesh first.
             spawn.txt_nextStage = Placeholder<Transform>(respawn.transform, "txt_nextStage");
             Placeholder<TextMesh>(spawn.txt_nextStage, "txt", true);
+            // The field's common objects (the tombs it scatters on the ground tiles): one blank.
+            spawn.obj_common.Add(Placeholder<Transform>(respawn.transform, "tomb", true));
             WireBlanks(spawn, respawn.transform);
 
             GameObject ui = new GameObject("UI_Stage");
@@ -49,9 +57,13 @@ namespace Host
             stage.og_hpGauge = Resources.Load<GameObject>("UI/og_hpGauge");
             stage.og_nameCard = Placeholder<Transform>(ui.transform, "og_nameCard");
             Placeholder<TextMesh>(stage.og_nameCard, "txt", true);
+            Placeholder<TextMesh>(stage.og_nameCard, "etc", true);
             stage.set_battleOrder = Placeholder<Transform>(ui.transform, "set_battleOrder");
             Placeholder<UISprite>(stage.set_battleOrder, "ef_mark");
             stage.ef_activePortrait = Placeholder<Transform>(ui.transform, "ef_activePortrait");
+            // The stage's name shown as it starts (its label first, faded in and out).
+            stage.set_stageTitle = Placeholder<UIPanel>(ui.transform, "set_stageTitle", true).transform;
+            Placeholder<UILabel>(stage.set_stageTitle, "txt", true);
             Placeholder<UIDragSimple>(stage.ef_activePortrait, "bt_skill", true);
             WireBlanks(stage, ui.transform);
         }

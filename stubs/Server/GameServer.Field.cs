@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the field's game mode (1309, VFieldManager). START (CmdType 2, as eGameModeCmdType
-// numbers it) keeps the user's game mode and answers the request's parameters; the other commands and PvP's start
-// belong to the field's and PvP's own parts, not kept here yet.
+// numbers it) keeps the user's game mode and answers the request's parameters; the explore mode's field and the other
+// commands are the stage's (GameServer.Stage.cs); PvP's start belongs to PvP's own part, not kept here yet.
 namespace Stubs.Server
 {
     public sealed partial class GameServer
@@ -12,9 +12,11 @@ namespace Stubs.Server
         {
             User u = r.Account.User;
             if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
-            if (r.Int("CmdType") != GameModeStart || !int.TryParse(r.Str("StrParam1"), out int mode) || mode == GameModePvp) return Refuse(r, "UnknownCommand");
+            if (r.Int("CmdType") != GameModeStart) return StageCommand(r, u);   // GameServer.Stage.cs
+            if (!int.TryParse(r.Str("StrParam1"), out int mode) || mode == GameModePvp) return Refuse(r, "UnknownCommand");
             int deck = (int)ToLong(r.Str("StrParam3"));
             if (deck != 0 && u.Decks.Find(d => d.Int("DeckIndex") == deck) == null) return Refuse(r, "NoSuchDeck");
+            if (mode == ModeExplore && !StartField(r, u, r.Int("StrParam2"))) return Refuse(r, "ZoneNotOpen");
             u.Info["GameMode"] = mode;
             return Command(r).Str(string.Empty).Done();
         }

@@ -149,8 +149,10 @@ namespace UnityEngine
         {
             string folder = Path.GetDirectoryName(Path.Combine(Root, path)) ?? Root;
             string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
-            // The art is absent: a folder's _.prefab is the one blank model of every name it holds no file for.
-            if (file == null && type != typeof(TextAsset) && File.Exists(Path.Combine(folder, "_.prefab"))) file = Path.Combine(folder, "_.prefab");
+            // The art is absent: a folder's _.prefab is the one blank model of every name it holds no file for (its _.json
+            // the one text asset: the one placeholder map of every stage, say).
+            if (file == null && Directory.Exists(folder))
+                file = Directory.GetFiles(folder, "_.*").FirstOrDefault(f => type == typeof(Object) || f.EndsWith(".prefab") == (type != typeof(TextAsset)));
             if (file != null && file.EndsWith(".prefab") && type != typeof(TextAsset))
             {
                 GameObject prefab = Prefab.Read(file);

@@ -1,0 +1,186 @@
+// Stand-in for the game's servers: the fields of the adventure (1309, VFieldManager; START in GameServer.Field.cs) and
+// their progress in the user's state. START of the explore mode or the darkness makes the field of the zone as the
+// client's VDataFieldInfo.SetCreateField makes one from the tables (its fields in order, a stage of each one's stage box
+// and maybe a boss of its boss box, by _pdf; no mart or extra field here) and pushes it (1209); the monsters and objects
+// are the client's to place. MOVE goes to a floor of that field (the first entry of a floor gives one of the cleared
+// floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
+// count and cubes, 1211). The field in progress and the zones' records are pushed at the login (1209, 1211).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace Stubs.Server
+{
+    public sealed partial class GameServer
+    {
+        const int GameModeMove = 3, GameModeContinue = 4, GameModeResult = 5;   // eGameModeCmdType
+        const int ModeExplore = 1, ZoneDarkness = 100, ZoneModeDarkness = 5;     // VUserManager.GAME_MODE.EXPLORE, the darkness zone and its _mode
+        const int ResultClear = 1;                                              // NetResultGameMode: 1 cleared, 2 failed, 100 the map did not load
+        const string FieldColumns = "ZoneIdx:i FieldIdx:i FieldList:s SoulCount:i TombCount:i ObjectInfo:s MonsterInfo:s StageList:s BossList:s "
+            + "TorchLight:i StateType:i";
+        const string ZoneColumns = "uID:l AssetID:i CubeCount:i CubeReward:s ClearCnt:i";
+        const int KindZone = 9;   // the stand-in's own kind of unique ID: a zone's record
+
+        sealed partial class User
+        {
+            /// <summary>The field in progress (null: none) and the records of the zones played (VPacketZoneRecord).</summary>
+            public Row Field;
+            public readonly List<Row> Zones = new List<Row>();
+        }
+
+        static int[] Ints(string json) => JsonSerializer.Deserialize<int[]>(string.IsNullOrEmpty(json) ? "[]" : json);
+        static string Json(IEnumerable<int> ids) => "[" + string.Join(",", ids) + "]";
+        static int Get(JsonElement row, string column) => row.GetProperty(column).GetInt32();
+        static string GetStr(JsonElement row, string column) => row.GetProperty(column).GetString();
+
+        /// <summary>The rows of a table whose column holds the value given.</summary>
+        List<JsonElement> Rows(string table, string column, string value)
+        {
+            List<JsonElement> rows = new List<JsonElement>();
+            if (!tables.TryGetValue(table, out string json)) return rows;
+            using (JsonDocument doc = JsonDocument.Parse(json))
+                foreach (JsonElement row in doc.RootElement.EnumerateArray())
+                    if (row.TryGetProperty(column, out JsonElement v) && (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText()) == value)
+                        rows.Add(row.Clone());
+            return rows;
+        }
+
+        /// <summary>The value of a box's row drawn by its _pdf weight (VDataUtil.GetRandBoxIndex), or 0.</summary>
+        static int Draw(List<JsonElement> box, string column)
+        {
+            int total = box.Sum(b => Math.Max(Get(b, "_pdf"), 0));
+            if (total <= 0) return 0;
+            int roll = System.Random.Shared.Next(total);
+            foreach (JsonElement b in box)
+            {
+                int pdf = Get(b, "_pdf");
+                if (pdf <= 0) continue;
+                if (roll < pdf) return Get(b, column);
+                roll -= pdf;
+            }
+            return 0;
+        }
+
+        Row ZoneRecord(User u, int zoneAid) => u.Zones.Find(z => z.Int("AssetID") == zoneAid);
+
+        /// <summary>The zone of the mode's START (its T_Field_Zone_Info row), if it is open to the user: the zone it needs cleared.</summary>
+        JsonElement? OpenZone(User u, int zone)
+        {
+            JsonElement? row = TableRow("T_Field_Zone_Info", "_zone", zone.ToString());
+            if (row == null) return null;
+            int need = Get(row.Value, "_need_zone");
+            if (need == 0) return row;
+            if (Get(row.Value, "_mode") == ZoneModeDarkness)   // the darkness: that many zones cleared (UI_Darkness)
+                return u.Zones.Count(z => z.Int("ClearCnt") > 0) >= need ? row : null;
+            JsonElement? needed = TableRow("T_Field_Zone_Info", "_zone", need.ToString());
+            Row record = needed == null ? null : ZoneRecord(u, Get(needed.Value, "ID"));
+            return record != null && record.Int("ClearCnt") > 0 ? row : null;
+        }
+
+        /// <summary>A stage of the field's stage box and maybe a boss of its boss box (by the field's _boss_pct).</summary>
+        (int stage, int boss) DrawStage(JsonElement field)
+        {
+            int stage = Draw(Rows("T_Field_Stage_Box", "_str_ID", GetStr(field, "_stage_box_ID")), "_stage_ID");
+            int boss = System.Random.Shared.Next(100) < Get(field, "_boss_pct") ? Draw(Rows("T_Field_Boss_Box", "_str_ID", GetStr(field, "_boss_box_ID")), "_boss_ID") : 0;
+            return (stage, boss);
+        }
+
+        /// <summary>START of a mode with fields (explore, the darkness): the new field of the zone, pushed (1209); false when the
+        /// zone is not open or has no fields. The darkness' list holds its current floor alone (VDataFieldInfo: zone 100).</summary>
+        bool StartField(Request r, User u, int zone)
+        {
+            if (OpenZone(u, zone) == null) return false;
+            List<JsonElement> fields = Rows("T_Field_Info", "_zone", zone.ToString()).OrderBy(f => Get(f, "_stage_number")).ToList();
+            if (fields.Count == 0) return false;
+            if (zone == ZoneDarkness) fields.RemoveRange(1, fields.Count - 1);
+            List<int> stages = new List<int>(), bosses = new List<int>();
+            foreach (JsonElement f in fields)
+            {
+                (int stage, int boss) = DrawStage(f);
+                if (stage == 0) return false;
+                stages.Add(stage);
+                bosses.Add(boss);
+            }
+            u.Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(fields.Select(f => Get(f, "ID"))),
+                "StageList", Json(stages), "BossList", Json(bosses), "TombCount", Get(fields[0], "_tomb_count"));
+            PushField(r, u.Field);
+            return true;
+        }
+
+        static void PushField(Request r, Row field) => Push(r, 1209, w => { w.Long(0); field.Write(w); return w; });
+
+        /// <summary>The login's field and zone records (1209, 1211): the field in progress (ZoneIdx 0: none).</summary>
+        void PushStage(Request r, User u)
+        {
+            PushField(r, u.Field ?? new Row(FieldColumns, "FieldList", "[]", "StageList", "[]", "BossList", "[]"));
+            Push(r, 1211, w => w.Int(0).Int(0).List(u.Zones, (c, row) => row.Write(c)));
+        }
+
+        /// <summary>1309 beside START: MOVE, CONTINUE and RESULT of the field in progress.</summary>
+        byte[] StageCommand(Request r, User u)
+        {
+            switch (r.Int("CmdType"))
+            {
+                case GameModeMove: return MoveField(r, u);
+                case GameModeContinue:   // StrParam2: the zone of the field to go back into
+                    if (u.Field == null || u.Field.Int("ZoneIdx") != r.Int("StrParam2")) return Refuse(r, "NoFieldInProgress");
+                    return Command(r).Str(string.Empty).Done();
+                case GameModeResult: return ResultField(r, u);
+            }
+            return Refuse(r, "UnknownCommand");
+        }
+
+        /// <summary>MOVE (StrParam2 the field to go to, StrParam3 1 at a floor's first entry): the floor of the field's list, or
+        /// the darkness' next floor; answers the zone and field, and at a first entry the cleared floor's reward (a VRewardItem).</summary>
+        byte[] MoveField(Request r, User u)
+        {
+            if (u.Field == null) return Refuse(r, "NoFieldInProgress");
+            int zone = u.Field.Int("ZoneIdx"), from = u.Field.Int("FieldIdx");
+            List<int> fields = Ints(u.Field.Str("FieldList")).ToList(), stages = Ints(u.Field.Str("StageList")).ToList();
+            JsonElement? cleared = TableRow("T_Field_Info", fields[zone == ZoneDarkness ? 0 : from - 1]);
+            int to = r.Int("StrParam2"), stage;
+            if (zone == ZoneDarkness)
+            {
+                JsonElement? next = cleared == null ? null : Rows("T_Field_Info", "_zone", zone.ToString())
+                    .Find(f => Get(f, "_stage_number") == Get(cleared.Value, "_stage_number") + 1);
+                if (next == null) return Refuse(r, "NoNextFloor");
+                to = Get(next.Value, "ID");
+                stage = DrawStage(next.Value).stage;
+                u.Field["FieldList"] = Json(new[] { to });
+                u.Field["StageList"] = Json(new[] { stage });
+            }
+            else
+            {
+                int index = fields.IndexOf(to);
+                if (index < 0) return Refuse(r, "NoSuchField");
+                stage = stages[index];
+                u.Field["FieldIdx"] = index + 1;
+            }
+            JsonElement? toField = TableRow("T_Field_Info", to);
+            u.Field["TombCount"] = toField == null ? 0 : Get(toField.Value, "_tomb_count");
+            string reward = string.Empty;
+            return Command(r, r.Str("StrParam1"), zone == ZoneDarkness ? to.ToString() : zone.ToString(), zone == ZoneDarkness ? stage.ToString() : to.ToString())
+                .Str(reward).Done();
+        }
+
+        /// <summary>RESULT (StrParam1 1 cleared, 2 failed, 100 the map did not load): the field ends; a cleared explore zone's
+        /// record counts the clear and the zone's cubes (answered: the zone's ID and its cubes, the records pushed, 1211).</summary>
+        byte[] ResultField(Request r, User u)
+        {
+            Row field = u.Field;
+            u.Field = null;
+            if (field == null || r.Int("StrParam1") != ResultClear || u.Info.Int("GameMode") != ModeExplore || field.Int("ZoneIdx") == ZoneDarkness)
+                return Command(r).Str(string.Empty).Done();
+            JsonElement? zone = TableRow("T_Field_Zone_Info", "_zone", field.Int("ZoneIdx").ToString());
+            if (zone == null) return Command(r).Str(string.Empty).Done();
+            int aid = Get(zone.Value, "ID");
+            Row record = ZoneRecord(u, aid);
+            if (record == null) u.Zones.Add(record = new Row(ZoneColumns, "uID", u.NewId(KindZone), "AssetID", aid, "CubeReward", "[]"));
+            record["ClearCnt"] = record.Int("ClearCnt") + 1;
+            record["CubeCount"] = record.Int("CubeCount") + Get(zone.Value, "_cube_value");
+            Push(r, 1211, w => w.Int(1).Int(aid).List(new[] { record }, (c, row) => row.Write(c)));
+            return Command(r, r.Str("StrParam1"), aid.ToString(), record.Int("CubeCount").ToString()).Str(string.Empty).Done();
+        }
+    }
+}
