@@ -17,7 +17,9 @@ namespace Host
             baseUI.gameObject.AddComponent<UIPanel>();
             foreach (string set in new[] { "set_TopLeft", "set_right", "set_BottomLeft", "set_TopRight", "set_Bottom" })
                 Placeholder<Transform>(baseUI, set, true);
-            Camera.main.gameObject.AddComponent<Cam_Move>();
+            // The main camera follows the party from above, looking down at it along its offset.
+            Cam_Move cam = Camera.main.gameObject.AddComponent<Cam_Move>();
+            cam.transform.rotation = Quaternion.LookRotation(-cam.offset);
 
             GameObject player = new GameObject("Player");
             player.tag = "Player";
@@ -32,6 +34,14 @@ namespace Host
                 Placeholder<Transform>(script.torch, part);
             // The torch's light follows the leader (it runs its coroutines: active, with its light).
             script.script_torchLight = Placeholder<Light>(player.transform, "script_torchLight", true).gameObject.AddComponent<TorchLight>();
+            // The marks and effects of the party's moves and blows, with the parts the scripts get of them.
+            script.ef_select = Placeholder<MeshRenderer>(player.transform, "ef_select").transform;
+            foreach (string fx in new[] { "pt_hit", "pt_revive", "pt_bat_out", "pt_dash", "ef_footStep", "pt_heal" })
+                typeof(Player).GetField(fx).SetValue(script, Placeholder<ParticleSystem>(player.transform, fx).transform);
+            script.ef_swing = Placeholder<Transform>(player.transform, "ef_swing");
+            Placeholder<Ef_ani_loop_simple>(script.ef_swing, "swing");
+            script.set_hit = Placeholder<Transform>(player.transform, "set_hit");
+            Placeholder<ParticleSystem>(script.set_hit, "pt");
             WireBlanks(script, player.transform);
 
             GameObject respawn = new GameObject("Respawn");
@@ -45,6 +55,9 @@ namespace Host
             Placeholder<TextMesh>(spawn.txt_nextStage, "txt", true);
             // The field's common objects (the tombs it scatters on the ground tiles): one blank.
             spawn.obj_common.Add(Placeholder<Transform>(respawn.transform, "tomb", true));
+            // The field's critters that run off as the party nears (their model's Animation first).
+            spawn.obj_fun = Placeholder<Transform>(respawn.transform, "obj_fun");
+            Placeholder<Animation>(spawn.obj_fun, "model", true);
             WireBlanks(spawn, respawn.transform);
 
             GameObject ui = new GameObject("UI_Stage");
@@ -58,14 +71,49 @@ namespace Host
             stage.og_nameCard = Placeholder<Transform>(ui.transform, "og_nameCard");
             Placeholder<TextMesh>(stage.og_nameCard, "txt", true);
             Placeholder<TextMesh>(stage.og_nameCard, "etc", true);
-            stage.set_battleOrder = Placeholder<Transform>(ui.transform, "set_battleOrder");
+            // The battle's order of turns (its icons' holder first, the mark of the unit in turn) and an icon's template
+            // (its sprite first, its buffs' marks).
+            stage.set_battleOrder = Parts(ui.transform, "set_battleOrder", typeof(Transform));
             Placeholder<UISprite>(stage.set_battleOrder, "ef_mark");
+            stage.bt_battleOrder = Parts(ui.transform, "bt_battleOrder", typeof(UISprite)).gameObject;
+            Placeholder<Transform>(stage.bt_battleOrder.transform, "set_status", true);
+            // The round's counter (its number, the gauge of the last rounds), the battle's title (title, line, subtitle),
+            // a skill's message (title, icon, text) and the portrait beside it, the boss's HP.
+            stage.set_turn = Parts(ui.transform, "set_turn", typeof(UILabel), typeof(UIProgressBar));
+            stage.set_battleStart = Parts(ui.transform, "set_battleStart", typeof(UILabel), typeof(UISprite), typeof(UILabel));
+            stage.set_battleStart.gameObject.AddComponent<UIPanel>();
+            stage.txt_skillMsg = Parts(ui.transform, "txt_skillMsg", typeof(UILabel), typeof(UISprite), typeof(UILabel)).gameObject;
+            stage.set_skillPortrait = Parts(ui.transform, "set_skillPortrait", typeof(MeshRenderer));
+            stage.gauge_bossHp = Placeholder<UIProgressBar>(ui.transform, "gauge_bossHp");
+            Placeholder<UILabel>(stage.gauge_bossHp.transform, "txt_name", true);
             stage.ef_activePortrait = Placeholder<Transform>(ui.transform, "ef_activePortrait");
             // The stage's name shown as it starts (its label first, faded in and out).
             stage.set_stageTitle = Placeholder<UIPanel>(ui.transform, "set_stageTitle", true).transform;
             Placeholder<UILabel>(stage.set_stageTitle, "txt", true);
-            Placeholder<UIDragSimple>(stage.ef_activePortrait, "bt_skill", true);
+            // The portrait of the unit in turn: its skill button (icon, cooldown), the skill's name, the mark of a skill ready.
+            Transform skill = Placeholder<UIDragSimple>(stage.ef_activePortrait, "bt_skill", true).transform;
+            Placeholder<UISprite>(skill, "icon", true);
+            Placeholder<UILabel>(skill, "txt_cool", true);
+            Placeholder<UILabel>(stage.ef_activePortrait, "txt_name", true);
+            Parts(stage.ef_activePortrait, "ef_ready", typeof(Transform));
+            // The templates of a unit's status card (its label, following the unit) and of a damage's number (text, shade).
+            stage.og_statusCard = Parts(ui.transform, "og_statusCard", typeof(UILabel));
+            stage.og_statusCard.gameObject.AddComponent<UIFollowTarget>();
+            stage.og_numDamage = Parts(ui.transform, "og_numDamage", typeof(TextMesh), typeof(TextMesh));
+            foreach (Transform text in stage.og_numDamage) text.gameObject.AddComponent<MeshRenderer>();
             WireBlanks(stage, ui.transform);
+        }
+
+        // A blank object with blank children, each with the component given, in that order (the scripts get them by index).
+        static Transform Parts(Transform parent, string name, params Type[] children)
+        {
+            Transform node = Placeholder<Transform>(parent, name);
+            foreach (Type type in children)
+            {
+                GameObject child = Placeholder<Transform>(node, type.Name, true).gameObject;
+                if (type != typeof(Transform)) child.AddComponent(type);
+            }
+            return node;
         }
 
         // The scene's wired fields still empty (objects, components, materials, textures, clips, and their arrays):

@@ -43,11 +43,20 @@ namespace UnityEngine
     public enum KeyCode { None = 0, Escape = 27 }
     public static partial class Input
     {
-        static int s_pressFrame = -1;
+        static int s_pressFrame = -1, s_pressFrames = 1;
+        static Vector3 s_pressAt;
         /// <summary>The player's part (not a Unity API): a key goes down in the next frame, as a person's tap would.</summary>
-        public static void PressAnyKey() => s_pressFrame = Time.frameCount + 1;
-        public static Vector3 mousePosition => Vector3.zero;
-        public static bool anyKey => Time.frameCount == s_pressFrame;
+        public static void PressAnyKey() => Touch(Vector3.zero, 1);
+        /// <summary>The player's part (not a Unity API): a finger on the screen at that point from the next frame, held
+        /// there for that many frames, then lifted.</summary>
+        public static void Touch(Vector3 screenPoint, int frames = 2)
+        {
+            s_pressFrame = Time.frameCount + 1;
+            s_pressFrames = frames;
+            s_pressAt = screenPoint;
+        }
+        public static Vector3 mousePosition => s_pressAt;
+        public static bool anyKey => Time.frameCount >= s_pressFrame && Time.frameCount < s_pressFrame + s_pressFrames;
         public static bool anyKeyDown => Time.frameCount == s_pressFrame;
         public static bool GetKeyDown(KeyCode key) => false;
     }
@@ -309,16 +318,49 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
-    public partial class Animator
+    public partial class Animator : IFrameTick
     {
-        readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
-        int m_state;
-        public void Play(string stateName) => m_state = StringToHash(stateName);
-        public void Play(int stateNameHash) => m_state = stateNameHash;
+        Dictionary<int, object> m_parameters = new Dictionary<int, object>();
+        internal override object CloneComponent()
+        {
+            var a = (Animator)base.CloneComponent();
+            a.m_parameters = new Dictionary<int, object>(m_parameters);
+            return a;
+        }
+        int? m_state;
+        float m_time;
+        bool m_evented;
+        /// <summary>The clips' art is absent: a state lasts one second. As the art's controller and clips would have them
+        /// (prefab content): the entry state, where the Animator starts and where a clip that plays once ends, and those
+        /// clips ("State" or "State:Method"): at half its length such a clip's animation event calls the method on the
+        /// scripts of the Animator's object. The other states loop.</summary>
+        public string entry = string.Empty;
+        public string[] clips = new string[0];
+        int State => m_state ?? StringToHash(entry);
+        public void Play(string stateName) => Play(StringToHash(stateName));
+        public void Play(int stateNameHash)
+        {
+            m_state = stateNameHash;
+            m_time = 0;
+            m_evented = false;
+        }
+        string Clip(int state) => clips.FirstOrDefault(c => StringToHash(c.Split(':')[0]) == state);
+        void IFrameTick.FrameTick(float deltaTime)
+        {
+            string clip = Clip(State);
+            if (clip == null) return;
+            m_time += deltaTime * speed;
+            string[] parts = clip.Split(':');
+            if (!m_evented && m_time >= 0.5f)
+            {
+                m_evented = true;
+                if (parts.Length > 1) gameObject.SendMessage(parts[1], null, SendMessageOptions.DontRequireReceiver);
+            }
+            if (m_time >= 1 && State == StringToHash(parts[0])) { m_state = null; m_time = 0; }
+        }
         public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
         public bool IsInTransition(int layerIndex) => false;
-        /// <summary>The clips' art is absent: a state lasts one second.</summary>
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = m_state, length = 1 };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = State, length = 1 };
         public void SetBool(string name, bool value) => m_parameters[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => m_parameters[id] = value;
         public bool GetBool(string name) => GetBool(StringToHash(name));

@@ -90,7 +90,7 @@ public class Character : EventObj, iPawn
     public int attackCount;
     public int lifeTime;
     public bool ActiveMove;
-    public bool isAnimDone;
+    public bool isAnimDone = true;   // no animation of a turn of its own playing (BeginFightTurn sets it off)
     public bool isAutoSkill;
     public int isUsedAutoSkill;
     public bool isChange;
@@ -548,6 +548,10 @@ public class Character : EventObj, iPawn
         VPlayerUnit unit = GetPlayerUnit();
         if (unit != null)
             unit.SetPosition(_index, _save);
+        // a monster meets the party on the tiles its encounter range reaches (Respawn.IsEncountArea)
+        VMonsterUnit monster = _FieldUnit as VMonsterUnit;
+        if (monster != null && monster.m_AssetInfo != null)
+            _encountArea = VSkillManager.Instance.GetAttackArea(monster.m_AssetInfo._encounter_range, _index, true);
     }
 
     public void SetPosition(Vector3 _pos, float _height = 0f)
