@@ -36,7 +36,7 @@ namespace Stubs.Server
 
         /// <summary>One record of the user's state: its columns by the client's names ("Name:t ...", t = i int, l long
         /// (times in unix seconds), s string), written in that order.</summary>
-        sealed class Row
+        sealed partial class Row
         {
             static readonly Dictionary<string, string[]> schemas = new Dictionary<string, string[]>();
             readonly string[] names;
@@ -146,6 +146,7 @@ namespace Stubs.Server
             for (int i = 1; i <= ConfigInt("Max_PLAYER_DECK", 1); i++) u.Decks.Add(new Row(DeckColumns, "DeckType", 1, "DeckIndex", i, "IDList", idList));
             u.Decks.Add(new Row(DeckColumns, "DeckType", 2, "DeckIndex", 1, "IDList", idList));
             u.Decks.Add(new Row(DeckColumns, "DeckType", 3, "DeckIndex", 1, "IDList", idList));
+            NewUserMail(u);
             return u;
         }
 
@@ -164,6 +165,7 @@ namespace Stubs.Server
             Push(r, 1207, w => w.Long(0).Int(0).Long(0).List(u.Equips, (c, row) => row.Write(c)));
             Push(r, 1208, w => w.Long(0).Int(0).Long(0).List(u.Items, (c, row) => row.Write(c)).List(u.Materials, (c, row) => row.Write(c, "InvenType")));
             PushStage(r, u);   // the field in progress and the zones' records (GameServer.Stage.cs)
+            PushEvents(r, u);
             Push(r, 1103, w => w.Int(1001).Str(string.Empty).Str(string.Empty).Str(string.Empty));
             return r.W.Int(r.Int("ReqType")).Done();
         }
