@@ -4,7 +4,8 @@
 // and maybe a boss of its boss box, by _pdf; no mart or extra field here) and pushes it (1209); the monsters and objects
 // are the client's to place. MOVE goes to a floor of that field (the first entry of a floor gives one of the cleared
 // floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
-// count and cubes, 1211). The field in progress and the zones' records are pushed at the login (1209, 1211).
+// count and cubes, 1211). The field in progress and the zones' records are pushed at the login (1209, 1211). A battle's
+// reward (1400 ReqType 4): the monsters' drops and experience.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,6 +116,72 @@ namespace Stubs.Server
         {
             PushField(r, u.Field ?? new Row(FieldColumns, "FieldList", "[]", "StageList", "[]", "BossList", "[]"));
             Push(r, 1211, w => w.Int(0).Int(0).List(u.Zones, (c, row) => row.Write(c)));
+        }
+
+        // ---- the battle's reward (1400 ReqType 4, VMonsterManager.OnBattleReward) ----
+
+        const int ReqBattleReward = 4, RewardPartyExp = 103;   // VMonsterManager.REQTYPE_BATTLE_REWARD, defRewardType.REWARD_PARTY_EXP
+        const int HumanNormalMax = 0;                            // VPlayerUnit.GetNeedExp: a unit of a human type above 0 needs _need_exp_main
+
+        /// <summary>The battle's monsters (paramStr: their asset IDs) give their drops (each of a monster's three rewards by its
+        /// _drop_permil, those of the reward types kept here) and their _acq_exp to each party member alive after the battle;
+        /// the party's HP, MP and cooldown after it (resultStr1: VPacketPlayerBattleResult) are kept.</summary>
+        [RewardRule(ReqBattleReward)]
+        void BattleReward(Request r, User u, RewardPacket p)
+        {
+            int[] monsters;
+            try { monsters = JsonSerializer.Deserialize<int[]>(p.paramStr); }
+            catch (JsonException) { monsters = null; }
+            if (monsters == null || monsters.Length == 0) throw Missing("Monster");
+            int exp = 0;
+            var drops = new Dictionary<(int, string), int>();
+            foreach (int id in monsters)
+            {
+                JsonElement monster = TableRow("T_Field_Monster", id) ?? throw Missing("Monster");
+                exp += Get(monster, "_acq_exp");
+                for (int i = 1; i <= 3; i++)
+                {
+                    int type = RewardTypeOf(GetStr(monster, "_reward" + i + "_type"));
+                    if (type == 0 || System.Random.Shared.Next(1000) >= Get(monster, "_reward" + i + "_drop_permil")) continue;
+                    var key = (type, GetStr(monster, "_reward" + i + "_strID"));
+                    drops[key] = drops.GetValueOrDefault(key) + Get(monster, "_reward" + i + "_value");
+                }
+            }
+            foreach (var drop in drops) p.Add(drop.Key.Item1, drop.Key.Item2, drop.Value);
+            List<long> alive = new List<long>();
+            using (JsonDocument doc = JsonDocument.Parse(string.IsNullOrEmpty(p.resultStr1) ? "[]" : p.resultStr1))
+                foreach (JsonElement result in doc.RootElement.EnumerateArray())
+                {
+                    Row unit = u.Find(u.Units, "UnitSerial", result.GetProperty("uID").GetInt64()) ?? throw Missing("Unit");
+                    foreach (string column in new[] { "Hp", "Mp", "Cooltime" }) unit[column] = result.GetProperty(column).GetInt32();
+                    if (unit.Int("Hp") > 0) alive.Add(unit.Long("UnitSerial"));
+                }
+            if (exp > 0 && alive.Count > 0) p.Add(RewardPartyExp, string.Empty, exp).resultStr = JsonSerializer.Serialize(alive);
+        }
+
+        /// <summary>The party's experience (resultStr: the units' IDs, then their VPacketPlayerExp): each unit's level rises as the
+        /// experience table's need is met (to its MaxLevel), with a skill point and an increase point each level (every growing
+        /// policy of the client's table gives one).</summary>
+        [RewardType(RewardPartyExp)]
+        void PartyExp(User u, Reward e, RewardPacket p)
+        {
+            var results = new List<object>();
+            foreach (long id in JsonSerializer.Deserialize<long[]>(e.resultStr))
+            {
+                Row unit = u.Find(u.Units, "UnitSerial", id) ?? throw Missing("Unit");
+                string need = unit.Int("HumanType") > HumanNormalMax ? "_need_exp_main" : "_need_exp";
+                unit["Exp"] = unit.Int("Exp") + e.value;
+                while (unit.Int("Level") < unit.Int("MaxLevel") && TableRow("T_Character_Exp_Table", "_index", (unit.Int("Level") + 1).ToString()) is JsonElement next
+                    && unit.Int("Exp") >= Get(next, need))
+                {
+                    unit["Level"] = unit.Int("Level") + 1;
+                    unit["SkillPoint"] = unit.Int("SkillPoint") + 1;
+                    unit["IncreasePoint"] = unit.Int("IncreasePoint") + 1;
+                }
+                results.Add(new { uID = id, Exp = unit.Int("Exp"), Level = unit.Int("Level"), IncreasePoint = unit.Int("IncreasePoint"),
+                    SkillPoint = unit.Int("SkillPoint"), AddExp = e.value });
+            }
+            e.resultStr = JsonSerializer.Serialize(results);
         }
 
         /// <summary>1309 beside START: MOVE, CONTINUE and RESULT of the field in progress.</summary>

@@ -18,6 +18,9 @@ namespace VGameData {
 		public List<VMonsterUnit> m_UnitList = null;
 
 		private int m_battleObjBreakCount = 0;
+		// The monsters removed since the last battle reward (Respawn.SetBattleMode removes the battle's dead before
+		// Player.OnBattleEnd asks for their reward).
+		private List<VMonsterUnit> m_removedList = new List<VMonsterUnit>();
 
 		public VMonsterManager()
 		{
@@ -66,6 +69,7 @@ namespace VGameData {
 			VMonsterUnit unit = FindUniqID(_uniqID);
 			if (unit == null || m_UnitList.Remove(unit) == false)
 				return false;
+			m_removedList.Add(unit);
 
 			if (_isSave)
 				SaveData();
@@ -178,7 +182,7 @@ namespace VGameData {
 			m_battleObjBreakCount++;
 		}
 
-		// Asks the server for the reward of the defeated monsters (their asset IDs, the party's state after the
+		// Asks the server for the reward of the battle's monsters (their asset IDs, the party's state after the
 		// battle, the objects broken). Returns 1 when the request went out (a callback ends the battle), 0 when
 		// there was nothing to reward.
 		public int OnBattleReward(List<long> _enemyIDs, string _battleResult, bool _isAuto, Action _successCB, Action _failCB)
@@ -186,10 +190,11 @@ namespace VGameData {
 			List<int> assetIDs = new List<int>();
 			foreach (long uniqID in _enemyIDs)
 			{
-				VMonsterUnit unit = FindUniqID(uniqID);
+				VMonsterUnit unit = FindUniqID(uniqID) ?? m_removedList.Find(m => m.m_Data.m_uniqID == uniqID);
 				if (unit != null)
 					assetIDs.Add(unit.m_Data.m_assetID);
 			}
+			m_removedList.Clear();
 			if (assetIDs.Count == 0)
 				return 0;
 
