@@ -44,6 +44,9 @@ namespace Host
             Placeholder<ParticleSystem>(script.set_hit, "pt");
             WireBlanks(script, player.transform);
 
+            // The skills' effects (EffectManager): the battle screen it hands their hits on to.
+            new GameObject("EffectManager").AddComponent<EffectManager>().script_player = script;
+
             GameObject respawn = new GameObject("Respawn");
             respawn.tag = "Respawn";
             respawn.AddComponent<MapCombine_Devide>();
@@ -68,6 +71,7 @@ namespace Host
             // The templates copied for each unit, and where their copies go.
             stage.og_portrait = Resources.Load<GameObject>("UI/og_portrait");
             stage.og_hpGauge = Resources.Load<GameObject>("UI/og_hpGauge");
+            stage.set_portrait = Placeholder<Transform>(ui.transform, "set_portrait", true);   // the party's portraits, shown
             stage.og_nameCard = Placeholder<Transform>(ui.transform, "og_nameCard");
             Placeholder<TextMesh>(stage.og_nameCard, "txt", true);
             Placeholder<TextMesh>(stage.og_nameCard, "etc", true);

@@ -4,7 +4,7 @@ using UnityEngine;
 
 // The skill effects' side of the battle screen: the effect objects put on tiles and units, and what the effect
 // scripts (Skill_Mat, Skill_Bullet...) ask of the battle screen (Player): the unit whose skill plays, the damage
-// on a tile, the end of an effect. The scene wires the battle screen, the prefabs and the tile parent.
+// on a tile, the end of an effect. The scene wires the battle screen and the prefabs.
 public class EffectManager : MonoBehaviour
 {
     public enum CASTTYPE { NONE = 0, MAGIC, HEAL, BUFF }
@@ -15,7 +15,6 @@ public class EffectManager : MonoBehaviour
     public Player script_player;
     public Transform[] fxPrefabs;       // by FXTYPE
     public Transform[] castPrefabs;     // by CASTTYPE
-    public Transform tileParent;        // children named "x_y"
     public bool previewMode;
 
     void Awake()
@@ -111,7 +110,7 @@ public class EffectManager : MonoBehaviour
 
     private Transform TileTrans(IntVector2 _tile)
     {
-        return tileParent != null ? tileParent.Find(_tile.x + "_" + _tile.y) : null;
+        return GameManager.Instance.GetTileTrans(_tile);   // the field's tile
     }
 
     public bool ExistTileTrans(IntVector2 _tile) { return TileTrans(_tile) != null; }

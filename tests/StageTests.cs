@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.script.Turn;
+using HFramework;
+using UnityEngine;
+using HFramework.Net;
+using VGameData;
+using Xunit;
+
+// The adventure's first field from the lobby as the player plays it: the World's area, the stage with the party of the
+// user's deck and the field's monsters, a battle fought by taps on the tiles and the skill button, its reward.
+public class StageTests : IDisposable
+{
+    readonly GameRun run;
+
+    public StageTests()
+    {
+        BattleCoreTests.Fresh<PawnHandler>();   // no turn left paused by a battle of a test before
+        run = new GameRun();
+    }
+
+    public void Dispose() { run.Dispose(); }
+
+    // The World's first area (a locked one refused: its warning), the guide's way in, the field's battle: the party's
+    // blows until the monsters met are dead, their reward (gold, experience) as the server gives it.
+    [Fact]
+    public void TheFirstFieldsBattleIsFoughtByTapsAndItsRewardReachesTheUser()
+    {
+        run.ToLobbyWithUser();
+        StageRun.OpenWorld();
+        StageRun.EnterArea(1);
+        Assert.Equal("warning_not_open_stage", CommonPopupManager.Instance.CurrentPopup.message);
+        StageRun.EnterFirstField();
+        VPlayerUnit main = VPlayerManager.Instance.m_UnitList[0];
+        int gold = VUserManager.Instance.GetGold();
+
+        StageRun.MeetNearestMonster();
+        List<Character> foes = StageRun.Foes();
+        StageRun.AllyTurn();
+        StageRun.Act(StageRun.TurnUnit);
+        GameRun.RunUntil(() => foes.Exists(f => f.GetHP() < f._maxHp), "the ally's blow");
+        StageRun.FightToTheEnd();
+
+        Assert.True(main.GetHP() > 0);
+        Assert.True(foes.TrueForAll(f => !f.IsLive), "the monsters met dead");
+        Assert.True(VUserManager.Instance.GetGold() > gold, "the battle's gold");
+        Assert.True(main.m_Data.m_exp > 0, "the battle's experience");
+    }
+
+    // A returning player's main character with a learned skill (DAMAGE_ATK_DEF_DOWN, range 1): pressed with no monster
+    // beside it, it is refused (TargetNone: the game's message); beside one, it hits it and puts its debuff on, which
+    // lowers its defence and goes with it.
+    [Fact]
+    public void AnActiveSkillHitsItsTargetAndLowersItsDefenceAndWithNoTargetItIsRefused()
+    {
+        run.ToLobbyWithUser();
+        run.Start.Server.LearnedSkill(1, 311001);
+        UserRun.StartAgain(run);
+        GameRun.RunUntil(() => GameRun.Find("bt_Adventure") != null, "the lobby again");
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+
+        bool refused = false, survived = false;
+        Character foe = null;
+        for (int battle = 0; battle < 3 && foe == null; battle++)
+        {
+            StageRun.MeetNearestMonster();
+            for (Character caster = StageRun.AllyTurn(); caster != null && foe == null; caster = StageRun.AllyTurn())
+            {
+                Character.SkillUseAvail use = caster.IsUseSkillActive();
+                if (use == Character.SkillUseAvail.TargetNone && !refused)
+                {
+                    GameRun.Find("bt_skill").SendMessage("OnPress", true);
+                    GameRun.RunFrames(2);
+                    Assert.Equal("tip_noTarget", GameRun.Find("set_msg(Clone)").GetChild(0).GetComponent<UILabel>().text);
+                    Assert.Null(StageRun.Stage.activeSkillContext);
+                    refused = true;
+                }
+                if (use == Character.SkillUseAvail.skillOK)
+                {
+                    foe = caster.skillComponent.targetList[0];
+                    int hp = foe.GetHP(), mp = caster.GetMP(), def = foe.GetDefenceData(1, 1).m_defValue;
+                    GameRun.Find("bt_skill").SendMessage("OnPress", true);
+                    GameRun.RunUntil(() => foe.GetHP() < hp, "the skill's hit");
+                    Assert.True(caster.GetMP() < mp);
+                    Assert.Contains(foe.BuffContainer, b => b.ID == 311001);
+                    Assert.True(foe.GetDefenceData(1, 1).m_defValue < def);
+                    survived = foe.IsLive;
+                    break;
+                }
+                StageRun.Act(caster);
+            }
+        }
+        Assert.True(refused && foe != null, "the skill refused and cast");
+        StageRun.FightToTheEnd();
+        CharacterContainer.Instance.LoopTotalAllies(c => Assert.Empty(c.BuffContainer));
+        Assert.False(foe.IsLive);
+        if (survived)   // its death took the debuff (one the skill's blow killed takes it after, as SkillActive adds it)
+            Assert.Empty(foe.BuffContainer);
+    }
+}
+
+/// <summary>The stage as the player plays it: the World's areas, the tiles tapped through the camera, the battle's turns.</summary>
+static class StageRun
+{
+    public static Player Stage => GameObject.FindWithTag("Player").GetComponent<Player>();
+
+    public static void OpenWorld()
+    {
+        GameRun.Tap("bt_Adventure");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.World), "the World open");
+        GameRun.RunFrames(3);   // its areas laid out
+    }
+
+    /// <summary>The World's area (0 the first): a tap centres it, a second enters it.</summary>
+    public static void EnterArea(int index)
+    {
+        Transform grid = Singleton<UI_Control>.Instance.GetUIObj(eGUISetID.World).GetChild(0).GetChild(0);
+        Transform area = grid.Find(index.ToString());
+        GameRun.Tap(area);
+        GameRun.RunFrames(2);
+        GameRun.Tap(area);
+    }
+
+    /// <summary>The first area, the new explorer's guide, the stage loaded with its monsters.</summary>
+    public static void EnterFirstField()
+    {
+        EnterArea(0);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_newbieGuide), "the guide");
+        GameRun.Tap("bt_goStage");
+        GameRun.RunUntil(() => Application.loadedLevelName == "Stage" && GameObject.FindWithTag("Respawn")?.GetComponent<Respawn>().loadingDone == true
+            && CharacterContainer.Instance.GetLeftEnemyCount() > 0, "the field loaded", 20f);
+        GameRun.RunFrames(20);   // the stage's title, the party's torch
+    }
+
+    /// <summary>A finger on the tile (its point on the screen, through the main camera), held, lifted.</summary>
+    static IntVector2 lastTap;
+
+    public static void Tap(IntVector2 tile)
+    {
+        lastTap = tile;
+        Vector3 at = Camera.main.WorldToScreenPoint(GameManager.Instance.GetTileTransPos(tile));
+        Assert.True(at.z > 0 && at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height, "the tile on the screen");
+        Input.Touch(at, 3);
+        GameRun.RunFrames(5);
+    }
+
+    /// <summary>The party walks (taps a few tiles at a time) to a free tile beside the nearest monster until they meet: the
+    /// battle.</summary>
+    public static void MeetNearestMonster()
+    {
+        Character lead = CharacterContainer.Instance.GetAlly(0), foe = null;
+        CharacterContainer.Instance.LoopEnemy(c => { if (foe == null || Distance(c, lead) < Distance(foe, lead)) foe = c; });
+        var beside = new List<IntVector2> { new IntVector2(0, -1), new IntVector2(-1, 0), new IntVector2(1, 0), new IntVector2(0, 1) }
+            .ConvertAll(d => new IntVector2(foe._tileIndex.x + d.x, foe._tileIndex.y + d.y)).FindAll(GameManager.Instance.IsValidTile);
+        for (int step = 0; step < 12 && !Stage.battleMode && beside.Count > 0; step++)
+        {
+            IntVector2 from = lead._tileIndex, to = beside.OrderBy(t => IntVector2.Distance(t, from)).First();
+            int dx = Math.Clamp(to.x - from.x, -3, 3), dy = Math.Clamp(to.y - from.y, -3, 3);
+            Tap(new IntVector2(from.x + dx, from.y + dy));
+            GameRun.RunUntil(() => Stage.battleMode || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
+            if (lead._tileIndex == from) beside.Remove(to);   // no way there
+        }
+        Assert.True(Stage.battleMode, "a battle met: the party at " + lead._tileIndex.x + "," + lead._tileIndex.y + ", the monster at "
+            + foe._tileIndex.x + "," + foe._tileIndex.y);
+    }
+
+    static int Distance(Character a, Character b) => IntVector2.Distance(a._tileIndex, b._tileIndex);
+
+    /// <summary>The unit whose turn is played.</summary>
+    public static Character TurnUnit => PawnHandler.Instance.GetPlayingObserverIdx == null ? null
+        : CharacterContainer.Instance.GetLiveCha(PawnHandler.Instance.GetPlayingObserverIdx.Value.uID);
+
+    /// <summary>Frames until a party member's turn waits for the player's tap (its tiles shown), or the battle's end.</summary>
+    public static Character AllyTurn()
+    {
+        GameRun.RunUntil(() => !Stage.battleMode || (TurnUnit != null && !TurnUnit.IsEnemyCamp
+            && TurnUnit.behaviourTile.Exists(t => t.Type == ActionTile.TileType.Battle_Move || t.Type == ActionTile.TileType.Battle_Attack)), "an ally's turn", 20f);
+        GameRun.RunFrames(10);   // the turn's tiles shown
+        return Stage.battleMode ? TurnUnit : null;
+    }
+
+    public static IntVector2 Tile(Character unit, ActionTile.TileType type) => unit.behaviourTile.Find(t => t.Type == type).tileIndex;
+
+    /// <summary>The monsters of the battle.</summary>
+    public static List<Character> Foes()
+    {
+        var foes = new List<Character>();
+        CharacterContainer.Instance.LoopBattleEnemies(foes.Add);
+        return foes;
+    }
+
+    /// <summary>The ally's turn: a blow (its attack tile), or a step nearer to a monster.</summary>
+    public static void Act(Character unit)
+    {
+        ActionTile tile = unit.behaviourTile.Find(t => t.Type == ActionTile.TileType.Battle_Attack);
+        if (tile == null)
+        {
+            List<Character> foes = Foes();
+            int Near(ActionTile t) => foes.ConvertAll(f => IntVector2.Distance(t.tileIndex, f._tileIndex)).Min();
+            tile = unit.behaviourTile.FindAll(t => t.Type == ActionTile.TileType.Battle_Move).OrderBy(Near).First();
+        }
+        if (tile.tileIndex == lastTap)   // the same tile again: a tap elsewhere first, as the game takes a new tile only
+            Tap(new[] { -2, 2, -3, 3 }.Select(d => new IntVector2(unit._tileIndex.x + d, unit._tileIndex.y))
+                .First(t => GameManager.Instance.GetTileTrans(t) != null && !unit.behaviourTile.Exists(b => b.tileIndex == t)));
+        Tap(tile.tileIndex);
+        GameRun.RunUntil(() => !Stage.battleMode || TurnUnit != unit || !unit.behaviourTile.Exists(t => t.Type == ActionTile.TileType.Battle_Move
+            || t.Type == ActionTile.TileType.Battle_Attack), "the ally's move");
+    }
+
+    /// <summary>Each ally's turn played, until the battle ends and its reward is in.</summary>
+    public static void FightToTheEnd()
+    {
+        for (Character unit = AllyTurn(); unit != null; unit = AllyTurn())
+            Act(unit);
+        GameRun.RunUntil(() => Net.Instance.GetSendPackageCount() == 0, "the battle's reward");
+        GameRun.RunFrames(5);
+    }
+}
