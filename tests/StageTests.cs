@@ -16,7 +16,8 @@ public class StageTests : IDisposable
 
     public StageTests()
     {
-        BattleCoreTests.Fresh<PawnHandler>();   // no turn left paused by a battle of a test before
+        BattleCoreTests.Fresh<PawnHandler>();   // no turn left paused, no unit left, by a battle of a test before
+        BattleCoreTests.Fresh<CharacterContainer>();
         run = new GameRun();
     }
 
@@ -99,12 +100,25 @@ public class StageTests : IDisposable
         if (survived)   // its death took the debuff (one the skill's blow killed takes it after, as SkillActive adds it)
             Assert.Empty(foe.BuffContainer);
     }
+    // The field's exit: the party walks there (its battles on the way fought), the server moves the field to its next
+    // floor (1309 MOVE) and the stage loads it.
+    [Fact]
+    public void TheExitLeadsToTheNextFloor()
+    {
+        run.ToLobbyWithUser();
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        Assert.Equal(1, VFieldManager.Instance.CurrentFieldIndex());
+        StageRun.WalkToExit();
+        GameRun.RunUntil(() => VFieldManager.Instance.CurrentFieldIndex() == 2 && GameObject.FindWithTag("Respawn")?.GetComponent<Respawn>().loadingDone == true,
+            "the next floor", 20f);
+    }
 }
 
 /// <summary>The stage as the player plays it: the World's areas, the tiles tapped through the camera, the battle's turns.</summary>
 static class StageRun
 {
-    public static Player Stage => GameObject.FindWithTag("Player").GetComponent<Player>();
+    public static Player Stage => GameObject.FindWithTag("Player")?.GetComponent<Player>();
 
     public static void OpenWorld()
     {
@@ -135,7 +149,7 @@ static class StageRun
     }
 
     /// <summary>A finger on the tile (its point on the screen, through the main camera), held, lifted.</summary>
-    static IntVector2 lastTap;
+    static IntVector2 lastTap = new IntVector2(int.MinValue, 0);
 
     public static void Tap(IntVector2 tile)
     {
@@ -164,6 +178,22 @@ static class StageRun
         }
         Assert.True(Stage.battleMode, "a battle met: the party at " + lead._tileIndex.x + "," + lead._tileIndex.y + ", the monster at "
             + foe._tileIndex.x + "," + foe._tileIndex.y);
+    }
+
+    /// <summary>The party walks to the field's exit (the far end of the map), fighting the battles met on the way.</summary>
+    public static void WalkToExit()
+    {
+        Character lead = CharacterContainer.Instance.GetAlly(0);
+        IntVector2 exit = UnityEngine.Object.FindObjectsOfType<TileIndex>().First(t => t.gameObject.layer == LayerMask.NameToLayer("map_exit")).GetIndex();
+        for (int step = 0; step < 40 && Stage != null && VFieldManager.Instance.CurrentFieldIndex() == 1; step++)
+        {
+            if (Stage.battleMode) { FightToTheEnd(); continue; }
+            IntVector2 from = lead._tileIndex;
+            int dx = Math.Clamp(exit.x - from.x, -6, 6), dy = Math.Clamp(exit.y - from.y, -6, 6);
+            Tap(new IntVector2(from.x + dx, from.y + dy));
+            GameRun.RunUntil(() => Stage == null || VFieldManager.Instance.CurrentFieldIndex() != 1 || Stage.battleMode
+                || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
+        }
     }
 
     static int Distance(Character a, Character b) => IntVector2.Distance(a._tileIndex, b._tileIndex);

@@ -234,6 +234,7 @@ namespace Stubs.Server
             JsonElement? toField = TableRow("T_Field_Info", to);
             u.Field["TombCount"] = toField == null ? 0 : Get(toField.Value, "_tomb_count");
             string reward = string.Empty;
+            PushField(r, u.Field);   // the field at its new floor, as the client loads it (1209) before the answer's NextStage
             return Command(r, r.Str("StrParam1"), zone == ZoneDarkness ? to.ToString() : zone.ToString(), zone == ZoneDarkness ? stage.ToString() : to.ToString())
                 .Str(reward).Done();
         }

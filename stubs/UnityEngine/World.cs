@@ -84,11 +84,14 @@ namespace UnityEngine
     }
     public partial struct LayerMask
     {
-        static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+        // Unity's own layers, then the project's that the code names by number too (the tiles' 13-15: the ground, an
+        // object, the exit, as Player.CheckEntrance and the PvP defence read them).
+        static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "", "", "", "", "", "map", "map_obj", "map_exit" };
         public int value { get; set; }
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        /// <summary>The project's layer names are not here: a new name takes the next free layer.</summary>
+        /// <summary>A project's layer name that is not here takes the next free layer.</summary>
         public static int NameToLayer(string name)
         {
             if (!s_names.Contains(name)) s_names.Add(name);
