@@ -10,7 +10,7 @@ namespace Stubs.Server
     public sealed partial class GameServer
     {
         const int HumanParty = 3, HumanNormal = 0, HumanCoffin = -2;   // VPlayerManager.eHumanType.Add, ORDER.NORMAL, the coffin as VCoffinManager.LoadData counts it
-        const int InvenBag = 1, InvenPlayer = 6;                        // IF.INVEN_CATEGORY_1_BAG, INVEN_CATEGORY_6_PLAYER
+        const int InvenBag = 1, InvenPlayer = 100;                      // IF.INVEN_CATEGORY_1_BAG, INVEN_CATEGORY_6_PLAYER
         const int SaveServer = 1;                                       // eUserSaveType.Server
 
         static Writer Command(Request r, string p1, string p2, string p3) => r.W.Int(r.Int("CmdType")).Str(p1).Str(p2).Str(p3);
@@ -60,11 +60,12 @@ namespace Stubs.Server
             return Refuse(r, "UnknownCommand");
         }
 
-        [Action(1304)] // unit commands on the unit StrParam1: 1 columns saved (StrParam3), 3 stat points, 9/10/11 coffin in/cancelled/recovered, 13 skin
+        [Action(1304)] // unit commands on the unit StrParam1: 1 columns saved (StrParam3), 2 breed, 3 stat points, 9/10/11 coffin in/cancelled/recovered, 13 skin
         byte[] UnitCommand(Request r)
         {
             User u = r.Account.User;
             if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
+            if (r.Int("CmdType") == 2) return Breed(r, u);   // ePLAYER_CommandType.Breed: the units in StrParam1 (GameServer.Character.cs)
             Row unit = u.Find(u.Units, "UnitSerial", ToLong(r.Str("StrParam1")));
             if (unit == null) return Refuse(r, "NoSuchUnit");
             switch (r.Int("CmdType"))
@@ -167,6 +168,7 @@ namespace Stubs.Server
                 case 1:
                     int inven = (int)ToLong(r.Str("StrParam2"));
                     if (inven == InvenPlayer || inven == item.Int("InvenType")) return Refuse(r, "BadInventory");
+                    if (IsFull(u, inven, true)) return Refuse(r, "InventoryFull");
                     item["InvenType"] = inven;
                     item["OwnerID"] = 0;
                     return Command(r).Done();
@@ -205,6 +207,7 @@ namespace Stubs.Server
             int inven = (int)ToLong(r.Str("StrParam2"));
             if (item == null) return Refuse(r, "NoSuchItem");
             if (inven == item.Int("InvenType")) return Refuse(r, "BadInventory");
+            if (u.Items.Contains(item) && IsFull(u, inven, false)) return Refuse(r, "InventoryFull");
             item["InvenType"] = inven;
             return Command(r).Done();
         }

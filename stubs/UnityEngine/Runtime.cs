@@ -147,8 +147,13 @@ namespace UnityEngine
 
         static Object LoadAsset(string path, Type type)
         {
+            // Unity's Resources paths are not case sensitive.
             string folder = Path.GetDirectoryName(Path.Combine(Root, path)) ?? Root;
-            string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+            string name = Path.GetFileName(path) + ".";
+            string parent = Path.GetDirectoryName(folder) ?? Root;
+            if (!Directory.Exists(folder) && Directory.Exists(parent))
+                folder = Directory.EnumerateDirectories(parent).FirstOrDefault(d => string.Equals(d, folder, StringComparison.OrdinalIgnoreCase)) ?? folder;
+            string file = Directory.Exists(folder) ? Directory.GetFiles(folder).FirstOrDefault(f => Path.GetFileName(f).StartsWith(name, StringComparison.OrdinalIgnoreCase)) : null;
             // The art is absent: a folder's _.prefab is the one blank model of every name it holds no file for (its _.json
             // the one text asset: the one placeholder map of every stage, say).
             if (file == null && Directory.Exists(folder))
@@ -160,6 +165,9 @@ namespace UnityEngine
                 MakeAsset(prefab);
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);
             }
+            // A material's file (.mat): its art is absent, a blank material of that name.
+            if (file != null && file.EndsWith(".mat") && (type == typeof(Object) || type == typeof(Material)))
+                return new Material((Shader)null) { name = Path.GetFileName(path) };
             if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
             // The art is absent: a prefab or any other asset is a blank placeholder of the asked type.

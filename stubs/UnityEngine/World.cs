@@ -47,6 +47,8 @@ namespace UnityEngine
         static Vector3 s_pressAt;
         /// <summary>The player's part (not a Unity API): a key goes down in the next frame, as a person's tap would.</summary>
         public static void PressAnyKey() => Touch(Vector3.zero, 1);
+        /// <summary>The player's part: a tap at that point of the screen (down in the next frame, up in the one after).</summary>
+        public static void PressAt(Vector3 screenPosition) => Touch(screenPosition, 1);
         /// <summary>The player's part (not a Unity API): a finger on the screen at that point from the next frame, held
         /// there for that many frames, then lifted.</summary>
         public static void Touch(Vector3 screenPoint, int frames = 2)
