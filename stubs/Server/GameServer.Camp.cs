@@ -14,20 +14,13 @@ namespace Stubs.Server
 {
     public sealed partial class GameServer
     {
-        // The user's zone records (1211, VPacketZoneRecord): its clears and cubes of each zone, the cube rewards taken.
-        const string ZoneColumns = "uID:l AssetID:i CubeCount:i CubeReward:s ClearCnt:i";
-
         // The user's souls found (1212, VPacketScoutInfo): two slots (VScoutSlotData) and the units that talked with them.
         const string ScoutColumns = "uID:l SlotData1:s SlotData2:s ScoutList:s";
 
         sealed partial class User
         {
-            public readonly List<Row> Zones = new List<Row>();
             public Row Scout = new Row(ScoutColumns, "ScoutList", "[]");
         }
-
-        /// <summary>The zone records pushed at the user's load (1211, ReqType 0: all of them).</summary>
-        static void PushZones(Request r, User u) => Push(r, 1211, w => w.Int(0).Int(0).List(u.Zones, (c, row) => row.Write(c)));
 
         /// <summary>The souls found (1212), pushed at the user's load and when they change.</summary>
         static void PushScout(Request r, User u) => Push(r, 1212, w => { u.Scout.Write(w.Int(0)); return w; });
@@ -79,7 +72,7 @@ namespace Stubs.Server
             {
                 User u = LastUser();
                 for (int i = 1; i <= zones; i++)
-                    u.Zones.Add(new Row(ZoneColumns, "uID", u.NewId(KindObject), "AssetID", 490000 + i, "CubeCount", cubes, "CubeReward", "[]", "ClearCnt", 1));
+                    u.Zones.Add(new Row(ZoneColumns, "uID", u.NewId(KindZone), "AssetID", 490000 + i, "CubeCount", cubes, "CubeReward", "[]", "ClearCnt", 1));
             }
         }
 
