@@ -206,6 +206,27 @@ public class CampTests : IDisposable
         Assert.Equal("recovery_done", CommonPopupManager.Instance.CurrentPopup.message);
     }
 
+    // The portal in the camp, open while a field the party left with a return feather is in progress: its question shows
+    // the party; turned down first, nothing happens; going on, the field goes on (1309 CONTINUE) and the stage is entered.
+    [Fact]
+    public void ThePortalTakesThePartyBackIntoItsField()
+    {
+        CampRun.ToCamp(run, server => server.GiveFieldLeftByThePortal(1));
+        CampRun.TapBuilding("col_portal");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
+        Assert.NotNull(GameRun.Find("cha"));   // the main character, the party's one member
+
+        GameRun.Tap("bt_cancel");
+        GameRun.RunFrames(5);
+        Assert.False(GameRun.IsOpen(eGUISetID.Popup_ExplorerStart));
+        Assert.Equal("Camp", GameManager.Instance.nextSceneName);
+
+        CampRun.TapBuilding("col_portal");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question again");
+        GameRun.Tap("bt_start");
+        GameRun.RunUntil(() => GameManager.Instance.nextSceneName == "Stage", "the move into the field", 20f);   // its play: the stage's
+    }
+
     /// <summary>The research list's item of that _index.</summary>
     static Transform Research(int index) =>
         UnityEngine.Object.FindObjectsOfType<ButtonHelper>().First(b => b.name == "bt_research(Clone)" && b.index == index).transform;

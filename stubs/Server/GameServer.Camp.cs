@@ -58,6 +58,18 @@ namespace Stubs.Server
             }
         }
 
+        /// <summary>Fixture: a field of the zone in progress, its first floor, left through the portal (StateType 1: a return
+        /// feather used in it).</summary>
+        internal void GiveFieldLeftByThePortal(int zone)
+        {
+            lock (stateLock)
+            {
+                JsonElement field = Rows("T_Field_Info", "_zone", zone.ToString()).OrderBy(f => Get(f, "_stage_number")).First();
+                LastUser().Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(new[] { Get(field, "ID") }),
+                    "StageList", Json(new[] { DrawStage(field).stage }), "BossList", "[0]", "TombCount", Get(field, "_tomb_count"), "StateType", 1);
+            }
+        }
+
         /// <summary>Fixture: a column of the last user's unit.</summary>
         internal void SetUnitColumn(long unit, string column, object value)
         {
