@@ -1,10 +1,10 @@
-// Stand-in for the game's servers: the camp's own rules, answered from the user's state (GameServer.User.cs) and the
-// camp's tables (the data folder): the user's zone records (1211, pushed at the load), the dark box (1400
-// DARKNESS_BOX_OPEN), research (1400 UnlockResearch, LevelUpResearch), a zone's cubes (1400 BUY_CUBE_REWARD,
-// RESET_CUBE_COUNT), the coffin (1304 in GameServer.UserSave.cs; 1400 its sleep cut short, its slots opened):
-// soul search (1212 the souls found, pushed at the load; 1400 found anew, talked down, hired): [RewardRule]s of GameServer.Reward.cs.
+// Stand-in for the game's servers: the camp's own rules, answered from the user's state (GameServer.User.cs; the zones'
+// records of GameServer.Stage.cs) and the camp's tables: the dark box (1400 DARKNESS_BOX_OPEN), research (1400
+// UnlockResearch, LevelUpResearch), a zone's cubes (1400 BUY_CUBE_REWARD, RESET_CUBE_COUNT), the coffin (1304 in
+// GameServer.UserSave.cs; 1400 its sleep cut short, its slots opened), soul search (1212 the souls found, pushed at the
+// load; 1400 found anew, talked down, hired): [RewardRule]s of GameServer.Reward.cs.
 // The tests' fixtures (a state the game reaches by play a test does not repeat: past the tutorial, a unit fallen in a
-// stage, a key found in the darkness) are set on the last user made.
+// stage, a key found in the darkness, a field left by the portal) are set on the last user made.
 using System;
 using System.Collections.Generic;
 using System.Linq;
