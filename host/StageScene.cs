@@ -26,6 +26,10 @@ namespace Host
             script.tileLayer = LayerMask.GetMask("map", "map_exit");
             script.guiLayer = 1 << 5;   // Unity's UI layer
             script.defaultLayer = 1;
+            // The leader's torch: its model, its light and the flame it leaves on the ground in a battle.
+            script.torch = Placeholder<Transform>(player.transform, "torch");
+            foreach (string part in new[] { "model", "light", "flame" })
+                Placeholder<Transform>(script.torch, part);
             WireBlanks(script, player.transform);
 
             GameObject respawn = new GameObject("Respawn");

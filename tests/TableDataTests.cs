@@ -27,7 +27,7 @@ public class TableDataTests
     {
         var assets = new AssetManager();
         string[] files = Directory.GetFiles(Path.Combine(DataDir, "Tables"), "*.json");
-        Assert.Equal(33, files.Length);
+        Assert.Equal(34, files.Length);
         foreach (string file in files)
         {
             var table = assets[Path.GetFileNameWithoutExtension(file)] as IAssetHelper;
@@ -36,7 +36,8 @@ public class TableDataTests
             Assert.NotEmpty(rows);
             Assert.Equal(rows.Count, table.SetJsonList(rows.ToString()));
             // every row kept under its own id, every field a field of the row class
-            Assert.True(JToken.DeepEquals(rows, JArray.Parse(table.GetJsonList())), file);
+            foreach (JToken row in rows)
+                Assert.True(JToken.DeepEquals(row, JObject.Parse(table.GetJsonData((int)row["ID"]))), file);
         }
 
         var config = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(Path.Combine(DataDir, "Config.json")));

@@ -159,6 +159,7 @@ namespace UnityEngine
             if (file != null && file.EndsWith(".prefab") && type != typeof(TextAsset))
             {
                 GameObject prefab = Prefab.Read(file);
+                if (prefab == null) return null;   // an empty _.prefab: the folder's other names have no asset
                 prefab.name = Path.GetFileName(path);
                 MakeAsset(prefab);
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);

@@ -15,7 +15,8 @@ namespace VGameData
         {
             switch (GameAsset.AssetManager.Instance.GetAssetType(_fieldAID))
             {
-                case "FIELD_INFO": return (int)enFieldType.FD_NORMAL;
+                case "FIELD_INFO":
+                case "STORY_FIELD_INFO": return (int)enFieldType.FD_NORMAL;   // the story's fields (IsStoryMode: ID >= 600000)
                 case "FIELD_MART_INFO": return (int)enFieldType.FD_MART;
                 case "FIELD_Extra_Dungeon_Info": return (int)enFieldType.FD_EXTRA;
             }

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Assets.script.Turn;
 
 // What the turn order (PawnHandler through its PawnObserver) asks of a unit that takes turns.
@@ -9,9 +10,15 @@ public interface iPawn
     bool DeletePawn();
 }
 
-// The battle screen's script (Player, Player_camp) as the units know it.
+// The scene's player script (Player, Player_camp) as the story (CutSceneReader) uses it: the story's characters
+// (mannequins, loaded once), the party's leader, a unit that joins the party.
 public interface iPlayerManager
 {
+    AnimObj LoadCha(int id);
+    AnimObj LoadCha(string _chaResName);
+    void RemoveLoadedMannequin(int _id);
+    Transform FindMainCha();
+    void OnAddNewPartyDeck(VGameData.VPlayerUnit pUnit);
 }
 
 // The battle screen's script as the buffs (BuffElement) show themselves through it.

@@ -7,9 +7,12 @@ using VGameData;
 
 // Plays the story (the rows of T_Story_Trigger_Table, chained by _next_index) from the user's scenario ID
 // (VUserManager.CurrentScenarioID), within one scene: speeches through the speech UI (UI_Speech), emotions and moves of the story's
-// characters, alarm messages. A trigger that waits for the player (an arrow, a check point or item, a choice, a gate,
-// a spawn, a join, a camera move) ends the run there: the game goes on from that ID. Past a chapter's last trigger
-// the scenario ID is its last ID + 1 (the chapter is cleared). The user's chapter is m_userInfo.m_Data.m_scenarioID.
+// characters (the scene's iPlayerManager: Player_camp, Player), alarm messages. A trigger that waits for the player holds the
+// story there: an arrow to a button (on when it is tapped) or to a spot of the map, a check point (on when the party's leader
+// stands on it), a check item (on when the bag holds it), the nickname screens (on when closed). A gate opens the stage's exit,
+// a spawned NPC stands at its spot and joins the party later. Past a scene's last trigger the scenario ID is the next one (the
+// next scene starts it); past a chapter's last trigger it is its last ID + 1 (the chapter is cleared). The user's chapter is
+// m_userInfo.m_Data.m_scenarioID.
 public class CutSceneReader : MonoBehaviour
 {
 	private static CutSceneReader s_instance = null;
@@ -26,7 +29,6 @@ public class CutSceneReader : MonoBehaviour
 		}
 	}
 
-	private Dictionary<string, Transform> chaDic = new Dictionary<string, Transform>();
 	private Coroutine playCoroutine = null;
 	private int startID = 0;
 
@@ -128,6 +130,9 @@ public class CutSceneReader : MonoBehaviour
 
 	public void Init(int _scenarioID)
 	{
+		// A new guest's tutorial plays as the nameless tutorial user (the fake nickname's user, which the camp skips).
+		if (VUserManager.Instance.IsValidData() == false)
+			VUserManager.Instance.NewGameData(string.Empty, (int)eGob.GOB_GIRL, true);
 		startID = _scenarioID;
 		VUserManager.Instance.CurrentScenarioID = _scenarioID;
 	}
@@ -147,19 +152,30 @@ public class CutSceneReader : MonoBehaviour
 			player.SendMessage("DisableControl", _disable, SendMessageOptions.DontRequireReceiver);
 	}
 
-	// A character of the story, loaded once.
-	public Transform LoadCha(string _resName)
+	// The scene's players: the story's characters (camp and stage), the stage's party.
+	private static iPlayerManager Manager
 	{
-		Transform cha;
-		if (chaDic.TryGetValue(_resName, out cha) && cha != null)
-			return cha;
-		cha = GameManager.Instance.ResourcesLoadGameObject("Character/" + _resName);
-		if (cha != null)
+		get
 		{
-			cha.name = _resName;
-			chaDic[_resName] = cha;
+			GameObject player = GameObject.FindWithTag("Player");
+			return player != null ? player.GetComponent<iPlayerManager>() : null;
 		}
-		return cha;
+	}
+
+	private static Player StagePlayer
+	{
+		get
+		{
+			GameObject player = GameObject.FindWithTag("Player");
+			return player != null ? player.GetComponent<Player>() : null;
+		}
+	}
+
+	// A character of the story, loaded once by the scene.
+	public AnimObj LoadCha(string _resName)
+	{
+		iPlayerManager manager = Manager;
+		return manager != null ? manager.LoadCha(_resName) : null;
 	}
 
 	private IEnumerator Play_Coroutine(int _id)
@@ -195,20 +211,95 @@ public class CutSceneReader : MonoBehaviour
 			{
 				case "EMOTION":
 					{
-						Transform cha = LoadCha(row._res_name);
-						Animator anim = cha != null ? cha.GetComponentInChildren<Animator>() : null;
-						if (anim != null)
-							anim.Play(row._param_1);
+						AnimObj cha = LoadCha(row._res_name);
+						if (cha != null)
+						{
+							cha.PlayAnimation(row._param_1);
+							cha.ShowEmotion(row._param_2);
+						}
 					}
 					break;
 				case "MOVEMENT":
-					yield return StartCoroutine(Move_Coroutine(LoadCha(row._res_name), GameObject.Find(row._param_1), GameObject.Find(row._param_2)));
+					{
+						AnimObj cha = LoadCha(row._res_name);
+						yield return StartCoroutine(Move_Coroutine(cha != null ? cha._trans : null, FindSpot(row._param_1), FindSpot(row._param_2)));
+					}
 					break;
 				case "ALARM_MSG":
 					UIRefreshManager.Instance.ShowMsg(row.ID + "_text", string.Empty);
 					break;
+				case "ARROW":
+					yield return StartCoroutine(Arrow_Coroutine(row._param_1));
+					break;
+				case "ARROW_POINT":
+					{
+						Transform spot = FindSpot(row._param_1);
+						if (spot != null)
+							StagePlayer.MoveDirectArrow(true, spot.position);
+					}
+					break;
+				case "CHECK_POINT":
+					{
+						Transform spot = FindSpot(row._param_1);
+						if (spot == null)
+							break;
+						IntVector2 tile = GameManager.Instance.GetTileIndexByVector3(spot.position, StagePlayer.tileLayer.value);
+						SetControlDisable(false);
+						while (IsLeaderOn(tile) == false)
+							yield return null;
+						SetControlDisable(true);
+						StagePlayer.MoveDirectArrow(false, spot.position);
+					}
+					break;
+				case "CHECK_ITEM":
+					SetControlDisable(false);
+					while (IsInBag(row._param_1) == false)
+						yield return null;
+					SetControlDisable(true);
+					StagePlayer.MoveDirectArrow(false, Vector3.zero);
+					break;
+				case "CREATE_GATE":
+					StagePlayer.OpenExit();
+					break;
+				case "SPAWN_NPC":
+					{
+						AnimObj npc = Manager.LoadCha(row._res_name.ToInt());
+						Transform spot = FindSpot(row._param_1);
+						if (npc != null && spot != null)
+							npc.position = spot.position;
+					}
+					break;
+				case "JOIN_CHARACTER":
+					{
+						// The NPC leaves the story's characters for the party (as the tutorial's main joins in VPlayerManager.NewTutorialData).
+						int assetID = row._res_name.ToInt();
+						Manager.RemoveLoadedMannequin(assetID);
+						VPlayerUnit unit = VPlayerManager.Instance.NewUnit(0L, assetID, (int)eINVENTORY_TYPE.eMember,
+							(int)defGameConst.eHumanType.Party, (int)defGameConst.eGradeType.Normal, 100);
+						Manager.OnAddNewPartyDeck(unit);
+						VPlayerManager.Instance.Deck_AddPlayerID(unit.GetUniqID(), false);
+						VPlayerManager.Instance.SavePrefs();
+					}
+					break;
+				case "CAMERA_MOVE":
+					StagePlayer.SetCamTarget(FindSpot(row._res_name), 5f);
+					break;
+				case "CAMERA_BACK":
+					StagePlayer.SetCamTarget(Manager.FindMainCha(), 5f);
+					break;
+				case "CHOICE_MAIN":
+				case "CHOICE_MAIN_FAKE":
+					{
+						bool fake = row._action_type == "CHOICE_MAIN_FAKE";
+						UI_Create create = UI_Control.Instance.UIOn_CreatNick(fake);
+						if (fake)
+							create.Done = GameObject.FindWithTag("ui").GetComponent<UI_Camp>().SetFakeNick;
+						while (UI_Control.Instance.IsOpenUI(eGUISetID.CreatNick))
+							yield return null;
+					}
+					break;
 				default:
-					// ARROW, CHECK_POINT, CREATE_GATE, SPAWN_NPC...: the player acts now, the game goes on from this trigger.
+					// A trigger this reader does not play (SPAWN_ENEMY): the game goes on from it.
 					SetControlDisable(false);
 					playCoroutine = null;
 					yield break;
@@ -218,19 +309,82 @@ public class CutSceneReader : MonoBehaviour
 			row = GetNext(row);
 		}
 
-		// The chain is over: past its last trigger.
-		VUserManager.Instance.CurrentScenarioID = lastID + 1;
+		// The chain is over: on at the chapter's next trigger (its scene starts it), or past the chapter's last.
+		T_Story_Trigger_Table following = GetNextInChapter(AssetManager.Instance.story_trigger.FindID(lastID));
+		VUserManager.Instance.CurrentScenarioID = following != null ? following.ID : lastID + 1;
 		SetControlDisable(false);
 		playCoroutine = null;
 	}
 
-	private IEnumerator Move_Coroutine(Transform _cha, GameObject _from, GameObject _to)
+	// An arrow on the button the trigger names, until the player taps it.
+	private IEnumerator Arrow_Coroutine(string _name)
+	{
+		Transform button = null;
+		while ((button = FindButton(_name)) == null)
+			yield return null;
+		bool tapped = false;
+		UIButton uiButton = button.GetComponent<UIButton>();
+		EventDelegate tap = EventDelegate.Add(uiButton.onClick, () => tapped = true);
+		IndicatePopupManager.Instance.StartPopup(button);
+		while (tapped == false)
+			yield return null;
+		uiButton.onClick.Remove(tap);
+		IndicatePopupManager.Instance.OnClick_Close();
+	}
+
+	// The buttons the story's arrows name: the camp's adventure start, the World's story area of the chapter played.
+	private static Transform FindButton(string _name)
+	{
+		switch (_name)
+		{
+			case "AREA_SELECT_BTN":
+				return GameObject.FindWithTag("uiRoot").transform.FindChildByRecursive("bt_Adventure");
+			case "SCENARIO_AREA_BTN":
+				{
+					Transform world = UI_Control.Instance.IsOpenUI(eGUISetID.World) ? UI_Control.Instance.GetUIObj(eGUISetID.World) : null;
+					if (world == null)
+						return null;
+					int zone = 1000 + CutSceneReader.Instance.GetChapter;
+					foreach (ButtonHelper area in world.GetComponentsInChildren<ButtonHelper>())
+						if (area.index == zone)
+							return area.transform;
+					return null;
+				}
+		}
+		return GameObject.FindWithTag("uiRoot").transform.FindChildByRecursive(_name);
+	}
+
+	// A spot of the scene (the map's dummies by name; EXIT the stage's exit tile).
+	private static Transform FindSpot(string _name)
+	{
+		if (_name == "EXIT")
+			return GameManager.Instance.GetExitTileTrans();
+		GameObject spot = GameObject.Find(_name);
+		return spot != null ? spot.transform : null;
+	}
+
+	private static bool IsLeaderOn(IntVector2 _tile)
+	{
+		Character leader = CharacterContainer.Instance.GetAlly(0);
+		return leader != null && leader._tileIndex == _tile;
+	}
+
+	// The bag holds the item: a material or a piece of equipment (the rewards of the story's objects).
+	private static bool IsInBag(string _strID)
+	{
+		if (VMaterialManager.Instance.FindStrID(1, _strID) != null)
+			return true;
+		int equipID = VEquipManager.Instance.FindAssetID(_strID);
+		return equipID != 0 && VEquipManager.Instance.FindID(1, equipID) != null;
+	}
+
+	private IEnumerator Move_Coroutine(Transform _cha, Transform _from, Transform _to)
 	{
 		if (_cha == null || _to == null)
 			yield break;
 		if (_from != null)
-			_cha.position = _from.transform.position;
-		Vector3 target = _to.transform.position;
+			_cha.position = _from.position;
+		Vector3 target = _to.position;
 		while (_cha != null && _cha.position != target)
 		{
 			_cha.position = Vector3.MoveTowards(_cha.position, target, Time.deltaTime * 3f);
@@ -242,12 +396,17 @@ public class CutSceneReader : MonoBehaviour
 	// another scene is started by that scene.
 	private static T_Story_Trigger_Table GetNext(T_Story_Trigger_Table _row)
 	{
-		if (_row._next_index == _row._sub_index)
-			return null;
-		T_Story_Trigger_Table next = AssetManager.Instance.story_trigger.Find(m => m._chapter_index == _row._chapter_index && m._sub_index == _row._next_index);
+		T_Story_Trigger_Table next = GetNextInChapter(_row);
 		if (next == null || next._scene_condition != _row._scene_condition)
 			return null;
 		return next;
+	}
+
+	private static T_Story_Trigger_Table GetNextInChapter(T_Story_Trigger_Table _row)
+	{
+		if (_row == null || _row._next_index == _row._sub_index)
+			return null;
+		return AssetManager.Instance.story_trigger.Find(m => m._chapter_index == _row._chapter_index && m._sub_index == _row._next_index);
 	}
 
 	private static bool IsSpeech(string _type)
