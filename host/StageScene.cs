@@ -17,7 +17,7 @@ namespace Host
             baseUI.gameObject.AddComponent<UIPanel>();
             foreach (string set in new[] { "set_TopLeft", "set_right", "set_BottomLeft", "set_TopRight", "set_Bottom" })
                 Placeholder<Transform>(baseUI, set, true);
-            Camera.main.gameObject.AddComponent<Cam_Move>();
+            Camera.main.gameObject.AddComponent<Cam_Move>().SetUpCamAngle(false);   // the scene's angle: down on the party
 
             GameObject player = new GameObject("Player");
             player.tag = "Player";
@@ -26,10 +26,24 @@ namespace Host
             script.tileLayer = LayerMask.GetMask("map", "map_exit");
             script.guiLayer = 1 << 5;   // Unity's UI layer
             script.defaultLayer = 1;
-            // The leader's torch: its model, its light and the flame it leaves on the ground in a battle.
-            script.torch = Placeholder<Transform>(player.transform, "torch");
+            // Its first child: the zone's environment effect (SetTorchLightColor replaces it with the zone's own).
+            Placeholder<Transform>(player.transform, "pt_envi", true);
+            // The leader's torch: its model, its light and the flame it leaves on the ground in a battle; the light
+            // that follows the leader (it runs its coroutines: active, with its light).
+            script.torch = new GameObject("torch").transform;
             foreach (string part in new[] { "model", "light", "flame" })
                 Placeholder<Transform>(script.torch, part);
+            script.script_torchLight = new GameObject("script_torchLight").AddComponent<Light>().gameObject.AddComponent<TorchLight>();
+            // The effects it gets parts of: the chosen tile's mark (its renderer), the particles it plays.
+            script.ef_select = Placeholder<MeshRenderer>(player.transform, "ef_select").transform;
+            script.ef_footStep = Placeholder<ParticleSystem>(player.transform, "ef_footStep").transform;
+            script.pt_hit = Placeholder<ParticleSystem>(player.transform, "pt_hit").transform;
+            script.pt_revive = Placeholder<ParticleSystem>(player.transform, "pt_revive").transform;
+            script.pt_bat_out = Placeholder<ParticleSystem>(player.transform, "pt_bat_out").transform;
+            script.pt_dash = Placeholder<ParticleSystem>(player.transform, "pt_dash").transform;
+            script.pt_heal = Placeholder<ParticleSystem>(player.transform, "pt_heal").transform;
+            script.set_hit = Placeholder<Transform>(player.transform, "set_hit");
+            Placeholder<ParticleSystem>(script.set_hit, "pt", true);
             WireBlanks(script, player.transform);
 
             GameObject respawn = new GameObject("Respawn");
@@ -53,9 +67,13 @@ namespace Host
             stage.og_hpGauge = Resources.Load<GameObject>("UI/og_hpGauge");
             stage.og_nameCard = Placeholder<Transform>(ui.transform, "og_nameCard");
             Placeholder<TextMesh>(stage.og_nameCard, "txt", true);
+            Placeholder<TextMesh>(stage.og_nameCard, "txt_etc", true);
             stage.set_battleOrder = Placeholder<Transform>(ui.transform, "set_battleOrder");
             Placeholder<UISprite>(stage.set_battleOrder, "ef_mark");
             stage.ef_activePortrait = Placeholder<Transform>(ui.transform, "ef_activePortrait");
+            // The stage's name shown as it starts (its label first, faded in and out).
+            stage.set_stageTitle = Placeholder<UIPanel>(ui.transform, "set_stageTitle", true).transform;
+            Placeholder<UILabel>(stage.set_stageTitle, "txt", true);
             Placeholder<UIDragSimple>(stage.ef_activePortrait, "bt_skill", true);
             WireBlanks(stage, ui.transform);
         }

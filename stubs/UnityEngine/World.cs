@@ -43,14 +43,22 @@ namespace UnityEngine
     public enum KeyCode { None = 0, Escape = 27 }
     public static partial class Input
     {
-        static int s_pressFrame = -1;
+        static int s_pressFrame = -1, s_pressFrames = 1;
+        static Vector3 s_pressAt;
         /// <summary>The player's part (not a Unity API): a key goes down in the next frame, as a person's tap would.</summary>
-        public static void PressAnyKey() => s_pressFrame = Time.frameCount + 1;
-        static Vector3 s_position;
+        public static void PressAnyKey() => Touch(Vector3.zero, 1);
         /// <summary>The player's part: a tap at that point of the screen (down in the next frame, up in the one after).</summary>
-        public static void PressAt(Vector3 screenPosition) { s_position = screenPosition; PressAnyKey(); }
-        public static Vector3 mousePosition => s_position;
-        public static bool anyKey => Time.frameCount == s_pressFrame;
+        public static void PressAt(Vector3 screenPosition) => Touch(screenPosition, 1);
+        /// <summary>The player's part (not a Unity API): a finger on the screen at that point from the next frame, held
+        /// there for that many frames, then lifted.</summary>
+        public static void Touch(Vector3 screenPoint, int frames = 2)
+        {
+            s_pressFrame = Time.frameCount + 1;
+            s_pressFrames = frames;
+            s_pressAt = screenPoint;
+        }
+        public static Vector3 mousePosition => s_pressAt;
+        public static bool anyKey => Time.frameCount >= s_pressFrame && Time.frameCount < s_pressFrame + s_pressFrames;
         public static bool anyKeyDown => Time.frameCount == s_pressFrame;
         public static bool GetKeyDown(KeyCode key) => false;
     }

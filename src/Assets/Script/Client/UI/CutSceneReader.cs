@@ -203,6 +203,7 @@ public class CutSceneReader : MonoBehaviour
 				UI_Control.Instance.UIOn_Speech(speeches, () => done = true, null);
 				while (done == false)
 					yield return null;
+				UI_Control.Instance.CloseUI(eGUISetID.Speech);
 				row = next;
 				continue;
 			}
