@@ -42,6 +42,10 @@ namespace Host
             script.pt_bat_out = Placeholder<ParticleSystem>(player.transform, "pt_bat_out").transform;
             script.pt_dash = Placeholder<ParticleSystem>(player.transform, "pt_dash").transform;
             script.pt_heal = Placeholder<ParticleSystem>(player.transform, "pt_heal").transform;
+            // The leader's motions breaking an object (the first is the motion of the animator's state Break1, the
+            // others stand in for it): the blow lands halfway (the clip's event, to the model's AnimationReceiver).
+            script.clip_break = new[] { BreakMotion("Break1"), BreakMotion("Break2") };
+            script.clip_breakSpecial = BreakMotion("BreakSpecial");
             script.set_hit = Placeholder<Transform>(player.transform, "set_hit");
             Placeholder<ParticleSystem>(script.set_hit, "pt", true);
             WireBlanks(script, player.transform);
@@ -76,6 +80,13 @@ namespace Host
             Placeholder<UILabel>(stage.set_stageTitle, "txt", true);
             Placeholder<UIDragSimple>(stage.ef_activePortrait, "bt_skill", true);
             WireBlanks(stage, ui.transform);
+        }
+
+        static AnimationClip BreakMotion(string name)
+        {
+            AnimationClip clip = new AnimationClip { name = name };
+            clip.AddEvent(new AnimationEvent { functionName = "BreakObjImpact", time = clip.length / 2 });
+            return clip;
         }
 
         // The scene's wired fields still empty (objects, components, materials, textures, clips, and their arrays):

@@ -164,6 +164,9 @@ namespace UnityEngine
                 MakeAsset(prefab);
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);
             }
+            // A material asset (<name>.mat): blank, its shader's art is absent.
+            if (file != null && file.EndsWith(".mat") && (type == typeof(Object) || type == typeof(Material)))
+                return new Material((Shader)null) { name = Path.GetFileName(path) };
             if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
             // The art is absent: a prefab or any other asset is a blank placeholder of the asked type.

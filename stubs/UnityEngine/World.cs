@@ -86,14 +86,16 @@ namespace UnityEngine
     }
     public partial struct LayerMask
     {
-        static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+        // Unity's own layers; of the project's, the one its code names by number (Player.CheckEntrance: the exit, 15).
+        static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "", "", "", "", "", "", "", "map_exit", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
         public int value { get; set; }
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        /// <summary>The project's layer names are not here: a new name takes the next free layer.</summary>
+        /// <summary>The project's other layer names are not here: a new name takes the next free user layer.</summary>
         public static int NameToLayer(string name)
         {
-            if (!s_names.Contains(name)) s_names.Add(name);
+            if (!s_names.Contains(name)) s_names[s_names.FindIndex(8, n => n.Length == 0)] = name;
             return s_names.IndexOf(name);
         }
         public static int GetMask(params string[] names) => names.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
@@ -320,12 +322,31 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
-    public partial class Animator
+    // An animator's state plays no clip of its own (the controller's art is absent) unless its override controller
+    // gives the state's motion (the clip named as the state) another clip: then the state plays that clip once, sends
+    // the clip's events to the animator's object at their times, and ends in the entry state (0).
+    public partial class Animator : IFrameTick
     {
         readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
         int m_state;
-        public void Play(string stateName) => m_state = StringToHash(stateName);
-        public void Play(int stateNameHash) => m_state = stateNameHash;
+        AnimationClip m_clip;
+        float m_time;
+        public void Play(string stateName) => Play(StringToHash(stateName));
+        public void Play(int stateNameHash)
+        {
+            m_state = stateNameHash;
+            m_clip = (runtimeAnimatorController as AnimatorOverrideController)?.StateClip(stateNameHash);
+            m_time = 0;
+        }
+        void IFrameTick.FrameTick(float deltaTime)
+        {
+            if (m_clip == null) return;
+            float from = m_time;
+            m_time += deltaTime * speed;
+            foreach (AnimationEvent e in m_clip.events)
+                if (e.time >= from && e.time < m_time) gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
+            if (m_time >= m_clip.length && m_clip.wrapMode != WrapMode.Loop) { m_state = 0; m_clip = null; }
+        }
         public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
         public bool IsInTransition(int layerIndex) => false;
         /// <summary>The clips' art is absent: a state lasts one second.</summary>
@@ -413,6 +434,23 @@ namespace UnityEngine
             get => clip == null ? null : this[clip.name];
             set { if (clip != null) this[clip.name] = value; }
         }
+
+        // The clip that plays in the state: the override of the motion named as the state.
+        internal AnimationClip StateClip(int stateNameHash) =>
+            m_overrides.Where(o => Animator.StringToHash(o.Key) == stateNameHash).Select(o => o.Value).FirstOrDefault();
+    }
+
+    public partial class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+    }
+
+    public partial class AnimationClip
+    {
+        readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+        public AnimationEvent[] events { get => m_events.ToArray(); set { m_events.Clear(); m_events.AddRange(value); } }
+        public void AddEvent(AnimationEvent evt) => m_events.Add(evt);
     }
 
     // The debug key by name (the units' toon texture by the shader property's id: ui's Material.SetTexture(int)).

@@ -345,7 +345,8 @@ public partial class GameManager
 		List<IntVector2> _exclude = null, int _maxLength = 100, bool _diagonal = false, PathFeildType _type = PathFeildType.NONE)
 	{
 		int fail = _withEnds ? 0 : -1;
-		if (GetTileTrans(_start) == null || GetTileTrans(_goal) == null)
+		// The goal may be a spot that is no tile (a special object stands there): the way leads beside it.
+		if (GetTileTrans(_start) == null)
 			return fail;
 
 		int stepCount = _diagonal ? 8 : 4;
@@ -406,10 +407,10 @@ public partial class GameManager
 
 	private bool IsPassable(IntVector2 _index, IntVector2 _goal, bool _throughBreak, List<IntVector2> _exclude)
 	{
-		if (GetTileTrans(_index) == null)
-			return false;
 		if (_index == _goal)
 			return true;
+		if (GetTileTrans(_index) == null)
+			return false;
 		if (_exclude != null && _exclude.Contains(_index))
 			return false;
 		return _throughBreak || breakTiles.Contains(_index) == false;
