@@ -4,6 +4,7 @@ using System.Threading;
 using HFramework;
 using Host;
 using UnityEngine;
+using VGameData;
 using Xunit;
 
 // The team's way to run the game in a test as a player does: a clean start (the host's own, on the settings'
@@ -72,9 +73,86 @@ public sealed class GameRun : IDisposable
 
     public static bool IsOpen(eGUISetID id) => Singleton<UI_Control>.Instance.IsOpenUI(id);
 
+    /// <summary>A new user as a new guest makes one: the lobby, the tutorial played by taps as its story shows the way,
+    /// the nickname screen it ends on (the main character's sex, the name, create); frames until the lobby is back with
+    /// the user loaded from the server.</summary>
+    public GameRun NewUser(string nickname = "Tester", int sex = 0)
+    {
+        ToLobby();
+        PlayTutorial();
+        CreateOnNicknameScreen(nickname, sex);
+        RunUntil(() => Application.loadedLevelName == "Camp" && VAccountManager.Instance.IsLoadCharacter() && Find("set_topMenu(Clone)") != null
+            && GameManager.Instance.CheckDataLoad(), "the lobby with the new user", 30f);
+        RunFrames(5);   // the lobby's scripts start
+        return this;
+    }
+
+    /// <summary>The tutorial from the lobby as a player follows it, until the nickname screen opens: the speeches' next
+    /// button, the button the story's arrow stands on, in a stage the ground under the arrow, then the opened exit.</summary>
+    public static void PlayTutorial()
+    {
+        Transform arrowed = null;
+        int wait = 0;
+        RunUntil(() =>
+        {
+            if (IsOpen(eGUISetID.CreatNick))
+                return true;
+            if (--wait > 0)
+                return false;
+            wait = 10;   // a second between the player's taps
+            if (IsOpen(eGUISetID.Speech))
+            {
+                Transform next = Find("bt_next");
+                if (next != null && next.gameObject.activeInHierarchy) { Tap(next); wait = 3; }   // the story takes a frame to close a done speech
+                return false;
+            }
+            Transform indicated = ArrowedButton();
+            if (indicated != null || (arrowed != null && arrowed.gameObject.activeInHierarchy && IsOpen(eGUISetID.World)))
+            {
+                arrowed = indicated ?? arrowed;   // the World's area: a first tap centres it, a second enters
+                Tap(arrowed);
+                return false;
+            }
+            GameObject player = GameObject.FindWithTag("Player");
+            Character leader = CharacterContainer.Instance.GetAlly(0);
+            if (Application.loadedLevelName != "Stage" || player == null || leader == null || leader._moveOn)
+                return false;
+            GameObject arrow = GameObject.Find("ef_moveTarget(Clone)");
+            GameObject exit = GameObject.Find("txt_nextStage");
+            if (arrow != null)
+                TapGround(arrow.transform.position);
+            else if (exit != null)
+                TapGround(GameManager.Instance.GetExitTileTrans().position);
+            return false;
+        }, "the tutorial to the nickname screen", 60f);
+    }
+
+    // The button the story's arrow stands on (IndicatePopupManager holds it in its popup while it shows).
+    static Transform ArrowedButton()
+    {
+        GameObject popup = GameObject.Find("popup_INDICATE(Clone)");
+        if (popup == null)
+            return null;
+        foreach (Transform child in popup.transform)
+            if (child.GetComponent<UIButton>() != null)
+                return child;
+        return null;
+    }
+
+    /// <summary>A touch on the ground of the stage at that point: the top of the tile there, through the main camera
+    /// (held two frames and let go: the stage's Player picks the tile, then the party moves).</summary>
+    public static void TapGround(Vector3 point)
+    {
+        Transform tile = GameManager.Instance.GetTileTransByVector3(point, GameObject.FindWithTag("Player").GetComponent<Player>().tileLayer.value);
+        Assert.True(tile != null, "no ground at " + point);
+        Bounds top = tile.GetComponent<BoxCollider>().bounds;
+        Input.Touch(Camera.main.WorldToScreenPoint(top.center + Vector3.up * top.extents.y), 2);
+        RunFrames(3);
+    }
+
     /// <summary>On the open nickname screen (UI_Create): the main character's sex (0 man, 1 woman), the name, create;
     /// frames until the server's answer closes it.</summary>
-    public static void NewUser(string nickname, int sex = 0)
+    public static void CreateOnNicknameScreen(string nickname, int sex = 0)
     {
         Tap(sex == 0 ? "bt_man" : "bt_woman");
         Find("input_nick").GetComponent<UIInput>().value = nickname;   // the player types the name

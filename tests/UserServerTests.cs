@@ -72,7 +72,7 @@ static class UserRun
     /// <summary>The name typed and created on the open screen, then frames until the user's load (1102) is done.</summary>
     public static void NewUser(string nickname, int sex)
     {
-        GameRun.NewUser(nickname, sex);
+        GameRun.CreateOnNicknameScreen(nickname, sex);
         WaitLoaded("the new user loaded");
     }
 

@@ -87,6 +87,7 @@ public partial class GameManager : MonoBehaviour
 		nextSceneName = _sceneName;
 		sceneLoadedAction = _loadedAction;
 		curScene = eSceneType.Loading;
+		HFramework.Singleton<UI_Control>.Instance.ClearData();   // the scene's UI sets go with its objects
 		OnMoveScene(_sceneName);
 		SetNetWorking(false);
 		SetLoadingGauge(0f, string.Empty);
