@@ -25,18 +25,10 @@ public sealed class GameRun : IDisposable
         return this;
     }
 
-    /// <summary>A new guest's start to the lobby with its game user made (the nickname screen) and loaded: where every
-    /// job's test begins.</summary>
-    public GameRun ToLobbyWithUser(string nickname = "Hero", int sex = 0)
-    {
-        ToLobby();
-        UserRun.OpenNicknameScreen();
-        UserRun.NewUser(nickname, sex);
-        RunFrames(5);
-        return this;
-    }
+    /// <summary>Where every job's test begins: a new guest's user made (NewUser) and loaded, in the lobby.</summary>
+    public GameRun ToLobbyWithUser(string nickname = "Hero", int sex = 0) => NewUser(nickname, sex);
 
-    /// <summary>Frames (a tenth of a second each, the server's answers come in between) until done.</summary>
+    /// <summary>Frames (a tenth of a second each, run without a sleep: the server's answers come in between) until done.</summary>
     public static void RunUntil(Func<bool> done, string what = "", float seconds = 10f)
     {
         Stopwatch watch = Stopwatch.StartNew();
@@ -44,13 +36,13 @@ public sealed class GameRun : IDisposable
         {
             Assert.True(watch.Elapsed.TotalSeconds < seconds, "not reached within " + seconds + " s: " + what);
             PlayerLoop.Frame(0.1f);
-            Thread.Sleep(1);
+            Thread.Yield();
         }
     }
 
     public static void RunFrames(int count)
     {
-        for (int i = 0; i < count; i++) { PlayerLoop.Frame(0.1f); Thread.Sleep(1); }
+        for (int i = 0; i < count; i++) { PlayerLoop.Frame(0.1f); Thread.Yield(); }
     }
 
     /// <summary>The shown object of that name under the UI Root (a screen's button, label...).</summary>
@@ -81,9 +73,22 @@ public sealed class GameRun : IDisposable
         ToLobby();
         PlayTutorial();
         CreateOnNicknameScreen(nickname, sex);
-        RunUntil(() => Application.loadedLevelName == "Camp" && VAccountManager.Instance.IsLoadCharacter() && Find("set_topMenu(Clone)") != null
-            && GameManager.Instance.CheckDataLoad(), "the lobby with the new user", 30f);
-        RunFrames(5);   // the lobby's scripts start
+        // The made user is loaded, the lobby comes up with the story's last words; the screens it opens are closed.
+        int wait = 0;
+        RunUntil(() =>
+        {
+            if (!GameManager.Instance.IsCamp() || !VAccountManager.Instance.IsLoadCharacter() || --wait > 0)
+                return false;
+            wait = 3;
+            if (IsOpen(eGUISetID.Speech))
+                Tap("bt_next");
+            else if (Singleton<UI_Control>.Instance.GetOpenUICount() > 0)
+                Tap("bt_close");
+            else
+                return !CutSceneReader.Instance.IsPlayingChapter1();
+            return false;
+        }, "the lobby with the new user", 30f);
+        RunFrames(5);
         return this;
     }
 

@@ -10,11 +10,12 @@ public partial class GameManager
 		Singleton<VUserManager>.Instance.OnMoveScene(_sceneName);
 	}
 
-	// After the login at the intro: on to the scene the user was in (the camp, the lobby, for a new user).
+	// After the login at the intro: on to the scene the user was in (the camp, the lobby, for a new user); a stage
+	// only with its field in progress (a user made in the tutorial's stage has none yet).
 	public void IntroStart()
 	{
 		string sceneName = Singleton<VUserManager>.Instance.GetSceneName();
-		if (string.IsNullOrEmpty(sceneName) || sceneName == "Intro")
+		if (string.IsNullOrEmpty(sceneName) || sceneName == "Intro" || (sceneName == "Stage" && !Singleton<VFieldManager>.Instance.IsValidData()))
 			sceneName = "Camp";
 		Debug.Log("IntroStart : " + sceneName);
 		MoveScene(sceneName);
