@@ -66,14 +66,21 @@ public sealed class GameRun : IDisposable
     public static bool IsOpen(eGUISetID id) => Singleton<UI_Control>.Instance.IsOpenUI(id);
 
     /// <summary>A new user as a new guest makes one: the lobby, the tutorial played by taps as its story shows the way,
-    /// the nickname screen it ends on (the main character's sex, the name, create); frames until the lobby is back with
-    /// the user loaded from the server.</summary>
+    /// the nickname screen it ends on (the main character's sex, the name, create), back in the lobby with the user
+    /// loaded from the server.</summary>
     public GameRun NewUser(string nickname = "Tester", int sex = 0)
     {
         ToLobby();
         PlayTutorial();
         CreateOnNicknameScreen(nickname, sex);
-        // The made user is loaded, the lobby comes up with the story's last words; the screens it opens are closed.
+        BackToLobby();
+        return this;
+    }
+
+    /// <summary>After the user is made: frames until the lobby is back with the user loaded, the story's last words
+    /// read (its next button) and the screens the lobby opens by itself closed (the close button).</summary>
+    public static void BackToLobby()
+    {
         int wait = 0;
         RunUntil(() =>
         {
@@ -88,8 +95,7 @@ public sealed class GameRun : IDisposable
                 return !CutSceneReader.Instance.IsPlayingChapter1();
             return false;
         }, "the lobby with the new user", 30f);
-        RunFrames(5);
-        return this;
+        RunFrames(5);   // the lobby's scripts start
     }
 
     /// <summary>The tutorial from the lobby as a player follows it, until the nickname screen opens: the speeches' next

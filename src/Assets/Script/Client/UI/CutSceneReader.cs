@@ -278,7 +278,9 @@ public class CutSceneReader : MonoBehaviour
 						VPlayerUnit unit = VPlayerManager.Instance.NewUnit(0L, assetID, (int)eINVENTORY_TYPE.eMember,
 							(int)defGameConst.eHumanType.Party, (int)defGameConst.eGradeType.Normal, 100);
 						Manager.OnAddNewPartyDeck(unit);
+						VPlayerManager.Instance.SortEmptySlotDesc();
 						VPlayerManager.Instance.Deck_AddPlayerID(unit.GetUniqID(), false);
+						VPlayerManager.Instance.RefreshPartyList(VUserManager.Instance.GetGameMode(), 0);
 						VPlayerManager.Instance.SavePrefs();
 					}
 					break;
