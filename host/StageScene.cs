@@ -17,7 +17,9 @@ namespace Host
             baseUI.gameObject.AddComponent<UIPanel>();
             foreach (string set in new[] { "set_TopLeft", "set_right", "set_BottomLeft", "set_TopRight", "set_Bottom" })
                 Placeholder<Transform>(baseUI, set, true);
-            Camera.main.gameObject.AddComponent<Cam_Move>().SetUpCamAngle(false);   // the scene's angle: down on the party
+            // The main camera follows the party from above, looking down at it along its offset.
+            Cam_Move cam = Camera.main.gameObject.AddComponent<Cam_Move>();
+            cam.transform.rotation = Quaternion.LookRotation(-cam.offset);
 
             GameObject player = new GameObject("Player");
             player.tag = "Player";
@@ -34,20 +36,12 @@ namespace Host
             foreach (string part in new[] { "model", "light", "flame" })
                 Placeholder<Transform>(script.torch, part);
             script.script_torchLight = new GameObject("script_torchLight").AddComponent<Light>().gameObject.AddComponent<TorchLight>();
-            // The effects it gets parts of: the chosen tile's mark (its renderer), the particles it plays.
+            // The marks and effects of the party's moves and blows, with the parts the scripts get of them.
             script.ef_select = Placeholder<MeshRenderer>(player.transform, "ef_select").transform;
-            script.ef_footStep = Placeholder<ParticleSystem>(player.transform, "ef_footStep").transform;
-            script.pt_hit = Placeholder<ParticleSystem>(player.transform, "pt_hit").transform;
-            script.pt_revive = Placeholder<ParticleSystem>(player.transform, "pt_revive").transform;
-            script.pt_bat_out = Placeholder<ParticleSystem>(player.transform, "pt_bat_out").transform;
-            script.pt_dash = Placeholder<ParticleSystem>(player.transform, "pt_dash").transform;
-            script.pt_heal = Placeholder<ParticleSystem>(player.transform, "pt_heal").transform;
-            // The leader's motions breaking an object (the first is the motion of the animator's state Break1, the
-            // others stand in for it): the blow lands halfway (the clip's event, to the model's AnimationReceiver).
-            script.clip_break = new[] { BreakMotion("Break1"), BreakMotion("Break2") };
-            script.clip_breakSpecial = BreakMotion("BreakSpecial");
+            foreach (string fx in new[] { "pt_hit", "pt_revive", "pt_bat_out", "pt_dash", "ef_footStep", "pt_heal" })
+                typeof(Player).GetField(fx).SetValue(script, Placeholder<ParticleSystem>(player.transform, fx).transform);
             script.set_hit = Placeholder<Transform>(player.transform, "set_hit");
-            Placeholder<ParticleSystem>(script.set_hit, "pt", true);
+            Placeholder<ParticleSystem>(script.set_hit, "pt");
             WireBlanks(script, player.transform);
 
             GameObject respawn = new GameObject("Respawn");
@@ -71,7 +65,7 @@ namespace Host
             stage.og_hpGauge = Resources.Load<GameObject>("UI/og_hpGauge");
             stage.og_nameCard = Placeholder<Transform>(ui.transform, "og_nameCard");
             Placeholder<TextMesh>(stage.og_nameCard, "txt", true);
-            Placeholder<TextMesh>(stage.og_nameCard, "txt_etc", true);
+            Placeholder<TextMesh>(stage.og_nameCard, "etc", true);
             stage.set_battleOrder = Placeholder<Transform>(ui.transform, "set_battleOrder");
             Placeholder<UISprite>(stage.set_battleOrder, "ef_mark");
             stage.ef_activePortrait = Placeholder<Transform>(ui.transform, "ef_activePortrait");
@@ -80,13 +74,6 @@ namespace Host
             Placeholder<UILabel>(stage.set_stageTitle, "txt", true);
             Placeholder<UIDragSimple>(stage.ef_activePortrait, "bt_skill", true);
             WireBlanks(stage, ui.transform);
-        }
-
-        static AnimationClip BreakMotion(string name)
-        {
-            AnimationClip clip = new AnimationClip { name = name };
-            clip.AddEvent(new AnimationEvent { functionName = "BreakObjImpact", time = clip.length / 2 });
-            return clip;
         }
 
         // The scene's wired fields still empty (objects, components, materials, textures, clips, and their arrays):

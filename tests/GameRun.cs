@@ -92,7 +92,7 @@ public sealed class GameRun : IDisposable
             else if (Singleton<UI_Control>.Instance.GetOpenUICount() > 0)
                 Tap("bt_close");
             else
-                return !CutSceneReader.Instance.IsPlayingChapter1();
+                return Find("set_topMenu(Clone)") != null && !CutSceneReader.Instance.IsPlayingChapter1();   // the frame shown
             return false;
         }, "the lobby with the new user", 30f);
         RunFrames(5);   // the lobby's scripts start

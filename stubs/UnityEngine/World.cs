@@ -322,35 +322,49 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
-    // An animator's state plays no clip of its own (the controller's art is absent) unless its override controller
-    // gives the state's motion (the clip named as the state) another clip: then the state plays that clip once, sends
-    // the clip's events to the animator's object at their times, and ends in the entry state (0).
     public partial class Animator : IFrameTick
     {
-        readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
-        int m_state;
-        AnimationClip m_clip;
+        Dictionary<int, object> m_parameters = new Dictionary<int, object>();
+        internal override object CloneComponent()
+        {
+            var a = (Animator)base.CloneComponent();
+            a.m_parameters = new Dictionary<int, object>(m_parameters);
+            return a;
+        }
+        int? m_state;
         float m_time;
+        bool m_evented;
+        /// <summary>The clips' art is absent: a state lasts one second. As the art's controller and clips would have them
+        /// (prefab content): the entry state, where the Animator starts and where a clip that plays once ends, and those
+        /// clips ("State" or "State:Method"): at half its length such a clip's animation event calls the method on the
+        /// scripts of the Animator's object. The other states loop.</summary>
+        public string entry = string.Empty;
+        public string[] clips = new string[0];
+        int State => m_state ?? StringToHash(entry);
         public void Play(string stateName) => Play(StringToHash(stateName));
         public void Play(int stateNameHash)
         {
             m_state = stateNameHash;
-            m_clip = (runtimeAnimatorController as AnimatorOverrideController)?.StateClip(stateNameHash);
             m_time = 0;
+            m_evented = false;
         }
+        string Clip(int state) => clips.FirstOrDefault(c => StringToHash(c.Split(':')[0]) == state);
         void IFrameTick.FrameTick(float deltaTime)
         {
-            if (m_clip == null) return;
-            float from = m_time;
+            string clip = Clip(State);
+            if (clip == null) return;
             m_time += deltaTime * speed;
-            foreach (AnimationEvent e in m_clip.events)
-                if (e.time >= from && e.time < m_time) gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
-            if (m_time >= m_clip.length && m_clip.wrapMode != WrapMode.Loop) { m_state = 0; m_clip = null; }
+            string[] parts = clip.Split(':');
+            if (!m_evented && m_time >= 0.5f)
+            {
+                m_evented = true;
+                if (parts.Length > 1) gameObject.SendMessage(parts[1], null, SendMessageOptions.DontRequireReceiver);
+            }
+            if (m_time >= 1 && State == StringToHash(parts[0])) { m_state = null; m_time = 0; }
         }
         public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
         public bool IsInTransition(int layerIndex) => false;
-        /// <summary>The clips' art is absent: a state lasts one second.</summary>
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = m_state, length = 1 };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = State, length = 1 };
         public void SetBool(string name, bool value) => m_parameters[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => m_parameters[id] = value;
         public bool GetBool(string name) => GetBool(StringToHash(name));
@@ -434,23 +448,6 @@ namespace UnityEngine
             get => clip == null ? null : this[clip.name];
             set { if (clip != null) this[clip.name] = value; }
         }
-
-        // The clip that plays in the state: the override of the motion named as the state.
-        internal AnimationClip StateClip(int stateNameHash) =>
-            m_overrides.Where(o => Animator.StringToHash(o.Key) == stateNameHash).Select(o => o.Value).FirstOrDefault();
-    }
-
-    public partial class AnimationEvent
-    {
-        public string functionName { get; set; }
-        public float time { get; set; }
-    }
-
-    public partial class AnimationClip
-    {
-        readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
-        public AnimationEvent[] events { get => m_events.ToArray(); set { m_events.Clear(); m_events.AddRange(value); } }
-        public void AddEvent(AnimationEvent evt) => m_events.Add(evt);
     }
 
     // The debug key by name (the units' toon texture by the shader property's id: ui's Material.SetTexture(int)).

@@ -1,13 +1,38 @@
 using UnityEngine;
 
-// Put on a unit's model: the unit (its unique ID) whose animation events it receives, handed on to the scene's player.
+// Put on a unit's model: the unit (its unique ID) whose animation events it receives, handed on to the stage's Player.
 public class AnimationReceiver : MonoBehaviour
 {
     public long uID;
 
-    // A break motion's blow: the object in front of the party breaks (Player.BreakObjImpact).
+    Player Stage
+    {
+        get
+        {
+            GameObject player = GameObject.FindWithTag("Player");
+            return player == null ? null : player.GetComponent<Player>();
+        }
+    }
+
+    // the attack clip's blow (the index of the blow in a combo)
+    void AttackFire(int _idx)
+    {
+        if (Stage != null) Stage.AttackFire(uID, _idx);
+    }
+
+    void SkillImpact()
+    {
+        if (Stage != null) Stage.SkillImpact(GetComponent<Animator>(), uID);
+    }
+
+    // the leader's emotion as it picks up or puts down the torch
+    void TorchImpact()
+    {
+        if (Stage != null) Stage.TorchImpact();
+    }
+
     void BreakObjImpact()
     {
-        GameObject.FindWithTag("Player").SendMessage("BreakObjImpact", SendMessageOptions.DontRequireReceiver);
+        if (Stage != null) Stage.BreakObjImpact();
     }
 }

@@ -87,7 +87,7 @@ public partial class GameManager : MonoBehaviour
 		nextSceneName = _sceneName;
 		sceneLoadedAction = _loadedAction;
 		curScene = eSceneType.Loading;
-		HFramework.Singleton<UI_Control>.Instance.ClearData();   // the scene's UI sets go with its objects
+		HFramework.Singleton<UI_Control>.Instance.RemoveAll();	// the scene's screens go with it
 		OnMoveScene(_sceneName);
 		SetNetWorking(false);
 		SetLoadingGauge(0f, string.Empty);
