@@ -61,4 +61,43 @@ public class LobbyTests : System.IDisposable
         Assert.Equal(1, CutSceneReader.Instance.GetClearedChapter);
         Assert.Equal(100001, VPlayerManager.Instance.GetPartyList().Single().m_Data.m_assetID);   // the heroine chosen
     }
+
+    // From the made user's lobby the World starts the first field of the adventure (a locked area is refused; the
+    // first area, the newbie guide's way to the stage): the server's START makes the field, the stage's map loads with
+    // the party and the field's monsters on it; a tap toward the nearest monster brings the party to it and the battle's
+    // first turn begins.
+    [Fact]
+    public void TheWorldStartsTheFirstStageWhereTheFirstTurnBegins()
+    {
+        run.NewUser();
+        GameRun.Tap("bt_Adventure");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.World), "the World open");
+        GameRun.RunFrames(5);
+        Transform locked = GameRun.Find("1"), first = GameRun.Find("0");
+        GameRun.Tap(locked);   // centred
+        GameRun.Tap(locked);
+        Assert.Equal("warning_not_open_stage", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.RunUntil(() =>
+        {
+            GameRun.Tap(first);   // centred, then entered
+            GameRun.RunFrames(3);
+            return GameRun.IsOpen(eGUISetID.Popup_newbieGuide);
+        }, "the newbie guide");
+        GameRun.Tap("bt_goStage");
+        GameRun.RunUntil(() => Application.loadedLevelName == "Stage" && CharacterContainer.Instance.GetAlly(0) != null
+            && CharacterContainer.Instance.GetLeftEnemyCount() > 0, "the stage with the party and the monsters");
+        Assert.True(VFieldManager.Instance.IsValidData());
+        Assert.NotNull(GameManager.Instance.GetTileTrans(CharacterContainer.Instance.GetAlly(0)._tileIndex));   // the map under the party
+
+        Character leader = CharacterContainer.Instance.GetAlly(0), nearest = null;
+        for (int i = 0; i < CharacterContainer.Instance.GetLeftEnemyCount(); i++)
+        {
+            Character enemy = CharacterContainer.Instance.GetEnemy(i);
+            if (nearest == null || IntVector2.Distance(enemy._tileIndex, leader._tileIndex) < IntVector2.Distance(nearest._tileIndex, leader._tileIndex))
+                nearest = enemy;
+        }
+        GameRun.TapGround(nearest.position);
+        Player stage = GameObject.FindWithTag("Player").GetComponent<Player>();
+        GameRun.RunUntil(() => stage.battleMode && stage.MoveManager.curActiveCha != null, "the battle's first turn");
+    }
 }

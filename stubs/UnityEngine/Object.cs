@@ -341,7 +341,7 @@ namespace UnityEngine
                     else if (v is IList list && !f.FieldType.IsArray && f.FieldType.IsGenericType
                         && f.FieldType.GetGenericArguments()[0].IsDefined(typeof(SerializableAttribute), false))
                         f.SetValue(c, CopySerializedList(list, map));
-                    else if (v != null && !(v is Object) && f.FieldType.IsClass && f.FieldType.Assembly != typeof(object).Assembly
+                    else if (v != null && !(v is Object) && !(v is Delegate) && f.FieldType.IsClass && f.FieldType.Assembly != typeof(object).Assembly
                         && f.FieldType.IsDefined(typeof(SerializableAttribute), false))
                         f.SetValue(c, CopySerialized(v, map));
                     else if (v is Object[] arr && f.FieldType.IsArray)

@@ -154,8 +154,10 @@ namespace UnityEngine
             if (!Directory.Exists(folder) && Directory.Exists(parent))
                 folder = Directory.EnumerateDirectories(parent).FirstOrDefault(d => string.Equals(d, folder, StringComparison.OrdinalIgnoreCase)) ?? folder;
             string file = Directory.Exists(folder) ? Directory.GetFiles(folder).FirstOrDefault(f => Path.GetFileName(f).StartsWith(name, StringComparison.OrdinalIgnoreCase)) : null;
-            // The art is absent: a folder's _.prefab is the one blank model of every name it holds no file for.
-            if (file == null && type != typeof(TextAsset) && File.Exists(Path.Combine(folder, "_.prefab"))) file = Path.Combine(folder, "_.prefab");
+            // The art is absent: a folder's _.prefab is the one blank model of every name it holds no file for (its _.json
+            // the one text asset: the one placeholder map of every stage, say).
+            if (file == null && Directory.Exists(folder))
+                file = Directory.GetFiles(folder, "_.*").FirstOrDefault(f => type == typeof(Object) || f.EndsWith(".prefab") == (type != typeof(TextAsset)));
             if (file != null && file.EndsWith(".prefab") && type != typeof(TextAsset))
             {
                 GameObject prefab = Prefab.Read(file);
@@ -164,7 +166,7 @@ namespace UnityEngine
                 MakeAsset(prefab);
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);
             }
-            // A material asset (<name>.mat): blank, its shader's art is absent.
+            // A material's file (.mat): its art is absent, a blank material of that name.
             if (file != null && file.EndsWith(".mat") && (type == typeof(Object) || type == typeof(Material)))
                 return new Material((Shader)null) { name = Path.GetFileName(path) };
             if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))

@@ -86,16 +86,17 @@ namespace UnityEngine
     }
     public partial struct LayerMask
     {
-        // Unity's own layers; of the project's, the one its code names by number (Player.CheckEntrance: the exit, 15).
+        // Unity's own layers, then the project's that the code names by number too (the tiles' 13-15: the ground, an
+        // object, the exit, as Player.CheckEntrance and the PvP defence read them).
         static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
-            "", "", "", "", "", "", "", "map_exit", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
+            "", "", "", "", "", "map", "map_obj", "map_exit" };
         public int value { get; set; }
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        /// <summary>The project's other layer names are not here: a new name takes the next free user layer.</summary>
+        /// <summary>A project's layer name that is not here takes the next free layer.</summary>
         public static int NameToLayer(string name)
         {
-            if (!s_names.Contains(name)) s_names[s_names.FindIndex(8, n => n.Length == 0)] = name;
+            if (!s_names.Contains(name)) s_names.Add(name);
             return s_names.IndexOf(name);
         }
         public static int GetMask(params string[] names) => names.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
