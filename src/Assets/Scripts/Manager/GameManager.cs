@@ -89,7 +89,6 @@ public partial class GameManager : MonoBehaviour
 		curScene = eSceneType.Loading;
 		HFramework.Singleton<UI_Control>.Instance.ClearData();	// the scene's screens go with it
 		OnMoveScene(_sceneName);
-		HFramework.Singleton<UI_Control>.Instance.ClearData();   // the scene's UI sets go with its objects
 		SetNetWorking(false);
 		SetLoadingGauge(0f, string.Empty);
 
