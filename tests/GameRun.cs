@@ -35,13 +35,14 @@ public sealed class GameRun : IDisposable
         return this;
     }
 
-    /// <summary>Frames (a tenth of a second each, the server's answers come in between) until done.</summary>
+    /// <summary>Frames (a tenth of a second each, the server's answers come in between) until done; given up once both
+    /// the game's time and the real time are past the seconds (a busy machine runs fewer frames a second).</summary>
     public static void RunUntil(Func<bool> done, string what = "", float seconds = 10f)
     {
         Stopwatch watch = Stopwatch.StartNew();
-        while (!done())
+        for (int frames = 0; !done(); frames++)
         {
-            Assert.True(watch.Elapsed.TotalSeconds < seconds, "not reached within " + seconds + " s: " + what);
+            Assert.True(watch.Elapsed.TotalSeconds < seconds || frames < seconds * 10, "not reached within " + seconds + " s: " + what);
             PlayerLoop.Frame(0.1f);
             Thread.Sleep(1);
         }
