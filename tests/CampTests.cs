@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using HFramework;
+using HFramework.Net;
 using Stubs.Server;
 using UnityEngine;
 using VGameData;
@@ -236,24 +237,14 @@ public class CampTests : IDisposable
 static class CampRun
 {
     /// <summary>A player past the tutorial (the server's user at chapter 3, as the game leaves it once the tutorial is
-    /// done) with what the fixture gives, logged in again: the lobby, the screens it opened closed.</summary>
+    /// done) with what the fixture gives, the game started again: the lobby, the screens it opened closed.</summary>
     public static void ToCamp(GameRun run, Action<GameServer> fixture = null)
     {
         run.ToLobbyWithUser();
+        GameRun.RunUntil(() => Net.Instance.GetSendPackageCount() == 0, "the game's saves answered");
         run.Start.Server.SetUserColumn("ScenarioID", 3);
-        run.Start.Server.SetUserSave("OPEN_DAILY_CHECK", "False");   // the player's choice: no daily board at the login
         fixture?.Invoke(run.Start.Server);
-        // The game starts again on this device, its local save data gone (as UserRun.StartAgain), the shop it shows on a
-        // device's first visit seen before.
-        VGameSetting.Instance.DeleteAll_SaveData(true);
-        VUserManager.Instance.ClearAllData();
-        PlayerPrefs.SetInt("ShowShop", 1);
-        run.Start.Boot();
-        GameRun.RunUntil(() =>
-        {
-            if (UnityEngine.Object.FindObjectOfType<UI_Intro>() != null && VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin) Input.PressAnyKey();
-            return Application.loadedLevelName == "Camp" && VUserManager.Instance.m_netLoadingComplete && GameManager.Instance.CheckDataLoad();
-        }, "logged in again", 20f);
+        UserRun.StartAgain(run);
         GameRun.RunFrames(5);
         GameRun.RunUntil(() =>
         {

@@ -39,12 +39,6 @@ namespace Stubs.Server
             lock (stateLock) LastUser().Info[column] = value;
         }
 
-        /// <summary>Fixture: a key/value the client keeps on the server (its 1319 save) for the last user.</summary>
-        internal void SetUserSave(string key, string value)
-        {
-            lock (stateLock) SetSave(LastUser(), key, value, 0);
-        }
-
         /// <summary>Fixture: a gain (defRewardType, the asset's string ID, the count) given to the last user as a reward of
         /// its type gives it; its unique ID.</summary>
         internal long Give(int rewardType, string assetId, int value)
