@@ -1,0 +1,40 @@
+using System.Linq;
+using HFramework;
+using UnityEngine;
+using VGameData;
+using Xunit;
+
+// The shop (UI_Shop) as a new user meets it: the game opens it on the user's first visit to the lobby (UI_Camp.Start).
+public class ShopTests : System.IDisposable
+{
+    readonly GameRun run = new GameRun();
+    public void Dispose() { run.Dispose(); }
+
+    void ToShop()
+    {
+        run.ToLobbyWithUser();
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Shop), "the shop opened on the first visit");
+    }
+
+    /// <summary>The shown button of the goods (T_Shop_Goods or T_Shop_Billing ID) on the open tab.</summary>
+    static Transform Goods(int id) => GameRun.Find("set_shop(Clone)").GetComponentsInChildren<ButtonHelper>().Single(b => b.index == id).transform;
+
+    // A paid product (the gems' tab): the purchase starts on the server (3000), the store stand-in answers unpaid and the
+    // game's own failure path runs: the detail closes, nothing is given, no receipt waits to be verified.
+    [Fact]
+    public void PaidProductEndsUnpaidAndGivesNothing()
+    {
+        ToShop();
+        int gems = VUserManager.Instance.GetGem();
+        GameRun.Tap("tab_gem");
+        GameRun.Tap(Goods(704001));
+        Assert.True(GameRun.IsOpen(eGUISetID.Popup_BillingDetail));
+
+        GameRun.Tap("bt_buy");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.Popup_BillingDetail), "the purchase started");
+        GameRun.RunFrames(3);
+        Assert.Equal(gems, VUserManager.Instance.GetGem());
+        Assert.Equal(string.Empty, Crypto.GetPrefsString(PurchaseMng.SAVE_KEY, string.Empty));
+        Assert.False(VUserManager.Instance.HasBoughtHistroy(704001));
+    }
+}
