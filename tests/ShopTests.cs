@@ -37,4 +37,23 @@ public class ShopTests : System.IDisposable
         Assert.Equal(string.Empty, Crypto.GetPrefsString(PurchaseMng.SAVE_KEY, string.Empty));
         Assert.False(VUserManager.Instance.HasBoughtHistroy(704001));
     }
+
+    // Goods paid by watching an ad (the limited goods' tab): the ad stand-in has none ready, so AdsMng shows nothing and
+    // the game's own "not ready" path runs: nothing is sent, nothing given, the detail stays.
+    [Fact]
+    public void AdGoodsWithNoAdReadyGiveNothing()
+    {
+        ToShop();
+        int gems = VUserManager.Instance.GetGem();
+        GameRun.Tap("tab_limit");
+        GameRun.Tap(Goods(702009));
+        Assert.Equal("icon_watch 1", GameRun.Find("txt_cost").GetComponent<UILabel>().text);   // paid by one ad
+        CommonPopupManager.PopupInfo shown = CommonPopupManager.Instance.CurrentPopup;
+        GameRun.Tap("bt_buy");
+        GameRun.RunFrames(5);
+        Assert.True(GameRun.IsOpen(eGUISetID.Popup_BillingDetail));
+        Assert.Same(shown, CommonPopupManager.Instance.CurrentPopup);   // no purchase's answer (success or failure)
+        Assert.Null(AdsMng.finishAction);
+        Assert.Equal(gems, VUserManager.Instance.GetGem());
+    }
 }

@@ -8,7 +8,7 @@ namespace VGameData
         public const int SOUL_CRISTAL = 202;
         public const int STAGE_CUBE = 203;
         public const int T_VAMP_COIN = VAMP_COIN;
-        public const int T_ADVERTISING = 205;
+        public const int T_ADVERTISING = FILM;   // a goods paid by watching an ad (a film; the stage's film objects ask the same)
 
         public const int ADD_CHARACTER = 210;
         public const int ADD_CHARACTER_EQUIP_1 = 211;
