@@ -19,6 +19,22 @@ public class ShopTests : System.IDisposable
     /// <summary>The shown button of the goods (T_Shop_Goods or T_Shop_Billing ID) on the open tab.</summary>
     static Transform Goods(int id) => GameRun.Find("set_shop(Clone)").GetComponentsInChildren<ButtonHelper>().Single(b => b.index == id).transform;
 
+    // Goods for gold (the goods' tab): the server takes the price and gives the goods (1400), the game shows its success.
+    [Fact]
+    public void GoodsBoughtForGoldAreAddedAndTheGoldLowered()
+    {
+        ToShop();
+        int gold = VUserManager.Instance.GetGold();
+        GameRun.Tap("tab_unlimit");
+        GameRun.Tap(Goods(702001));                  // an HP potion, 100 gold
+        GameRun.Tap("bt_buy");
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup?.message == "msg_purchaseSuccess", "the purchase");
+        Assert.Equal(gold - 100, VUserManager.Instance.GetGold());
+        VGItemInfo potion = Assert.Single(VItemManager.Instance.m_itemList);
+        Assert.Equal("HP_POTION_1", potion.m_Asset._str_ID);
+        Assert.Equal(1, potion.GetCount());
+    }
+
     // A paid product (the gems' tab): the purchase starts on the server (3000), the store stand-in answers unpaid and the
     // game's own failure path runs: the detail closes, nothing is given, no receipt waits to be verified.
     [Fact]

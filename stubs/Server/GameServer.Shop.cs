@@ -1,22 +1,88 @@
-// Stand-in for the game's servers: the shop. The paid products' history (1220, pushed with the user's load; it grows only
-// by a store's verified payment, which no stand-in store makes) and the start of a paid purchase (3000: the product of
-// T_Shop_Billing and a new billing guid; the client then asks the store, which answers unpaid).
+// Stand-in for the game's servers: the shop. Goods of T_Shop_Goods bought through 1400 (ReqType PURCHASE, paramStr the
+// goods' ID): its cost taken and its reward given (GameServer.Reward.cs applies both), within its account or daily limit;
+// the counts bought kept under the server's key PurchaseData (as UI_Shop reads it: [{assetID, count}], the daily goods'
+// counted from the day's start) and pushed (1219) with the answer. Goods paid by an ad (FILM) are given only in the
+// no-ads mode a paid package brings (the server sees no ad watched). The paid products' history (1220, pushed with the
+// user's load; it grows only by a store's verified payment, which no stand-in store makes) and the start of a paid
+// purchase (3000: the product of T_Shop_Billing and a new billing guid; the client then asks the store, which answers
+// unpaid).
+using System;
 using System.Collections.Generic;
+using System.Text.Json;
 
 namespace Stubs.Server
 {
     public sealed partial class GameServer
     {
         const string PayItemColumns = "AssetID:i BuyCount:i RewardCount:i LastBuyDate:l RewardDate:l ParamData:s";
-        const int KindNone = 0;   // eUniqIDType.None: a billing guid is no unit's, item's or material's ID
+        const int KindNone = 0;          // eUniqIDType.None: a billing guid is no unit's, item's or material's ID
+        const int ReqPurchase = 76;      // eUserRewardType.PURCHASE
+        // The reward types of the shop's goods by the table's names (defRewardType.GetType).
+        static readonly Dictionary<string, int> GoodsTypes = new Dictionary<string, int> { { "GOLD", RewardGold }, { "GEM", RewardGem }, { "ITEM", RewardItem }, { "MATERIAL", RewardMaterial } };
+        // The paid packages that bring the no-ads mode (VRecvUser.ResPayItemInfo).
+        static readonly string[] NoAdsPackages = { "PACKAGE_NOADS", "PACKAGE_CART" };
 
         sealed partial class User
         {
             public readonly List<Row> PayItems = new List<Row>();
+            public long PurchaseDay;
         }
 
-        /// <summary>The paid products' history (Action1220), pushed with the user's load.</summary>
-        static void PushPayItems(Request r, User u) => Push(r, 1220, w => w.Int(0).List(u.PayItems, (c, row) => row.Write(c)));
+        sealed class Bought
+        {
+            public int assetID, count;
+        }
+
+        /// <summary>The shop's part of the user's load: the daily goods' counts of a past day dropped, the paid products'
+        /// history pushed (Action1220).</summary>
+        void LoadShop(Request r, User u)
+        {
+            BoughtToday(u);
+            Push(r, 1220, w => w.Int(0).List(u.PayItems, (c, row) => row.Write(c)));
+        }
+
+        /// <summary>The counts bought (PurchaseData), those of the daily goods from today's start only.</summary>
+        List<Bought> BoughtToday(User u)
+        {
+            Row save = u.Saves.Find(s => s.Str("StrKey") == "PurchaseData");
+            List<Bought> bought = save == null || save.Str("StrValue").Length == 0 ? new List<Bought>()
+                : JsonSerializer.Deserialize<List<Bought>>(save.Str("StrValue"), RewardJson);
+            if (u.PurchaseDay != Today())
+                bought.RemoveAll(b => TableRow("T_Shop_Goods", b.assetID)?.GetProperty("_daily_limit").GetInt32() > 0);
+            u.PurchaseDay = Today();
+            SetSave(u, "PurchaseData", JsonSerializer.Serialize(bought, RewardJson), SaveServer);
+            return bought;
+        }
+
+        [RewardRule(ReqPurchase)]
+        void Purchase(Request r, User u, RewardPacket p)
+        {
+            JsonElement goods = TableRow("T_Shop_Goods", "ID", p.paramStr) ?? throw Missing("Goods");
+            int id = goods.GetProperty("ID").GetInt32(), account = goods.GetProperty("_account_limit").GetInt32(), daily = goods.GetProperty("_daily_limit").GetInt32();
+            List<Bought> bought = BoughtToday(u);
+            Bought b = bought.Find(x => x.assetID == id);
+            if (b == null) bought.Add(b = new Bought { assetID = id });
+            if ((account > 0 && b.count >= account) || (account <= 0 && daily > 0 && b.count >= daily)) throw new Refusal(ErrorBadRequest, "BuyLimit");
+            string cost = goods.GetProperty("_cost_type").GetString();
+            if (cost == "FILM")
+            {
+                if (!u.PayItems.Exists(row => Array.IndexOf(NoAdsPackages, TableRow("T_Shop_Billing", row.Int("AssetID"))?.GetProperty("_strID").GetString()) >= 0))
+                    throw new Refusal(ErrorBadRequest, "NoAdWatched");
+            }
+            else p.Add(GoodsType(cost), goods.GetProperty("_cost_strID").GetString(), -goods.GetProperty("_cost_value").GetInt32());
+            p.Add(GoodsType(goods.GetProperty("_reward_type").GetString()), goods.GetProperty("_reward_strID").GetString(), goods.GetProperty("_reward_value").GetInt32());
+
+            // the count only once the cost and the goods are sure: the entries are tried on the user, who is then put back
+            Action putBack = u.Keep();
+            try { foreach (Reward e in p.rewardList) rewardTypes[e.rewardType](u, e, p); }
+            finally { putBack(); p.Updated.Clear(); }
+            b.count++;
+            Row save = u.Saves.Find(s => s.Str("StrKey") == "PurchaseData");
+            save["StrValue"] = JsonSerializer.Serialize(bought, RewardJson);
+            Push(r, 1219, w => w.Long(0).Str("PurchaseData").List(new[] { save }, (c, row) => row.Write(c)));
+        }
+
+        static int GoodsType(string name) => GoodsTypes.TryGetValue(name, out int type) ? type : throw Missing("RewardType");
 
         [Action(3000)] // a paid purchase starts: ProductId (T_Shop_Billing's _strID), ReqType; answers the product, ReqType, a guid
         byte[] BillingStart(Request r)

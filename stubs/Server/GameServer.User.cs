@@ -156,6 +156,7 @@ namespace Stubs.Server
             if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
             Push(r, 1103, w => w.Int(1000).Str(string.Empty).Str(string.Empty).Str(string.Empty));
             Push(r, 1202, w => { u.Info.Write(w); return w; });
+            LoadShop(r, u);
             Push(r, 1219, w => w.Long(0).Str(string.Empty).List(u.Saves, (c, row) => row.Write(c)));
             Push(r, 1203, w => w.Long(0).Long(0).List(u.PartySkills, (c, row) => row.Write(c)));
             Push(r, 1204, w => w.Long(0).Long(0).List(u.Units, (c, row) => row.Write(c)).List(u.Skins, (c, row) => row.Write(c)));
@@ -163,7 +164,6 @@ namespace Stubs.Server
             Push(r, 1206, w => w.Int(0).Int(0).Int(0).Int(0).List(u.Elements, (c, row) => row.Write(c)));   // no friendship records
             Push(r, 1207, w => w.Long(0).Int(0).Long(0).List(u.Equips, (c, row) => row.Write(c)));
             Push(r, 1208, w => w.Long(0).Int(0).Long(0).List(u.Items, (c, row) => row.Write(c)).List(u.Materials, (c, row) => row.Write(c, "InvenType")));
-            PushPayItems(r, u);
             // no field in progress (ZoneIdx 0): the client makes its first field itself
             Push(r, 1209, w => w.Long(0).Int(0).Int(0).Str("[]").Int(0).Int(0).Str(string.Empty).Str(string.Empty).Str("[]").Str("[]").Int(0).Int(0));
             Push(r, 1103, w => w.Int(1001).Str(string.Empty).Str(string.Empty).Str(string.Empty));
