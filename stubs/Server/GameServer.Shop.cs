@@ -74,7 +74,7 @@ namespace Stubs.Server
 
             // the count only once the cost and the goods are sure: the entries are tried on the user, who is then put back
             Action putBack = u.Keep();
-            try { foreach (Reward e in p.rewardList) rewardTypes[e.rewardType](u, e, p); }
+            try { Apply(u, p); }
             finally { putBack(); p.Updated.Clear(); }
             b.count++;
             Row save = u.Saves.Find(s => s.Str("StrKey") == "PurchaseData");
