@@ -16,10 +16,18 @@ public class ShopTests : System.IDisposable
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Shop), "the shop opened on the first visit");
     }
 
+    /// <summary>A purchase's success shown, then the shop again (the game closes the detail once the mail is loaded).</summary>
+    static void Bought()
+    {
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup?.message == "msg_purchaseSuccess", "the purchase");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Shop), "the shop again");
+    }
+
     /// <summary>The shown button of the goods (T_Shop_Goods or T_Shop_Billing ID) on the open tab.</summary>
     static Transform Goods(int id) => GameRun.Find("set_shop(Clone)").GetComponentsInChildren<ButtonHelper>().Single(b => b.index == id).transform;
 
-    // Goods for gold (the goods' tab): the server takes the price and gives the goods (1400), the game shows its success.
+    // Goods for gold (the goods' tab): the server takes the price and gives the goods (1400), the game shows its success;
+    // goods dearer than the gold left are refused by the game's own check (its popup), nothing taken.
     [Fact]
     public void GoodsBoughtForGoldAreAddedAndTheGoldLowered()
     {
@@ -28,11 +36,39 @@ public class ShopTests : System.IDisposable
         GameRun.Tap("tab_unlimit");
         GameRun.Tap(Goods(702001));                  // an HP potion, 100 gold
         GameRun.Tap("bt_buy");
-        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup?.message == "msg_purchaseSuccess", "the purchase");
+        Bought();
         Assert.Equal(gold - 100, VUserManager.Instance.GetGold());
         VGItemInfo potion = Assert.Single(VItemManager.Instance.m_itemList);
         Assert.Equal("HP_POTION_1", potion.m_Asset._str_ID);
         Assert.Equal(1, potion.GetCount());
+
+        GameRun.Tap("tab_limit");
+        GameRun.Tap(Goods(702008));                  // the starter gift, 1000 gold
+        GameRun.Tap("bt_buy");
+        Assert.Equal("error_shortGold", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.RunFrames(3);
+        Assert.Equal(gold - 100, VUserManager.Instance.GetGold());
+        Assert.Single(VItemManager.Instance.m_itemList);
+    }
+
+    // The daily goods are bought once a day: the count the server keeps reaches the game, which refuses a second one.
+    [Fact]
+    public void DailyGoodsAreBoughtOnceADay()
+    {
+        ToShop();
+        int gems = VUserManager.Instance.GetGem();
+        GameRun.Tap("tab_limit");
+        GameRun.Tap(Goods(702006));                  // a thousand gold a day, 10 gems
+        GameRun.Tap("bt_buy");
+        Bought();
+        Assert.Equal(gems - 10, VUserManager.Instance.GetGem());
+        Assert.Equal("0 / 1", Goods(702006).Find("txt_limit/num").GetComponent<UILabel>().text);
+
+        GameRun.Tap(Goods(702006));
+        GameRun.Tap("bt_buy");
+        Assert.Equal("error_buyOverDaily", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.RunFrames(3);
+        Assert.Equal(gems - 10, VUserManager.Instance.GetGem());
     }
 
     // A paid product (the gems' tab): the purchase starts on the server (3000), the store stand-in answers unpaid and the
