@@ -1,5 +1,7 @@
 using System.Linq;
 using HFramework;
+using HFramework.Net;
+using Stubs.Server;
 using UnityEngine;
 using VGameData;
 using Xunit;
@@ -107,5 +109,32 @@ public class ShopTests : System.IDisposable
         Assert.Same(shown, CommonPopupManager.Instance.CurrentPopup);   // no purchase's answer (success or failure)
         Assert.Null(AdsMng.finishAction);
         Assert.Equal(gems, VUserManager.Instance.GetGem());
+    }
+
+    static NetPackage RelayReward()
+    {
+        VNetwork.CUserRewardPacket packet = new VNetwork.CUserRewardPacket { reqType = 66 };   // as UI_HoochiriGift.GetReward sends it
+        NetPackage done = null;
+        VRewardManager.Instance.SendRequest(packet, p => done = p, p => done = p);
+        GameRun.RunUntil(() => done != null, "the answer of 1400");
+        return done;
+    }
+
+    // The relay gift's rewards (1400 ReqType 66) follow the play time the game reports (1302): none before the event's
+    // 30 minutes, the first after them, the next not before 30 more.
+    [Fact]
+    public void RelayGiftRewardsFollowThePlayTime()
+    {
+        run.ToLobbyWithUser();
+        int gold = VUserManager.Instance.GetGold();
+        Assert.Equal(GameServer.ErrorBadRequest, RelayReward().ErrorCode);
+
+        VUserManager.Instance.NetCommand(VGNetCommand.eType.GamePlayTime, "30", "30", string.Empty, false);   // as VNetGame reports it
+        GameRun.RunUntil(() => VGSaveData.Get("PlayTime", 0) == "30", "the play time saved");
+        NetPackage first = RelayReward();
+        Assert.Equal(0, first.ErrorCode);
+        Assert.Equal("1", MathUtils.ParseJson<VNetwork.CUserRewardPacket>(first.GetResponseData().Get<string>("RewardJson")).resultStr1);
+        Assert.Equal(gold + 300, VUserManager.Instance.GetGold());
+        Assert.Equal(GameServer.ErrorBadRequest, RelayReward().ErrorCode);
     }
 }

@@ -80,7 +80,7 @@ namespace Stubs.Server
             // a reward's AssetID: the event's type times 1000 plus its day (the stand-in's own numbering)
             w.List(rewards, (c, x) => c.Int(x.evtType * 1000 + x.day).Int(x.evtType).Str(x.strId).Int(x.day).Str(Text(x.reward, "RewardType"))
                 .Str(Text(x.reward, "RewardId")).Int(x.reward.GetProperty("RewardValue").GetInt32()));
-            return w.Int(0);   // no relay event (the Hoochiri gift's) kept
+            return RelayEventList(w);   // the relay gift's (GameServer.Shop.cs)
         }
 
         Writer EventUserInfo(Writer w, User u, int reqType)

@@ -5,7 +5,9 @@
 // no-ads mode a paid package brings (the server sees no ad watched). The paid products' history (1220, pushed with the
 // user's load; it grows only by a store's verified payment, which no stand-in store makes) and the start of a paid
 // purchase (3000: the product of T_Shop_Billing and a new billing guid; the client then asks the store, which answers
-// unpaid).
+// unpaid). The relay gift: the running relay events (Events.json's RelayEvents, listed by 1214) and their rewards
+// through 1400 (ReqType 66), four a day, each once the play time the game reports (1302) since the last reaches the
+// event's need.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -25,7 +27,8 @@ namespace Stubs.Server
         sealed partial class User
         {
             public readonly List<Row> PayItems = new List<Row>();
-            public long PurchaseDay;
+            public long PurchaseDay, RelayDay;
+            public int RelayPlayTime;   // the play time (minutes) at the relay gift's last reward or the day's start
         }
 
         sealed class Bought
@@ -38,6 +41,7 @@ namespace Stubs.Server
         void LoadShop(Request r, User u)
         {
             BoughtToday(u);
+            RelayToday(u);
             Push(r, 1220, w => w.Int(0).List(u.PayItems, (c, row) => row.Write(c)));
         }
 
@@ -47,9 +51,9 @@ namespace Stubs.Server
             Row save = u.Saves.Find(s => s.Str("StrKey") == "PurchaseData");
             List<Bought> bought = save == null || save.Str("StrValue").Length == 0 ? new List<Bought>()
                 : JsonSerializer.Deserialize<List<Bought>>(save.Str("StrValue"), RewardJson);
-            if (u.PurchaseDay != Today())
+            if (u.PurchaseDay != DayStart())
                 bought.RemoveAll(b => TableRow("T_Shop_Goods", b.assetID)?.GetProperty("_daily_limit").GetInt32() > 0);
-            u.PurchaseDay = Today();
+            u.PurchaseDay = DayStart();
             SetSave(u, "PurchaseData", JsonSerializer.Serialize(bought, RewardJson), SaveServer);
             return bought;
         }
@@ -72,17 +76,64 @@ namespace Stubs.Server
             else p.Add(GoodsType(cost), goods.GetProperty("_cost_strID").GetString(), -goods.GetProperty("_cost_value").GetInt32());
             p.Add(GoodsType(goods.GetProperty("_reward_type").GetString()), goods.GetProperty("_reward_strID").GetString(), goods.GetProperty("_reward_value").GetInt32());
 
-            // the count only once the cost and the goods are sure: the entries are tried on the user, who is then put back
-            Action putBack = u.Keep();
-            try { Apply(u, p); }
-            finally { putBack(); p.Updated.Clear(); }
+            TryOn(u, p);   // the count only once the cost and the goods are sure
             b.count++;
             Row save = u.Saves.Find(s => s.Str("StrKey") == "PurchaseData");
             save["StrValue"] = JsonSerializer.Serialize(bought, RewardJson);
             Push(r, 1219, w => w.Long(0).Str("PurchaseData").List(new[] { save }, (c, row) => row.Write(c)));
         }
 
+        /// <summary>The request's entries tried on the user, who is then put back: a Refusal if one can't be applied.</summary>
+        void TryOn(User u, RewardPacket p)
+        {
+            Action putBack = u.Keep();
+            try { Apply(u, p); }
+            finally { putBack(); p.Updated.Clear(); }
+        }
+
         static int GoodsType(string name) => GoodsTypes.TryGetValue(name, out int type) ? type : throw Missing("RewardType");
+
+        // ---- the relay gift (UI_HoochiriGift): four rewards a day, each after the event's play time since the last ----
+
+        List<JsonElement> RelayEvents() => EventData("RelayEvents").FindAll(e => Running(e, "_start_date", "_end_date"));
+
+        /// <summary>The running relay events, as 1214 lists them.</summary>
+        Writer RelayEventList(Writer w) => w.List(RelayEvents(), (c, e) =>
+        {
+            c.Int(e.GetProperty("id").GetInt32()).Str(Text(e, "_event_strID")).Str(Text(e, "_start_date")).Str(Text(e, "_end_date"))
+                .Int(e.GetProperty("_reward_need_time").GetInt32());
+            for (int i = 1; i <= 4; i++) c.Str(Text(e, "_reward_type_" + i)).Str(Text(e, "_reward_ID_" + i)).Int(e.GetProperty("_reward_value_" + i).GetInt32());
+        });
+
+        int PlayTime(User u) => int.TryParse(u.Saves.Find(s => s.Str("StrKey") == "PlayTime")?.Str("StrValue"), out int t) ? t : 0;
+
+        /// <summary>The rewards taken today (RelayRewardCnt, the server's key); a new day starts again from none.</summary>
+        int RelayToday(User u)
+        {
+            Row save = u.Saves.Find(s => s.Str("StrKey") == "RelayRewardCnt");
+            if (save != null && u.RelayDay == DayStart()) return int.TryParse(save.Str("StrValue"), out int taken) ? taken : 0;
+            u.RelayDay = DayStart();
+            u.RelayPlayTime = PlayTime(u);
+            SetSave(u, "RelayRewardCnt", "0", SaveServer);
+            return 0;
+        }
+
+        [RewardRule(66)] // the relay gift's next reward; resultStr1 the rewards taken today
+        void RelayReward(Request r, User u, RewardPacket p)
+        {
+            List<JsonElement> running = RelayEvents();
+            if (running.Count == 0) throw Missing("RelayEvent");
+            JsonElement e = running[0];
+            int taken = RelayToday(u);
+            if (taken >= 4) throw new Refusal(ErrorBadRequest, "RelayDone");
+            if (PlayTime(u) - u.RelayPlayTime < e.GetProperty("_reward_need_time").GetInt32()) throw new Refusal(ErrorBadRequest, "RelayTime");
+            string n = (taken + 1).ToString();
+            p.Add(GoodsType(Text(e, "_reward_type_" + n)), Text(e, "_reward_ID_" + n), e.GetProperty("_reward_value_" + n).GetInt32());
+            TryOn(u, p);
+            u.RelayPlayTime = PlayTime(u);
+            SetSave(u, "RelayRewardCnt", n, SaveServer);
+            p.resultStr1 = n;
+        }
 
         [Action(3000)] // a paid purchase starts: ProductId (T_Shop_Billing's _strID), ReqType; answers the product, ReqType, a guid
         byte[] BillingStart(Request r)
