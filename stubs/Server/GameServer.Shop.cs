@@ -16,7 +16,6 @@ namespace Stubs.Server
 {
     public sealed partial class GameServer
     {
-        const string PayItemColumns = "AssetID:i BuyCount:i RewardCount:i LastBuyDate:l RewardDate:l ParamData:s";
         const int KindNone = 0;          // eUniqIDType.None: a billing guid is no unit's, item's or material's ID
         const int ReqPurchase = 76;      // eUserRewardType.PURCHASE
         // The reward types of the shop's goods by the table's names (defRewardType.GetType).
@@ -26,7 +25,7 @@ namespace Stubs.Server
 
         sealed partial class User
         {
-            public readonly List<Row> PayItems = new List<Row>();
+            public readonly List<Row> PayItems = new List<Row>();   // AssetID BuyCount RewardCount LastBuyDate RewardDate ParamData
             public long PurchaseDay, RelayDay;
             public int RelayPlayTime;   // the play time (minutes) at the relay gift's last reward or the day's start
         }
