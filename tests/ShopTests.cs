@@ -6,7 +6,7 @@ using UnityEngine;
 using VGameData;
 using Xunit;
 
-// The shop (UI_Shop) as a new user meets it: the game opens it on the user's first visit to the lobby (UI_Camp.Start).
+// The shop (UI_Shop) from the lobby's side menu: its tabs, the goods' detail (Popup_BillingDetail) and its buy button.
 public class ShopTests : System.IDisposable
 {
     readonly GameRun run = new GameRun();
@@ -15,7 +15,8 @@ public class ShopTests : System.IDisposable
     void ToShop()
     {
         run.ToLobbyWithUser();
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Shop), "the shop opened on the first visit");
+        GameRun.Tap("bt_shop");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Shop), "the shop open");
     }
 
     /// <summary>A purchase's success shown, then the shop again (the game closes the detail once the mail is loaded).</summary>
@@ -80,7 +81,7 @@ public class ShopTests : System.IDisposable
     {
         ToShop();
         int gems = VUserManager.Instance.GetGem();
-        GameRun.Tap("tab_gem");
+        GameRun.Tap("tab_consumed");
         GameRun.Tap(Goods(704001));
         Assert.True(GameRun.IsOpen(eGUISetID.Popup_BillingDetail));
 
@@ -109,6 +110,25 @@ public class ShopTests : System.IDisposable
         Assert.Same(shown, CommonPopupManager.Instance.CurrentPopup);   // no purchase's answer (success or failure)
         Assert.Null(AdsMng.finishAction);
         Assert.Equal(gems, VUserManager.Instance.GetGem());
+    }
+
+    // The relay gift from the lobby (its button beside the level while a relay event runs): its four rewards as the server's
+    // event has them; taken before the event's play time has passed, the game's own check refuses it.
+    [Fact]
+    public void RelayGiftShowsItsRewardsAndWaitsForThePlayTime()
+    {
+        run.ToLobbyWithUser();
+        GameRun.RunUntil(() => GameRun.Find("bt_hoochiriGift(Clone)") != null, "the relay gift's button", 30f);
+        GameRun.Tap("bt_hoochiriGift(Clone)");
+        Transform items = GameRun.Find("set_item");
+        GameRun.RunUntil(() => items.GetChild(0).gameObject.activeSelf, "the rewards shown");
+        Assert.Equal(new[] { "300", "3", "10", "1000" }, Enumerable.Range(0, 4).Select(i => items.GetChild(i).GetChild(2).GetComponent<UILabel>().text));
+
+        int gold = VUserManager.Instance.GetGold();
+        GameRun.Tap(items.GetChild(0).Find("bt_receive"));
+        Assert.Equal("error_relayTime", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.RunFrames(3);
+        Assert.Equal(gold, VUserManager.Instance.GetGold());
     }
 
     static NetPackage RelayReward()
