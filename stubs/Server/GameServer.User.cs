@@ -157,6 +157,7 @@ namespace Stubs.Server
             if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
             Push(r, 1103, w => w.Int(1000).Str(string.Empty).Str(string.Empty).Str(string.Empty));
             Push(r, 1202, w => { u.Info.Write(w); return w; });
+            LoadShop(r, u);
             Push(r, 1219, w => w.Long(0).Str(string.Empty).List(u.Saves, (c, row) => row.Write(c)));
             Push(r, 1203, w => w.Long(0).Long(0).List(u.PartySkills, (c, row) => row.Write(c)));
             Push(r, 1204, w => w.Long(0).Long(0).List(u.Units, (c, row) => row.Write(c)).List(u.Skins, (c, row) => row.Write(c)));

@@ -9,7 +9,7 @@ namespace VGameData
         public const int SOUL_CRISTAL = SEARCH_CRYSTAL;
         public const int STAGE_CUBE = CUBE;
         public const int T_VAMP_COIN = VAMP_COIN;
-        public const int T_ADVERTISING = 205;
+        public const int T_ADVERTISING = FILM;   // a goods paid by watching an ad (a film; the stage's film objects ask the same)
 
         public const int ADD_CHARACTER = CHARACTER_1;
         public const int ADD_CHARACTER_EQUIP_1 = CHARACTER_2;
