@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the field's game mode (1309, VFieldManager). START (CmdType 2, as eGameModeCmdType
-// numbers it) keeps the user's game mode and answers the request's parameters; the other commands and PvP's start
-// belong to the field's and PvP's own parts, not kept here yet.
+// numbers it) keeps the user's game mode and answers the request's parameters; PvP's start and result are answered
+// by GameServer.PvP.cs, the other commands belong to the field's own part, not kept here yet.
 namespace Stubs.Server
 {
     public sealed partial class GameServer
@@ -12,6 +12,8 @@ namespace Stubs.Server
         {
             User u = r.Account.User;
             if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
+            byte[] pvp = PvpGameMode(r, u);   // PvP's start and result: GameServer.PvP.cs
+            if (pvp != null) return pvp;
             if (r.Int("CmdType") != GameModeStart || !int.TryParse(r.Str("StrParam1"), out int mode) || mode == GameModePvp) return Refuse(r, "UnknownCommand");
             int deck = (int)ToLong(r.Str("StrParam3"));
             if (deck != 0 && u.Decks.Find(d => d.Int("DeckIndex") == deck) == null) return Refuse(r, "NoSuchDeck");

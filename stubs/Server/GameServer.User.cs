@@ -165,6 +165,7 @@ namespace Stubs.Server
             Push(r, 1208, w => w.Long(0).Int(0).Long(0).List(u.Items, (c, row) => row.Write(c)).List(u.Materials, (c, row) => row.Write(c, "InvenType")));
             // no field in progress (ZoneIdx 0): the client makes its first field itself
             Push(r, 1209, w => w.Long(0).Int(0).Int(0).Str("[]").Int(0).Int(0).Str(string.Empty).Str(string.Empty).Str("[]").Str("[]").Int(0).Int(0));
+            PushPvp(r, u);   // 1218, GameServer.PvP.cs
             Push(r, 1103, w => w.Int(1001).Str(string.Empty).Str(string.Empty).Str(string.Empty));
             return r.W.Int(r.Int("ReqType")).Done();
         }

@@ -10,11 +10,13 @@ namespace VGameData
         MART_USED = IF.INVEN_CATEGORY_6_PLAYER,
     }
 
-    // m_humanType of a unit (VPlayerUnit.ORDER): a bitten human, a vampire.
+    // m_humanType of a unit (VPlayerUnit.ORDER): the hero is the main character (UI_PvPStatic names the opponent's hero
+    // by its user's nickname); the vampire kept out of PvP (UI_Camp.StageStart_PvP) is the bitten one, humanType 1 (the
+    // battle counts humanType >= 1 as vampires), not the main character VPvPManager makes an opponent's PvP unit of.
     public static class eHumanType
     {
-        public const int HeroHuman = (int)VPlayerUnit.ORDER.HUMAN_C;
-        public const int VAMPIRE = (int)VPlayerUnit.ORDER.VAMPIRE;
+        public const int HeroHuman = (int)VPlayerUnit.ORDER.VAMPIRE;
+        public const int VAMPIRE = (int)VPlayerUnit.ORDER.HUMAN_C;
     }
 
     public enum PeopleType

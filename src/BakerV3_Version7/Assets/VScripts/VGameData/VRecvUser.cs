@@ -533,6 +533,10 @@ namespace VGameData
             {
                 Singleton<VPvPManager>.Instance.RefreshMatchingList(pvpUserInfo);
             }
+            else
+            {
+                Singleton<VPvPManager>.Instance.RefreshMatchingList();   // no opponent: the game's own made-up one
+            }
         }
 
         public static void ResLoadScoutInfo(eNetReceiveType type, GameAction gameAction)
