@@ -44,6 +44,7 @@ namespace Host
             ui.tag = "ui";
             UI_Stage stage = ui.AddComponent<UI_Stage>();
             stage.baseUI = baseUI;
+            Button(baseUI.Find("set_TopRight"), "bt_pause", stage, "UIOn_Pause");
             // The templates copied for each unit, and where their copies go.
             stage.og_portrait = Resources.Load<GameObject>("UI/og_portrait");
             stage.og_hpGauge = Resources.Load<GameObject>("UI/og_hpGauge");

@@ -75,7 +75,10 @@ namespace UnityEngine
     }
     public partial struct LayerMask
     {
-        static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+        // Unity's own layers, and the project's that its code names by number: the map's tiles 13, its objects 14, its
+        // exit 15 (UI_PvPDefence reads tiles on 13 and objects on 14, Player.CheckEntrance the exit on 15).
+        static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "", "", "", "", "", "map", "map_obj", "map_exit" };
         public int value { get; set; }
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };

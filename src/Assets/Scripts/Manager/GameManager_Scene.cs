@@ -8,6 +8,7 @@ public partial class GameManager
 	partial void OnMoveScene(string _sceneName)
 	{
 		Singleton<VUserManager>.Instance.OnMoveScene(_sceneName);
+		Singleton<UI_Control>.Instance.ClearData();   // the scene's UI sets go with its objects: the next scene loads its own
 	}
 
 	// After the login at the intro: on to the scene the user was in (the camp, the lobby, for a new user).

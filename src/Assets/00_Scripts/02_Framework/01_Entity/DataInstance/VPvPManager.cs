@@ -255,6 +255,7 @@ namespace VGameData
                 {
                     pvpInfo.defenceCharData.Add(TempCreate());
                 }
+                pvpInfo.pos = new List<IntVector2> { new IntVector2(2, 1), new IntVector2(2, 0), new IntVector2(2, -1), new IntVector2(2, -2) };   // where a user's defenders stand by default
             }
             else
             {
