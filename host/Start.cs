@@ -103,7 +103,8 @@ namespace Host
         {
             PlayerLoop.sceneBuilder = null;
             PlayerLoop.Reset();
-            HFramework.Singleton<UI_Control>.Instance.ClearData();   // the run's UI sets go with its objects
+            HFramework.Singleton<UI_Control>.Instance.ClearData();   // the run's UI sets go with its objects,
+            HFramework.Singleton<Assets.script.Turn.PawnHandler>.Instance.PlayingCheck = null;   // and its stage's turn check
             Server?.Dispose();
             if (dataFolder == null) return;
             PlayerPrefs.DeleteAll();

@@ -1,49 +1,125 @@
 using HFramework;
+using Host;
 using UnityEngine;
 using VGameData;
 using Xunit;
 
+// PvP from the lobby: the arena (the user's PvP state, the ranking), a match against another user the server holds (a
+// ticket used, the opponent's defence on the PvP map, the result through the server), the tickets bought when none are
+// left, the defence setup, the rewards' guide. Each user a guest of its own device in the same run.
 public class PvPTests : System.IDisposable
 {
     readonly GameRun run = new GameRun();
     public void Dispose() { run.Dispose(); }
 
+    static string Text(string name) => GameRun.Find(name).GetComponent<UILabel>().text;
+
     [Fact]
-    public void Explore()
+    public void TheArenaShowsTheUsersPvPStateAndTheRankingOfAllUsers()
     {
-        run.ToLobbyWithUser();
-        run.Start.Server.SetPlayedForTest("Hero", 10);
-        UserRun.StartAgain(run);
-        GameRun.RunFrames(5);
-        foreach (var d in VPlayerManager.Instance.m_partyDeck.m_DeckList) System.Console.WriteLine("DECK " + d.m_Data.m_deckType + "/" + d.m_Data.m_deckIndex + " act " + d.m_Data.m_activeType + " " + string.Join(",", d.m_Data.m_idList) + " players " + d.GetExistSlotCount());
-        System.Console.WriteLine("PARTY " + VPlayerManager.Instance.Deck_PlayerCount() + " sel " + VPlayerManager.Instance.GetSelectDeck() + " units " + VPlayerManager.Instance.m_UnitList.Count);
-        GameRun.Tap("bt_right");
-        GameRun.RunUntil(() => GameRun.Find("bt_PvP") != null, "pvp area");
-        GameRun.Tap("bt_PvP");
-        GameRun.RunFrames(10);
-        GameRun.RunUntil(() => VPvPManager.Instance.RankerCount > 0, "rankers");
-        System.Console.WriteLine("RANK0 " + GameRun.Find("txt_nick")?.GetComponent<UILabel>().text+ " " + GameRun.Find("txt_rank")?.GetComponent<UILabel>().text);
+        run.ToLobbyWithUser("Rookie");
+        PvPRun.TapPvPArea();
+        Assert.Equal("warnig_NotEnoughLv", CommonPopupManager.Instance.CurrentPopup.message);   // below PVP_JOIN_LV
+        Assert.False(GameRun.IsOpen(eGUISetID.PvP));
+
+        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1950, 10);
+        PvPRun.ToArena();
+
+        Assert.Equal("1950", Text("txt_point"));
+        Assert.Equal("1", Text("txt_rank"));
+        Assert.Equal("challengeLeague_7", Text("txt_league"));
+        Assert.Equal("10 / 10", Text("txt_ticket"));
+        GameRun.RunUntil(() => VPvPManager.Instance.RankerCount == 2, "both users ranked");
+        Assert.Equal(new[] { "Hero", "Rookie" }, new[] { VPvPManager.Instance.GetRankerInfo(0).Nickname, VPvPManager.Instance.GetRankerInfo(1).Nickname });
+    }
+
+    [Fact]
+    public void AMatchUsesATicketIsPlayedAgainstTheOpponentsDefenceAndItsResultChangesThePoint()
+    {
+        run.ToLobbyWithUser("Defender");
+        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1950, 10);
+        PvPRun.ToArena();
+
         GameRun.Tap("bt_battle");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Opponent), "opponent", 20);
-        GameRun.RunFrames(30);
-        System.Console.WriteLine("OPP " + GameRun.Find("txt_nick")?.GetComponent<UILabel>().text + " enemies " + CharacterContainer.Instance.GetBattleEnemiesCount() + " ticket " + VPvPManager.Instance.myInfo.Ticket);
-        GameRun.RunUntil(() => GameRun.Find("bt_pause") != null, "pause button", 20);
-        System.Console.WriteLine("OPPOPEN " + GameRun.IsOpen(eGUISetID.Opponent));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Opponent), "the opponent shown on the PvP map", 20);
+        Assert.Equal("Defender", Text("txt_nick"));
+        Assert.Equal("pvp1", VPlayerManager.Instance.m_MapResName);   // the defence's map (none set up: the first)
+        Assert.Equal(1, CharacterContainer.Instance.GetBattleEnemiesCount());   // its PvP deck: the main character
+        Assert.Equal(9, VPvPManager.Instance.myInfo.Ticket);
+
+        // retreating loses the match: league 7 loses 2 points (T_PVP_League)
+        GameRun.RunUntil(() => GameRun.Find("bt_pause") != null, "the stage's frame", 20);
         GameRun.Tap("bt_pause");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Pause), "pause");
         GameRun.Tap("bt_retreat");
         GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "result");
-        System.Console.WriteLine("RESULT " + GameRun.Find("txt_title")?.GetComponent<UILabel>().text + " change " + GameRun.Find("txt_change")?.GetComponent<UILabel>().text);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result");
+        Assert.Equal("defeated", Text("txt_title"));
         GameRun.Tap("bt_next");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PvPStatics), "statics");
-        GameRun.RunFrames(30);
+        GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
+        Assert.Equal("Hero", Text("txt_nickA"));
         Input.PressAnyKey();
-        GameRun.RunUntil(() => Application.loadedLevelName == "Camp", "back in camp", 20);
-        for (int i = 0; i < 40; i++) { GameRun.RunFrames(1); System.Console.WriteLine("F" + i + " open " + string.Join(",", UI_Control.Instance.ltOpenUI) + " pvp " + GameRun.IsOpen(eGUISetID.PvP) + " eb " + GameRun.IsOpen(eGUISetID.EventBoard) + " n " + UI_Control.Instance.GetOpenUICount()); }
-        System.Console.WriteLine("BACK point " + GameRun.Find("txt_point")?.GetComponent<UILabel>().text + " ticket " + GameRun.Find("txt_ticket")?.GetComponent<UILabel>().text);
-        System.Console.WriteLine("POPUP: " + CommonPopupManager.Instance.CurrentPopup?.message);
-        System.Console.WriteLine("LEVEL: " + VPlayerManager.Instance.GetMainLevel() + " party " + VPlayerManager.Instance.Deck_PlayerCount());
-        System.Console.WriteLine("OPEN: " + GameRun.IsOpen(eGUISetID.PvP) + " point " + GameRun.Find("txt_point")?.GetComponent<UILabel>().text + " ticket " + GameRun.Find("txt_ticket")?.GetComponent<UILabel>().text + " rankers " + VPvPManager.Instance.RankerCount);
+        GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.IsOpen(eGUISetID.PvP), "back in the arena", 20);
+        Assert.Equal("1948", Text("txt_point"));
+        Assert.Equal("9 / 10", Text("txt_ticket"));
+    }
+
+    [Fact]
+    public void WithNoTicketTheMatchIsRefusedAndTheTicketsAreBoughtWithGem()
+    {
+        run.ToLobbyWithUser("Defender");
+        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1000, 0);
+        PvPRun.ToArena();
+        int gem = VUserManager.Instance.GetGem();
+
+        GameRun.Tap("bt_battle");
+        Assert.Equal("error_pvpTicketEmpty", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.Tap(CommonPopupManager.Instance.bt_no.transform);
+        GameRun.RunFrames(10);
+        Assert.Equal("Camp", Application.loadedLevelName);
+        Assert.Equal("0 / 10", Text("txt_ticket"));
+
+        GameRun.Tap("bt_battle");
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);   // the first refill at PVP_TICKET_COST_DISCOUNT_1
+        GameRun.RunUntil(() => VPvPManager.Instance.myInfo.Ticket == 10, "the tickets bought");
+        Assert.Equal(gem - 25, VUserManager.Instance.GetGem());
+        Assert.Equal("10 / 10", Text("txt_ticket"));
+        Assert.Equal(1, VPvPManager.Instance.buyCount);
+    }
+}
+
+/// <summary>PvP's way in: a player of another guest account, the arena from the lobby.</summary>
+static class PvPRun
+{
+    /// <summary>The game started again on a new device (its saves and device ID gone): another guest, its user made on the
+    /// nickname screen, then made one who has played (past the tutorial, level 10, the PvP point and tickets given) and
+    /// loaded again.</summary>
+    public static void PlayerOfAnotherGuest(GameRun run, string nickname, int point, int tickets)
+    {
+        VGameSetting.Instance.DeleteAll_SaveData();
+        VUserManager.Instance.ClearAllData();
+        run.Start.Boot();
+        Assert.Equal(StartState.Lobby, run.Start.Run());
+        GameRun.RunFrames(5);
+        UserRun.OpenNicknameScreen();
+        UserRun.NewUser(nickname, 0);
+        run.Start.Server.SetPlayedForTest(nickname, 10);
+        run.Start.Server.SetPvpForTest(nickname, point, tickets);
+        UserRun.StartAgain(run);
+        GameRun.RunFrames(5);
+    }
+
+    /// <summary>The camp turned to its PvP area, its start tapped.</summary>
+    public static void TapPvPArea()
+    {
+        GameRun.Tap("bt_right");
+        GameRun.RunUntil(() => GameRun.Find("bt_PvP") != null, "the camp's PvP area");
+        GameRun.Tap("bt_PvP");
+    }
+
+    /// <summary>The arena open, its ranking loaded.</summary>
+    public static void ToArena()
+    {
+        TapPvPArea();
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PvP) && VPvPManager.Instance.RankerCount > 0, "the arena");
     }
 }

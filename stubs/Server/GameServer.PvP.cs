@@ -4,7 +4,9 @@
 // 1223 the history, 1318 the defence setup saved, 1323 the history's rewards still to receive; 1309 of PvP (handed on
 // by GameServer.Field.cs): START uses a ticket and pushes the opponent (1226: the other user nearest by point, with its
 // PvP deck as its defence; none: no user), RESULT (5 won, 6 lost) changes the point and coin by the league's table
-// and writes the match into the defender's history.
+// and writes the match into the defender's history. 1400 (GameServer.Reward.cs) with the PvP coin and tickets as reward
+// types and PvP's own requests: a ticket refill bought with gem, the coin shop's refresh and goods, the league's weekly
+// reward, a won defence's reward.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,12 +31,21 @@ namespace Stubs.Server
         static readonly int[] LeagueWin = { 10, 10, 10, 10, 10, 10, 10, 10, 10, 10 };
         static readonly int[] LeagueLose = { 0, 0, 0, 0, 0, 0, -2, -2, -2, -4 };
         static readonly int[] LeagueCoin = { 10, 11, 12, 13, 14, 15, 16, 17, 18, 19 };
+        static readonly int[] LeagueWeeklyGem = { 100, 150, 200, 250, 300, 350, 400, 450, 500, 600 };
+        // T_PVP_Ranking_Reward: the weekly gem of the ranks from each row's first to the next row's.
+        static readonly int[] RankFrom = { 1, 2, 6, 11, 51, 101, 201, 501, 1001 }, RankGem = { 1000, 800, 600, 400, 300, 200, 100, 50 };
+        // T_PVP_Coin_Shop: each slot's goods (its type by defRewardType's number: MATERIAL_BOX 54, ITEM 20, CHARACTER_BOX_4
+        // and _5 the character box 51), count and price in PvP coin.
+        static readonly (int type, string id, int count, int cost)[] CoinShop = { (54, "ELEMENT_COMMON", 1, 100), (54, "ELEMENT_COMMON", 1, 100),
+            (51, "CHARACTER_BOX_TOTAL_1", 1, 1000), (51, "CHARACTER_BOX_TOTAL_1", 1, 1000), (20, "4TO5_STAR_TICKET", 1, 2000), (51, "CHARACTER_BOX_TOTAL_1", 1, 3500) };
+        const int RewardVampCoin = 6, RewardPvpTicket = 7, SoldOut = 67;   // defRewardType; Protocol.Type.CoinShop_SoldOut
 
         sealed partial class User
         {
             public Row Pvp;
             public readonly List<Row> PvpHistory = new List<Row>();
             public long PvpOpponent = -1;   // the match being played: the opponent's serial, 0 the made-up one, -1 none
+            public long PvpDefenceDay;      // the day of the defence rewards counted in the save PvpDefRewardCnt
         }
 
         static int League(int point)
@@ -206,8 +217,7 @@ namespace Stubs.Server
                 return w.Long(u.PvpOpponent).Int(op.Int("Point")).Int(op.Int("League")).Int(MainUnit(o)?.Int("Level") ?? 1).Str(o.Info.Str("Nickname"))
                     .Str(UnitList(o)).Str(EquipList(o)).Str("[]").Str(op.Str("DefenceInfo")).Str("[]");
             });
-            string ticket = JsonSerializer.Serialize(new Dictionary<string, long> { ["Ticket"] = p.Int("Ticket"), ["RefillTick"] = p.Long("RefillDate") });
-            return Command(r, "VPacketPvpTicket", ticket, string.Empty).Str(string.Empty).Done();
+            return Command(r, "VPacketPvpTicket", Ticket(p), string.Empty).Str(string.Empty).Done();
         }
 
         // RESULT: StrParam1 5 won or 6 lost (any other, a map that did not load: the match ends unscored); the answer the
@@ -237,6 +247,113 @@ namespace Stubs.Server
             return Command(r, r.Str("StrParam1"), p.Int("Point").ToString(), p.Int("Coin").ToString()).Str(string.Empty).Done();
         }
 
+        // ---- 1400: the PvP coin and tickets, PvP's own requests ----
+
+        string Ticket(Row p) => JsonSerializer.Serialize(new Dictionary<string, long> { ["Ticket"] = p.Int("Ticket"), ["RefillTick"] = p.Long("RefillDate") });
+
+        [RewardType(RewardVampCoin)] // the PvP coin (up to 99999, as VPvPManager.AddVampCoin keeps it); the client sets the total
+        void VampCoin(User u, Reward e, RewardPacket p)
+        {
+            Row pvp = PvpOf(u);
+            if (pvp.Int("Coin") + e.value < 0) throw Short("VampCoin");
+            pvp["Coin"] = Math.Min(99999, pvp.Int("Coin") + e.value);
+            e.resultStr = pvp.Int("Coin").ToString();
+        }
+
+        [RewardType(RewardPvpTicket)] // PvP tickets; the client reads the count and refill time (VPacketPvpTicket)
+        void PvpTicket(User u, Reward e, RewardPacket p)
+        {
+            Row pvp = PvpOf(u);
+            if (pvp.Int("Ticket") + e.value < 0) throw Short("PvpTicket");
+            pvp["Ticket"] = pvp.Int("Ticket") + e.value;
+            e.resultStr = Ticket(pvp);
+        }
+
+        int SaveInt(User u, string key) => int.TryParse(u.Saves.Find(s => s.Str("StrKey") == key)?.Str("StrValue"), out int n) ? n : 0;
+
+        [RewardRule(79)] // eRewardUpdate.PVP_TICKET_BUY: the tickets refilled, for gem (the first and second refill at their discount,
+        // PVP_TICKET_PURCHASE_MAX at most); resultStr1 the refills bought (the save PvpTicketBuyCnt)
+        void PvpTicketBuy(Request r, User u, RewardPacket p)
+        {
+            int bought = SaveInt(u, "PvpTicketBuyCnt");
+            if (bought >= ConfigInt("PVP_TICKET_PURCHASE_MAX", 10)) throw Full("PvpTicketBuy");
+            int cost = ConfigInt(bought == 0 ? "PVP_TICKET_COST_DISCOUNT_1" : bought == 1 ? "PVP_TICKET_COST_DISCOUNT_2" : "PVP_TICKET_COST", 100);
+            p.Add(RewardGem, string.Empty, -cost);
+            p.Add(RewardPvpTicket, string.Empty, Math.Max(0, ConfigInt("PVP_TICKET_MAX", 10) - PvpOf(u).Int("Ticket")));
+            SetSave(u, "PvpTicketBuyCnt", (bought + 1).ToString(), SaveServer);
+            p.resultStr1 = (bought + 1).ToString();
+        }
+
+        [RewardRule(59)] // the coin shop refreshed: paramStr 0 free once PVP_MARKET_RECOVERY_TIME has passed, 1 for gem
+        // (PVP_MARKET_RESET_COST); resultStr1 the goods (VPacketCoinShop), resultStr2 the refresh time
+        void CoinShopRefresh(Request r, User u, RewardPacket p)
+        {
+            Row pvp = PvpOf(u);
+            if (p.paramStr == "1") p.Add(RewardGem, string.Empty, -ConfigInt("PVP_MARKET_RESET_COST", 200));
+            else if (pvp.Long("ShopRefreshDate") + ConfigInt("PVP_MARKET_RECOVERY_TIME", 43200) > Now()) throw Short("RefreshTime");
+            pvp["ShopInfo"] = JsonSerializer.Serialize(CoinShop.Select(g => new { rType = g.type, rID = g.id, rCount = g.count, g.cost, buyType = 0 }));
+            pvp["ShopRefreshDate"] = Now();
+            p.resultStr1 = pvp.Str("ShopInfo");
+            p.resultStr2 = pvp.Long("ShopRefreshDate").ToString();
+        }
+
+        [RewardRule(77)] // eUserRewardType.VAMP_COIN_BUY: paramStr the coin shop's slot, its goods for its price, then sold out
+        void CoinShopBuy(Request r, User u, RewardPacket p)
+        {
+            Row pvp = PvpOf(u);
+            List<JsonElement> goods = JsonSerializer.Deserialize<List<JsonElement>>(pvp.Str("ShopInfo"));
+            if (!int.TryParse(p.paramStr, out int slot) || slot < 0 || slot >= goods.Count) throw Missing("Goods");
+            JsonElement g = goods[slot];
+            if (g.GetProperty("buyType").GetInt32() != 0) throw Missing("Goods");
+            p.Add(g.GetProperty("rType").GetInt32(), g.GetProperty("rID").GetString(), g.GetProperty("rCount").GetInt32());
+            p.Add(RewardVampCoin, string.Empty, -g.GetProperty("cost").GetInt32());   // last: a refused request has taken no coin
+            pvp["ShopInfo"] = JsonSerializer.Serialize(goods.Select((x, i) => i != slot ? (object)x : new
+                { rType = x.GetProperty("rType").GetInt32(), rID = x.GetProperty("rID").GetString(), rCount = x.GetProperty("rCount").GetInt32(),
+                  cost = x.GetProperty("cost").GetInt32(), buyType = SoldOut }));
+        }
+
+        /// <summary>The latest start of a league (VPvPManager.GetInitDate: PVP_INIT_WEEK's day at PVP_INIT_HOUR:PVP_INIT_MINUTE).</summary>
+        long LeagueStart()
+        {
+            DateTime now = DateTime.Now, start = now.Date.AddHours(ConfigInt("PVP_INIT_HOUR", 12)).AddMinutes(ConfigInt("PVP_INIT_MINUTE", 0));
+            start = start.AddDays(ConfigInt("PVP_INIT_WEEK", 1) - (int)now.DayOfWeek);
+            if (start > now) start = start.AddDays(-7);
+            return new DateTimeOffset(start).ToUnixTimeSeconds();
+        }
+
+        [RewardRule(60)] // Protocol.Type.Reward_For_PVPLeague: once a league has ended since the user's, its weekly gem by the league
+        // and the rank (T_PVP_League, T_PVP_Ranking_Reward); the user's league starts anew
+        void PvpLeagueReward(Request r, User u, RewardPacket p)
+        {
+            Row pvp = PvpOf(u);
+            if (pvp.Long("InitDate") >= LeagueStart() && pvp.Int("RewardType") == 0) throw Missing("LeagueReward");
+            int gem = LeagueWeeklyGem[pvp.Int("League") - 1];
+            for (int i = 0; i < RankGem.Length; i++)
+                if (pvp.Int("Rank") >= RankFrom[i] && pvp.Int("Rank") < RankFrom[i + 1]) gem += RankGem[i];
+            p.Add(RewardGem, string.Empty, gem);
+            pvp["InitDate"] = Now();
+            pvp["RewardType"] = 0;
+            pvp["PrevRank"] = pvp["Rank"];
+        }
+
+        [RewardRule(61)] // Protocol.Type.Reward_For_PVPDefHistory: paramStr a won defence of the history, its PvP coin (T_PVP_Common
+        // PVP_DEFENSE_VC), PVP_DEFENSE_DAILY_LIMIT a day; resultStr1 the rewards taken today (the save PvpDefRewardCnt)
+        void PvpDefenceReward(Request r, User u, RewardPacket p)
+        {
+            Row won = u.PvpHistory.Find(h => h.Long("uID") == ToLong(p.paramStr) && h.Int("RewardType") == 1);
+            if (won == null) throw Missing("DefenceReward");
+            if (u.PvpDefenceDay != Today()) SetSave(u, "PvpDefRewardCnt", "0", SaveServer);
+            int taken = SaveInt(u, "PvpDefRewardCnt");
+            if (taken >= ConfigInt("PVP_DEFENSE_DAILY_LIMIT", 5)) throw Full("DefenceReward");
+            p.Add(RewardVampCoin, string.Empty, ConfigInt("PVP_DEFENSE_VC", 5));
+            won["RewardType"] = 2;
+            u.PvpDefenceDay = Today();
+            SetSave(u, "PvpDefRewardCnt", (taken + 1).ToString(), SaveServer);
+            p.resultStr1 = (taken + 1).ToString();
+        }
+
+        User UserForTest(string nickname) => members.Values.First(a => a.User != null && a.User.Info.Str("Nickname") == nickname).User;
+
         /// <summary>The test's own: the user of that nickname made one who has played (past the tutorial, at chapter 3 as
         /// its skip leaves it; its main character grown to that level), as a test sets up what it needs; the client sees it
         /// at its next load.</summary>
@@ -244,9 +361,22 @@ namespace Stubs.Server
         {
             lock (stateLock)
             {
-                User u = members.Values.First(a => a.User != null && a.User.Info.Str("Nickname") == nickname).User;
+                User u = UserForTest(nickname);
                 u.Info["ScenarioID"] = 3;
                 MainUnit(u)["Level"] = level;
+            }
+        }
+
+        /// <summary>The test's own: the user's PvP point (its league), tickets left, and a league ended since its own began.</summary>
+        internal void SetPvpForTest(string nickname, int point, int tickets, bool leagueEnded = false)
+        {
+            lock (stateLock)
+            {
+                Row p = PvpOf(UserForTest(nickname));
+                p["Point"] = point;
+                p["League"] = League(point);
+                p["Ticket"] = tickets;
+                if (leagueEnded) p["InitDate"] = LeagueStart() - 1;
             }
         }
     }

@@ -353,13 +353,14 @@ namespace Stubs.Server
             /// <summary>Keeps the parts a reward changes; the action given back puts them back (a refused request).</summary>
             public Action Keep()
             {
-                Row info = Info.Clone();
+                Row info = Info.Clone(), pvp = Pvp?.Clone();
                 long id = lastId;
-                List<Row>[] parts = { Units, Skins, Decks, Equips, Items, Materials };
+                List<Row>[] parts = { Units, Skins, Decks, Equips, Items, Materials, Saves };
                 List<Row>[] kept = Array.ConvertAll(parts, part => part.ConvertAll(row => row.Clone()));
                 return () =>
                 {
                     Info = info;
+                    Pvp = pvp;
                     lastId = id;
                     for (int i = 0; i < parts.Length; i++) { parts[i].Clear(); parts[i].AddRange(kept[i]); }
                 };
