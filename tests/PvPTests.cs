@@ -57,6 +57,7 @@ public class PvPTests : System.IDisposable
         GameRun.Tap("bt_next");
         GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
         Assert.Equal("Hero", Text("txt_nickA"));
+        Assert.Equal("Defender", Text("txt_nickB"));
         Input.PressAnyKey();
         GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.IsOpen(eGUISetID.PvP), "back in the arena", 20);
         Assert.Equal("1948", Text("txt_point"));
@@ -85,6 +86,56 @@ public class PvPTests : System.IDisposable
         Assert.Equal("10 / 10", Text("txt_ticket"));
         Assert.Equal(1, VPvPManager.Instance.buyCount);
     }
+
+    [Fact]
+    public void TheDefenceSetupIsSavedWhenItsScreenClosesAndLoadedBack()
+    {
+        run.ToLobbyWithUser("Hero");
+        PvPRun.Played(run, "Hero", 1000, 10);
+        PvPRun.ToArena();
+
+        GameRun.Tap("bt_defence");
+        GameRun.RunUntil(() => GameRun.Find("2_1") != null && GameRun.Find("2_1").childCount > 1, "the defender on its place");
+        Assert.Equal("804001_name", Text("txt_name"));   // T_PVP_Arena's first map
+        GameRun.Tap("bt_prevMap");                        // before the first map: nothing
+        Assert.Equal("804001_name", Text("txt_name"));
+        GameRun.Tap("bt_nextMap");
+        Assert.Equal("804011_name", Text("txt_name"));
+        GameRun.Tap("bt_close");                          // closed changed: saved (1318)
+        GameRun.RunFrames(10);
+
+        UserRun.StartAgain(run);
+        GameRun.RunFrames(5);
+        PvPRun.ToArena();
+        GameRun.Tap("bt_defence");
+        GameRun.RunFrames(5);
+        Assert.Equal("804011_name", Text("txt_name"));
+    }
+
+    [Fact]
+    public void TheRewardsGuideShowsTheTablesAndAnEndedLeaguesRewardIsTakenOnce()
+    {
+        run.ToLobbyWithUser("Hero");
+        PvPRun.Played(run, "Hero", 1550, 10, true);   // league 5, first of the ranking
+        PvPRun.ToArena();
+        int gem = VUserManager.Instance.GetGem();
+
+        GameRun.Tap("bt_reward");
+        GameRun.RunUntil(() => VUserManager.Instance.GetGem() == gem + 300 + 1000, "the league's and the rank's weekly gem");
+        GameRun.Tap("bt_reward");   // taken already: the server refuses
+        GameRun.RunFrames(10);
+        Assert.Equal(gem + 1300, VUserManager.Instance.GetGem());
+
+        GameRun.Tap("bt_rewardGuide");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PvPReward), "the rewards' guide");
+        Transform first = GameRun.Find("set_rank");   // T_PVP_Ranking_Reward's first row
+        Assert.Equal("1", first.Find("txt_range").GetComponent<UILabel>().text);
+        Assert.Equal("1000", first.Find("txt_reward").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_tabLeague");
+        Transform league = GameRun.Find("set_league");   // T_PVP_League's last row first
+        Assert.Equal("challengeLeague_10", league.Find("txt_league").GetComponent<UILabel>().text);
+        Assert.Equal("600", league.Find("txt_reward").GetComponent<UILabel>().text);
+    }
 }
 
 /// <summary>PvP's way in: a player of another guest account, the arena from the lobby.</summary>
@@ -102,8 +153,15 @@ static class PvPRun
         GameRun.RunFrames(5);
         UserRun.OpenNicknameScreen();
         UserRun.NewUser(nickname, 0);
+        Played(run, nickname, point, tickets);
+    }
+
+    /// <summary>The user made one who has played (past the tutorial, level 10, the PvP point and tickets given, maybe a
+    /// league ended since its own began), loaded again.</summary>
+    public static void Played(GameRun run, string nickname, int point, int tickets, bool leagueEnded = false)
+    {
         run.Start.Server.SetPlayedForTest(nickname, 10);
-        run.Start.Server.SetPvpForTest(nickname, point, tickets);
+        run.Start.Server.SetPvpForTest(nickname, point, tickets, leagueEnded);
         UserRun.StartAgain(run);
         GameRun.RunFrames(5);
     }
