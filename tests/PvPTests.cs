@@ -65,6 +65,20 @@ public class PvPTests : System.IDisposable
     }
 
     [Fact]
+    public void WithNoOtherUserTheMatchIsAgainstTheGamesMadeUpOpponent()
+    {
+        run.ToLobbyWithUser("Hero");
+        PvPRun.Played(run, "Hero", 1000, 10);
+        PvPRun.ToArena();
+
+        GameRun.Tap("bt_battle");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Opponent), "the opponent shown on the PvP map", 20);
+        Assert.Equal(4, CharacterContainer.Instance.GetBattleEnemiesCount());   // VPvPManager's four made-up defenders
+        Assert.NotEqual("Hero", Text("txt_nick"));
+        Assert.Equal(9, VPvPManager.Instance.myInfo.Ticket);
+    }
+
+    [Fact]
     public void WithNoTicketTheMatchIsRefusedAndTheTicketsAreBoughtWithGem()
     {
         run.ToLobbyWithUser("Defender");
@@ -78,6 +92,10 @@ public class PvPTests : System.IDisposable
         GameRun.RunFrames(10);
         Assert.Equal("Camp", Application.loadedLevelName);
         Assert.Equal("0 / 10", Text("txt_ticket"));
+        int refused = 0;   // nor does the server start a match without a ticket
+        VPvPManager.Instance.NetStartGameMode(GameDefine.ContentType_PVP, 0, null, package => refused = package.ErrorCode);
+        GameRun.RunUntil(() => refused != 0, "the server's answer");
+        Assert.Equal(Stubs.Server.GameServer.ErrorBadRequest, refused);
 
         GameRun.Tap("bt_battle");
         GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);   // the first refill at PVP_TICKET_COST_DISCOUNT_1
