@@ -22,7 +22,7 @@ namespace Stubs.Server
         // A history record in the order 1223 reads it (RewardType 0: the defence lost, 1: won, its reward to receive, 2: received).
         const string PvpHistoryColumns = "uID:l uTargetID:l Nickname:s RewardType:i PvpDate:l PvpIndex:i League:i Level:i Point:i UnitList:s SkinList:s";
         const int GameModeResult = 5, PvpWon = 5, PvpLost = 6;   // eGameModeCmdType.RESULT; VPvPManager.EndPvP's results
-        const int DeckPvp = 3, MainJob = 101001;                 // defBattleConst.deckType_Slayer (the PvP area's deck); T_Character_Info 100000/100001's job
+        const int DeckPvp = 3, MainJob = 101001;                 // the PvP deck (UI_Camp.StageStart_PvP: GetDeck(eGameModeType.PVP)); T_Character_Info 100000/100001's job
         const int ActionPvpOpponent = 1226;
 
         // The client's own table T_PVP_League (its rows in T_PVP_League_Helper): the lowest point of each league (1-10),
@@ -203,8 +203,7 @@ namespace Stubs.Server
         {
             Row p = PvpOf(u);
             if (p.Int("Ticket") <= 0) return Refuse(r, "NoTicket");
-            if (p.Int("Ticket") >= ConfigInt("PVP_TICKET_MAX", 10)) p["RefillDate"] = Now();
-            p["Ticket"] = p.Int("Ticket") - 1;
+            p["Ticket"] = p.Int("Ticket") - 1;   // from full, the refill starts now (PvpOf)
             u.Info["GameMode"] = GameModePvp;
             int point = p.Int("Point");
             User o = Ranking().Where(x => x != u).OrderBy(x => Math.Abs(PvpOf(x).Int("Point") - point)).FirstOrDefault();
@@ -249,7 +248,7 @@ namespace Stubs.Server
 
         // ---- 1400: the PvP coin and tickets, PvP's own requests ----
 
-        string Ticket(Row p) => JsonSerializer.Serialize(new Dictionary<string, long> { ["Ticket"] = p.Int("Ticket"), ["RefillTick"] = p.Long("RefillDate") });
+        static string Ticket(Row p) => JsonSerializer.Serialize(new Dictionary<string, long> { ["Ticket"] = p.Int("Ticket"), ["RefillTick"] = p.Long("RefillDate") });
 
         [RewardType(RewardVampCoin)] // the PvP coin (up to 99999, as VPvPManager.AddVampCoin keeps it); the client sets the total
         void VampCoin(User u, Reward e, RewardPacket p)
