@@ -22,23 +22,11 @@ namespace Stubs.Server
         // A history record in the order 1223 reads it (RewardType 0: the defence lost, 1: won, its reward to receive, 2: received).
         const string PvpHistoryColumns = "uID:l uTargetID:l Nickname:s RewardType:i PvpDate:l PvpIndex:i League:i Level:i Point:i UnitList:s SkinList:s";
         const int GameModeResult = 5, PvpWon = 5, PvpLost = 6;   // eGameModeCmdType.RESULT; VPvPManager.EndPvP's results
-        const int DeckPvp = 3, MainJob = 101001;                 // the PvP deck (UI_Camp.StageStart_PvP: GetDeck(eGameModeType.PVP)); T_Character_Info 100000/100001's job
+        const int DeckPvp = 3;   // the PvP deck (UI_Camp.StageStart_PvP: GetDeck(eGameModeType.PVP))
         const int ActionPvpOpponent = 1226;
-
-        // The client's own table T_PVP_League (its rows in T_PVP_League_Helper): the lowest point of each league (1-10),
-        // the point a match won or lost adds, the PvP coin a match won gives.
-        static readonly int[] LeagueMin = { 0, 1101, 1201, 1301, 1501, 1701, 1901, 2201, 2501, 2801 };
-        static readonly int[] LeagueWin = { 10, 10, 10, 10, 10, 10, 10, 10, 10, 10 };
-        static readonly int[] LeagueLose = { 0, 0, 0, 0, 0, 0, -2, -2, -2, -4 };
-        static readonly int[] LeagueCoin = { 10, 11, 12, 13, 14, 15, 16, 17, 18, 19 };
-        static readonly int[] LeagueWeeklyGem = { 100, 150, 200, 250, 300, 350, 400, 450, 500, 600 };
-        // T_PVP_Ranking_Reward: the weekly gem of the ranks from each row's first to the next row's.
-        static readonly int[] RankFrom = { 1, 2, 6, 11, 51, 101, 201, 501, 1001 }, RankGem = { 1000, 800, 600, 400, 300, 200, 100, 50 };
-        // T_PVP_Coin_Shop: each slot's goods (its type by defRewardType's number: MATERIAL_BOX 54, ITEM 20, CHARACTER_BOX_4
-        // and _5 the character box 51), count and price in PvP coin.
-        static readonly (int type, string id, int count, int cost)[] CoinShop = { (54, "ELEMENT_COMMON", 1, 100), (54, "ELEMENT_COMMON", 1, 100),
-            (51, "CHARACTER_BOX_TOTAL_1", 1, 1000), (51, "CHARACTER_BOX_TOTAL_1", 1, 1000), (20, "4TO5_STAR_TICKET", 1, 2000), (51, "CHARACTER_BOX_TOTAL_1", 1, 3500) };
         const int RewardVampCoin = 6, RewardPvpTicket = 7, SoldOut = 67;   // defRewardType; Protocol.Type.CoinShop_SoldOut
+        // defRewardType's numbers of the coin shop's goods (T_PVP_Coin_Shop names CHARACTER_BOX_4, _5: the character box).
+        static readonly Dictionary<string, int> ShopGoodsTypes = new Dictionary<string, int> { ["ITEM"] = 20, ["MATERIAL_BOX"] = 54, ["CHARACTER_BOX"] = 51 };
 
         sealed partial class User
         {
@@ -48,22 +36,28 @@ namespace Stubs.Server
             public long PvpDefenceDay;      // the day of the defence rewards counted in the save PvpDefRewardCnt
         }
 
-        static int League(int point)
+        /// <summary>The league of a point (T_PVP_League: _LP_min to _LP_max), its _index (1-10).</summary>
+        int League(int point)
         {
-            int league = 1;
-            while (league < LeagueMin.Length && point >= LeagueMin[league]) league++;
-            return league;
+            List<JsonElement> leagues = CharRows("T_PVP_League");
+            JsonElement? row = leagues.Cast<JsonElement?>().FirstOrDefault(l => point >= ColInt(l.Value, "_LP_min") && point <= ColInt(l.Value, "_LP_max"));
+            return row == null ? (point < 0 ? 1 : leagues.Count) : ColInt(row.Value, "_index");
         }
 
-        /// <summary>The user's PvP state, made at its first need (T_PVP_Common: LEAGUE_POINT_DEFAULT 1000), its tickets
+        JsonElement LeagueRow(Row p) => Need("T_PVP_League", "_index", p.Int("League"));
+
+        /// <summary>A PvP value: the config's, else the table T_PVP_Common's.</summary>
+        int PvpCommon(string key) => ConfigInt(key, ColInt(Need("T_PVP_Common", "_strID", key), "_value"));
+
+        /// <summary>The user's PvP state, made at its first need (at LEAGUE_POINT_DEFAULT), its tickets
         /// refilled by the time passed (one each PVP_TICKET_RECOVERY_TIME up to PVP_TICKET_MAX), its rank among all users.</summary>
         Row PvpOf(User u)
         {
-            int max = ConfigInt("PVP_TICKET_MAX", 10), time = Math.Max(1, ConfigInt("PVP_TICKET_RECOVERY_TIME", 7200));
+            int max = PvpCommon("PVP_TICKET_MAX"), time = Math.Max(1, PvpCommon("PVP_TICKET_RECOVERY_TIME"));
             long now = Now();
             if (u.Pvp == null)
             {
-                int point = ConfigInt("LEAGUE_POINT_DEFAULT", 1000);
+                int point = PvpCommon("LEAGUE_POINT_DEFAULT");
                 u.Pvp = new Row(PvpColumns, "Point", point, "League", League(point), "InitDate", now, "Ticket", max, "RefillDate", now,
                     "ShopInfo", "[]", "DefenceInfo", string.Empty);
             }
@@ -81,7 +75,7 @@ namespace Stubs.Server
 
         /// <summary>Every game user, by point (the higher first), then by the older serial.</summary>
         List<User> Ranking() => members.Values.Where(a => a.User != null).Select(a => a.User)
-            .OrderByDescending(x => x.Pvp == null ? ConfigInt("LEAGUE_POINT_DEFAULT", 1000) : x.Pvp.Int("Point"))
+            .OrderByDescending(x => x.Pvp == null ? PvpCommon("LEAGUE_POINT_DEFAULT") : x.Pvp.Int("Point"))
             .ThenBy(x => x.Info.Long("UserSerial")).ToList();
 
         Row MainUnit(User u) => u.Units.Find(x => x.Int("HumanType") == HumanMain);
@@ -109,10 +103,10 @@ namespace Stubs.Server
         string UnitList(User u) => ValueLists(DefenceUnits(u).Select(x =>
         {
             bool main = x.Int("HumanType") == HumanMain;
-            int job = main && u.Info.Int("Job_ID") != 0 ? u.Info.Int("Job_ID") : MainJob;
+            int job = main ? MainJob(u, Need("T_Character_Info", "ID", x.Int("AssetID"))) : 0;
             int[] skills = main ? new[] { u.Info.Int("Skill_ID1"), u.Info.Int("Skill_ID2"), u.Info.Int("Skill_ID3") }.Where(s => s != 0).ToArray() : new int[0];
             return new object[] { x["UnitSerial"], x["AssetID"], x["HumanType"], x["Level"], x["Grade"], x["IncreaseSTR"], x["IncreaseAGI"],
-                x["IncreaseINT"], main ? job : 0, JsonSerializer.Serialize(skills), x["SkillLevelList"] };
+                x["IncreaseINT"], job, JsonSerializer.Serialize(skills), x["SkillLevelList"] };
         }));
 
         /// <summary>The defence units' equipment as VPacketPvpEquipData's columns.</summary>
@@ -229,9 +223,9 @@ namespace Stubs.Server
             u.PvpOpponent = -1;
             if (result == PvpWon || result == PvpLost)
             {
-                int league = p.Int("League") - 1;
-                p["Point"] = Math.Max(0, p.Int("Point") + (result == PvpWon ? LeagueWin[league] : LeagueLose[league]));
-                if (result == PvpWon) p["Coin"] = Math.Min(99999, p.Int("Coin") + LeagueCoin[league]);
+                JsonElement league = LeagueRow(p);
+                p["Point"] = Math.Max(0, p.Int("Point") + ColInt(league, result == PvpWon ? "_win_LP" : "_lose_LP"));
+                if (result == PvpWon) p["Coin"] = Math.Min(99999, p.Int("Coin") + ColInt(league, "_reward_vampire_coin"));
                 p["League"] = League(p.Int("Point"));
                 p["PvpIndex"] = p.Int("PvpIndex") + 1;
                 if (o != null)
@@ -239,7 +233,7 @@ namespace Stubs.Server
                     o.PvpHistory.Add(new Row(PvpHistoryColumns, "uID", o.NewId(0), "uTargetID", u.Info["UserSerial"], "Nickname", u.Info["Nickname"],
                         "RewardType", result == PvpWon ? 0 : 1, "PvpDate", Now(), "PvpIndex", p["PvpIndex"], "League", p["League"],
                         "Level", MainUnit(u)?.Int("Level") ?? 1, "Point", p["Point"], "UnitList", UnitList(u), "SkinList", "[]"));
-                    int keep = ConfigInt("DEFENSE_HISTORY_MAX_CNT", 20);   // T_PVP_Common
+                    int keep = PvpCommon("DEFENSE_HISTORY_MAX_CNT");
                     if (o.PvpHistory.Count > keep) o.PvpHistory.RemoveRange(0, o.PvpHistory.Count - keep);
                 }
             }
@@ -275,10 +269,10 @@ namespace Stubs.Server
         void PvpTicketBuy(Request r, User u, RewardPacket p)
         {
             int bought = SaveInt(u, "PvpTicketBuyCnt");
-            if (bought >= ConfigInt("PVP_TICKET_PURCHASE_MAX", 10)) throw Full("PvpTicketBuy");
-            int cost = ConfigInt(bought == 0 ? "PVP_TICKET_COST_DISCOUNT_1" : bought == 1 ? "PVP_TICKET_COST_DISCOUNT_2" : "PVP_TICKET_COST", 100);
+            if (bought >= PvpCommon("PVP_TICKET_PURCHASE_MAX")) throw Full("PvpTicketBuy");
+            int cost = PvpCommon(bought == 0 ? "PVP_TICKET_COST_DISCOUNT_1" : bought == 1 ? "PVP_TICKET_COST_DISCOUNT_2" : "PVP_TICKET_COST");
             p.Add(RewardGem, string.Empty, -cost);
-            p.Add(RewardPvpTicket, string.Empty, Math.Max(0, ConfigInt("PVP_TICKET_MAX", 10) - PvpOf(u).Int("Ticket")));
+            p.Add(RewardPvpTicket, string.Empty, Math.Max(0, PvpCommon("PVP_TICKET_MAX") - PvpOf(u).Int("Ticket")));
             SetSave(u, "PvpTicketBuyCnt", (bought + 1).ToString(), SaveServer);
             p.resultStr1 = (bought + 1).ToString();
         }
@@ -288,9 +282,13 @@ namespace Stubs.Server
         void CoinShopRefresh(Request r, User u, RewardPacket p)
         {
             Row pvp = PvpOf(u);
-            if (p.paramStr == "1") p.Add(RewardGem, string.Empty, -ConfigInt("PVP_MARKET_RESET_COST", 200));
-            else if (pvp.Long("ShopRefreshDate") + ConfigInt("PVP_MARKET_RECOVERY_TIME", 43200) > Now()) throw Short("RefreshTime");
-            pvp["ShopInfo"] = JsonSerializer.Serialize(CoinShop.Select(g => new { rType = g.type, rID = g.id, rCount = g.count, g.cost, buyType = 0 }));
+            if (p.paramStr == "1") p.Add(RewardGem, string.Empty, -PvpCommon("PVP_MARKET_RESET_COST"));
+            else if (pvp.Long("ShopRefreshDate") + PvpCommon("PVP_MARKET_RECOVERY_TIME") > Now()) throw Short("RefreshTime");
+            pvp["ShopInfo"] = JsonSerializer.Serialize(CharRows("T_PVP_Coin_Shop").OrderBy(g => ColInt(g, "_index")).Select(g => new
+            {
+                rType = ShopGoodsTypes.GetValueOrDefault(Col(g, "_market_reward_type").TrimEnd('_', '0', '1', '2', '3', '4', '5', '6', '7', '8', '9')),
+                rID = Col(g, "_market_reward_strID"), rCount = ColInt(g, "_market_reward_value"), cost = ColInt(g, "_cost_value"), buyType = 0
+            }));
             pvp["ShopRefreshDate"] = Now();
             p.resultStr1 = pvp.Str("ShopInfo");
             p.resultStr2 = pvp.Long("ShopRefreshDate").ToString();
@@ -314,22 +312,23 @@ namespace Stubs.Server
         /// <summary>The latest start of a league (VPvPManager.GetInitDate: PVP_INIT_WEEK's day at PVP_INIT_HOUR:PVP_INIT_MINUTE).</summary>
         long LeagueStart()
         {
-            DateTime now = DateTime.Now, start = now.Date.AddHours(ConfigInt("PVP_INIT_HOUR", 12)).AddMinutes(ConfigInt("PVP_INIT_MINUTE", 0));
-            start = start.AddDays(ConfigInt("PVP_INIT_WEEK", 1) - (int)now.DayOfWeek);
+            DateTime now = DateTime.Now, start = now.Date.AddHours(PvpCommon("PVP_INIT_HOUR")).AddMinutes(PvpCommon("PVP_INIT_MINUTE"));
+            start = start.AddDays(PvpCommon("PVP_INIT_WEEK") - (int)now.DayOfWeek);
             if (start > now) start = start.AddDays(-7);
             return new DateTimeOffset(start).ToUnixTimeSeconds();
         }
 
-        [RewardRule(60)] // Protocol.Type.Reward_For_PVPLeague: once a league has ended since the user's, its weekly gem by the league
-        // and the rank (T_PVP_League, T_PVP_Ranking_Reward); the user's league starts anew
+        [RewardRule(60)] // Protocol.Type.Reward_For_PVPLeague: once a league has ended since the user's, its weekly rewards by the
+        // league and the rank (T_PVP_League, T_PVP_Ranking_Reward); the user's league starts anew
         void PvpLeagueReward(Request r, User u, RewardPacket p)
         {
             Row pvp = PvpOf(u);
             if (pvp.Long("InitDate") >= LeagueStart() && pvp.Int("RewardType") == 0) throw Missing("LeagueReward");
-            int gem = LeagueWeeklyGem[pvp.Int("League") - 1];
-            for (int i = 0; i < RankGem.Length; i++)
-                if (pvp.Int("Rank") >= RankFrom[i] && pvp.Int("Rank") < RankFrom[i + 1]) gem += RankGem[i];
-            p.Add(RewardGem, string.Empty, gem);
+            JsonElement league = LeagueRow(pvp);
+            p.Add(RewardType(Col(league, "_weekly_reward_type")), Col(league, "_weekly_reward_ID"), ColInt(league, "_weekly_reward_value"));
+            int rank = pvp.Int("Rank");
+            foreach (JsonElement row in CharRows("T_PVP_Ranking_Reward").Where(x => rank >= ColInt(x, "_ranking_min") && rank <= ColInt(x, "_ranking_max")))
+                p.Add(RewardType(Col(row, "_weekly_reward_type")), Col(row, "_weekly_reward_ID"), ColInt(row, "_weekly_reward_value"));
             pvp["InitDate"] = Now();
             pvp["RewardType"] = 0;
             pvp["PrevRank"] = pvp["Rank"];
@@ -343,8 +342,8 @@ namespace Stubs.Server
             if (won == null) throw Missing("DefenceReward");
             if (u.PvpDefenceDay != Today()) SetSave(u, "PvpDefRewardCnt", "0", SaveServer);
             int taken = SaveInt(u, "PvpDefRewardCnt");
-            if (taken >= ConfigInt("PVP_DEFENSE_DAILY_LIMIT", 5)) throw Full("DefenceReward");
-            p.Add(RewardVampCoin, string.Empty, ConfigInt("PVP_DEFENSE_VC", 5));
+            if (taken >= PvpCommon("PVP_DEFENSE_DAILY_LIMIT")) throw Full("DefenceReward");
+            p.Add(RewardVampCoin, string.Empty, PvpCommon("PVP_DEFENSE_VC"));
             won["RewardType"] = 2;
             u.PvpDefenceDay = Today();
             SetSave(u, "PvpDefRewardCnt", (taken + 1).ToString(), SaveServer);
