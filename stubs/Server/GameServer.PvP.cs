@@ -21,7 +21,7 @@ namespace Stubs.Server
             + "ShopInfo:s ShopRefreshDate:l DefenceInfo:s";
         // A history record in the order 1223 reads it (RewardType 0: the defence lost, 1: won, its reward to receive, 2: received).
         const string PvpHistoryColumns = "uID:l uTargetID:l Nickname:s RewardType:i PvpDate:l PvpIndex:i League:i Level:i Point:i UnitList:s SkinList:s";
-        const int GameModeResult = 5, PvpWon = 5, PvpLost = 6;   // eGameModeCmdType.RESULT; VPvPManager.EndPvP's results
+        const int PvpWon = 5, PvpLost = 6;   // VPvPManager.EndPvP's results
         const int DeckPvp = 3;   // the PvP deck (UI_Camp.StageStart_PvP: GetDeck(eGameModeType.PVP))
         const int ActionPvpOpponent = 1226;
         const int RewardVampCoin = 6, RewardPvpTicket = 7, SoldOut = 67;   // defRewardType; Protocol.Type.CoinShop_SoldOut
