@@ -40,26 +40,19 @@ public class PvPTests : System.IDisposable
         PvPRun.PlayerOfAnotherGuest(run, "Hero", 1950, 10);
         PvPRun.ToArena();
 
-        GameRun.Tap("bt_battle");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Opponent), "the opponent shown on the PvP map", 20);
+        PvPRun.StartMatch();
         Assert.Equal("Defender", Text("txt_nick"));
         Assert.Equal("pvp1", VPlayerManager.Instance.m_MapResName);   // the defence's map (none set up: the first)
         Assert.Equal(1, CharacterContainer.Instance.GetBattleEnemiesCount());   // its PvP deck: the main character
         Assert.Equal(9, VPvPManager.Instance.myInfo.Ticket);
 
-        // retreating loses the match: league 7 loses 2 points (T_PVP_League)
-        GameRun.RunUntil(() => GameRun.Find("bt_pause") != null, "the stage's frame", 20);
-        GameRun.Tap("bt_pause");
-        GameRun.Tap("bt_retreat");
-        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result");
+        PvPRun.Retreat();   // a match lost: league 7 loses 2 points (T_PVP_League)
         Assert.Equal("defeated", Text("txt_title"));
         GameRun.Tap("bt_next");
         GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
         Assert.Equal("Hero", Text("txt_nickA"));
         Assert.Equal("Defender", Text("txt_nickB"));
-        Input.PressAnyKey();
-        GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.IsOpen(eGUISetID.PvP), "back in the arena", 20);
+        PvPRun.BackToArena();
         Assert.Equal("1948", Text("txt_point"));
         Assert.Equal("9 / 10", Text("txt_ticket"));
     }
@@ -71,8 +64,7 @@ public class PvPTests : System.IDisposable
         PvPRun.Played(run, "Hero", 1000, 10);
         PvPRun.ToArena();
 
-        GameRun.Tap("bt_battle");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Opponent), "the opponent shown on the PvP map", 20);
+        PvPRun.StartMatch();
         Assert.Equal(4, CharacterContainer.Instance.GetBattleEnemiesCount());   // VPvPManager's four made-up defenders
         Assert.NotEqual("Hero", Text("txt_nick"));
         Assert.Equal(9, VPvPManager.Instance.myInfo.Ticket);
@@ -103,6 +95,41 @@ public class PvPTests : System.IDisposable
         Assert.Equal(gem - 25, VUserManager.Instance.GetGem());
         Assert.Equal("10 / 10", Text("txt_ticket"));
         Assert.Equal(1, VPvPManager.Instance.buyCount);
+    }
+
+    [Fact]
+    public void TheDefenceHistoryShowsAMatchAgainstTheUserAndAWonDefencesRewardIsTakenOnce()
+    {
+        run.ToLobbyWithUser("Defender");
+        string defenderDevice = PlatformUtil.DeviceUniqueId;
+        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1000, 10);
+        PvPRun.ToArena();
+        PvPRun.StartMatch();
+        PvPRun.Retreat();   // the defender's defence won
+        GameRun.Tap("bt_next");
+        GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
+        PvPRun.BackToArena();
+
+        PlayerPrefs.SetString("s_DeviceID", defenderDevice);   // the game started again on the defender's device
+        PvPRun.Played(run, "Defender", 1000, 10);
+        GameRun.RunUntil(() =>
+        {
+            if (UI_Control.Instance.GetOpenUICount() > 0) GameRun.Tap("bt_close");   // the screens the lobby opened
+            return UI_Control.Instance.GetOpenUICount() == 0;
+        }, "the lobby");
+        GameRun.Tap("bt_right");
+        GameRun.RunUntil(() => GameRun.Find("bt_PvP") != null, "the camp's PvP area");
+        GameRun.RunFrames(20);
+        Collider board = System.Array.Find(Object.FindObjectsOfType<Collider>(), c => c.name == "col_pvp");
+        Input.PressAt(Camera.main.WorldToScreenPoint(board.bounds.center));   // the camp's PvP board
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PvPHistory) && GameRun.Find("bt_receive") != null, "the history");
+
+        Assert.Equal("Hero", Text("txt_name"));
+        Assert.Equal("0/5", Text("txt_count"));   // PVP_DEFENSE_DAILY_LIMIT
+        GameRun.Tap("bt_receive");
+        GameRun.RunUntil(() => VPvPManager.Instance.myInfo.Coin == 5, "the defence's PvP coin (PVP_DEFENSE_VC)");
+        Assert.Equal("1/5", Text("txt_count"));
+        Assert.Null(GameRun.Find("bt_receive"));   // taken: none to take again
     }
 
     [Fact]
@@ -182,6 +209,30 @@ static class PvPRun
         run.Start.Server.SetPvpForTest(nickname, point, tickets, leagueEnded);
         UserRun.StartAgain(run);
         GameRun.RunFrames(5);
+    }
+
+    /// <summary>A match started from the open arena: the opponent shown on the PvP map.</summary>
+    public static void StartMatch()
+    {
+        GameRun.Tap("bt_battle");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Opponent), "the opponent shown on the PvP map", 20);
+    }
+
+    /// <summary>The stage's pause, its retreat answered yes: the match lost, its result shown.</summary>
+    public static void Retreat()
+    {
+        GameRun.RunUntil(() => GameRun.Find("bt_pause") != null, "the stage's frame", 20);
+        GameRun.Tap("bt_pause");
+        GameRun.Tap("bt_retreat");
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result");
+    }
+
+    /// <summary>The statistics tapped away: the camp, the arena open again (UI_Camp after a PvP match).</summary>
+    public static void BackToArena()
+    {
+        Input.PressAnyKey();
+        GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.IsOpen(eGUISetID.PvP), "back in the arena", 20);
     }
 
     /// <summary>The camp turned to its PvP area, its start tapped.</summary>
