@@ -28,12 +28,14 @@ namespace Host
             script.tileLayer = LayerMask.GetMask("map", "map_exit");
             script.guiLayer = 1 << 5;   // Unity's UI layer
             script.defaultLayer = 1;
-            // The leader's torch: its model, its light and the flame it leaves on the ground in a battle.
-            script.torch = Placeholder<Transform>(player.transform, "torch");
+            // Its first child: the zone's environment effect (SetTorchLightColor replaces it with the zone's own).
+            Placeholder<Transform>(player.transform, "pt_envi", true);
+            // The leader's torch: its model, its light and the flame it leaves on the ground in a battle; the light
+            // that follows the leader (it runs its coroutines: active, with its light).
+            script.torch = new GameObject("torch").transform;
             foreach (string part in new[] { "model", "light", "flame" })
                 Placeholder<Transform>(script.torch, part);
-            // The torch's light follows the leader (it runs its coroutines: active, with its light).
-            script.script_torchLight = Placeholder<Light>(player.transform, "script_torchLight", true).gameObject.AddComponent<TorchLight>();
+            script.script_torchLight = new GameObject("script_torchLight").AddComponent<Light>().gameObject.AddComponent<TorchLight>();
             // The marks and effects of the party's moves and blows, with the parts the scripts get of them.
             script.ef_select = Placeholder<MeshRenderer>(player.transform, "ef_select").transform;
             foreach (string fx in new[] { "pt_hit", "pt_revive", "pt_bat_out", "pt_dash", "ef_footStep", "pt_heal" })

@@ -8,14 +8,14 @@ public partial class GameManager
 	partial void OnMoveScene(string _sceneName)
 	{
 		Singleton<VUserManager>.Instance.OnMoveScene(_sceneName);
-		Singleton<UI_Control>.Instance.ClearData();   // the scene's UI sets go with its objects: the next scene loads its own
 	}
 
-	// After the login at the intro: on to the scene the user was in (the camp, the lobby, for a new user).
+	// After the login at the intro: on to the scene the user was in (the camp, the lobby, for a new user); a stage
+	// only with its field in progress (a user made in the tutorial's stage has none yet).
 	public void IntroStart()
 	{
 		string sceneName = Singleton<VUserManager>.Instance.GetSceneName();
-		if (string.IsNullOrEmpty(sceneName) || sceneName == "Intro")
+		if (string.IsNullOrEmpty(sceneName) || sceneName == "Intro" || (sceneName == "Stage" && !Singleton<VFieldManager>.Instance.IsValidData()))
 			sceneName = "Camp";
 		Debug.Log("IntroStart : " + sceneName);
 		MoveScene(sceneName);
