@@ -133,6 +133,38 @@ public class PvPTests : System.IDisposable
     }
 
     [Fact]
+    public void TheCoinShopIsRefreshedAndItsGoodsAreBoughtWithPvPCoin()
+    {
+        run.ToLobbyWithUser("Hero");
+        PvPRun.Played(run, "Hero", 1000, 10, 2500);
+        PvPRun.ToArena();
+
+        GameRun.Tap("bt_pvpShop");
+        GameRun.RunUntil(() => GameRun.Find("bt_refresh_Free") != null, "the coin shop's free refresh");
+        GameRun.Tap("bt_refresh_Free");
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.RunUntil(() => Goods(5) != null, "T_PVP_Coin_Shop's goods");
+        Assert.Equal("icon_battlecoin 3500", Goods(5).Find("set_cost/num_cost").GetComponent<UILabel>().text);
+
+        GameRun.Tap(Goods(5));   // dearer than the coin held: the game's own check
+        GameRun.Tap("bt_buy");
+        Assert.Equal("error_notEnoughVampCoin", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.Equal(2500, VPvPManager.Instance.myInfo.Coin);
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup == null, "the message gone");
+        GameRun.Tap("bt_close");   // the detail closed: the shop again
+        GameRun.RunUntil(() => GameRun.Find("set_shop(Clone)") != null, "the shop again");
+
+        GameRun.Tap(Goods(4));   // a 4TO5_STAR_TICKET for 2000
+        GameRun.Tap("bt_buy");
+        GameRun.RunUntil(() => VPvPManager.Instance.myInfo.Coin == 500 && GameRun.Find("set_shop(Clone)") != null, "the coin paid, the shop again");
+        Assert.Equal(1, VItemManager.Instance.GetItemCount(1, "4TO5_STAR_TICKET"));
+        Assert.True(Goods(4).Find("soldOut").gameObject.activeSelf);   // sold out (CoinShop_SoldOut)
+    }
+
+    // The coin shop's goods of that slot (set_goods' grid).
+    static Transform Goods(int slot) => System.Array.Find(GameRun.Find("set_shop(Clone)").Find("set_goods").GetComponentsInChildren<ButtonHelper>(), b => b.index == slot)?.transform;
+
+    [Fact]
     public void TheDefenceSetupIsSavedWhenItsScreenClosesAndLoadedBack()
     {
         run.ToLobbyWithUser("Hero");
@@ -161,7 +193,7 @@ public class PvPTests : System.IDisposable
     public void TheRewardsGuideShowsTheTablesAndAnEndedLeaguesRewardIsTakenOnce()
     {
         run.ToLobbyWithUser("Hero");
-        PvPRun.Played(run, "Hero", 1550, 10, true);   // league 5, first of the ranking
+        PvPRun.Played(run, "Hero", 1550, 10, leagueEnded: true);   // league 5, first of the ranking
         PvPRun.ToArena();
         int gem = VUserManager.Instance.GetGem();
 
@@ -201,12 +233,12 @@ static class PvPRun
         Played(run, nickname, point, tickets);
     }
 
-    /// <summary>The user made one who has played (past the tutorial, level 10, the PvP point and tickets given, maybe a
-    /// league ended since its own began), loaded again.</summary>
-    public static void Played(GameRun run, string nickname, int point, int tickets, bool leagueEnded = false)
+    /// <summary>The user made one who has played (past the tutorial, level 10, the PvP point, tickets and coin given, maybe
+    /// a league ended since its own began), loaded again.</summary>
+    public static void Played(GameRun run, string nickname, int point, int tickets, int coin = 0, bool leagueEnded = false)
     {
         run.Start.Server.SetPlayedForTest(nickname, 10);
-        run.Start.Server.SetPvpForTest(nickname, point, tickets, leagueEnded);
+        run.Start.Server.SetPvpForTest(nickname, point, tickets, coin, leagueEnded);
         UserRun.StartAgain(run);
         GameRun.RunFrames(5);
     }

@@ -365,8 +365,8 @@ namespace Stubs.Server
             }
         }
 
-        /// <summary>The test's own: the user's PvP point (its league), tickets left, and a league ended since its own began.</summary>
-        internal void SetPvpForTest(string nickname, int point, int tickets, bool leagueEnded = false)
+        /// <summary>The test's own: the user's PvP point (its league), tickets left, PvP coin, and a league ended since its own began.</summary>
+        internal void SetPvpForTest(string nickname, int point, int tickets, int coin = 0, bool leagueEnded = false)
         {
             lock (stateLock)
             {
@@ -374,6 +374,7 @@ namespace Stubs.Server
                 p["Point"] = point;
                 p["League"] = League(point);
                 p["Ticket"] = tickets;
+                p["Coin"] = coin;
                 if (leagueEnded) p["InitDate"] = LeagueStart() - 1;
             }
         }
