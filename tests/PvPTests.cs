@@ -5,8 +5,9 @@ using VGameData;
 using Xunit;
 
 // PvP from the lobby: the arena (the user's PvP state, the ranking), a match against another user the server holds (a
-// ticket used, the opponent's defence on the PvP map, the result through the server), the tickets bought when none are
-// left, the defence setup, the rewards' guide. Each user a guest of its own device in the same run.
+// ticket used, the opponent's defence on the PvP map, the result through the server) or the game's made-up one, the
+// tickets bought when none are left, the defence history and its rewards, the coin shop, the defence setup, the league's
+// rewards and their guide. Each user a guest of its own device in the same run.
 public class PvPTests : System.IDisposable
 {
     readonly GameRun run = new GameRun();
