@@ -117,8 +117,18 @@ public partial class UISlider : UIProgressBar { }
 
 public partial class UIInput : MonoBehaviour
 {
+    /// <summary>The label that shows the text typed.</summary>
+    public UILabel label;
     string mValue = "";
-    public string value { get => mValue; set => mValue = value ?? ""; }
+    public string value
+    {
+        get => mValue;
+        set
+        {
+            mValue = value ?? "";
+            if (label != null) label.text = mValue;
+        }
+    }
 }
 
 public partial class UIFollowTarget : MonoBehaviour

@@ -84,6 +84,7 @@ namespace Stubs.Server
             public TcpClient Client;
             public NetworkStream Stream;
             public Account Account;
+            public int ChatRoom = 1;   // the chat room it is in (GameServer.Chat.cs)
 
             public void Send(byte[] frame)
             {
@@ -202,6 +203,14 @@ namespace Stubs.Server
         static void Push(Request r, int actionId, Func<Writer, Writer> fields)
         {
             r.Connection.Send(fields(new Writer(0, actionId)).Done());
+        }
+
+        /// <summary>Sends a frame the client did not ask for to another connection (one lost meanwhile is left to its thread).</summary>
+        static void Push(Connection c, int actionId, Func<Writer, Writer> fields)
+        {
+            try { c.Send(fields(new Writer(0, actionId)).Done()); }
+            catch (IOException) { }
+            catch (ObjectDisposedException) { }
         }
 
         static long Now() => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
