@@ -13,22 +13,6 @@ public class ChatTests : IDisposable
     readonly GameRun run = new GameRun();
     public void Dispose() { run.Dispose(); }
 
-    /// <summary>A new user past the tutorial at the level the chat opens (LEVEL_OPENCHAT), in the lobby: the story's end and
-    /// the main unit's level saved as the game saves them (1302, 1304; a field's battles bring the level), started again.</summary>
-    void ToLobbyAtChatLevel()
-    {
-        run.ToLobbyWithUser();
-        VUserManager.Instance.m_userInfo.m_Data.m_scenarioID = 3;   // the chapter after the tutorial's
-        VUserManager.Instance.NetSaveCommand(1, "ScenarioID");
-        VPlayerUnit main = VPlayerManager.Instance.GetMainUnit();
-        main.m_Data.m_level = VGConfig.Instance.GetInt("LEVEL_OPENCHAT", 3);
-        VPlayerManager.Instance.NetSaveUnit(main.GetUniqID(), 0, "Level");
-        UserRun.StartAgain(run);
-        GameRun.RunUntil(() => VMailManager.Instance.IsLoaded(), "the mail box loaded");
-        GameRun.Tap("bt_close");   // the shop the day's first start opens
-        GameRun.RunUntil(() => GameRun.Find("set_topMenu(Clone)") != null, "the lobby's menu");
-    }
-
     static void Type(string input, string text) => GameRun.Find(input).GetComponent<UIInput>().value = text;   // the player types
     static string Shown() => GameRun.Find("list").GetComponent<UILabel>().text;
 
@@ -37,7 +21,7 @@ public class ChatTests : IDisposable
     [Fact]
     public void TwoUsersInARoomChat()
     {
-        ToLobbyAtChatLevel();
+        OptionRun.ToLobbyPastTutorial(run, VGConfig.Instance.GetInt("LEVEL_OPENCHAT", 3));   // the level the chat opens at
         using var other = new OtherDevice(run.Start.Server.Address, "Other");
 
         GameRun.Tap("bt_chatting");

@@ -74,7 +74,7 @@ public class UI_Intro : MonoBehaviour
 		}
 		else
 		{
-			Localization.language = "Korean"; // default
+			Localization.language = PlayerPrefs.GetString("Language", "Korean"); // default
 			Debug.Log("InitLanguage : load : " + Localization.language);
 
             string localeString = string.Empty;

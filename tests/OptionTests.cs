@@ -1,0 +1,153 @@
+using System;
+using HFramework;
+using UnityEngine;
+using VGameData;
+using Xunit;
+
+// The options, the language, the guide, the account link, the terms, the server list and the GM screen, with the
+// player's taps.
+public class OptionTests : IDisposable
+{
+    readonly GameRun run = new GameRun();
+    public void Dispose() { run.Dispose(); }
+
+    /// <summary>The option menu of the lobby's top menu, its option button: the options open.</summary>
+    static void OpenOptions()
+    {
+        GameRun.Tap(GameRun.Find("set_topMenu(Clone)").GetChild(0));
+        GameRun.Tap("bt_option");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Option), "the options open");
+        GameRun.RunFrames(1);   // its Start
+    }
+
+    /// <summary>The guide of the open screen: its title.</summary>
+    static string GuideTitle()
+    {
+        GameRun.Tap("bt_guide");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Guide), "the guide open");
+        string title = GameRun.Find("txt_title").GetComponent<UILabel>().text;
+        GameRun.Tap("bt_close");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.Guide), "the guide closed");
+        return title;
+    }
+
+    // The settings are kept in the game's prefs and take effect: the music's volume (a slider dragged), the notifications
+    // (a toggle tapped), the frame rate (a switch tapped); the next start's sounds and options have them.
+    [Fact]
+    public void TheSettingsAreKeptAtTheNextStart()
+    {
+        OptionRun.ToLobbyPastTutorial(run);
+        OpenOptions();
+        GameRun.Find("bgm").GetChild(0).GetComponent<UISlider>().value = 0.2f;   // the player drags
+        GameRun.Tap(GameRun.Find("alarm").GetChild(0));
+        GameRun.Tap(GameRun.Find("frame").GetChild(0));
+        Assert.Equal(0.2f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
+        Assert.Equal(30, Application.targetFrameRate);
+
+        OptionRun.StartAgain(run, keepPrefs: true);
+        Assert.Equal(0.2f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
+        OpenOptions();
+        Assert.Equal(0.2f, GameRun.Find("bgm").GetChild(0).GetComponent<UISlider>().value);
+        Assert.True(GameRun.Find("alarm").GetChild(0).GetComponent<UIToggle>().value);
+        Assert.Equal(Vector3.zero, GameRun.Find("frame").GetChild(0).GetChild(0).localPosition);   // 30 a second
+    }
+
+    // The account tab offers a guest the sign-ins to link the account to; the sign-in stand-ins answer "not signed in",
+    // so no link is asked (1104) and the account stays the guest's. Logging out starts the game anew at the sign-in choice.
+    [Fact]
+    public void AGuestsLinkToASignInThatFailsLeavesTheAccountAndLogOutStartsAnew()
+    {
+        OptionRun.ToLobbyPastTutorial(run);
+        string guest = VAccountManager.Instance.GetAccountID();
+        OpenOptions();
+        GameRun.Tap("tab_account");
+        Assert.Equal(VUserManager.Instance.GetUniqID().ToString(), GameRun.Find("num_id").GetComponent<UILabel>().text);
+        Assert.Null(GameRun.Find("bt_gameCenter"));
+        GameRun.Tap("bt_google");
+        GameRun.Tap("bt_facebook");
+        GameRun.RunFrames(5);
+        Assert.Equal(VAccountManager.AccountType.GUEST, VAccountManager.Instance.GetAccountType());
+        Assert.Equal(guest, VAccountManager.Instance.GetAccountID());
+
+        GameRun.Tap("bt_logout");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Account), "the sign-in choice");
+        Assert.Equal(VAccountManager.AccountType.NONE, VAccountManager.Instance.GetAccountType());
+    }
+
+    // A first start in Korean asks for the terms (UI_Terms): one signed is not enough, both signed close them and the
+    // sign is kept; the start goes on to the lobby.
+    [Fact]
+    public void BothTermsSignedCloseThemAndTheSignIsKept()
+    {
+        VUserManager.Instance.sign = PlayerPrefs.GetInt("Signed", 0);   // as a new process reads it (the tests share one)
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.UserTerms), "the terms");
+        GameRun.Tap("bt_signTerms");
+        Assert.True(GameRun.IsOpen(eGUISetID.UserTerms));
+        GameRun.Tap("bt_signPolicy");
+        Assert.False(GameRun.IsOpen(eGUISetID.UserTerms));
+        Assert.Equal(2, PlayerPrefs.GetInt("Signed"));
+        run.ToLobby();
+        Assert.Equal(2, VUserManager.Instance.IsSigned());
+    }
+
+    // The language chosen in the options (the device's is Korean) switches the texts the game shows and is kept at the
+    // next start.
+    [Fact]
+    public void TheLanguageChosenSwitchesTheTextsAndIsKeptAtTheNextStart()
+    {
+        OptionRun.ToLobbyPastTutorial(run);
+        OpenOptions();
+        Assert.Equal("옵션", GuideTitle());
+
+        GameRun.Tap("bt_language");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.LanguageSetup), "the languages open");
+        GameRun.Tap("US");
+        GameRun.Tap("bt_confirm");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.LanguageSetup) && GameRun.IsOpen(eGUISetID.Option), "back in the options");
+        Assert.Equal("Options", GuideTitle());
+        Assert.Equal("icon_language_US", GameRun.Find("bt_language").GetChild(0).GetComponent<UISprite>().spriteName);
+
+        OptionRun.StartAgain(run);
+        Assert.Equal("English", Localization.language);
+        OpenOptions();
+        Assert.Equal("Options", GuideTitle());
+    }
+}
+
+static class OptionRun
+{
+    /// <summary>A new user past the tutorial back in the lobby: the story's end (and the main unit's level, a field's
+    /// battles bring it) saved as the game saves them (1302, 1304), the game started again on this device.</summary>
+    public static void ToLobbyPastTutorial(GameRun run, int level = 1)
+    {
+        run.ToLobbyWithUser();
+        VUserManager.Instance.m_userInfo.m_Data.m_scenarioID = 3;   // the chapter after the tutorial's
+        VUserManager.Instance.NetSaveCommand(1, "ScenarioID");
+        VPlayerUnit main = VPlayerManager.Instance.GetMainUnit();
+        main.m_Data.m_level = level;
+        VPlayerManager.Instance.NetSaveUnit(main.GetUniqID(), 0, "Level");
+        StartAgain(run);
+    }
+
+    /// <summary>The game started again on this device, in the lobby with its menu (the shop the day's first start opens
+    /// closed); keepPrefs: all the device's prefs kept (else the save data goes as UserRun.StartAgain has it).</summary>
+    public static void StartAgain(GameRun run, bool keepPrefs = false)
+    {
+        if (keepPrefs)
+        {
+            GameRun.RunUntil(() => HFramework.Net.Net.Instance.GetSendPackageCount() == 0, "the requests answered");
+            VUserManager.Instance.ClearAllData();   // a new process's managers
+            run.Start.Boot();
+            GameRun.RunUntil(() =>
+            {
+                if (UnityEngine.Object.FindObjectOfType<UI_Intro>() != null && VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin) Input.PressAnyKey();
+                return Application.loadedLevelName == "Camp" && VUserManager.Instance.m_netLoadingComplete && GameManager.Instance.CheckDataLoad();
+            }, "logged in again", 20f);
+        }
+        else UserRun.StartAgain(run);
+        GameRun.RunUntil(() => VMailManager.Instance.IsLoaded(), "the mail box loaded");
+        GameRun.RunFrames(3);
+        if (UI_Control.Instance.GetOpenUICount() > 0) GameRun.Tap("bt_close");
+        GameRun.RunUntil(() => GameRun.Find("set_topMenu(Clone)") != null, "the lobby's menu");
+    }
+}
