@@ -20,7 +20,7 @@ namespace Host
             intro.txt_progress = Placeholder<UILabel>(t, "txt_progress", true);
             intro.baseUI = Placeholder<Transform>(t, "baseUI", true);
             intro.set_serverSelectBtn = Placeholder<Transform>(t, "set_serverSelectBtn");
-            Placeholder<UILabel>(Placeholder<Transform>(intro.set_serverSelectBtn, "bt_server", true), "txt_server", true);
+            Placeholder<UILabel>(Button(intro.set_serverSelectBtn, "bt_server", intro, "OnClick_ServerSelect"), "txt_server", true);
             intro.logo = Placeholder<UITexture>(t, "logo", true).transform;
             intro.logo_kr = new Texture2D(1, 1) { name = "logo_kr" };
             intro.logo_en = new Texture2D(1, 1) { name = "logo_en" };

@@ -90,6 +90,55 @@ public class OptionTests : IDisposable
         Assert.Equal(2, VUserManager.Instance.IsSigned());
     }
 
+    // A development build's option menu offers the GM screen (UI_Cheat): its rewards are asked (1400 ReqType 9999) and
+    // given (gold; an item picked from the list of items); a stage's command in the camp is refused by the game; a
+    // notice goes to every user (5001) and shows.
+    [Fact]
+    public void TheGmScreensCommandsRun()
+    {
+        OptionRun.ToLobbyPastTutorial(run);
+        GameRun.Tap(GameRun.Find("set_topMenu(Clone)").GetChild(0));
+        GameRun.Tap("bt_cheat");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Cheat), "the GM screen open");
+
+        GameRun.Tap("CheatGoCamp");
+        Assert.Equal("Stage Only Cheat!", CommonPopupManager.Instance.CurrentPopup.message);
+
+        int gold = VUserManager.Instance.GetGold();
+        GameRun.Tap("CheatGold");
+        GameRun.RunUntil(() => VUserManager.Instance.GetGold() == gold + 2000000, "the gold given");
+
+        GameRun.Tap("ShowItem");
+        Transform item = GameRun.Find("item");
+        int itemId = item.GetComponent<ButtonHelper>().index;
+        GameRun.Tap(item);
+        GameRun.RunUntil(() => VItemManager.Instance.FindID(1, itemId) != null, "the item given (in the bag)");
+
+        GameRun.Find("input").GetComponent<UIInput>().value = "Maintenance at six";   // the GM types
+        GameRun.Tap("bt_notice");
+        GameRun.RunUntil(() => GameRun.Find("popup_FLASHNOTICE(Clone)") != null, "the notice shown");
+        Assert.Equal("Maintenance at six", GameRun.Find("popup_FLASHNOTICE(Clone)").GetChild(0).GetComponent<UILabel>().text);
+    }
+
+    // The server list from the intro once the account server has answered (102's list: the stand-in's one server): the
+    // server chosen shows on the intro's button, and the start goes on to the lobby.
+    [Fact]
+    public void AServerIsChosenFromTheList()
+    {
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Account), "the sign-in choice");
+        GameRun.Tap("bt_guest");
+        GameRun.RunUntil(() => GameRun.Find("bt_server") != null, "the server button");
+        GameRun.Tap("bt_server");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.ServerList), "the server list");
+        Transform server = GameRun.Find("bt_serverItem(Clone)");
+        Assert.Equal("Local 서버", server.GetChild(0).GetComponent<UILabel>().text);
+        Assert.Equal("", server.GetChild(1).GetComponent<UILabel>().text);   // no user of this account there yet
+        GameRun.Tap(server);
+        Assert.False(GameRun.IsOpen(eGUISetID.ServerList));
+        Assert.Equal("Local 서버", GameRun.Find("txt_server").GetComponent<UILabel>().text);
+        run.ToLobby();
+    }
+
     // The language chosen in the options (the device's is Korean) switches the texts the game shows and is kept at the
     // next start.
     [Fact]
