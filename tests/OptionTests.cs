@@ -139,6 +139,25 @@ public class OptionTests : IDisposable
         run.ToLobby();
     }
 
+    // The back key in the lobby closes the open screen first; with none open the game asks to quit (its common popup),
+    // and yes quits (UI_Quit's screen has no opener in the game: UI_Control.UIOn_Quit has no caller).
+    [Fact]
+    public void TheBackKeyClosesAScreenThenAsksToQuit()
+    {
+        OptionRun.ToLobbyPastTutorial(run);
+        OpenOptions();
+        Input.PressKey(KeyCode.Escape);
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.Option), "the options closed");
+        Assert.Null(CommonPopupManager.Instance.CurrentPopup);
+        GameRun.RunFrames(2);
+        Input.PressKey(KeyCode.Escape);
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup != null, "asked to quit");
+        Assert.Equal("confirm_quit", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.False(Application.isQuitting);
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        Assert.True(Application.isQuitting);
+    }
+
     // The language chosen in the options (the device's is Korean) switches the texts the game shows and is kept at the
     // next start.
     [Fact]

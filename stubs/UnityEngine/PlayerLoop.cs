@@ -85,6 +85,7 @@ namespace UnityEngine
             foreach (GameObject go in RootGameObjects()) Object.DestroyImmediate(go);
             s_gameObjects.Clear(); s_behaviours.Clear(); s_destroyQueue.Clear(); s_scheduled.Clear(); s_invokes.Clear();
             Application.SetLoadedLevel("");
+            Application.isQuitting = false;
             Time.ResetClock();
         }
 

@@ -63,7 +63,7 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isQuitting { get; private set; }
+        public static bool isQuitting { get; internal set; }
         public static void Quit() { isQuitting = true; Debug.Log("Application.Quit"); }
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }

@@ -45,14 +45,17 @@ namespace UnityEngine
     {
         static int s_pressFrame = -1;
         /// <summary>The player's part (not a Unity API): a key goes down in the next frame, as a person's tap would.</summary>
-        public static void PressAnyKey() => s_pressFrame = Time.frameCount + 1;
+        public static void PressAnyKey() { s_pressFrame = Time.frameCount + 1; s_key = KeyCode.None; }
+        static KeyCode s_key;
+        /// <summary>The player's part: that key (the back key: Escape) goes down in the next frame.</summary>
+        public static void PressKey(KeyCode key) { PressAnyKey(); s_key = key; }
         static Vector3 s_position;
         /// <summary>The player's part: a tap at that point of the screen (down in the next frame, up in the one after).</summary>
         public static void PressAt(Vector3 screenPosition) { s_position = screenPosition; PressAnyKey(); }
         public static Vector3 mousePosition => s_position;
         public static bool anyKey => Time.frameCount == s_pressFrame;
         public static bool anyKeyDown => Time.frameCount == s_pressFrame;
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => anyKeyDown && key == s_key;
     }
 
     public partial struct Bounds
