@@ -17,7 +17,8 @@ public class ChatTests : IDisposable
     static string Shown() => GameRun.Find("list").GetComponent<UILabel>().text;
 
     // Two users in one room: the other device's message reaches the game's chat (5002), a room's message stays in its
-    // room, the game's own message goes to the room and comes back to it; an empty message is not sent.
+    // room, the game's own message goes to the room and comes back to it; an empty message is not sent; with the chat
+    // closed a message shows on the lobby's chat line and waits in the store.
     [Fact]
     public void TwoUsersInARoomChat()
     {
@@ -47,6 +48,11 @@ public class ChatTests : IDisposable
         GameRun.RunUntil(() => Shown().Contains("Hero : hi"), "the game's own message back");
         Assert.Equal("", GameRun.Find("input").GetComponent<UIInput>().value);
         Assert.Equal("hi", other.Heard());
+
+        GameRun.Tap("bt_closeChat");                // closed, the store keeps what comes for its next opening
+        other.Send(5001, ("Type", (int)eChatType.Chat), ("Msg", "bye"));
+        GameRun.RunUntil(() => GameRun.Find("set_chattingMini(Clone)").GetChild(0).GetComponent<UILabel>().text == "Other : bye", "the lobby's chat line");
+        Assert.Equal("Other : bye", ChatMsgStore.Instance.PopMsg());
     }
 }
 
