@@ -109,10 +109,9 @@ public class OptionTests : IDisposable
         GameRun.RunUntil(() => VUserManager.Instance.GetGold() == gold + 2000000, "the gold given");
 
         GameRun.Tap("ShowItem");
-        Transform item = GameRun.Find("item");
-        int itemId = item.GetComponent<ButtonHelper>().index;
-        GameRun.Tap(item);
-        GameRun.RunUntil(() => VItemManager.Instance.FindID(1, itemId) != null, "the item given (in the bag)");
+        const int potion = 203001;   // the list's first potion (of the data's items)
+        GameRun.Tap(Array.Find(GameRun.Find("scroll").GetComponentsInChildren<ButtonHelper>(), b => b.index == potion).transform);
+        GameRun.RunUntil(() => VItemManager.Instance.FindID(1, potion) != null, "the item given (in the bag)");
 
         GameRun.Find("input").GetComponent<UIInput>().value = "Maintenance at six";   // the GM types
         GameRun.Tap("bt_notice");
