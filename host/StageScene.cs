@@ -107,6 +107,9 @@ namespace Host
             stage.og_statusCard.gameObject.AddComponent<UIFollowTarget>();
             stage.og_numDamage = Parts(ui.transform, "og_numDamage", typeof(TextMesh), typeof(TextMesh));
             foreach (Transform text in stage.og_numDamage) text.gameObject.AddComponent<MeshRenderer>();
+            // The stage's own buttons: the chat, the pause.
+            Button(baseUI.Find("set_BottomLeft"), "bt_chatting", stage, "UIOn_Chatting");
+            Button(baseUI.Find("set_TopRight"), "bt_pause", stage, "UIOn_Pause");
             WireBlanks(stage, ui.transform);
         }
 

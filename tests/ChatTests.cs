@@ -54,6 +54,22 @@ public class ChatTests : IDisposable
         GameRun.RunUntil(() => GameRun.Find("set_chattingMini(Clone)").GetChild(0).GetComponent<UILabel>().text == "Other : bye", "the lobby's chat line");
         Assert.Equal("Other : bye", ChatMsgStore.Instance.PopMsg());
     }
+
+    // The chat from a stage's field: it opens there and the room's messages show.
+    [Fact]
+    public void TheChatOpensInAStage()
+    {
+        BattleCoreTests.Fresh<Assets.script.Turn.PawnHandler>();   // no turn left paused, no unit left, by a battle of a test before
+        BattleCoreTests.Fresh<CharacterContainer>();
+        OptionRun.ToLobbyPastTutorial(run, VGConfig.Instance.GetInt("LEVEL_OPENCHAT", 3));
+        using var other = new OtherDevice(run.Start.Server.Address, "Other");
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        GameRun.Tap("bt_chatting");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Chatting), "the chat open");
+        other.Send(5001, ("Type", (int)eChatType.Chat), ("Msg", "good luck"));
+        GameRun.RunUntil(() => Shown().Contains("Other : good luck"), "the other's message shown");
+    }
 }
 
 /// <summary>A second device's user in the same server run. The game's singletons allow one client a process, so the

@@ -157,6 +157,31 @@ public class OptionTests : IDisposable
         Assert.True(Application.isQuitting);
     }
 
+    // The stage's pause opens only in a battle (UI_Stage's check): the retreat's remark shown, going back without a
+    // return feather refused (the shop offered: no), resume back to the battle.
+    [Fact]
+    public void TheStagesPauseOpensInABattle()
+    {
+        BattleCoreTests.Fresh<Assets.script.Turn.PawnHandler>();   // no turn left paused, no unit left, by a battle of a test before
+        BattleCoreTests.Fresh<CharacterContainer>();
+        run.ToLobbyWithUser();
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        GameRun.Tap("bt_pause");
+        Assert.False(GameRun.IsOpen(eGUISetID.Pause));
+        StageRun.MeetNearestMonster();
+        StageRun.AllyTurn();
+        GameRun.Tap("bt_pause");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Pause), "the pause");
+        Assert.NotNull(GameRun.Find("txt_desc"));
+        GameRun.Tap("bt_comeback");
+        Assert.Equal("error_notEnoughFeather", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.Tap(CommonPopupManager.Instance.bt_no.transform);
+        GameRun.Tap("bt_resume");
+        Assert.False(GameRun.IsOpen(eGUISetID.Pause));
+        Assert.True(StageRun.Stage.battleMode);
+    }
+
     // The language chosen in the options (the device's is Korean) switches the texts the game shows and is kept at the
     // next start.
     [Fact]
