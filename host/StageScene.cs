@@ -70,7 +70,6 @@ namespace Host
             ui.tag = "ui";
             UI_Stage stage = ui.AddComponent<UI_Stage>();
             stage.baseUI = baseUI;
-            Button(baseUI.Find("set_TopRight"), "bt_pause", stage, "UIOn_Pause");
             // The templates copied for each unit, and where their copies go.
             stage.og_portrait = Resources.Load<GameObject>("UI/og_portrait");
             stage.og_hpGauge = Resources.Load<GameObject>("UI/og_hpGauge");
@@ -108,6 +107,9 @@ namespace Host
             stage.og_statusCard.gameObject.AddComponent<UIFollowTarget>();
             stage.og_numDamage = Parts(ui.transform, "og_numDamage", typeof(TextMesh), typeof(TextMesh));
             foreach (Transform text in stage.og_numDamage) text.gameObject.AddComponent<MeshRenderer>();
+            // The stage's own buttons: the chat, the pause.
+            Button(baseUI.Find("set_BottomLeft"), "bt_chatting", stage, "UIOn_Chatting");
+            Button(baseUI.Find("set_TopRight"), "bt_pause", stage, "UIOn_Pause");
             WireBlanks(stage, ui.transform);
         }
 
