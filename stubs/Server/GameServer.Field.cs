@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the field's game mode (1309, VFieldManager). START (CmdType 2, as eGameModeCmdType
 // numbers it) keeps the user's game mode and answers the request's parameters; the explore mode's field and the other
-// commands are the stage's (GameServer.Stage.cs); PvP's start belongs to PvP's own part, not kept here yet.
+// commands are the stage's (GameServer.Stage.cs); PvP's start and result are answered by GameServer.PvP.cs.
 namespace Stubs.Server
 {
     public sealed partial class GameServer
@@ -12,6 +12,8 @@ namespace Stubs.Server
         {
             User u = r.Account.User;
             if (u == null) return r.W.Error(ErrorNoUser, "NoGameUser");
+            byte[] pvp = PvpGameMode(r, u);   // PvP's start and result: GameServer.PvP.cs
+            if (pvp != null) return pvp;
             if (r.Int("CmdType") != GameModeStart) return StageCommand(r, u);   // GameServer.Stage.cs
             if (!int.TryParse(r.Str("StrParam1"), out int mode) || mode == GameModePvp) return Refuse(r, "UnknownCommand");
             int deck = (int)ToLong(r.Str("StrParam3"));

@@ -168,6 +168,7 @@ namespace Stubs.Server
             PushStage(r, u);   // the field in progress and the zones' records (GameServer.Stage.cs)
             PushScout(r, u);
             PushEvents(r, u);
+            PushPvp(r, u);   // 1218, GameServer.PvP.cs
             Push(r, 1103, w => w.Int(1001).Str(string.Empty).Str(string.Empty).Str(string.Empty));
             return r.W.Int(r.Int("ReqType")).Done();
         }
