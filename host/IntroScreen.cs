@@ -59,12 +59,19 @@ namespace Host
             Resources.Add("Script/AccountHost_" + serviceType, new TextAsset(accountUrl));
         }
 
-        // On the sign-in choice (the Account set of the intro), the guest button; once the account server answered,
+        // The terms shown at a start in Korean, signed; on the sign-in choice (the Account set of the intro), the guest button;
+        // once the account server answered,
         // "press to start": a tap anywhere (UI_Intro.Update reads Input.anyKeyDown; the engine stand-in has a way
         // to press for this: Input.PressAnyKey).
         partial void Tap()
         {
             if (Object.FindObjectOfType<UI_Intro>() == null) return;   // nothing to tap before the intro is up
+            if (HFramework.Singleton<UI_Control>.Instance.IsOpenUI(eGUISetID.UserTerms))   // the terms, each signed
+            {
+                foreach (UIButton sign in HFramework.Singleton<UI_Control>.Instance.GetUIObj(eGUISetID.UserTerms).GetComponentsInChildren<UIButton>())
+                    if (sign.name.StartsWith("bt_sign")) sign.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                return;
+            }
             if (VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin)
             {
                 Input.PressAnyKey();

@@ -31,9 +31,10 @@ namespace Host
 
         public Start(HostSettings settings) { this.settings = settings; }
 
-        /// <summary>Starts the game on a clean device; booted again, the game starts anew on the same device (its prefs kept)
+        /// <summary>Starts the game on a clean device; booted again, the game starts anew (a new process: the game's managers
+        /// empty) on the same device, or on the device named (each its own data folder, its prefs: another player's phone),
         /// against the server of the first boot, still running.</summary>
-        public void Boot()
+        public void Boot(string device = null)
         {
             PlayerLoop.Reset();
             if (Server == null)
@@ -44,11 +45,20 @@ namespace Host
 
                 dataFolder = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
                 oldPersistentDataPath = Application.persistentDataPath;
-                Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
-                Directory.CreateDirectory(Application.persistentDataPath);
-                PlayerPrefs.DeleteAll();
+                device ??= "1";
             }
-            HFramework.Singleton<UI_Control>.Instance.ClearData();   // as a fresh process: no UI set of a run before
+            else
+            {
+                PlayerPrefs.Save();   // the prefs kept as the player's quit keeps them
+                VGameData.VUserManager.Instance.ClearAllData();   // as a fresh process: no user data of the run before
+            }
+            if (device != null)
+            {
+                Application.persistentDataPath = Path.Combine(dataFolder, "device" + device);
+                Directory.CreateDirectory(Application.persistentDataPath);
+            }
+            HFramework.Singleton<UI_Control>.Instance.ClearData();   // as a fresh process: no UI set of a run before,
+            VGameData.VUserManager.Instance.sign = PlayerPrefs.GetInt("Signed", 0);   // the terms signed as its VUserManager reads them
             PrepareResources();
 
             PlayerLoop.sceneBuilder = Scenes.Build;
@@ -106,8 +116,8 @@ namespace Host
             HFramework.Singleton<UI_Control>.Instance.ClearData();   // the run's UI sets go with its objects
             Server?.Dispose();
             if (dataFolder == null) return;
-            PlayerPrefs.DeleteAll();
             Application.persistentDataPath = oldPersistentDataPath;
+            PlayerPrefs.DeleteAll();
             if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
         }
     }

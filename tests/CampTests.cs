@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using HFramework;
-using HFramework.Net;
-using Stubs.Server;
 using UnityEngine;
 using VGameData;
 using Xunit;
@@ -20,7 +18,7 @@ public class CampTests : IDisposable
     [Fact]
     public void TheDarkBoxOpensWithItsKey()
     {
-        CampRun.ToCamp(run, server => server.Give(defRewardType.MATERIAL, "DARK_CHEST_KEY", 1));
+        run.ToLobbyWithUser().StartAgain(server => server.Give(defRewardType.MATERIAL, "DARK_CHEST_KEY"));
         GameRun.Tap("bt_darkBox");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.DarkBox), "the dark box open");
         Assert.Equal("1", GameRun.Find("num_key").GetComponent<UILabel>().text);
@@ -40,38 +38,34 @@ public class CampTests : IDisposable
         Assert.Equal(3, GameRun.Find("List_1").childCount);
     }
 
-    // The darkness from its area of the camp (the left one): its screen shows the keys held; entering, with a return
-    // feather and the adventure's areas cleared, starts the darkness's game mode (1309) and the move to the stage.
+    // The darkness from its area of the camp (the left one): its screen shows the keys held; it is for those who cleared
+    // the adventure's areas (its zone's _need_zone): one area short, the game refuses it and stays in the camp; with the
+    // last one cleared, entering with a return feather starts the darkness's game mode (1309) and the move to the stage.
     [Fact]
-    public void TheDarknessIsEnteredFromItsAreaOfTheCamp()
+    public void TheDarknessIsEnteredOnceTheAdventuresAreasAreCleared()
     {
-        CampRun.ToCamp(run, server => { server.Give(defRewardType.ITEM, "RETURN_FEATHER", 1); server.GiveClearedZones(20, 0); server.Give(defRewardType.MATERIAL, "DARK_CHEST_KEY", 2); });
-        GameRun.Tap("bt_left");
-        GameRun.RunUntil(() => GameRun.Find("bt_Darkness") != null, "the darkness's area");
-        GameRun.Tap("bt_Darkness");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Darkness), "the darkness open");
+        run.ToLobbyWithUser().StartAgain(server => { server.Give(defRewardType.ITEM, "RETURN_FEATHER"); server.ClearZones(19, 0); server.Give(defRewardType.MATERIAL, "DARK_CHEST_KEY", 2); });
+        OpenDarkness();
         Assert.Equal("2", GameRun.Find("num_key").GetComponent<UILabel>().text);
-
         GameRun.Tap("bt_join");
-        CampRun.Answer();
-        GameRun.RunUntil(() => GameManager.Instance.nextSceneName == "Stage", "the move to the darkness's stage");   // its play: the battle's
-    }
-
-    // The darkness is for those who cleared the adventure's areas (its zone's _need_zone): one area short, the game
-    // refuses it and stays in the camp.
-    [Fact]
-    public void TheDarknessWaitsUntilTheAdventuresAreasAreCleared()
-    {
-        CampRun.ToCamp(run, server => { server.Give(defRewardType.ITEM, "RETURN_FEATHER", 1); server.GiveClearedZones(19, 0); });
-        GameRun.Tap("bt_left");
-        GameRun.RunUntil(() => GameRun.Find("bt_Darkness") != null, "the darkness's area");
-        GameRun.Tap("bt_Darkness");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Darkness), "the darkness open");
-        GameRun.Tap("bt_join");
-        CampRun.Answer();
+        GameRun.Answer();
         Assert.Equal("error_not_clear_all_stage", CommonPopupManager.Instance.CurrentPopup.message);
         GameRun.RunFrames(5);
         Assert.Equal("Camp", Application.loadedLevelName);
+
+        run.StartAgain(server => server.ClearZones(20, 0));
+        OpenDarkness();
+        GameRun.Tap("bt_join");
+        GameRun.Answer();
+        GameRun.RunUntil(() => GameManager.Instance.nextSceneName == "Stage", "the move to the darkness's stage");   // its play: the battle's
+    }
+
+    static void OpenDarkness()
+    {
+        GameRun.Tap("bt_left");
+        GameRun.RunUntil(() => GameRun.Find("bt_Darkness") != null, "the darkness's area");
+        GameRun.Tap("bt_Darkness");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Darkness), "the darkness open");
     }
 
     // Research at the camp's desk (it stands once an area is cleared): a research's next level paid in gold (1400
@@ -80,13 +74,13 @@ public class CampTests : IDisposable
     [Fact]
     public void AResearchIsLevelledAtTheCampsDesk()
     {
-        CampRun.ToCamp(run, server => server.GiveClearedZones(1, 0));
+        run.ToLobbyWithUser().StartAgain(server => server.ClearZones(1, 0));
         int gold = VUserManager.Instance.GetGold();
-        CampRun.TapBuilding("col_desk");
+        GameRun.TapObject("col_desk");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PartySkill), "the research open");
 
         GameRun.Tap(Research(3).Find("set_lock/bt_unlock"));   // 501003: main level 3, opened early for 3000 gold
-        CampRun.Answer();
+        GameRun.Answer();
         GameRun.RunFrames(5);
         Assert.Equal(-1, VMPartySkill.Instance.GetLevel(501003));
         Assert.Equal(gold, VUserManager.Instance.GetGold());
@@ -94,7 +88,7 @@ public class CampTests : IDisposable
         GameRun.Tap(Research(1).Find("set_level/bt_research"));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PartySkillUpgrade), "the research's next level");
         GameRun.Tap("Btn");
-        CampRun.Answer();
+        GameRun.Answer();
         GameRun.RunUntil(() => VMPartySkill.Instance.GetLevel(501001) == 1, "the research levelled");
         Assert.Equal(gold - 500, VUserManager.Instance.GetGold());   // 501001: 500 at level 0
     }
@@ -105,7 +99,7 @@ public class CampTests : IDisposable
     [Fact]
     public void SoulsFoundWithACrystalAreHired()
     {
-        CampRun.ToCamp(run);
+        run.ToLobbyWithUser().StartAgain();
         int crystals = VUserManager.Instance.GetCrystal(), gem = VUserManager.Instance.GetGem();
         GameRun.Tap("bt_soul");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.SoulSearch), "the soul search open");
@@ -130,7 +124,7 @@ public class CampTests : IDisposable
         }, "the souls shown again");
 
         GameRun.Tap("bt_Scout");   // its _init_cost, 2000 gold: more than a new user holds
-        CampRun.Answer();
+        GameRun.Answer();
         Assert.Equal("error_shortGold", CommonPopupManager.Instance.CurrentPopup.message);
         Assert.Single(VPlayerManager.Instance.m_UnitList);
 
@@ -138,7 +132,7 @@ public class CampTests : IDisposable
         GameRun.Tap("bt_soul");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.SoulSearch), "the soul search open again");
         GameRun.Tap("bt_ScoutNow");
-        CampRun.Answer();
+        GameRun.Answer();
         GameRun.RunUntil(() => VPlayerManager.Instance.m_UnitList.Count == 2, "the soul hired");
         Assert.Equal(gem - 50, VUserManager.Instance.GetGem());   // T_Scout_Hire_Cost: 50 gems for a soul of grade 1
     }
@@ -148,7 +142,7 @@ public class CampTests : IDisposable
     [Fact]
     public void ACubeOfAClearedZoneIsOpenedForItsReward()
     {
-        CampRun.ToCamp(run, server => server.GiveClearedZones(1, 2));
+        run.ToLobbyWithUser().StartAgain(server => server.ClearZones(1, 2));
         GameRun.Tap("bt_Adventure");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.World), "the world map");
         GameRun.Tap("bt_cubeReward");
@@ -175,31 +169,31 @@ public class CampTests : IDisposable
     public void AFallenUnitIsRecoveredInTheCoffin()
     {
         long fallen = 0;
-        CampRun.ToCamp(run, server =>
+        run.ToLobbyWithUser().StartAgain(server =>
         {
-            fallen = server.Give(defRewardType.CHARACTER_1, "100002", 1);
-            server.SetUnitColumn(fallen, "HumanType", (int)VPlayerUnit.ORDER.DEAD);
-            server.Give(defRewardType.MATERIAL, "HOLY_WATER_1", 1);
+            fallen = server.Give(defRewardType.CHARACTER_1, "100002");
+            server.Set(fallen, "HumanType", (int)VPlayerUnit.ORDER.DEAD);
+            server.Give(defRewardType.MATERIAL, "HOLY_WATER_1");
         });
-        CampRun.TapBuilding("col_coffin");
+        GameRun.TapObject("col_coffin");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CharacterSelect), "the coffin's list");
         GameRun.Tap(UnityEngine.Object.FindObjectsOfType<ButtonHelper_Long>().First(b => b.index == fallen && b.GetComponent<UIButton>() != null).transform);
         GameRun.Tap("bt_recovery");
         GameRun.RunUntil(() => VPlayerManager.Instance.FindUniqID(fallen).m_Data.m_humanType == (int)VPlayerUnit.ORDER.SLEEP, "the unit in the coffin");
 
         GameRun.Tap("bt_expend");   // the second slot: 5000 gold (T_Camp_Coffin_Slot)
-        CampRun.Answer();
+        GameRun.Answer();
         Assert.Equal("error_shortGold", CommonPopupManager.Instance.CurrentPopup.message);
         Assert.Equal(0, VUserManager.Instance.m_userInfo.m_Data.m_coffinSlot);
 
         GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed with the refusal");
-        CampRun.TapBuilding("col_coffin");
+        GameRun.TapObject("col_coffin");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CharacterSelect), "the coffin's list again");
         Transform slot = GameRun.Find("set_slots").GetChild(0);
         GameRun.Tap(slot);
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_Coffin), "the coffin's popup");
         GameRun.Tap("bt_useItem");
-        CampRun.Answer();
+        GameRun.Answer();
         GameRun.RunUntil(() => VMaterialManager.Instance.GetItemCount(1, "HOLY_WATER_1") == 0 && !GameRun.IsOpen(eGUISetID.Popup_Coffin), "the sleep cut short");
 
         GameRun.Tap(slot);
@@ -212,8 +206,8 @@ public class CampTests : IDisposable
     [Fact]
     public void ThePortalTakesThePartyBackIntoItsField()
     {
-        CampRun.ToCamp(run, server => server.GiveFieldLeftByThePortal(1));
-        CampRun.TapBuilding("col_portal");
+        run.ToLobbyWithUser().StartAgain(server => server.LeaveFieldByThePortal(1));
+        GameRun.TapObject("col_portal");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
         Assert.NotNull(GameRun.Find("cha"));   // the main character, the party's one member
 
@@ -222,7 +216,7 @@ public class CampTests : IDisposable
         Assert.False(GameRun.IsOpen(eGUISetID.Popup_ExplorerStart));
         Assert.Equal("Camp", GameManager.Instance.nextSceneName);
 
-        CampRun.TapBuilding("col_portal");
+        GameRun.TapObject("col_portal");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question again");
         GameRun.Tap("bt_start");
         GameRun.RunUntil(() => GameManager.Instance.nextSceneName == "Stage", "the move into the field", 20f);   // its play: the stage's
@@ -231,42 +225,4 @@ public class CampTests : IDisposable
     /// <summary>The research list's item of that _index.</summary>
     static Transform Research(int index) =>
         UnityEngine.Object.FindObjectsOfType<ButtonHelper>().First(b => b.name == "bt_research(Clone)" && b.index == index).transform;
-}
-
-/// <summary>The camp as a returning player finds it.</summary>
-static class CampRun
-{
-    /// <summary>A player past the tutorial (the server's user at chapter 3, as the game leaves it once the tutorial is
-    /// done) with what the fixture gives, the game started again: the lobby, the screens it opened closed.</summary>
-    public static void ToCamp(GameRun run, Action<GameServer> fixture = null)
-    {
-        run.ToLobbyWithUser();
-        GameRun.RunUntil(() => Net.Instance.GetSendPackageCount() == 0, "the game's saves answered");
-        run.Start.Server.SetUserColumn("ScenarioID", 3);
-        fixture?.Invoke(run.Start.Server);
-        UserRun.StartAgain(run);
-        GameRun.RunFrames(5);
-        GameRun.RunUntil(() =>
-        {
-            if (UI_Control.Instance.GetOpenUICount() > 0) GameRun.Tap("bt_close");
-            return UI_Control.Instance.GetOpenUICount() == 0;
-        }, "the lobby's screens closed");
-        GameRun.RunFrames(5);
-    }
-
-    /// <summary>The common popup's answer once it shows: a tap on its yes (or no) button.</summary>
-    public static void Answer(bool yes = true)
-    {
-        GameObject button = yes ? CommonPopupManager.Instance.bt_yes : CommonPopupManager.Instance.bt_no;
-        GameRun.RunUntil(() => button.activeInHierarchy, "the popup's answer");
-        GameRun.Tap(button.transform);
-    }
-
-    /// <summary>A tap on the camp's building of that name (its collider), as the camera shows it.</summary>
-    public static void TapBuilding(string name)
-    {
-        Collider building = UnityEngine.Object.FindObjectsOfType<Collider>().First(c => c.name == name);
-        Input.PressAt(Camera.main.WorldToScreenPoint(building.bounds.center));
-        GameRun.RunFrames(3);
-    }
 }

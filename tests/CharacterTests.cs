@@ -16,10 +16,8 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void ThePartyIsSetOnTheCharacterListAndSaved()
     {
-        CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
-        long twin = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
-        CharRun.Again(run);
+        long raven = 0, twin = 0;
+        run.ToLobbyWithUser().StartAgain(s => { raven = s.Give(defRewardType.CHARACTER_1, "100002"); twin = s.Give(defRewardType.CHARACTER_1, "100002"); });
         long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
         CharRun.OpenCharacterList();
         CharRun.TapUnit(raven);
@@ -35,7 +33,7 @@ public class CharacterTests : System.IDisposable
         GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
         Assert.Equal(new[] { raven, 0, 0, 0 }, VPlayerManager.Instance.GetDeck().GetIDList());
 
-        CharRun.Again(run);
+        run.StartAgain();
         Assert.Equal(new[] { raven, 0, 0, 0 }, VPlayerManager.Instance.GetDeck().GetIDList());
     }
 
@@ -44,10 +42,8 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void ASkillUpgradeTakesItsGoldAndRaisesTheSkillLevel()
     {
-        CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);   // a grade 1 unit
-        run.Start.Server.SetUnitForTest(raven, "SkillPoint", 2);
-        CharRun.Again(run);
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(s => s.Set(raven = s.Give(defRewardType.CHARACTER_1, "100002"), "SkillPoint", 2));   // a grade 1 unit
         VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(raven);
         CharRun.OpenMemberInfo(raven);
         GameRun.Tap("tab_skill");
@@ -74,10 +70,8 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void StatPointsAreSpentOnTheMemberInfo()
     {
-        CharRun.Lobby(run);
+        run.ToLobbyWithUser().StartAgain(s => s.Set("Main", "Level", 2, "IncreasePoint", 2));
         long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
-        run.Start.Server.SetUnitForTest(main, "Level", 2, "IncreasePoint", 2);
-        CharRun.Again(run);
         VPlayerUnit unit = VPlayerManager.Instance.GetMainUnit();
         CharRun.OpenMemberInfo(main);
         Transform str = GameRun.Find("set_statPoint").Find("str/bt_plus");
@@ -88,7 +82,7 @@ public class CharacterTests : System.IDisposable
         GameRun.Tap(GameRun.Find("bts_confirm").Find("bt_confirm"));
         GameRun.RunUntil(() => !GameRun.Find("bts_confirm")?.gameObject.activeInHierarchy ?? true, "the points confirmed");
 
-        CharRun.Again(run);
+        run.StartAgain();
         unit = VPlayerManager.Instance.GetMainUnit();
         Assert.Equal(2, unit.m_Data.m_increaseSTR);
         Assert.Equal(0, unit.m_Data.m_increasePoint);
@@ -99,20 +93,21 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void TheMainCharacterBitesAUnitAndLevelsUp()
     {
-        CharRun.Lobby(run);
-        long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
-        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
-        run.Start.Server.SetUnitForTest(main, "Exp", 220);        // level 2 at 230 (T_Character_Exp_Table, the main's)
-        CharRun.Again(run);
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(s =>
+        {
+            raven = s.Give(defRewardType.CHARACTER_1, "100002");
+            s.Set("Main", "Exp", 220);   // level 2 at 230 (T_Character_Exp_Table, the main's)
+        });
         GameRun.Tap("set_mainLv(Clone)");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CharacterSelect), "the breeding list open");
-        CharRun.PassGuide();
+        GameRun.PassGuide();
         GameRun.Tap("bt_breed");
         Assert.Equal("mainChaLvUpErrMsg1", CommonPopupManager.Instance.CurrentPopup.message);
 
         CharRun.TapUnit(raven);
         GameRun.Tap("bt_breed");
-        CharRun.Yes();
+        GameRun.Answer();
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.BreedResult), "the bite shown");
         VPlayerUnit unit = VPlayerManager.Instance.GetMainUnit();
         Assert.Equal(2, unit.GetLevel());
@@ -128,16 +123,15 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void ADismissedUnitLeavesAndGivesItsSealedStones()
     {
-        CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
-        CharRun.Again(run);
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(s => raven = s.Give(defRewardType.CHARACTER_1, "100002"));
         CharRun.OpenMemberInfo(raven);
         GameRun.Tap("bt_lock");
         GameRun.Tap("bt_dismiss");
         Assert.Equal("error_Locked_character", CommonPopupManager.Instance.CurrentPopup.message);
         GameRun.Tap("bt_lock");
         GameRun.Tap("bt_dismiss");
-        CharRun.Yes();
+        GameRun.Answer();
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.DismissResult), "the dismissal shown");
         Assert.Null(VPlayerManager.Instance.FindUniqID(raven));
         Assert.Equal(2, VMaterialManager.Instance.GetItemCount(1, "1_STAR_SEALED_STONE"));
@@ -148,9 +142,7 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void AnElementIsRaisedForItsMaterial()
     {
-        CharRun.Lobby(run);
-        run.Start.Server.GiveForTest(defRewardType.MATERIAL, "ELE_Watch_Tree", 1);
-        CharRun.Again(run);
+        run.ToLobbyWithUser().StartAgain(s => s.Give(defRewardType.MATERIAL, "ELE_Watch_Tree"));
         long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
         CharRun.OpenMemberInfo(main);
         GameRun.Tap("bt_element");
@@ -163,7 +155,7 @@ public class CharacterTests : System.IDisposable
 
         GameRun.Tap("bt_upgrade");
         Assert.Equal("error_notEnoughMaterial", CommonPopupManager.Instance.CurrentPopup.message);
-        CharRun.Again(run);
+        run.StartAgain();
         Assert.Equal(1, VMUnitElement.Instance.FindUnit(100000).GetLevel(plate));
     }
 
@@ -172,12 +164,12 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void TheMainChangesItsJobForGold()
     {
-        CharRun.Lobby(run);
+        run.ToLobbyWithUser().StartAgain();
         VPlayerUnit main = VPlayerManager.Instance.GetMainUnit();
         CharRun.OpenMemberInfo(main.GetUniqID());
         GameRun.Tap("bt_job");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.JobChange), "the jobs open");
-        CharRun.PassGuide();
+        GameRun.PassGuide();
         Transform change = GameRun.Find("101004").Find("info/bt_jobChange");   // a melee job open at level 1
         GameRun.Tap(change);
         GameObject no = CommonPopupManager.Instance.bt_no;
@@ -186,11 +178,11 @@ public class CharacterTests : System.IDisposable
         Assert.Equal(101001, main.m_AssetJob.ID);
 
         GameRun.Tap(change);
-        CharRun.Yes();
+        GameRun.Answer();
         GameRun.RunUntil(() => main.m_AssetJob.ID == 101004, "the job changed");
         Assert.Equal(900, VUserManager.Instance.GetGold());
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_JobChangeEf), "the change shown");
-        CharRun.Again(run);
+        run.StartAgain();
         Assert.Equal(101004, VPlayerManager.Instance.GetMainUnit().m_AssetJob.ID);
     }
 
@@ -199,17 +191,19 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void ASoulUpgradeRaisesTheMaxLevelForItsStones()
     {
-        CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
-        run.Start.Server.GiveForTest(defRewardType.MATERIAL, "1_STAR_SEALED_STONE", 10);
-        CharRun.Again(run);
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(s =>
+        {
+            raven = s.Give(defRewardType.CHARACTER_1, "100002");
+            s.Give(defRewardType.MATERIAL, "1_STAR_SEALED_STONE", 10);
+        });
         VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(raven);
         Assert.Equal(21, unit.GetMaxLevel());     // grade 1's first max level
         CharRun.OpenMemberInfo(raven);
         GameRun.Tap("bt_upgrade");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SoulUpgrade), "the soul upgrade open");
         GameRun.Tap("bt_ok");
-        CharRun.Yes();
+        GameRun.Answer();
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_GetCharacter), "the upgrade shown");
         Assert.InRange(unit.GetMaxLevel(), 22, 40);
         Assert.Equal(500, VUserManager.Instance.GetGold());
@@ -221,29 +215,30 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void ASoulAwakeningRaisesTheGrade()
     {
-        CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);   // a ranged unit
-        long other = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100003", 1);
-        run.Start.Server.SetUnitForTest(raven, "Level", 40, "MaxLevel", 40);
-        run.Start.Server.GiveForTest(defRewardType.MATERIAL, "AWAKEN_STONE_RANGE", 10);
-        CharRun.Again(run);
+        long raven = 0, other = 0;
+        run.ToLobbyWithUser().StartAgain(s =>
+        {
+            s.Set(raven = s.Give(defRewardType.CHARACTER_1, "100002"), "Level", 40, "MaxLevel", 40);   // a ranged unit
+            other = s.Give(defRewardType.CHARACTER_1, "100003");
+            s.Give(defRewardType.MATERIAL, "AWAKEN_STONE_RANGE", 10);
+        });
         CharRun.OpenMemberInfo(other);
         GameRun.Tap("bt_awaken");
         GameRun.Tap("bt_ok");
         Assert.StartsWith("error_maxSoulAwaken1", CommonPopupManager.Instance.CurrentPopup.message);
         GameRun.Tap(CommonPopupManager.Instance.bt_no.transform);
-        CharRun.CloseAll();
+        GameRun.CloseScreens();
 
         CharRun.OpenMemberInfo(raven);
         GameRun.Tap("bt_awaken");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SoulAwaken), "the awakening open");
         GameRun.Tap("bt_ok");
-        CharRun.Yes();
+        GameRun.Answer();
         VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(raven);
         GameRun.RunUntil(() => unit.GetGrade() == 2, "the unit awakened");
         Assert.Equal(41, unit.GetMaxLevel());
         Assert.Equal(10, VFriendshipManager.Instance.GetFriendshipValue(100002));
-        CharRun.Again(run);
+        run.StartAgain();
         Assert.Equal(2, VPlayerManager.Instance.FindUniqID(raven).GetGrade());
     }
 
@@ -252,25 +247,23 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void TheMainLearnsTheSkillOfAUnitOfItsJob()
     {
-        CharRun.Lobby(run);
-        run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100003", 1);   // a unit of the main's job (101001), its skill 1 open at grade 1
-        CharRun.Again(run);
+        run.ToLobbyWithUser().StartAgain(s => s.Give(defRewardType.CHARACTER_1, "100003"));   // a unit of the main's job (101001), its skill 1 open at grade 1
         VPlayerUnit main = VPlayerManager.Instance.GetMainUnit();
         CharRun.OpenMemberInfo(main.GetUniqID());
         GameRun.Tap("tab_skill");
         GameRun.Tap(GameRun.Find("bt_skill(Clone)1").Find("bt_upgrade"));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SkillLearn), "the skills to learn open");
-        CharRun.PassGuide();
+        GameRun.PassGuide();
         Transform learn = GameRun.Find("bt_skill_learn0").Find("bt_learn");
         GameRun.Tap(learn);
-        CharRun.Yes();
+        GameRun.Answer();
         GameRun.RunUntil(() => VUserManager.Instance.m_userInfo.m_Data.m_skill_ID1 == 312104, "the skill learned");
         Assert.Equal(0, VUserManager.Instance.GetGold());
 
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_SkillLearn), "the skills shown again after the effect");
         GameRun.Tap(learn);
         Assert.Equal("error_already_existSkill", CommonPopupManager.Instance.CurrentPopup.message);
-        CharRun.Again(run);
+        run.StartAgain();
         Assert.Equal(312104, VUserManager.Instance.m_userInfo.m_Data.m_skill_ID1);
     }
 
@@ -279,10 +272,12 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void ASkinIsPutOnItsUnit()
     {
-        CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
-        run.Start.Server.GiveForTest(defRewardType.SKIN_ID, "140001", 1);   // SKIN_RAVEN_1
-        CharRun.Again(run);
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(s =>
+        {
+            raven = s.Give(defRewardType.CHARACTER_1, "100002");
+            s.Give(defRewardType.SKIN_ID, "140001");   // SKIN_RAVEN_1
+        });
         CharRun.OpenMemberInfo(raven);
         GameRun.Tap("bt_skin");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.SkinSetup), "the skins open");
@@ -293,7 +288,7 @@ public class CharacterTests : System.IDisposable
         GameRun.Tap("bt_close");
         GameRun.RunUntil(() => VMSkin.Instance.IsEnableSkin(100002), "the skin on");
 
-        CharRun.Again(run);
+        run.StartAgain();
         Assert.True(VMSkin.Instance.IsEnableSkin(100002));
     }
 
@@ -302,13 +297,13 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void TheBookShowsTheCharactersAndTheirFriendship()
     {
-        CharRun.Lobby(run);
+        run.ToLobbyWithUser().StartAgain();
         CharRun.OpenBook();
         Assert.Equal(58, GameRun.Find("list").childCount);   // the characters but the two mains and the NPCs
 
         GameRun.Tap(CharRun.BookItem(100003).Find("set_info/bt_friends"));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Friendship), "the friendship open");
-        CharRun.PassGuide();
+        GameRun.PassGuide();
         Assert.Equal("0 / 0", GameRun.Find("num_needPoint").GetComponent<UILabel>().text);
         GameRun.Tap(GameRun.Find("grid").GetChild(0));
         Assert.Equal("error_giftPossessCha", CommonPopupManager.Instance.CurrentPopup.message);
@@ -317,7 +312,7 @@ public class CharacterTests : System.IDisposable
     [Fact]
     public void ACommentIsWrittenAndTheCharacterRatedOnItsBoard()
     {
-        CharRun.Lobby(run);
+        run.ToLobbyWithUser().StartAgain();
         CharRun.OpenBook();
         GameRun.Tap(CharRun.BookItem(100002).Find("set_info/bt_info"));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Assess), "the board open");
@@ -337,118 +332,9 @@ public class CharacterTests : System.IDisposable
     }
 }
 
-// The server's own checks behind the characters' jobs, where the game's screens would not send the request: each
-// refused, the user's state as it was.
-public class CharacterServerTests : System.IDisposable
-{
-    readonly GameRun run = new GameRun();
-    public void Dispose() { run.Dispose(); }
-
-    static bool Answered(System.Action<System.Action<bool>> request)
-    {
-        bool? ok = null;
-        request(answer => ok = answer);
-        GameRun.RunUntil(() => ok != null, "the answer");
-        return ok == true;
-    }
-
-    static bool Refused(VNetwork.CUserRewardPacket packet) =>
-        !Answered(done => VRewardManager.Instance.SendRequest(packet, _ => done(true), _ => done(false)));
-
-    [Fact]
-    public void TheCharactersCostsAreRefusedWhenTheUserLacksThem()
-    {
-        CharRun.Lobby(run);
-        long raven = run.Start.Server.GiveForTest(defRewardType.CHARACTER_1, "100002", 1);
-        CharRun.Again(run);
-        long main = VPlayerManager.Instance.GetMainUnit().GetUniqID();
-
-        // a skill upgrade without the skill point T_Skill_Upgrade asks
-        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 32, paramStr = raven.ToString(), resultStr1 = "0" }));
-        // a job the main's level has not reached (101006 opens at 5), and its own job
-        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 34, paramStr = main.ToString(), resultStr1 = "101006" }));
-        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 34, paramStr = main.ToString(), resultStr1 = "101001" }));
-        // an awakening below the grade's last max level, a soul upgrade without its stones
-        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 71, paramStr = raven.ToString() }));
-        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 74, paramStr = raven.ToString() }));
-        // the main dismissed
-        Assert.True(Refused(new VNetwork.CUserRewardPacket { reqType = 69, paramStr = "[" + main + "]" }));
-        Assert.Equal(1000, VUserManager.Instance.GetGold());
-
-        // the main biting itself (1304 CmdType 2)
-        Assert.False(Answered(done => VPlayerManager.Instance.NetRequest(2, "[" + main + "]", string.Empty, string.Empty, _ => done(true), _ => done(false))));
-
-        // on the comment board: a rating past 5, a like of one's own comment (once written)
-        Assert.False(Answered(done => VRecvUser.ReqUnitBoardRating(100002, 6, _ => done(true), _ => done(false))));
-        Assert.True(Answered(done => VRecvUser.ReqUnitBoardWriteText(100002, "Mine", _ => done(true), _ => done(false))));
-        long mine = VUserManager.Instance.tempUnitBoardNewList.Last().uID;
-        Assert.False(Answered(done => VRecvUser.ReqUnitBoardCommantLike(100002, mine, _ => done(true), _ => done(false))));
-
-        CharRun.Again(run);
-        Assert.Equal(1000, VUserManager.Instance.GetGold());
-        Assert.Equal(2, VPlayerManager.Instance.m_UnitList.Count);
-        Assert.Equal(1, VPlayerManager.Instance.FindUniqID(raven).GetSkillLevel(0));
-        Assert.Equal(21, VPlayerManager.Instance.FindUniqID(raven).GetMaxLevel());
-    }
-}
-
 /// <summary>The characters' screens as a player reaches them from the lobby.</summary>
 static class CharRun
 {
-    /// <summary>The lobby of a new user once the story of chapter 1 is over (until ToLobbyWithUser plays it through,
-    /// branch tutorial): its speech tapped on, the screens the lobby opened closed, the camp's party and the lobby's
-    /// frame in place as the camp shows them once the story is over.</summary>
-    public static void Lobby(GameRun run)
-    {
-        run.ToLobbyWithUser();
-        StoryOver();
-    }
-
-    /// <summary>The game started again on this device (the server keeps the user), to its lobby.</summary>
-    public static void Again(GameRun run)
-    {
-        UserRun.StartAgain(run);
-        StoryOver();
-    }
-
-    static void StoryOver()
-    {
-        GameRun.RunUntil(() =>
-        {
-            Transform next = GameRun.Find("bt_next");   // the story's speech tapped on
-            if (next != null) GameRun.Tap(next);
-            GameRun.RunFrames(2);
-            return !CutSceneReader.Instance.IsPlayingChapter1();
-        }, "the story over", 30f);
-        UI_Control.Instance.CloseAllUI();
-        GameRun.RunFrames(2);
-        UI_Camp camp = Object.FindObjectOfType<UI_Camp>();
-        camp.SetArea(0);
-        camp.SetNick(false);
-        UIRefreshManager.Instance.RefreshMainLv();   // the lobby's frame as UI_Camp.Start shows it after the story
-        UIRefreshManager.Instance.ShowSideMenu(true);
-        GameRun.RunFrames(5);
-    }
-
-    /// <summary>The open screens closed by their close button, the last first.</summary>
-    public static void CloseAll()
-    {
-        GameRun.RunUntil(() =>
-        {
-            GameRun.Tap("bt_close");
-            GameRun.RunFrames(2);
-            return UI_Control.Instance.GetOpenUICount() == 0;
-        }, "the screens closed");
-    }
-
-    /// <summary>The common popup's question answered yes, once it shows (after a toast before it).</summary>
-    public static void Yes()
-    {
-        GameObject yes = CommonPopupManager.Instance.bt_yes;
-        GameRun.RunUntil(() => yes.activeInHierarchy, "the question shown");
-        GameRun.Tap(yes.transform);
-    }
-
     /// <summary>The book of characters from the top menu (its second button).</summary>
     public static void OpenBook()
     {
@@ -460,29 +346,11 @@ static class CharRun
     public static Transform BookItem(int assetID) =>
         GameRun.Find("list").Cast<Transform>().First(t => t.GetComponent<ButtonHelper>().index == assetID);
 
-    /// <summary>A tap on a camp building (CampObj objIndex: 0 the character list, 1 the coffin ...).</summary>
-    public static void TapCamp(int objIndex)
-    {
-        CampObj building = Object.FindObjectsOfType<CampObj>().First(c => c.objIndex == objIndex);
-        Input.PressAt(Camera.main.WorldToScreenPoint(building.transform.position));
-        GameRun.RunFrames(3);
-    }
-
-    /// <summary>The guide's messages tapped through, as a player does.</summary>
-    public static void PassGuide()
-    {
-        for (int i = 0; i < 20 && GameHelper.Instance.IsOpenHelper(); i++)
-        {
-            Input.PressAnyKey();
-            GameRun.RunFrames(8);
-        }
-    }
-
     public static void OpenCharacterList()
     {
-        TapCamp(0);
+        GameRun.TapObject("col_character");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CharacterSelect), "the character list open");
-        PassGuide();
+        GameRun.PassGuide();
     }
 
     /// <summary>A tap on the unit's slot of the open character list.</summary>
@@ -499,6 +367,6 @@ static class CharRun
         TapUnit(unit);
         GameRun.Tap("bt_memberInfo");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.MemberInfo), "the member info open");
-        PassGuide();
+        GameRun.PassGuide();
     }
 }

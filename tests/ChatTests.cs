@@ -22,7 +22,7 @@ public class ChatTests : IDisposable
     [Fact]
     public void TwoUsersInARoomChat()
     {
-        OptionRun.ToLobbyPastTutorial(run, VGConfig.Instance.GetInt("LEVEL_OPENCHAT", 3));   // the level the chat opens at
+        run.ToLobbyWithUser().StartAgain(s => s.Set("Main", "Level", VGConfig.Instance.GetInt("LEVEL_OPENCHAT", 3)));   // the level the chat opens at
         using var other = new OtherDevice(run.Start.Server.Address, "Other");
 
         GameRun.Tap("bt_chatting");
@@ -61,7 +61,7 @@ public class ChatTests : IDisposable
     {
         BattleCoreTests.Fresh<Assets.script.Turn.PawnHandler>();   // no turn left paused, no unit left, by a battle of a test before
         BattleCoreTests.Fresh<CharacterContainer>();
-        OptionRun.ToLobbyPastTutorial(run, VGConfig.Instance.GetInt("LEVEL_OPENCHAT", 3));
+        run.ToLobbyWithUser().StartAgain(s => s.Set("Main", "Level", VGConfig.Instance.GetInt("LEVEL_OPENCHAT", 3)));
         using var other = new OtherDevice(run.Start.Server.Address, "Other");
         StageRun.OpenWorld();
         StageRun.EnterFirstField();

@@ -2,17 +2,21 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using HFramework;
+using HFramework.Net;
 using Host;
+using Stubs.Server;
 using UnityEngine;
 using VGameData;
 using Xunit;
 
 // The team's way to run the game in a test as a player does: a clean start (the host's own, on the settings'
-// address), the guest sign-in to the lobby, the player's taps (NGUI's OnClick on the button object) and frames until
-// the game shows what is awaited. Nothing is called past the screens' own handlers.
+// address), the guest sign-in to the lobby, the new user made through the tutorial, the player's taps (NGUI's OnClick
+// on the button object) and frames until the game shows what is awaited. What a player reaches by playing elsewhere
+// (the user's past) is arranged on the stand-in server (GameServer.Fixtures.cs), and the game started again on the
+// device loads it. Nothing is called past the screens' own handlers.
 public sealed class GameRun : IDisposable
 {
-    public readonly Start Start = new Start(new HostSettings { ServerAddress = HostSettings.Load().ServerAddress, RunSeconds = 20, FrameMilliseconds = 1 });
+    public readonly Start Start = new Start(new HostSettings { ServerAddress = HostSettings.Load().ServerAddress, RunSeconds = 20, FrameMilliseconds = 33 });
 
     public GameRun() { Start.Boot(); }
     public void Dispose() { Start.Dispose(); }
@@ -27,6 +31,29 @@ public sealed class GameRun : IDisposable
 
     /// <summary>Where every job's test begins: a new guest's user made (NewUser) and loaded, in the lobby.</summary>
     public GameRun ToLobbyWithUser(string nickname = "Hero", int sex = 0) => NewUser(nickname, sex);
+
+    /// <summary>A returning player: the user made has a past, arranged on the stand-in server (always the chapters after the
+    /// tutorial's, as UI_Create's skip leaves them; then what `past` gives), and the game starts again on this device (or
+    /// on the one named): the login loads the user, the screens the lobby opens by itself are closed by taps.</summary>
+    public GameRun StartAgain(Action<GameServer> past = null, string device = null)
+    {
+        RunUntil(() => Net.Instance.GetSendPackageCount() == 0, "the game's requests answered");   // quit once its saves are made
+        Start.Server.Set("Info", "ScenarioID", 3);
+        past?.Invoke(Start.Server);
+        Start.Boot(device);
+        Assert.Equal(StartState.Lobby, Start.Run());
+        RunUntil(() => VUserManager.Instance.m_netLoadingComplete && VMailManager.Instance.IsLoaded(), "the user loaded");
+        CloseScreens();
+        return this;
+    }
+
+    /// <summary>The game started on another device (its own data folder and prefs: another player's phone), to be played from
+    /// its intro (ToLobbyWithUser: a new guest).</summary>
+    public GameRun OnDevice(string device)
+    {
+        Start.Boot(device);
+        return this;
+    }
 
     /// <summary>Frames (a tenth of a second each, run without a sleep: the server's answers come in between) until done;
     /// given up once both the game's time and the real time are past the seconds (a busy machine runs fewer frames a second).</summary>
@@ -63,6 +90,47 @@ public sealed class GameRun : IDisposable
     }
 
     public static void Tap(Transform button) => button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+
+    /// <summary>The common popup's question answered, once it shows: a tap on its yes (or no) button.</summary>
+    public static void Answer(bool yes = true)
+    {
+        GameObject button = yes ? CommonPopupManager.Instance.bt_yes : CommonPopupManager.Instance.bt_no;
+        RunUntil(() => button.activeInHierarchy, "the popup's question");
+        Tap(button.transform);
+    }
+
+    /// <summary>A tap on the object of that name in the world (its collider: a camp's building ...), as the main camera shows it.</summary>
+    public static void TapObject(string name)
+    {
+        Collider target = Array.Find(UnityEngine.Object.FindObjectsOfType<Collider>(), c => c.name == name);
+        Assert.True(target != null, "no " + name + " in the world");
+        Input.Touch(Camera.main.WorldToScreenPoint(target.bounds.center));
+        RunFrames(3);
+    }
+
+    /// <summary>The game's guide messages (GameHelper) tapped on, as a player reads them through.</summary>
+    public static void PassGuide()
+    {
+        for (int i = 0; i < 20 && GameHelper.Instance.IsOpenHelper(); i++)
+        {
+            Input.PressAnyKey();
+            RunFrames(8);
+        }
+    }
+
+    /// <summary>The open screens closed as a player closes them (the guide read through, each screen's close button, the
+    /// last first), until none opens again for a while.</summary>
+    public static void CloseScreens()
+    {
+        int quiet = 0;
+        RunUntil(() =>
+        {
+            PassGuide();
+            if (Singleton<UI_Control>.Instance.GetOpenUICount() > 0) { Tap("bt_close"); quiet = 0; }
+            RunFrames(2);
+            return ++quiet > 5;
+        }, "the screens closed");
+    }
 
     public static bool IsOpen(eGUISetID id) => Singleton<UI_Control>.Instance.IsOpenUI(id);
 
@@ -171,4 +239,10 @@ public sealed class GameRun : IDisposable
         Tap("bt_create");
         RunUntil(() => !IsOpen(eGUISetID.CreatNick), "the user created");
     }
+}
+
+/// <summary>StageTests' start again (its branch, stage2, still runs): GameRun.StartAgain.</summary>
+static class UserRun
+{
+    public static void StartAgain(GameRun run) => run.StartAgain();
 }

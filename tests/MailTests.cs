@@ -9,24 +9,6 @@ public class MailTests : System.IDisposable
     readonly GameRun run = new GameRun();
     public void Dispose() { run.Dispose(); }
 
-    /// <summary>A new user past the tutorial back in the lobby: the story's end saved as the game saves its columns
-    /// (1302), the game started again on this device, the shop it opens at the day's first start closed.</summary>
-    void ToLobbyPastTutorial()
-    {
-        run.ToLobbyWithUser();
-        VUserManager.Instance.m_userInfo.m_Data.m_scenarioID = 3;   // the chapter after the tutorial's (UI_Create's skip)
-        VUserManager.Instance.NetSaveCommand(1, "ScenarioID");
-        StartAgain();
-    }
-
-    void StartAgain()
-    {
-        UserRun.StartAgain(run);
-        GameRun.RunUntil(() => VMailManager.Instance.IsLoaded(), "the mail box loaded");
-        GameRun.Tap("bt_close");
-        GameRun.RunUntil(() => GameRun.Find("set_topMenu(Clone)") != null, "the lobby's menu");
-    }
-
     static Transform TopMenu(int index) => GameRun.Find("set_topMenu(Clone)").GetChild(index);
     static bool Marked(Transform button) => button.Find("icon_new").gameObject.activeSelf;
 
@@ -42,7 +24,7 @@ public class MailTests : System.IDisposable
     [Fact]
     public void TakingAMailGivesItsItemAndTheMailIsGone()
     {
-        ToLobbyPastTutorial();
+        run.ToLobbyWithUser().StartAgain();
         Transform mail = UIRefreshManager.Instance.GetButton_Mail();
         GameRun.RunUntil(() => Marked(mail), "the lobby's mail mark");
         Assert.Equal(VMailManager.Instance.GetCount(), VUserManager.Instance.GetMailCount());   // the load's count (1202)
@@ -70,13 +52,13 @@ public class MailTests : System.IDisposable
     [Fact]
     public void TheDailyCheckIsTakenOnceADayAndItsRewardComesByMail()
     {
-        ToLobbyPastTutorial();
+        run.ToLobbyWithUser().StartAgain();
         Assert.True(UIRefreshManager.Instance.GetSoulRateUpEventOn());
         GameRun.Tap(TopMenu(3));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard) && Stamped(1), "the board's first day stamped");
         Assert.False(Stamped(2));
 
-        StartAgain();
+        run.StartAgain();
         Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
         GameRun.Tap(TopMenu(3));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board again");
@@ -87,19 +69,20 @@ public class MailTests : System.IDisposable
         Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.DailyAttend));
     }
 
-    // The event check (the board's second tab) is taken by the player's tap; its mail comes with the box's update as
-    // the game asks for it after a purchase (1210 ReqType 1: the mails after the last one it has), the others kept.
+    // The event check (the board's second tab) is taken by the player's tap; its mail comes with the box as the mail
+    // button opens it (1210), the others kept.
     [Fact]
-    public void TheEventChecksMailComesWithTheBoxsUpdate()
+    public void TheEventChecksMailComesWithTheBox()
     {
-        ToLobbyPastTutorial();
+        run.ToLobbyWithUser().StartAgain();
         int had = VMailManager.Instance.GetCount();
         GameRun.Tap(TopMenu(3));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
         GameRun.Tap(GameRun.Find("tabs").GetChild(1));
         GameRun.RunUntil(() => Stamped(1), "the event's first day taken");
-        VMailManager.Instance.SendLoadMail(1);
-        GameRun.RunUntil(() => VMailManager.Instance.GetCount() > had, "the box updated");
+        GameRun.Tap("bt_close");
+        GameRun.Tap(UIRefreshManager.Instance.GetButton_Mail());
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.MailBox) && VMailManager.Instance.GetCount() > had, "the box with the event's mail");
         GameRun.RunFrames(3);
         Assert.Equal(had + 1, VMailManager.Instance.GetCount());
         Assert.Single(VMailManager.Instance.m_mailList.FindAll(m => m.MailType == defMailType.SpecialAttend));
@@ -110,7 +93,7 @@ public class MailTests : System.IDisposable
     [Fact]
     public void AnAchievementsRewardIsTakenOnce()
     {
-        ToLobbyPastTutorial();
+        run.ToLobbyWithUser().StartAgain();
         GameRun.RunUntil(() => Marked(TopMenu(3)), "the lobby's achievement mark");
         int gems = VUserManager.Instance.GetGem();
 
@@ -134,7 +117,7 @@ public class MailTests : System.IDisposable
     [Fact]
     public void TheCouponPopupAnswersNoCoupon()
     {
-        ToLobbyPastTutorial();
+        run.ToLobbyWithUser().StartAgain();
         GameRun.Tap(TopMenu(0));
         GameRun.Tap("bt_coupon");
         Assert.True(GameRun.IsOpen(eGUISetID.Popup_Coupon));

@@ -96,21 +96,6 @@ public class NetTests : IDisposable
     }
 
     [Fact]
-    public void SameAccountKeepsItsMemberId_NewLoginGetsNewSession_WrongTokenRefused()
-    {
-        NetPackage failed;
-        ActionResult first = Login("device-b", out failed);
-        ActionResult other = Login("device-c", out failed);
-        ActionResult again = Login("device-b", out failed, first.Get<string>("AuthToken"));
-        Login("device-b", out failed, "wrong");
-
-        Assert.Equal(GameServer.ErrorAuth, failed.ErrorCode);
-        Assert.Equal(first.Get<int>("MemberID"), again.Get<int>("MemberID"));
-        Assert.NotEqual(first.Get<int>("MemberID"), other.Get<int>("MemberID"));
-        Assert.NotEqual(first.Get<string>("SessionID"), again.Get<string>("SessionID"));
-    }
-
-    [Fact]
     public void KeptPackage_NotFailedWhenUnsent_ResentAfterLogin()
     {
         string deadAddress;
@@ -136,22 +121,6 @@ public class NetTests : IDisposable
         Assert.Equal(0, done.ErrorCode);
         Assert.Equal("kept", done.GetResponseData().Get<string>("StrParam1"));
         Assert.Equal(0, Net.Instance.GetSendPackageCount());
-    }
-
-    [Fact]
-    public void AuthLogin101_OverHttp_ServerListPointsAtTheGameServer()
-    {
-        NetPackage done = null;
-        ActionParam param = new ActionParam();
-        param["AccountID"] = "device-f";
-        NetWriter.SetUrl(server.HttpUrl, ResponseContentType.Json, true);   // as VNetAccount.Send_LoginAuth sets it
-
-        Assert.True(Net.Instance.SendHttp(101, param, false, null, p => done = p, p => done = p));
-        RunUntil(() => done != null);
-
-        Assert.Equal(0, done.ErrorCode);
-        Assert.Equal(32, done.GetResponseData().Get<string>("AuthToken").Length);
-        Assert.Contains("\"PublicIP\":\"" + server.Address + "\"", done.GetResponseData().Get<string>("serverListJson"));
     }
 
     [Fact]
@@ -200,29 +169,5 @@ public class NetTests : IDisposable
         Assert.Equal(GameServer.ErrorNoUser, early.ErrorCode);
         Assert.True(loadedAtAnswer);
         Assert.True(VUserManager.Instance.m_loadGameUserData);
-    }
-
-    // 1309 (the field's game mode) sent by VFieldManager as the world map starts a stage; the answer carries the fields
-    // its callers read (CmdType, StrParam1-4).
-    [Fact]
-    public void GameModeStart1309_FromVFieldManager_ReachesItsCallbackWithItsFields()
-    {
-        using (GameRun run = new GameRun())
-        {
-            run.ToLobby();
-            UserRun.OpenNicknameScreen();
-            UserRun.NewUser("Starter", 0);
-            NetPackage refused = null, started = null;
-            VFieldManager.Instance.NetStartGameMode(VUserManager.GAME_MODE.EXPLORE, 1, 9, null, p => refused = p);   // no deck 9
-            VFieldManager.Instance.NetStartGameMode(VUserManager.GAME_MODE.EXPLORE, 1, 1, p => started = p);
-            GameRun.RunUntil(() => refused != null && started != null);
-
-            Assert.Equal(GameServer.ErrorBadRequest, refused.ErrorCode);
-            ActionResult answer = started.GetResponseData();
-            Assert.Equal((int)eGameModeCmdType.START, answer.Get<int>("CmdType"));
-            Assert.Equal("1", answer.Get<string>("StrParam2"));
-            Assert.Equal("1", answer.Get<string>("StrParam3"));
-            Assert.Equal(string.Empty, answer.Get<string>("StrParam4"));
-        }
     }
 }

@@ -36,7 +36,7 @@ public class OptionTests : IDisposable
     [Fact]
     public void TheSettingsAreKeptAtTheNextStart()
     {
-        OptionRun.ToLobbyPastTutorial(run);
+        run.ToLobbyWithUser().StartAgain();
         OpenOptions();
         GameRun.Find("bgm").GetChild(0).GetComponent<UISlider>().value = 0.2f;   // the player drags
         GameRun.Tap(GameRun.Find("alarm").GetChild(0));
@@ -44,7 +44,7 @@ public class OptionTests : IDisposable
         Assert.Equal(0.2f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         Assert.Equal(30, Application.targetFrameRate);
 
-        OptionRun.StartAgain(run, keepPrefs: true);
+        run.StartAgain();
         Assert.Equal(0.2f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         OpenOptions();
         Assert.Equal(0.2f, GameRun.Find("bgm").GetChild(0).GetComponent<UISlider>().value);
@@ -57,7 +57,7 @@ public class OptionTests : IDisposable
     [Fact]
     public void AGuestsLinkToASignInThatFailsLeavesTheAccountAndLogOutStartsAnew()
     {
-        OptionRun.ToLobbyPastTutorial(run);
+        run.ToLobbyWithUser().StartAgain();
         string guest = VAccountManager.Instance.GetAccountID();
         OpenOptions();
         GameRun.Tap("tab_account");
@@ -79,7 +79,6 @@ public class OptionTests : IDisposable
     [Fact]
     public void BothTermsSignedCloseThemAndTheSignIsKept()
     {
-        VUserManager.Instance.sign = PlayerPrefs.GetInt("Signed", 0);   // as a new process reads it (the tests share one)
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.UserTerms), "the terms");
         GameRun.Tap("bt_signTerms");
         Assert.True(GameRun.IsOpen(eGUISetID.UserTerms));
@@ -96,7 +95,7 @@ public class OptionTests : IDisposable
     [Fact]
     public void TheGmScreensCommandsRun()
     {
-        OptionRun.ToLobbyPastTutorial(run);
+        run.ToLobbyWithUser().StartAgain();
         GameRun.Tap(GameRun.Find("set_topMenu(Clone)").GetChild(0));
         GameRun.Tap("bt_cheat");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Cheat), "the GM screen open");
@@ -143,7 +142,7 @@ public class OptionTests : IDisposable
     [Fact]
     public void TheBackKeyClosesAScreenThenAsksToQuit()
     {
-        OptionRun.ToLobbyPastTutorial(run);
+        run.ToLobbyWithUser().StartAgain();
         OpenOptions();
         Input.PressKey(KeyCode.Escape);
         GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.Option), "the options closed");
@@ -153,7 +152,7 @@ public class OptionTests : IDisposable
         GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup != null, "asked to quit");
         Assert.Equal("confirm_quit", CommonPopupManager.Instance.CurrentPopup.message);
         Assert.False(Application.isQuitting);
-        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.Answer();
         Assert.True(Application.isQuitting);
     }
 
@@ -176,7 +175,7 @@ public class OptionTests : IDisposable
         Assert.NotNull(GameRun.Find("txt_desc"));
         GameRun.Tap("bt_comeback");
         Assert.Equal("error_notEnoughFeather", CommonPopupManager.Instance.CurrentPopup.message);
-        GameRun.Tap(CommonPopupManager.Instance.bt_no.transform);
+        GameRun.Answer(false);
         GameRun.Tap("bt_resume");
         Assert.False(GameRun.IsOpen(eGUISetID.Pause));
         Assert.True(StageRun.Stage.battleMode);
@@ -187,7 +186,7 @@ public class OptionTests : IDisposable
     [Fact]
     public void TheLanguageChosenSwitchesTheTextsAndIsKeptAtTheNextStart()
     {
-        OptionRun.ToLobbyPastTutorial(run);
+        run.ToLobbyWithUser().StartAgain();
         OpenOptions();
         Assert.Equal("옵션", GuideTitle());
 
@@ -199,47 +198,9 @@ public class OptionTests : IDisposable
         Assert.Equal("Options", GuideTitle());
         Assert.Equal("icon_language_US", GameRun.Find("bt_language").GetChild(0).GetComponent<UISprite>().spriteName);
 
-        OptionRun.StartAgain(run);
+        run.StartAgain();
         Assert.Equal("English", Localization.language);
         OpenOptions();
         Assert.Equal("Options", GuideTitle());
-    }
-}
-
-static class OptionRun
-{
-    /// <summary>A new user past the tutorial back in the lobby: the story's end (and the main unit's level, a field's
-    /// battles bring it) saved as the game saves them (1302, 1304), the game started again on this device.</summary>
-    public static void ToLobbyPastTutorial(GameRun run, int level = 1)
-    {
-        run.ToLobbyWithUser();
-        VUserManager.Instance.m_userInfo.m_Data.m_scenarioID = 3;   // the chapter after the tutorial's
-        VUserManager.Instance.NetSaveCommand(1, "ScenarioID");
-        VPlayerUnit main = VPlayerManager.Instance.GetMainUnit();
-        main.m_Data.m_level = level;
-        VPlayerManager.Instance.NetSaveUnit(main.GetUniqID(), 0, "Level");
-        StartAgain(run);
-    }
-
-    /// <summary>The game started again on this device, in the lobby with its menu (the shop the day's first start opens
-    /// closed); keepPrefs: all the device's prefs kept (else the save data goes as UserRun.StartAgain has it).</summary>
-    public static void StartAgain(GameRun run, bool keepPrefs = false)
-    {
-        if (keepPrefs)
-        {
-            GameRun.RunUntil(() => HFramework.Net.Net.Instance.GetSendPackageCount() == 0, "the requests answered");
-            VUserManager.Instance.ClearAllData();   // a new process's managers
-            run.Start.Boot();
-            GameRun.RunUntil(() =>
-            {
-                if (UnityEngine.Object.FindObjectOfType<UI_Intro>() != null && VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin) Input.PressAnyKey();
-                return Application.loadedLevelName == "Camp" && VUserManager.Instance.m_netLoadingComplete && GameManager.Instance.CheckDataLoad();
-            }, "logged in again", 20f);
-        }
-        else UserRun.StartAgain(run);
-        GameRun.RunUntil(() => VMailManager.Instance.IsLoaded(), "the mail box loaded");
-        GameRun.RunFrames(3);
-        if (UI_Control.Instance.GetOpenUICount() > 0) GameRun.Tap("bt_close");
-        GameRun.RunUntil(() => GameRun.Find("set_topMenu(Clone)") != null, "the lobby's menu");
     }
 }

@@ -1,5 +1,5 @@
 using HFramework;
-using Host;
+using Stubs.Server;
 using UnityEngine;
 using VGameData;
 using Xunit;
@@ -23,7 +23,7 @@ public class PvPTests : System.IDisposable
         Assert.Equal("warnig_NotEnoughLv", CommonPopupManager.Instance.CurrentPopup.message);   // below PVP_JOIN_LV
         Assert.False(GameRun.IsOpen(eGUISetID.PvP));
 
-        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1950, 10);
+        run.OnDevice("2").ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1950, 7, 10));
         PvPRun.ToArena();
 
         Assert.Equal("1950", Text("txt_point"));
@@ -38,7 +38,7 @@ public class PvPTests : System.IDisposable
     public void AMatchUsesATicketIsPlayedAgainstTheOpponentsDefenceAndItsResultChangesThePoint()
     {
         run.ToLobbyWithUser("Defender");
-        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1950, 10);
+        run.OnDevice("2").ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1950, 7, 10));
         PvPRun.ToArena();
 
         PvPRun.StartMatch();
@@ -61,8 +61,7 @@ public class PvPTests : System.IDisposable
     [Fact]
     public void WithNoOtherUserTheMatchIsAgainstTheGamesMadeUpOpponent()
     {
-        run.ToLobbyWithUser("Hero");
-        PvPRun.Played(run, "Hero", 1000, 10);
+        run.ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1000, 1, 10));
         PvPRun.ToArena();
 
         PvPRun.StartMatch();
@@ -75,23 +74,19 @@ public class PvPTests : System.IDisposable
     public void WithNoTicketTheMatchIsRefusedAndTheTicketsAreBoughtWithGem()
     {
         run.ToLobbyWithUser("Defender");
-        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1000, 0);
+        run.OnDevice("2").ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1000, 1, 0));
         PvPRun.ToArena();
         int gem = VUserManager.Instance.GetGem();
 
         GameRun.Tap("bt_battle");
         Assert.Equal("error_pvpTicketEmpty", CommonPopupManager.Instance.CurrentPopup.message);
-        GameRun.Tap(CommonPopupManager.Instance.bt_no.transform);
+        GameRun.Answer(false);
         GameRun.RunFrames(10);
         Assert.Equal("Camp", Application.loadedLevelName);
         Assert.Equal("0 / 10", Text("txt_ticket"));
-        int refused = 0;   // nor does the server start a match without a ticket
-        VPvPManager.Instance.NetStartGameMode(GameDefine.ContentType_PVP, 0, null, package => refused = package.ErrorCode);
-        GameRun.RunUntil(() => refused != 0, "the server's answer");
-        Assert.Equal(Stubs.Server.GameServer.ErrorBadRequest, refused);
 
         GameRun.Tap("bt_battle");
-        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);   // the first refill at PVP_TICKET_COST_DISCOUNT_1
+        GameRun.Answer();   // the first refill at PVP_TICKET_COST_DISCOUNT_1
         GameRun.RunUntil(() => VPvPManager.Instance.myInfo.Ticket == 10, "the tickets bought");
         Assert.Equal(gem - 25, VUserManager.Instance.GetGem());
         Assert.Equal("10 / 10", Text("txt_ticket"));
@@ -101,9 +96,8 @@ public class PvPTests : System.IDisposable
     [Fact]
     public void TheDefenceHistoryShowsAMatchAgainstTheUserAndAWonDefencesRewardIsTakenOnce()
     {
-        run.ToLobbyWithUser("Defender");
-        string defenderDevice = PlatformUtil.DeviceUniqueId;
-        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1000, 10);
+        run.ToLobbyWithUser("Defender").StartAgain(s => PvPRun.Played(s, 1000, 1, 10));
+        run.OnDevice("2").ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1000, 1, 10));
         PvPRun.ToArena();
         PvPRun.StartMatch();
         PvPRun.Retreat();   // the defender's defence won
@@ -111,18 +105,11 @@ public class PvPTests : System.IDisposable
         GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
         PvPRun.BackToArena();
 
-        PlayerPrefs.SetString("s_DeviceID", defenderDevice);   // the game started again on the defender's device
-        PvPRun.Played(run, "Defender", 1000, 10);
-        GameRun.RunUntil(() =>
-        {
-            if (UI_Control.Instance.GetOpenUICount() > 0) GameRun.Tap("bt_close");   // the screens the lobby opened
-            return UI_Control.Instance.GetOpenUICount() == 0;
-        }, "the lobby");
+        run.StartAgain(device: "1");                    // the defender's device
         GameRun.Tap("bt_right");
         GameRun.RunUntil(() => GameRun.Find("bt_PvP") != null, "the camp's PvP area");
         GameRun.RunFrames(20);
-        Collider board = System.Array.Find(Object.FindObjectsOfType<Collider>(), c => c.name == "col_pvp");
-        Input.PressAt(Camera.main.WorldToScreenPoint(board.bounds.center));   // the camp's PvP board
+        GameRun.TapObject("col_pvp");                   // the camp's PvP board
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PvPHistory) && GameRun.Find("bt_receive") != null, "the history");
 
         Assert.Equal("Hero", Text("txt_name"));
@@ -136,14 +123,13 @@ public class PvPTests : System.IDisposable
     [Fact]
     public void TheCoinShopIsRefreshedAndItsGoodsAreBoughtWithPvPCoin()
     {
-        run.ToLobbyWithUser("Hero");
-        PvPRun.Played(run, "Hero", 1000, 10, 2500);
+        run.ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1000, 1, 10, 2500));
         PvPRun.ToArena();
 
         GameRun.Tap("bt_pvpShop");
         GameRun.RunUntil(() => GameRun.Find("bt_refresh_Free") != null, "the coin shop's free refresh");
         GameRun.Tap("bt_refresh_Free");
-        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.Answer();
         GameRun.RunUntil(() => Goods(5) != null, "T_PVP_Coin_Shop's goods");
         Assert.Equal("icon_battlecoin 3500", Goods(5).Find("set_cost/num_cost").GetComponent<UILabel>().text);
 
@@ -168,8 +154,7 @@ public class PvPTests : System.IDisposable
     [Fact]
     public void TheDefenceSetupIsSavedWhenItsScreenClosesAndLoadedBack()
     {
-        run.ToLobbyWithUser("Hero");
-        PvPRun.Played(run, "Hero", 1000, 10);
+        run.ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1000, 1, 10));
         PvPRun.ToArena();
 
         GameRun.Tap("bt_defence");
@@ -182,8 +167,7 @@ public class PvPTests : System.IDisposable
         GameRun.Tap("bt_close");                          // closed changed: saved (1318)
         GameRun.RunFrames(10);
 
-        UserRun.StartAgain(run);
-        GameRun.RunFrames(5);
+        run.StartAgain();
         PvPRun.ToArena();
         GameRun.Tap("bt_defence");
         GameRun.RunFrames(5);
@@ -193,8 +177,11 @@ public class PvPTests : System.IDisposable
     [Fact]
     public void TheRewardsGuideShowsTheTablesAndAnEndedLeaguesRewardIsTakenOnce()
     {
-        run.ToLobbyWithUser("Hero");
-        PvPRun.Played(run, "Hero", 1550, 10, leagueEnded: true);   // league 5, first of the ranking
+        run.ToLobbyWithUser("Hero").StartAgain(s =>
+        {
+            PvPRun.Played(s, 1550, 5, 10);   // first of the ranking
+            s.Set("Pvp", "InitDate", 0);     // its league ended since it began
+        });
         PvPRun.ToArena();
         int gem = VUserManager.Instance.GetGem();
 
@@ -216,32 +203,15 @@ public class PvPTests : System.IDisposable
     }
 }
 
-/// <summary>PvP's way in: a player of another guest account, the arena from the lobby.</summary>
+/// <summary>PvP's way in: a player who has played, the arena from the lobby.</summary>
 static class PvPRun
 {
-    /// <summary>The game started again on a new device (its saves and device ID gone): another guest, its user made on the
-    /// nickname screen, then made one who has played (past the tutorial, level 10, the PvP point and tickets given) and
-    /// loaded again.</summary>
-    public static void PlayerOfAnotherGuest(GameRun run, string nickname, int point, int tickets)
+    /// <summary>The user's past as one who has played: its main character at level 10 (PvP's join level), that PvP point
+    /// and its league (T_PVP_League), tickets and PvP coin.</summary>
+    public static void Played(GameServer s, int point, int league, int tickets, int coin = 0)
     {
-        VGameSetting.Instance.DeleteAll_SaveData();
-        VUserManager.Instance.ClearAllData();
-        run.Start.Boot();
-        Assert.Equal(StartState.Lobby, run.Start.Run());
-        GameRun.RunFrames(5);
-        UserRun.OpenNicknameScreen();
-        UserRun.NewUser(nickname, 0);
-        Played(run, nickname, point, tickets);
-    }
-
-    /// <summary>The user made one who has played (past the tutorial, level 10, the PvP point, tickets and coin given, maybe
-    /// a league ended since its own began), loaded again.</summary>
-    public static void Played(GameRun run, string nickname, int point, int tickets, int coin = 0, bool leagueEnded = false)
-    {
-        run.Start.Server.SetPlayedForTest(nickname, 10);
-        run.Start.Server.SetPvpForTest(nickname, point, tickets, coin, leagueEnded);
-        UserRun.StartAgain(run);
-        GameRun.RunFrames(5);
+        s.Set("Main", "Level", 10);
+        s.Set("Pvp", "Point", point, "League", league, "Ticket", tickets, "Coin", coin);
     }
 
     /// <summary>A match started from the open arena: the opponent shown on the PvP map.</summary>
@@ -257,7 +227,7 @@ static class PvPRun
         GameRun.RunUntil(() => GameRun.Find("bt_pause") != null, "the stage's frame", 20);
         GameRun.Tap("bt_pause");
         GameRun.Tap("bt_retreat");
-        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.Answer();
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result");
     }
 

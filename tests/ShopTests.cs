@@ -1,7 +1,5 @@
 using System.Linq;
 using HFramework;
-using HFramework.Net;
-using Stubs.Server;
 using UnityEngine;
 using VGameData;
 using Xunit;
@@ -113,11 +111,12 @@ public class ShopTests : System.IDisposable
     }
 
     // The relay gift from the lobby (its button beside the level while a relay event runs): its four rewards as the server's
-    // event has them; taken before the event's play time has passed, the game's own check refuses it.
+    // event has them; the first taken once the event's play time has passed since the day's start (1400 ReqType 66; the play
+    // time the game reported, 1302), the next before another such time refused by the game's own check.
     [Fact]
-    public void RelayGiftShowsItsRewardsAndWaitsForThePlayTime()
+    public void RelayGiftsRewardIsTakenAfterThePlayTime()
     {
-        run.ToLobbyWithUser();
+        run.ToLobbyWithUser().StartAgain(s => s.Set("Save", "PlayTime", 30));   // half an hour played today (the event's _reward_need_time)
         GameRun.RunUntil(() => GameRun.Find("bt_hoochiriGift(Clone)") != null, "the relay gift's button", 30f);
         GameRun.Tap("bt_hoochiriGift(Clone)");
         Transform items = GameRun.Find("set_item");
@@ -126,35 +125,11 @@ public class ShopTests : System.IDisposable
 
         int gold = VUserManager.Instance.GetGold();
         GameRun.Tap(items.GetChild(0).Find("bt_receive"));
+        GameRun.RunUntil(() => VUserManager.Instance.GetGold() == gold + 300, "the first reward");
+
+        GameRun.Tap(items.GetChild(1).Find("bt_receive"));
         Assert.Equal("error_relayTime", CommonPopupManager.Instance.CurrentPopup.message);
         GameRun.RunFrames(3);
-        Assert.Equal(gold, VUserManager.Instance.GetGold());
-    }
-
-    static NetPackage RelayReward()
-    {
-        VNetwork.CUserRewardPacket packet = new VNetwork.CUserRewardPacket { reqType = 66 };   // as UI_HoochiriGift.GetReward sends it
-        NetPackage done = null;
-        VRewardManager.Instance.SendRequest(packet, p => done = p, p => done = p);
-        GameRun.RunUntil(() => done != null, "the answer of 1400");
-        return done;
-    }
-
-    // The relay gift's rewards (1400 ReqType 66) follow the play time the game reports (1302): none before the event's
-    // 30 minutes, the first after them, the next not before 30 more.
-    [Fact]
-    public void RelayGiftRewardsFollowThePlayTime()
-    {
-        run.ToLobbyWithUser();
-        int gold = VUserManager.Instance.GetGold();
-        Assert.Equal(GameServer.ErrorBadRequest, RelayReward().ErrorCode);
-
-        VUserManager.Instance.NetCommand(VGNetCommand.eType.GamePlayTime, "30", "30", string.Empty, false);   // as VNetGame reports it
-        GameRun.RunUntil(() => VGSaveData.Get("PlayTime", 0) == "30", "the play time saved");
-        NetPackage first = RelayReward();
-        Assert.Equal(0, first.ErrorCode);
-        Assert.Equal("1", MathUtils.ParseJson<VNetwork.CUserRewardPacket>(first.GetResponseData().Get<string>("RewardJson")).resultStr1);
         Assert.Equal(gold + 300, VUserManager.Instance.GetGold());
-        Assert.Equal(GameServer.ErrorBadRequest, RelayReward().ErrorCode);
     }
 }

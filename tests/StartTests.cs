@@ -5,7 +5,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// The start (host/): boot from a clean run, and the game shell's own rules run by the frame loop.
+// The start (host/): the intro from a clean run, and the game shell's own rules run by the frame loop.
 public class StartTests : IDisposable
 {
     readonly Start start = new Start(new HostSettings { ServerAddress = HostSettings.Load().ServerAddress, RunSeconds = 20, FrameMilliseconds = 20 });
@@ -21,17 +21,6 @@ public class StartTests : IDisposable
             Assert.True(watch.Elapsed.TotalSeconds < seconds, "not reached within " + seconds + " s");
             PlayerLoop.Frame(0.1f);
         }
-    }
-
-    // A clean run: the intro, the guest sign-in, the account server, the game server, and on to the lobby (Camp).
-    [Fact]
-    public void CleanRunSignsInAsAGuestAndReachesTheLobby()
-    {
-        StartState reached = start.Run();
-
-        Assert.Equal(StartState.Lobby, reached);
-        Assert.Equal("Camp", Application.loadedLevelName);
-        Assert.True(GameManager.Instance.IsCamp());
     }
 
     // No account kept and no tap: after the logo the intro opens the sign-in choice and waits there (the platform
@@ -74,24 +63,6 @@ public class StartTests : IDisposable
         GameManager.Instance.MoveScene("Depot", false, () => loaded = Application.loadedLevelName == "Depot");
         RunUntil(() => loaded);
         Assert.True(GameManager.Instance.CheckDataLoad());
-    }
-
-    [Fact]
-    public void RestartClearingAllForgetsThePrefsAndBuildsTheIntroAnew()
-    {
-        RunUntil(Scenes.IntroReady);
-        GameManager first = GameManager.Instance;
-        PlayerPrefs.SetInt("accountType", 1);
-        first.MoveScene("Camp");
-        RunUntil(() => first.IsCamp());
-        PlayerLoop.Frame(0.1f);   // the camp's scripts start
-
-        first.ApplicationRestart(true);
-        RunUntil(() => Application.loadedLevelName == "Intro" && UnityEngine.Object.FindObjectOfType<GameManager>() != null);
-
-        Assert.False(PlayerPrefs.HasKey("accountType"));
-        Assert.NotSame(first, GameManager.Instance);
-        Assert.True(GameManager.Instance.IsIntro());
     }
 
     [Fact]

@@ -3,8 +3,6 @@
 // UnlockResearch, LevelUpResearch), a zone's cubes (1400 BUY_CUBE_REWARD, RESET_CUBE_COUNT), the coffin (1304 in
 // GameServer.UserSave.cs; 1400 its sleep cut short, its slots opened), soul search (1212 the souls found, pushed at the
 // load; 1400 found anew, talked down, hired): [RewardRule]s of GameServer.Reward.cs.
-// The tests' fixtures (a state the game reaches by play a test does not repeat: past the tutorial, a unit fallen in a
-// stage, a key found in the darkness, a field left by the portal) are set on the last user made.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,63 +22,6 @@ namespace Stubs.Server
 
         /// <summary>The souls found (1212), pushed at the user's load and when they change.</summary>
         static void PushScout(Request r, User u) => Push(r, 1212, w => { u.Scout.Write(w.Int(0)); return w; });
-
-        /// <summary>The rows of a table (the data folder's, else the game's own in code: CharRows) whose column holds the value.</summary>
-        List<JsonElement> CampRows(string table, string column, string value) => CharRows(table).FindAll(row => Col(row, column) == value);
-
-        User LastUser()
-        {
-            lock (stateLock) return members.Values.Where(a => a.User != null).OrderBy(a => a.MemberId).Last().User;
-        }
-
-        /// <summary>Fixture: a column of the last user's info.</summary>
-        internal void SetUserColumn(string column, object value)
-        {
-            lock (stateLock) LastUser().Info[column] = value;
-        }
-
-        /// <summary>Fixture: a gain (defRewardType, the asset's string ID, the count) given to the last user as a reward of
-        /// its type gives it; its unique ID.</summary>
-        internal long Give(int rewardType, string assetId, int value)
-        {
-            lock (stateLock)
-            {
-                if (rewardTypes == null) FindRewardMethods();
-                Reward e = new Reward { rewardType = rewardType, assetID = assetId, value = value };
-                rewardTypes[rewardType](LastUser(), e, new RewardPacket());
-                return e.itemId;
-            }
-        }
-
-        /// <summary>Fixture: a field of the zone in progress, its first floor, left through the portal (StateType 1: a return
-        /// feather used in it).</summary>
-        internal void GiveFieldLeftByThePortal(int zone)
-        {
-            lock (stateLock)
-            {
-                JsonElement field = Rows("T_Field_Info", "_zone", zone.ToString()).OrderBy(f => Get(f, "_stage_number")).First();
-                LastUser().Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(new[] { Get(field, "ID") }),
-                    "StageList", Json(new[] { DrawStage(field).stage }), "BossList", "[0]", "TombCount", Get(field, "_tomb_count"), "StateType", 1);
-            }
-        }
-
-        /// <summary>Fixture: a column of the last user's unit.</summary>
-        internal void SetUnitColumn(long unit, string column, object value)
-        {
-            lock (stateLock) { User u = LastUser(); u.Find(u.Units, "UnitSerial", unit)[column] = value; }
-        }
-
-        /// <summary>Fixture: the first zones of the adventure (T_Field_Zone_Info's ids from 490001) cleared once, the cubes
-        /// found in each.</summary>
-        internal void GiveClearedZones(int zones, int cubes)
-        {
-            lock (stateLock)
-            {
-                User u = LastUser();
-                for (int i = 1; i <= zones; i++)
-                    u.Zones.Add(new Row(ZoneColumns, "uID", u.NewId(KindZone), "AssetID", 490000 + i, "CubeCount", cubes, "CubeReward", "[]", "ClearCnt", 1));
-            }
-        }
 
         const int KindObject = 5;          // eUniqIDType.OBJECT
         const int ReqDarkBoxOpen = 78;     // eUserRewardType.DARKNESS_BOX_OPEN
@@ -116,7 +57,7 @@ namespace Stubs.Server
                 SetSave(u, "DarknessOpenDay", Today().ToString(), SaveServer);
             }
             else throw new Refusal(ErrorBadRequest, "BadParam");
-            List<JsonElement> rewards = TableRows("T_Camp_Darkness_Chest_Reward", null, null);
+            List<JsonElement> rewards = TableRows("T_Camp_Darkness_Chest_Reward");
             JsonElement reward = rewards[Random.Shared.Next(rewards.Count)];
             p.Add(RewardMaterial, reward.GetProperty("_reward_strID").GetString(), reward.GetProperty("_reward_value").GetInt32());
         }
@@ -183,7 +124,7 @@ namespace Stubs.Server
         /// <summary>The zone's record named by paramStr, and its cube rewards taken (VCubeReward: aID, Count).</summary>
         Row Zone(User u, RewardPacket p, out Dictionary<int, int> taken)
         {
-            Row zone = u.Find(u.Zones, "AssetID", ToLong(p.paramStr)) ?? throw Missing("Zone");
+            Row zone = ZoneRecord(u, (int)ToLong(p.paramStr)) ?? throw Missing("Zone");
             taken = new Dictionary<int, int>();
             using (JsonDocument doc = JsonDocument.Parse(zone.Str("CubeReward") is { Length: > 0 } json ? json : "[]"))
                 foreach (JsonElement cube in doc.RootElement.EnumerateArray())
@@ -200,7 +141,7 @@ namespace Stubs.Server
         {
             Row zone = Zone(u, p, out Dictionary<int, int> taken);
             if (zone.Int("CubeCount") <= 0) throw Short("Cube");
-            string type = Col(CharRow("T_Field_Zone_Info", "ID", zone.Int("AssetID")) ?? throw Missing("ZoneInfo"), "_cube_type");
+            string type = Col(TableRow("T_Field_Zone_Info", "ID", zone.Int("AssetID")) ?? throw Missing("ZoneInfo"), "_cube_type");
             JsonElement reward = Pick(TableRows("T_Field_Cube_Reward", "_str_ID", type).FindAll(c =>
                 !taken.TryGetValue(c.GetProperty("ID").GetInt32(), out int n) || n < c.GetProperty("_max_count").GetInt32())) ?? throw Missing("CubeReward");
             string strId = reward.GetProperty("_reward_strID").GetString();
@@ -212,7 +153,7 @@ namespace Stubs.Server
                 case "ITEM": p.Add(RewardItem, strId, value); break;
                 case "MATERIAL": p.Add(RewardMaterial, strId, value); break;
                 case "MATERIAL_BOX":
-                    JsonElement content = Pick(CampRows("T_Item_Material_Box", "_str_ID", strId)) ?? throw Missing("Box");
+                    JsonElement content = Pick(TableRows("T_Item_Material_Box", "_str_ID", strId)) ?? throw Missing("Box");
                     p.Add(RewardMaterialId, content.GetProperty("_item_ID").GetInt32().ToString(), value);
                     break;
                 default: throw Missing("RewardType");
@@ -297,13 +238,13 @@ namespace Stubs.Server
                 u.Info["CryRefillDate"] = info.Long("CryRefillDate");
                 p.Add(RewardCrystal, string.Empty, -1);
             }
-            List<JsonElement> souls = CampRows("T_Character_Box", "_str_ID", "CHARACTER_BOX_TOTAL_1").FindAll(box =>
-                CampRows("T_Character_Info", "ID", box.GetProperty("_Character_ID").GetInt32().ToString()).Exists(c => c.GetProperty("_grade").GetInt32() is >= 1 and <= 5));
+            List<JsonElement> souls = TableRows("T_Character_Box", "_str_ID", "CHARACTER_BOX_TOTAL_1").FindAll(box =>
+                TableRows("T_Character_Info", "ID", box.GetProperty("_Character_ID").GetInt32().ToString()).Exists(c => c.GetProperty("_grade").GetInt32() is >= 1 and <= 5));
             foreach (string column in new[] { "SlotData1", "SlotData2" })
             {
-                JsonElement soul = CampRows("T_Character_Info", "ID", Pick(souls).Value.GetProperty("_Character_ID").GetInt32().ToString())[0];
+                JsonElement soul = TableRows("T_Character_Info", "ID", Pick(souls).Value.GetProperty("_Character_ID").GetInt32().ToString())[0];
                 int grade = soul.GetProperty("_grade").GetInt32();
-                JsonElement end = CampRows("T_Character_Grade_Info", "_index", grade.ToString())[0];
+                JsonElement end = TableRows("T_Character_Grade_Info", "_index", grade.ToString())[0];
                 int min = end.GetProperty("_end_LV_min").GetInt32(), max = end.GetProperty("_end_LV_max").GetInt32();
                 u.Scout[column] = JsonSerializer.Serialize(new { slotType = 1, rType = RewardCharacter1 + grade - 1, rID = soul.GetProperty("ID").GetInt32().ToString(),
                     maxLv = min + Random.Shared.Next(max - min + 1), negoCnt = ScoutTalks, price = soul.GetProperty("_init_cost").GetInt32(), bonusCnt = 0 });
@@ -332,7 +273,7 @@ namespace Stubs.Server
 
         /// <summary>A character's job type (T_Character_Info's job, T_Character_Job_Info).</summary>
         string JobType(int character) =>
-            Col(CharRow("T_Character_Job_Info", "ID", Col(CharRow("T_Character_Info", "ID", character) ?? throw Missing("Character"), "_job_ID")) ?? throw Missing("Job"), "_job_type");
+            Col(TableRow("T_Character_Job_Info", "ID", Col(TableRow("T_Character_Info", "ID", character) ?? throw Missing("Character"), "_job_ID")) ?? throw Missing("Job"), "_job_type");
 
         [RewardRule(ReqScoutTalk)] // a unit talks a soul's price down: paramStr the slot, resultStr1 the unit (alive, not talked
         // before); the cut by their synergy (the same job GREAT, the same job type GOOD, else T_Scout_Bonus); resultStr2 the
@@ -345,8 +286,8 @@ namespace Stubs.Server
             if (unit == null || unit.Int("HumanType") < 0) throw Missing("Unit");
             if (slot.GetProperty("negoCnt").GetInt32() <= 0 || talked.Contains(unit.Long("UnitSerial"))) throw new Refusal(ErrorBadRequest, "TalkedAlready");
             int soul = int.Parse(slot.GetProperty("rID").GetString()), talker = unit.Int("AssetID");
-            string synergy = Col(CharRow("T_Character_Info", "ID", soul) ?? throw Missing("Character"), "_job_ID") == Col(CharRow("T_Character_Info", "ID", talker) ?? throw Missing("Character"), "_job_ID") ? "GREAT"
-                : JobType(soul) == JobType(talker) ? "GOOD" : Col(CharRow("T_Scout_Bonus", "_strID", JobType(soul) + "_BY_" + JobType(talker)) ?? throw Missing("Bonus"), "_nego_value");
+            string synergy = Col(TableRow("T_Character_Info", "ID", soul) ?? throw Missing("Character"), "_job_ID") == Col(TableRow("T_Character_Info", "ID", talker) ?? throw Missing("Character"), "_job_ID") ? "GREAT"
+                : JobType(soul) == JobType(talker) ? "GOOD" : Col(TableRow("T_Scout_Bonus", "_strID", JobType(soul) + "_BY_" + JobType(talker)) ?? throw Missing("Bonus"), "_nego_value");
             int price = slot.GetProperty("price").GetInt32() * (100 - ScoutCut.GetValueOrDefault(synergy)) / 100;
             string column = p.paramStr == "0" ? "SlotData1" : "SlotData2";
             Dictionary<string, object> after = JsonSerializer.Deserialize<Dictionary<string, object>>(scout.Str(column));

@@ -1,8 +1,7 @@
 // Stand-in for the game's servers: the characters' part. The comment board of each character, one for all users
 // (1216 load; 1316 rate, like, write); breeding (1304 CmdType 2: the main character bites units and gains their
 // experience); the characters' jobs that cost what their tables say (1400, by ReqType: skill upgrade, dismissal ...),
-// refused when the user lacks it. The tables are the data folder's, else the game's own rows in code (its
-// GameAsset.T_*_Helper's default rows, in the game's assembly that the host and the tests load), read the same way.
+// refused when the user lacks it; the tables as GameServer.Data.cs reads them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,45 +13,6 @@ namespace Stubs.Server
     public sealed partial class GameServer
     {
         const int HumanBitten = 1, HumanSleep = -2;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human), SLEEP (in the coffin)
-
-        // ---- tables ----
-
-        readonly Dictionary<string, List<JsonElement>> charTables = new Dictionary<string, List<JsonElement>>();
-
-        /// <summary>The rows of a table: the data folder's, else the game's own in code.</summary>
-        List<JsonElement> CharRows(string table)
-        {
-            if (charTables.TryGetValue(table, out List<JsonElement> rows)) return rows;
-            string json = null;
-            if (!tables.TryGetValue(table, out json))
-            {
-                Type helper = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("GameAsset." + table + "_Helper")).FirstOrDefault(t => t != null);
-                if (helper != null) json = (string)helper.GetMethod("GetJsonList").Invoke(Activator.CreateInstance(helper), null);
-            }
-            rows = new List<JsonElement>();
-            if (json != null)
-                using (JsonDocument doc = JsonDocument.Parse(json))
-                    foreach (JsonElement row in doc.RootElement.EnumerateArray()) rows.Add(row.Clone());
-            return charTables[table] = rows;
-        }
-
-        /// <summary>The first row whose column holds the value, or null.</summary>
-        JsonElement? CharRow(string table, string column, object value)
-        {
-            string text = Convert.ToString(value, CultureInfo.InvariantCulture);
-            foreach (JsonElement row in CharRows(table))
-                if (Col(row, column) == text) return row;
-            return null;
-        }
-
-        static string Col(JsonElement row, string column)
-        {
-            if (!row.TryGetProperty(column, out JsonElement v)) return null;
-            return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
-        }
-
-        static int ColInt(JsonElement row, string column) =>
-            (int)double.Parse(Col(row, column) ?? "0", NumberStyles.Float, CultureInfo.InvariantCulture);
 
         // ---- the comment board (1216, 1316) ----
 
@@ -80,7 +40,7 @@ namespace Stubs.Server
 
         Board FindBoard(int charAID)
         {
-            if (CharRow("T_Character_Info", "ID", charAID) == null) return null;
+            if (TableRow("T_Character_Info", "ID", charAID) == null) return null;
             if (!boards.TryGetValue(charAID, out Board b)) boards[charAID] = b = new Board();
             return b;
         }
@@ -167,7 +127,7 @@ namespace Stubs.Server
             var bites = new List<Dictionary<string, object>>();
             foreach (Row unit in bitten)
             {
-                JsonElement? acq = CharRow("T_MainChar_Acq_Info", "_lv", unit.Int("Level"));
+                JsonElement? acq = TableRow("T_MainChar_Acq_Info", "_lv", unit.Int("Level"));
                 if (acq != null) addExp += ColInt(acq.Value, "_grade_" + unit.Int("Grade"));
                 unit["HumanType"] = HumanBitten;   // the client shows a bitten human at full Hp and Mp (SetRecovery)
                 bites.Add(new Dictionary<string, object> { { "uID", unit.Long("UnitSerial") }, { "humanType", HumanBitten } });
@@ -183,11 +143,11 @@ namespace Stubs.Server
         void AddExp(Row unit, int exp, bool isMain)
         {
             unit["Exp"] = unit.Int("Exp") + exp;
-            JsonElement? info = CharRow("T_Character_Info", "ID", unit.Int("AssetID"));
-            JsonElement? growing = info == null ? null : CharRow("T_Character_Growing_Policy", "ID", ColInt(info.Value, "_growing_policy_ID"));
+            JsonElement? info = TableRow("T_Character_Info", "ID", unit.Int("AssetID"));
+            JsonElement? growing = info == null ? null : TableRow("T_Character_Growing_Policy", "ID", ColInt(info.Value, "_growing_policy_ID"));
             while (unit.Int("Level") < unit.Int("MaxLevel"))
             {
-                JsonElement? next = CharRow("T_Character_Exp_Table", "_index", unit.Int("Level") + 1);
+                JsonElement? next = TableRow("T_Character_Exp_Table", "_index", unit.Int("Level") + 1);
                 if (next == null || unit.Int("Exp") < ColInt(next.Value, isMain ? "_need_exp_main" : "_need_exp")) break;
                 unit["Level"] = unit.Int("Level") + 1;
                 unit["IncreasePoint"] = unit.Int("IncreasePoint") + (growing == null ? 0 : ColInt(growing.Value, "_increase_bonus"));
@@ -200,7 +160,7 @@ namespace Stubs.Server
         /// <summary>The user's unit named by the request, refused when the user has not.</summary>
         static Row UnitOf(User u, string id) => u.Find(u.Units, "UnitSerial", ToLong(id)) ?? throw Missing("Unit");
 
-        JsonElement Need(string table, string column, object value) => CharRow(table, column, value) ?? throw Missing(table);
+        JsonElement Need(string table, string column, object value) => TableRow(table, column, value) ?? throw Missing(table);
 
         /// <summary>A cost by its table's type name (GOLD, GEM, MATERIAL and its string ID) into the packet's list.</summary>
         static void Cost(RewardPacket p, string type, string strId, int value)
@@ -239,7 +199,7 @@ namespace Stubs.Server
             if (index == 0) return ColInt(Need("T_Character_Job_Info", "ID", job), "_job_skill_ID");
             if (main)
                 return unit.Int("Level") >= ConfigInt("MAIN_CHARACTER_SLOT" + index + "_OPEN", 999) ? u.Info.Int("Skill_ID" + index) : 0;
-            JsonElement? grade = CharRows("T_Character_Grade_Info").OrderBy(g => ColInt(g, "_index")).Cast<JsonElement?>().FirstOrDefault(g => index <= ColInt(g.Value, "_skill_slot_open"));
+            JsonElement? grade = TableRows("T_Character_Grade_Info").OrderBy(g => ColInt(g, "_index")).Cast<JsonElement?>().FirstOrDefault(g => index <= ColInt(g.Value, "_skill_slot_open"));
             return grade != null && ColInt(grade.Value, "_index") <= unit.Int("Grade") ? ColInt(info, "_skill_ID_" + index) : 0;
         }
 
@@ -377,7 +337,7 @@ namespace Stubs.Server
             if (unit.Int("HumanType") != HumanNormal || grade >= 5 || unit.Int("MaxLevel") < ColInt(Need("T_Character_Grade_Info", "_index", grade), "_end_LV_max")
                 || unit.Int("Level") < unit.Int("MaxLevel")) throw new Refusal(ErrorBadRequest, "CannotAwaken");
             string jobType = Col(Need("T_Character_Job_Info", "ID", ColInt(info, "_job_ID")), "_job_type");
-            JsonElement awakening = CharRows("T_Character_Awakening").Find(a => ColInt(a, "_character_grade") == grade && Col(a, "_character_job_type") == jobType);
+            JsonElement awakening = TableRows("T_Character_Awakening").Find(a => ColInt(a, "_character_grade") == grade && Col(a, "_character_job_type") == jobType);
             if (awakening.ValueKind == JsonValueKind.Undefined) throw Missing("Awakening");
             Cost(p, Col(awakening, "_need_type"), Col(awakening, "_need_strID"), ColInt(awakening, "_need_value"));
             p.Add(RewardGold, string.Empty, -ColInt(awakening, "_need_gold"));
@@ -406,7 +366,7 @@ namespace Stubs.Server
                 Row unit = UnitOf(u, id.ToString());
                 int grade = unit.Int("Grade");
                 p.Add(RewardCharacter1 + Math.Clamp(grade, 1, 5) - 1, unit.Int("AssetID").ToString(), -1, id);
-                JsonElement? reward = CharRow("T_Character_Dismissal_Reward", "_character_grade", grade);
+                JsonElement? reward = TableRow("T_Character_Dismissal_Reward", "_character_grade", grade);
                 if (reward != null && Col(reward.Value, "_reward_type") == "MATERIAL")
                     p.Add(RewardMaterial, Col(reward.Value, "_reward_strID"), ColInt(reward.Value, "_reward_value"));
                 result.Add(new Dictionary<string, int> { { "assetID", unit.Int("AssetID") }, { "grade", grade } });
@@ -418,7 +378,7 @@ namespace Stubs.Server
         /// to the grade's last, _end_LV_max, where it can awaken to the next grade).</summary>
         int FirstMaxLevel(int grade)
         {
-            JsonElement? row = CharRow("T_Character_Grade_Info", "_index", grade);
+            JsonElement? row = TableRow("T_Character_Grade_Info", "_index", grade);
             return row == null ? ConfigInt("MaxUnitLevel", 200) : ColInt(row.Value, "_end_LV_min");
         }
 
@@ -436,37 +396,6 @@ namespace Stubs.Server
             Row row = u.Friendships.Find(f => f.Int("CharAID") == charAID);
             if (row == null) u.Friendships.Add(row = new Row(FriendshipColumns, "CharAID", charAID));
             return row;
-        }
-
-        /// <summary>The tests' own preparation of a user's past (not the game's): a reward (its type, asset, value) given to
-        /// every user of this server, as the game's rewards give it; the last one's serial (a unit's, an item's ...).</summary>
-        internal long GiveForTest(int rewardType, string assetId, int value)
-        {
-            long given = 0;
-            lock (stateLock)
-            {
-                if (rewardTypes == null) FindRewardMethods();
-                foreach (Account a in accounts.Values)
-                {
-                    if (a.User == null) continue;
-                    Reward e = new Reward { rewardType = rewardType, assetID = assetId, value = value };
-                    rewardTypes[rewardType](a.User, e, new RewardPacket());
-                    given = e.itemId;
-                }
-            }
-            return given;
-        }
-
-        /// <summary>The tests' own preparation of a user's past (not the game's): columns of a unit of any account.</summary>
-        internal void SetUnitForTest(long unitSerial, params object[] columns)
-        {
-            lock (stateLock)
-                foreach (Account a in accounts.Values)
-                {
-                    Row unit = a.User?.Find(a.User.Units, "UnitSerial", unitSerial);
-                    if (unit == null) continue;
-                    for (int i = 0; i + 1 < columns.Length; i += 2) unit[(string)columns[i]] = columns[i + 1];
-                }
         }
     }
 }

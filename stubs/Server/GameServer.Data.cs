@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace Stubs.Server
@@ -38,18 +39,44 @@ namespace Stubs.Server
         float ConfigFloat(string key, float fallback) =>
             config.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float n) ? n : fallback;
 
-        /// <summary>The first row of a table (its JSON object) whose column holds the value given, or null.</summary>
-        JsonElement? TableRow(string table, string column, string value)
+        readonly Dictionary<string, List<JsonElement>> tableRows = new Dictionary<string, List<JsonElement>>();
+
+        /// <summary>The rows of a table (the data folder's, else the game's own in code: its GameAsset.T_*_Helper's default
+        /// rows, in the game's assembly that the host and the tests load) whose column holds the value; all for no column.</summary>
+        List<JsonElement> TableRows(string table, string column = null, object value = null)
         {
-            if (!tables.TryGetValue(table, out string json)) return null;
-            using (JsonDocument doc = JsonDocument.Parse(json))
-                foreach (JsonElement row in doc.RootElement.EnumerateArray())
-                    if (row.TryGetProperty(column, out JsonElement v) && (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText()) == value)
-                        return row.Clone();
-            return null;
+            if (!tableRows.TryGetValue(table, out List<JsonElement> rows))
+            {
+                if (!tables.TryGetValue(table, out string json))
+                {
+                    Type helper = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("GameAsset." + table + "_Helper")).FirstOrDefault(t => t != null);
+                    if (helper != null) json = (string)helper.GetMethod("GetJsonList").Invoke(Activator.CreateInstance(helper), null);
+                }
+                rows = new List<JsonElement>();
+                if (json != null)
+                    using (JsonDocument doc = JsonDocument.Parse(json))
+                        foreach (JsonElement row in doc.RootElement.EnumerateArray()) rows.Add(row.Clone());
+                lock (tableRows) tableRows[table] = rows;
+            }
+            if (column == null) return new List<JsonElement>(rows);
+            string text = Convert.ToString(value, CultureInfo.InvariantCulture);
+            return rows.FindAll(row => Col(row, column) == text);
         }
 
-        JsonElement? TableRow(string table, int id) => TableRow(table, "ID", id.ToString());
+        /// <summary>The first row of a table whose column holds the value given, or null.</summary>
+        JsonElement? TableRow(string table, string column, object value) => TableRows(table, column, value).Cast<JsonElement?>().FirstOrDefault();
+
+        JsonElement? TableRow(string table, int id) => TableRow(table, "ID", id);
+
+        /// <summary>A column of a row as text (a number's own text), or null.</summary>
+        static string Col(JsonElement row, string column)
+        {
+            if (!row.TryGetProperty(column, out JsonElement v)) return null;
+            return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+        }
+
+        static int ColInt(JsonElement row, string column) =>
+            (int)double.Parse(Col(row, column) ?? "0", NumberStyles.Float, CultureInfo.InvariantCulture);
 
         /// <summary>The table data (1225) and the config (1201) pushed at the game login, before any user is loaded.</summary>
         void PushData(Request r)

@@ -39,7 +39,7 @@ namespace Stubs.Server
         /// <summary>The league of a point (T_PVP_League: _LP_min to _LP_max), its _index (1-10).</summary>
         int League(int point)
         {
-            List<JsonElement> leagues = CharRows("T_PVP_League");
+            List<JsonElement> leagues = TableRows("T_PVP_League");
             JsonElement? row = leagues.Cast<JsonElement?>().FirstOrDefault(l => point >= ColInt(l.Value, "_LP_min") && point <= ColInt(l.Value, "_LP_max"));
             return row == null ? (point < 0 ? 1 : leagues.Count) : ColInt(row.Value, "_index");
         }
@@ -284,7 +284,7 @@ namespace Stubs.Server
             Row pvp = PvpOf(u);
             if (p.paramStr == "1") p.Add(RewardGem, string.Empty, -PvpCommon("PVP_MARKET_RESET_COST"));
             else if (pvp.Long("ShopRefreshDate") + PvpCommon("PVP_MARKET_RECOVERY_TIME") > Now()) throw Short("RefreshTime");
-            pvp["ShopInfo"] = JsonSerializer.Serialize(CharRows("T_PVP_Coin_Shop").OrderBy(g => ColInt(g, "_index")).Select(g => new
+            pvp["ShopInfo"] = JsonSerializer.Serialize(TableRows("T_PVP_Coin_Shop").OrderBy(g => ColInt(g, "_index")).Select(g => new
             {
                 rType = ShopGoodsTypes.GetValueOrDefault(Col(g, "_market_reward_type").TrimEnd('_', '0', '1', '2', '3', '4', '5', '6', '7', '8', '9')),
                 rID = Col(g, "_market_reward_strID"), rCount = ColInt(g, "_market_reward_value"), cost = ColInt(g, "_cost_value"), buyType = 0
@@ -327,7 +327,7 @@ namespace Stubs.Server
             JsonElement league = LeagueRow(pvp);
             p.Add(RewardType(Col(league, "_weekly_reward_type")), Col(league, "_weekly_reward_ID"), ColInt(league, "_weekly_reward_value"));
             int rank = pvp.Int("Rank");
-            foreach (JsonElement row in CharRows("T_PVP_Ranking_Reward").Where(x => rank >= ColInt(x, "_ranking_min") && rank <= ColInt(x, "_ranking_max")))
+            foreach (JsonElement row in TableRows("T_PVP_Ranking_Reward").Where(x => rank >= ColInt(x, "_ranking_min") && rank <= ColInt(x, "_ranking_max")))
                 p.Add(RewardType(Col(row, "_weekly_reward_type")), Col(row, "_weekly_reward_ID"), ColInt(row, "_weekly_reward_value"));
             pvp["InitDate"] = Now();
             pvp["RewardType"] = 0;
@@ -348,35 +348,6 @@ namespace Stubs.Server
             u.PvpDefenceDay = Today();
             SetSave(u, "PvpDefRewardCnt", (taken + 1).ToString(), SaveServer);
             p.resultStr1 = (taken + 1).ToString();
-        }
-
-        User UserForTest(string nickname) => members.Values.First(a => a.User != null && a.User.Info.Str("Nickname") == nickname).User;
-
-        /// <summary>The test's own: the user of that nickname made one who has played (past the tutorial, at chapter 3 as
-        /// its skip leaves it; its main character grown to that level), as a test sets up what it needs; the client sees it
-        /// at its next load.</summary>
-        internal void SetPlayedForTest(string nickname, int level)
-        {
-            lock (stateLock)
-            {
-                User u = UserForTest(nickname);
-                u.Info["ScenarioID"] = 3;
-                MainUnit(u)["Level"] = level;
-            }
-        }
-
-        /// <summary>The test's own: the user's PvP point (its league), tickets left, PvP coin, and a league ended since its own began.</summary>
-        internal void SetPvpForTest(string nickname, int point, int tickets, int coin = 0, bool leagueEnded = false)
-        {
-            lock (stateLock)
-            {
-                Row p = PvpOf(UserForTest(nickname));
-                p["Point"] = point;
-                p["League"] = League(point);
-                p["Ticket"] = tickets;
-                p["Coin"] = coin;
-                if (leagueEnded) p["InitDate"] = LeagueStart() - 1;
-            }
         }
     }
 }

@@ -320,18 +320,6 @@ namespace Stubs.Server
             return row == null ? 0 : row.Value.GetProperty("ID").GetInt32();
         }
 
-        /// <summary>The rows of a table whose column holds the value given (all rows for a null column).</summary>
-        List<JsonElement> TableRows(string table, string column, string value)
-        {
-            List<JsonElement> rows = new List<JsonElement>();
-            if (!tables.TryGetValue(table, out string json)) return rows;
-            using (JsonDocument doc = JsonDocument.Parse(json))
-                foreach (JsonElement row in doc.RootElement.EnumerateArray())
-                    if (column == null || (row.TryGetProperty(column, out JsonElement v) && (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText()) == value))
-                        rows.Add(row.Clone());
-            return rows;
-        }
-
         /// <summary>One row picked by its _pdf weight (VDataUtil.GetRandBoxIndex), or null.</summary>
         static JsonElement? Pick(List<JsonElement> rows)
         {

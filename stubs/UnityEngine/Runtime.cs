@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's runtime services: Debug (to the console), Application, Screen, PlayerPrefs
-// (kept in memory, saved to a file under Application.persistentDataPath), Resources (blank placeholders for the
+// (those of the data folder Application.persistentDataPath names: kept in memory, saved to its file), Resources (blank placeholders for the
 // art that is absent; text assets from the Resources folder; the player (host/) gives the setup texts and the
 // content of the few prefabs whose children the game digs into) and the script attributes.
 using System;
@@ -80,12 +80,14 @@ namespace UnityEngine
     public static partial class PlayerPrefs
     {
         static Dictionary<string, object> s_values;
+        static string s_file;   // the file of the values held: the data folder's (a device's) they were read from
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
         static Dictionary<string, object> Values
         {
             get
             {
-                if (s_values != null) return s_values;
+                if (s_values != null && s_file == FilePath) return s_values;
+                s_file = FilePath;
                 s_values = new Dictionary<string, object>();
                 if (File.Exists(FilePath))
                     foreach (string line in File.ReadAllLines(FilePath))

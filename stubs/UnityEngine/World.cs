@@ -46,15 +46,13 @@ namespace UnityEngine
         static int s_pressFrame = -1, s_pressFrames = 1;
         static Vector3 s_pressAt;
         /// <summary>The player's part (not a Unity API): a key goes down in the next frame, as a person's tap would.</summary>
-        public static void PressAnyKey() => Touch(Vector3.zero, 1);
+        public static void PressAnyKey() => Touch(Vector3.zero);
         static KeyCode s_key;
         /// <summary>The player's part: that key (the back key: Escape) goes down in the next frame.</summary>
-        public static void PressKey(KeyCode key) { Touch(Vector3.zero, 1); s_key = key; }
-        /// <summary>The player's part: a tap at that point of the screen (down in the next frame, up in the one after).</summary>
-        public static void PressAt(Vector3 screenPosition) => Touch(screenPosition, 1);
+        public static void PressKey(KeyCode key) { Touch(Vector3.zero); s_key = key; }
         /// <summary>The player's part (not a Unity API): a finger on the screen at that point from the next frame, held
-        /// there for that many frames, then lifted.</summary>
-        public static void Touch(Vector3 screenPoint, int frames = 2)
+        /// there for that many frames (one: a tap), then lifted.</summary>
+        public static void Touch(Vector3 screenPoint, int frames = 1)
         {
             s_pressFrame = Time.frameCount + 1;
             s_pressFrames = frames;

@@ -1,0 +1,79 @@
+// The tests' arrangement of a user's past, not the game's server: what a player reaches by playing elsewhere (the
+// chapters after the tutorial, a unit's level, gold, items, keys, cleared zones, a fallen unit, PvP's point ...), set on
+// the last user made before the game starts again on its device and loads it. No action reaches these (internal,
+// visible to the tests alone).
+using System.Linq;
+using System.Text.Json;
+
+namespace Stubs.Server
+{
+    public sealed partial class GameServer
+    {
+        User LastUser() => members.Values.Where(a => a.User != null).OrderBy(a => a.MemberId).Last().User;
+
+        /// <summary>A gain (defRewardType, the asset's string ID, the count; a negative count a cost) given as the game's
+        /// rewards give it; its unique ID (a unit's, an item's ...).</summary>
+        internal long Give(int rewardType, string assetId, int value = 1)
+        {
+            lock (stateLock)
+            {
+                if (rewardTypes == null) FindRewardMethods();
+                Reward e = new Reward { rewardType = rewardType, assetID = assetId, value = value };
+                rewardTypes[rewardType](LastUser(), e, new RewardPacket());
+                return e.itemId;
+            }
+        }
+
+        /// <summary>Columns (name, value, ...) of the user's "Info", its main unit ("Main"), its PvP state ("Pvp"), the unit or
+        /// item of that serial (a long); or its saved keys ("Save": key, value, ...).</summary>
+        internal void Set(object part, params object[] columns)
+        {
+            lock (stateLock)
+            {
+                User u = LastUser();
+                for (int i = 0; i + 1 < columns.Length; i += 2)
+                {
+                    string name = (string)columns[i];
+                    switch (part)
+                    {
+                        case "Save": SetSave(u, name, columns[i + 1].ToString(), SaveServer); break;
+                        case "Info": u.Info[name] = columns[i + 1]; break;
+                        case "Main": MainUnit(u)[name] = columns[i + 1]; break;
+                        case "Pvp": PvpOf(u)[name] = columns[i + 1]; break;
+                        default:
+                            long serial = (long)part;
+                            Row row = u.Find(u.Units, "UnitSerial", serial) ?? new[] { u.Equips, u.Items, u.Materials }
+                                .Select(rows => u.Find(rows, "ItemSerial", serial)).First(r => r != null);
+                            row[name] = columns[i + 1];
+                            break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>The first zones of the adventure (T_Field_Zone_Info's ids from 490001) cleared once, those not yet with the
+        /// cubes found in each.</summary>
+        internal void ClearZones(int zones, int cubes)
+        {
+            lock (stateLock)
+            {
+                User u = LastUser();
+                for (int i = 1; i <= zones; i++)
+                    if (ZoneRecord(u, 490000 + i) == null)
+                        u.Zones.Add(new Row(ZoneColumns, "uID", u.NewId(KindZone), "AssetID", 490000 + i, "CubeCount", cubes, "CubeReward", "[]", "ClearCnt", 1));
+            }
+        }
+
+        /// <summary>A field of the zone in progress, its first floor, left through the portal (StateType 1: a return feather
+        /// used in it).</summary>
+        internal void LeaveFieldByThePortal(int zone)
+        {
+            lock (stateLock)
+            {
+                JsonElement field = TableRows("T_Field_Info", "_zone", zone).OrderBy(f => ColInt(f, "_stage_number")).First();
+                LastUser().Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(new[] { ColInt(field, "ID") }),
+                    "StageList", Json(new[] { DrawStage(field).stage }), "BossList", "[0]", "TombCount", ColInt(field, "_tomb_count"), "StateType", 1);
+            }
+        }
+    }
+}
