@@ -43,9 +43,10 @@ public class FieldTests
             Assert.Equal(1, IntVector2.Distance(path[i - 1], path[i]));
         Assert.DoesNotContain(new IntVector2(1, 1), new List<IntVector2>(path).GetRange(0, length));
 
-        // The party walking out of battle breaks the object on its way: straight through, the ends left out.
-        Assert.Equal(1, gm.PathFinder(ref path, start, goal, false, true, null, 100));
+        // The party walking out of battle breaks the object on its way: straight through, the goal left out.
+        Assert.Equal(2, gm.PathFinder(ref path, start, goal, false, true, null, 100));
         Assert.Equal(new IntVector2(1, 1), path[0]);
+        Assert.Equal(start, path[1]);
     }
 
     [Fact]
@@ -58,6 +59,8 @@ public class FieldTests
         Assert.Equal(0, gm.PathFinder(ref path, new IntVector2(0, 0), new IntVector2(2, 0), true, false, wall));
         Assert.Equal(-1, gm.PathFinder(ref path, new IntVector2(0, 0), new IntVector2(2, 0), false, false, wall));
         Assert.Equal(-1, gm.PathFinder(ref path, new IntVector2(0, 0), new IntVector2(2, 0), false, false, null, 1));
+        Assert.Equal(0, gm.PathFinder(ref path, new IntVector2(0, 0), new IntVector2(0, 0), true, false));   // no step to its own tile
+        Assert.Equal(1, gm.PathFinder(ref path, new IntVector2(0, 0), new IntVector2(1, 0), false, false));  // a step beside: the start
     }
 
     [Fact]

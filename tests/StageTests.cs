@@ -38,9 +38,6 @@ public class StageTests : IDisposable
 
         StageRun.MeetNearestMonster();
         List<Character> foes = StageRun.Foes();
-        StageRun.AllyTurn();
-        StageRun.Act(StageRun.TurnUnit);
-        GameRun.RunUntil(() => foes.Exists(f => f.GetHP() < f._maxHp), "the ally's blow");
         StageRun.FightToTheEnd();
 
         Assert.True(main.GetHP() > 0);
@@ -49,9 +46,10 @@ public class StageTests : IDisposable
         Assert.True(main.m_Data.m_exp > 0, "the battle's experience");
     }
 
-    // A returning player's main character with a learned skill (DAMAGE_ATK_DEF_DOWN, range 1): pressed with no monster
-    // beside it, it is refused (TargetNone: the game's message); beside one, it hits it and puts its debuff on, which
-    // lowers its defence and goes with it.
+    // A returning player's main character with a learned skill (DAMAGE_ATK_DEF_DOWN: on the monster in sight): pressed
+    // before the player has looked at a monster, it is refused (TargetNone: the game's message); once a finger has picked
+    // a fresh monster (its attack tile touched, slid off onto the monster), it hits it, costs its MP and puts its debuff
+    // on, which lowers its defence and goes with it. A fresh monster of the first field (80 HP) outlives the blow.
     [Fact]
     public void AnActiveSkillHitsItsTargetAndLowersItsDefenceAndWithNoTargetItIsRefused()
     {
@@ -61,45 +59,35 @@ public class StageTests : IDisposable
         GameRun.RunUntil(() => GameRun.Find("bt_Adventure") != null, "the lobby again");
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
+        StageRun.MeetNearestMonster();
 
-        bool refused = false, survived = false;
-        Character foe = null;
-        for (int battle = 0; battle < 3 && foe == null; battle++)
-        {
-            StageRun.MeetNearestMonster();
-            for (Character caster = StageRun.AllyTurn(); caster != null && foe == null; caster = StageRun.AllyTurn())
-            {
-                Character.SkillUseAvail use = caster.IsUseSkillActive();
-                if (use == Character.SkillUseAvail.TargetNone && !refused)
-                {
-                    GameRun.Find("bt_skill").SendMessage("OnPress", true);
-                    GameRun.RunFrames(2);
-                    Assert.Equal("tip_noTarget", GameRun.Find("set_msg(Clone)").GetChild(0).GetComponent<UILabel>().text);
-                    Assert.Null(StageRun.Stage.activeSkillContext);
-                    refused = true;
-                }
-                if (use == Character.SkillUseAvail.skillOK)
-                {
-                    foe = caster.skillComponent.targetList[0];
-                    int hp = foe.GetHP(), mp = caster.GetMP(), def = foe.GetDefenceData(1, 1).m_defValue;
-                    GameRun.Find("bt_skill").SendMessage("OnPress", true);
-                    GameRun.RunUntil(() => foe.GetHP() < hp, "the skill's hit");
-                    Assert.True(caster.GetMP() < mp);
-                    Assert.Contains(foe.BuffContainer, b => b.ID == 311001);
-                    Assert.True(foe.GetDefenceData(1, 1).m_defValue < def);
-                    survived = foe.IsLive;
-                    break;
-                }
-                StageRun.Act(caster);
-            }
-        }
-        Assert.True(refused && foe != null, "the skill refused and cast");
+        Character caster = StageRun.AllyTurn();
+        GameRun.Find("bt_skill").SendMessage("OnPress", true);
+        GameRun.RunFrames(2);
+        Assert.Equal("tip_noTarget", GameRun.Find("set_msg(Clone)").GetChild(0).GetComponent<UILabel>().text);
+        Assert.Null(StageRun.Stage.activeSkillContext);
+
+        ActionTile beside;
+        while ((beside = caster.behaviourTile.Find(t => t.Type == ActionTile.TileType.Battle_Attack)) == null)
+            caster = StageRun.Act(caster);   // no monster within a move and a blow yet: nearer
+        Character foe = beside.Target[0];
+        StageRun.Look(beside.tileIndex, foe._tileIndex);
+        int hp = foe.GetHP(), mp = caster.GetMP(), def = foe.GetDefenceData(1, 1).m_defValue;
+        Assert.Equal(foe._maxHp, hp);
+        UnityEngine.Random.InitState(46);   // the blow's critical roll (5%): a seed whose first hundred draws are above it
+        GameRun.Find("bt_skill").SendMessage("OnPress", true);
+        GameRun.RunUntil(() => foe.GetHP() < hp, "the skill's hit");
+        Assert.True(caster.GetMP() < mp);
+        Assert.True(foe.IsLive);
+        Assert.Contains(foe.BuffContainer, b => b.ID == 311001);
+        Assert.True(foe.GetDefenceData(1, 1).m_defValue < def);
+
         StageRun.FightToTheEnd();
         CharacterContainer.Instance.LoopTotalAllies(c => Assert.Empty(c.BuffContainer));
         Assert.False(foe.IsLive);
-        if (survived)   // its death took the debuff (one the skill's blow killed takes it after, as SkillActive adds it)
-            Assert.Empty(foe.BuffContainer);
+        Assert.Empty(foe.BuffContainer);
     }
+
     // The field's exit: the party walks there (its battles on the way fought), the server moves the field to its next
     // floor (1309 MOVE) and the stage loads it.
     [Fact]
@@ -149,15 +137,17 @@ static class StageRun
     }
 
     /// <summary>A finger on the tile (its point on the screen, through the main camera), held, lifted.</summary>
-    static IntVector2 lastTap = new IntVector2(int.MinValue, 0);
-
     public static void Tap(IntVector2 tile)
     {
-        lastTap = tile;
+        Input.Touch(ScreenPoint(tile), 3);
+        GameRun.RunFrames(5);
+    }
+
+    static Vector3 ScreenPoint(IntVector2 tile)
+    {
         Vector3 at = Camera.main.WorldToScreenPoint(GameManager.Instance.GetTileTransPos(tile));
         Assert.True(at.z > 0 && at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height, "the tile on the screen");
-        Input.Touch(at, 3);
-        GameRun.RunFrames(5);
+        return at;
     }
 
     /// <summary>The party walks (taps a few tiles at a time) to a free tile beside the nearest monster until they meet: the
@@ -176,6 +166,7 @@ static class StageRun
             GameRun.RunUntil(() => Stage.battleMode || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
             if (lead._tileIndex == from) beside.Remove(to);   // no way there
         }
+        Met();
         Assert.True(Stage.battleMode, "a battle met: the party at " + lead._tileIndex.x + "," + lead._tileIndex.y + ", the monster at "
             + foe._tileIndex.x + "," + foe._tileIndex.y);
     }
@@ -187,9 +178,11 @@ static class StageRun
         IntVector2 exit = UnityEngine.Object.FindObjectsOfType<TileIndex>().First(t => t.gameObject.layer == LayerMask.NameToLayer("map_exit")).GetIndex();
         for (int step = 0; step < 40 && Stage != null && VFieldManager.Instance.CurrentFieldIndex() == 1; step++)
         {
-            if (Stage.battleMode) { FightToTheEnd(); continue; }
+            if (Stage.battleMode) { Met(); FightToTheEnd(); continue; }
             IntVector2 from = lead._tileIndex;
             int dx = Math.Clamp(exit.x - from.x, -6, 6), dy = Math.Clamp(exit.y - from.y, -6, 6);
+            if (from == exit)   // a battle stopped the party on the exit: a step off it, then back on
+                dy = GameManager.Instance.GetTileTrans(new IntVector2(from.x, from.y - 1)) != null ? -1 : 1;
             Tap(new IntVector2(from.x + dx, from.y + dy));
             GameRun.RunUntil(() => Stage == null || VFieldManager.Instance.CurrentFieldIndex() != 1 || Stage.battleMode
                 || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
@@ -202,12 +195,16 @@ static class StageRun
     public static Character TurnUnit => PawnHandler.Instance.GetPlayingObserverIdx == null ? null
         : CharacterContainer.Instance.GetLiveCha(PawnHandler.Instance.GetPlayingObserverIdx.Value.uID);
 
-    /// <summary>Frames until a party member's turn waits for the player's tap (its tiles shown), or the battle's end.</summary>
+    /// <summary>The party member's turn waits for the player's tap: the stage's own turn is its (the turn handler moves on a
+    /// frame or more before, the unit's tiles still the last turn's), its tiles made and shown (the move states' begin, left
+    /// once a tile is taken).</summary>
+    static bool Waits(Character unit) => Stage.battleMode && unit != null && !unit.IsEnemyCamp && Stage.IsCurrentTurnCha(unit)
+        && Stage.MoveManager.IsCurrentStateBegin && unit.ReadyEventCnt == 0 && !Stage.isSkillCastDoing;
+
+    /// <summary>Frames until a party member's turn waits for the player's tap, or the battle's end.</summary>
     public static Character AllyTurn()
     {
-        GameRun.RunUntil(() => !Stage.battleMode || (TurnUnit != null && !TurnUnit.IsEnemyCamp
-            && TurnUnit.behaviourTile.Exists(t => t.Type == ActionTile.TileType.Battle_Move || t.Type == ActionTile.TileType.Battle_Attack)), "an ally's turn", 20f);
-        GameRun.RunFrames(10);   // the turn's tiles shown
+        GameRun.RunUntil(() => !Stage.battleMode || Waits(TurnUnit), "an ally's turn", 20f);
         return Stage.battleMode ? TurnUnit : null;
     }
 
@@ -221,8 +218,9 @@ static class StageRun
         return foes;
     }
 
-    /// <summary>The ally's turn: a blow (its attack tile), or a step nearer to a monster.</summary>
-    public static void Act(Character unit)
+    /// <summary>The ally's turn: a blow (its attack tile), or a step nearer to a monster; then the next ally's turn (null: the
+    /// battle's end).</summary>
+    public static Character Act(Character unit)
     {
         ActionTile tile = unit.behaviourTile.Find(t => t.Type == ActionTile.TileType.Battle_Attack);
         if (tile == null)
@@ -231,20 +229,34 @@ static class StageRun
             int Near(ActionTile t) => foes.ConvertAll(f => IntVector2.Distance(t.tileIndex, f._tileIndex)).Min();
             tile = unit.behaviourTile.FindAll(t => t.Type == ActionTile.TileType.Battle_Move).OrderBy(Near).First();
         }
-        if (tile.tileIndex == lastTap)   // the same tile again: a tap elsewhere first, as the game takes a new tile only
-            Tap(new[] { -2, 2, -3, 3 }.Select(d => new IntVector2(unit._tileIndex.x + d, unit._tileIndex.y))
-                .First(t => GameManager.Instance.GetTileTrans(t) != null && !unit.behaviourTile.Exists(b => b.tileIndex == t)));
         Tap(tile.tileIndex);
-        GameRun.RunUntil(() => !Stage.battleMode || TurnUnit != unit || !unit.behaviourTile.Exists(t => t.Type == ActionTile.TileType.Battle_Move
-            || t.Type == ActionTile.TileType.Battle_Attack), "the ally's move");
+        Assert.False(Waits(unit), "the tile taken");
+        return AllyTurn();
     }
 
-    /// <summary>Each ally's turn played, until the battle ends and its reward is in.</summary>
+    /// <summary>A finger on the tile, slid onto another before it is lifted: what the first shows (the monster of an attack
+    /// tile in sight), and no move where the second is no tile of the turn.</summary>
+    public static void Look(IntVector2 tile, IntVector2 off)
+    {
+        Input.Touch(ScreenPoint(tile), 2);
+        GameRun.RunFrames(2);
+        Input.Touch(ScreenPoint(off), 3);
+        GameRun.RunFrames(5);
+    }
+
+    /// <summary>The monsters of the battle met (as it starts: the dead leave the battle's list).</summary>
+    static List<Character> met = new List<Character>();
+
+    static void Met() { if (Stage.battleMode) met = Foes(); }
+
+    /// <summary>Each ally's turn played, until the battle ends and its reward is in: the battle's monsters are taken off the
+    /// field's units as the stage asks for their reward (Player.OnBattleEnd), and the field takes taps again once the answer
+    /// is in (BattleEndDone).</summary>
     public static void FightToTheEnd()
     {
-        for (Character unit = AllyTurn(); unit != null; unit = AllyTurn())
-            Act(unit);
-        GameRun.RunUntil(() => Net.Instance.GetSendPackageCount() == 0, "the battle's reward");
-        GameRun.RunFrames(5);
+        for (Character unit = AllyTurn(); unit != null; )
+            unit = Act(unit);
+        GameRun.RunUntil(() => met.TrueForAll(f => VMonsterManager.Instance.FindUniqID(f._uniqID) == null) && Net.Instance.GetSendPackageCount() == 0,
+            "the battle's reward");
     }
 }

@@ -337,7 +337,8 @@ public partial class GameManager
 
 	// A shortest way over the tiles (breadth first), written into _path from the goal back to the start.
 	// _withEnds: the path holds the goal and the start too (the move states reverse it and start on their own tile);
-	//   then 0 means no way. Otherwise only the tiles between, and -1 means no way (0: the goal is beside the start).
+	//   then 0 means no way. Otherwise the goal is left out (the field's walk appends the tapped tile after the path,
+	//   Player.SetMovePath, and steps from the start), and -1 means no way. From a tile to itself: 0, no step.
 	// _throughBreak: tiles of breakable objects are crossed (the party breaks them on its way); else they block.
 	// _exclude: tiles that block; _maxLength: the longest path looked for (and no longer than _path);
 	// _diagonal: steps to the diagonal neighbours too (never cutting a corner without a tile).
@@ -347,6 +348,8 @@ public partial class GameManager
 		int fail = _withEnds ? 0 : -1;
 		if (GetTileTrans(_start) == null || GetTileTrans(_goal) == null)
 			return fail;
+		if (_start == _goal)
+			return 0;   // a unit acts on its own tile (PathFindMoveState: no way, the tile under it activated)
 
 		int stepCount = _diagonal ? 8 : 4;
 		Dictionary<IntVector2, IntVector2> from = new Dictionary<IntVector2, IntVector2>();
@@ -354,7 +357,7 @@ public partial class GameManager
 		Queue<IntVector2> open = new Queue<IntVector2>();
 		cost[_start] = 0;
 		open.Enqueue(_start);
-		bool found = _start == _goal;
+		bool found = false;
 
 		// Breadth first: every step costs one, so the first time a tile is reached is by a shortest way.
 		while (open.Count > 0 && found == false)
@@ -386,7 +389,7 @@ public partial class GameManager
 		List<IntVector2> way = new List<IntVector2>();
 		for (IntVector2 at = _goal; ; at = from[at])
 		{
-			if (_withEnds || (at != _goal && at != _start))
+			if (_withEnds || at != _goal)
 				way.Add(at);
 			if (at == _start)
 				break;
