@@ -13,7 +13,7 @@ namespace Stubs.Server
 {
     public sealed partial class GameServer
     {
-        const int HumanBitten = 1, HumanSleep = -1;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human), SLEEP
+        const int HumanBitten = 1, HumanSleep = -2;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human), SLEEP (in the coffin)
 
         // ---- tables ----
 

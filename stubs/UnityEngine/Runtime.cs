@@ -63,7 +63,7 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isQuitting { get; private set; }
+        public static bool isQuitting { get; internal set; }
         public static void Quit() { isQuitting = true; Debug.Log("Application.Quit"); }
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
@@ -161,6 +161,7 @@ namespace UnityEngine
             if (file != null && file.EndsWith(".prefab") && type != typeof(TextAsset))
             {
                 GameObject prefab = Prefab.Read(file);
+                if (prefab == null) return null;   // an empty _.prefab: the folder's other names have no asset
                 prefab.name = Path.GetFileName(path);
                 MakeAsset(prefab);
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);

@@ -47,6 +47,9 @@ namespace UnityEngine
         static Vector3 s_pressAt;
         /// <summary>The player's part (not a Unity API): a key goes down in the next frame, as a person's tap would.</summary>
         public static void PressAnyKey() => Touch(Vector3.zero, 1);
+        static KeyCode s_key;
+        /// <summary>The player's part: that key (the back key: Escape) goes down in the next frame.</summary>
+        public static void PressKey(KeyCode key) { Touch(Vector3.zero, 1); s_key = key; }
         /// <summary>The player's part: a tap at that point of the screen (down in the next frame, up in the one after).</summary>
         public static void PressAt(Vector3 screenPosition) => Touch(screenPosition, 1);
         /// <summary>The player's part (not a Unity API): a finger on the screen at that point from the next frame, held
@@ -56,11 +59,12 @@ namespace UnityEngine
             s_pressFrame = Time.frameCount + 1;
             s_pressFrames = frames;
             s_pressAt = screenPoint;
+            s_key = KeyCode.None;
         }
         public static Vector3 mousePosition => s_pressAt;
         public static bool anyKey => Time.frameCount >= s_pressFrame && Time.frameCount < s_pressFrame + s_pressFrames;
         public static bool anyKeyDown => Time.frameCount == s_pressFrame;
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => anyKeyDown && key == s_key;
     }
 
     public partial struct Bounds

@@ -1,0 +1,285 @@
+using HFramework;
+using Host;
+using UnityEngine;
+using VGameData;
+using Xunit;
+
+// PvP from the lobby: the arena (the user's PvP state, the ranking), a match against another user the server holds (a
+// ticket used, the opponent's defence on the PvP map, the result through the server) or the game's made-up one, the
+// tickets bought when none are left, the defence history and its rewards, the coin shop, the defence setup, the league's
+// rewards and their guide. Each user a guest of its own device in the same run.
+public class PvPTests : System.IDisposable
+{
+    readonly GameRun run = new GameRun();
+    public void Dispose() { run.Dispose(); }
+
+    static string Text(string name) => GameRun.Find(name).GetComponent<UILabel>().text;
+
+    [Fact]
+    public void TheArenaShowsTheUsersPvPStateAndTheRankingOfAllUsers()
+    {
+        run.ToLobbyWithUser("Rookie");
+        PvPRun.TapPvPArea();
+        Assert.Equal("warnig_NotEnoughLv", CommonPopupManager.Instance.CurrentPopup.message);   // below PVP_JOIN_LV
+        Assert.False(GameRun.IsOpen(eGUISetID.PvP));
+
+        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1950, 10);
+        PvPRun.ToArena();
+
+        Assert.Equal("1950", Text("txt_point"));
+        Assert.Equal("1", Text("txt_rank"));
+        Assert.Equal("challengeLeague_7", Text("txt_league"));
+        Assert.Equal("10 / 10", Text("txt_ticket"));
+        GameRun.RunUntil(() => VPvPManager.Instance.RankerCount == 2, "both users ranked");
+        Assert.Equal(new[] { "Hero", "Rookie" }, new[] { VPvPManager.Instance.GetRankerInfo(0).Nickname, VPvPManager.Instance.GetRankerInfo(1).Nickname });
+    }
+
+    [Fact]
+    public void AMatchUsesATicketIsPlayedAgainstTheOpponentsDefenceAndItsResultChangesThePoint()
+    {
+        run.ToLobbyWithUser("Defender");
+        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1950, 10);
+        PvPRun.ToArena();
+
+        PvPRun.StartMatch();
+        Assert.Equal("Defender", Text("txt_nick"));
+        Assert.Equal("pvp1", VPlayerManager.Instance.m_MapResName);   // the defence's map (none set up: the first)
+        Assert.Equal(1, CharacterContainer.Instance.GetBattleEnemiesCount());   // its PvP deck: the main character
+        Assert.Equal(9, VPvPManager.Instance.myInfo.Ticket);
+
+        PvPRun.Retreat();   // a match lost: league 7 loses 2 points (T_PVP_League)
+        Assert.Equal("defeated", Text("txt_title"));
+        GameRun.Tap("bt_next");
+        GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
+        Assert.Equal("Hero", Text("txt_nickA"));
+        Assert.Equal("Defender", Text("txt_nickB"));
+        PvPRun.BackToArena();
+        Assert.Equal("1948", Text("txt_point"));
+        Assert.Equal("9 / 10", Text("txt_ticket"));
+    }
+
+    [Fact]
+    public void WithNoOtherUserTheMatchIsAgainstTheGamesMadeUpOpponent()
+    {
+        run.ToLobbyWithUser("Hero");
+        PvPRun.Played(run, "Hero", 1000, 10);
+        PvPRun.ToArena();
+
+        PvPRun.StartMatch();
+        Assert.Equal(4, CharacterContainer.Instance.GetBattleEnemiesCount());   // VPvPManager's four made-up defenders
+        Assert.NotEqual("Hero", Text("txt_nick"));
+        Assert.Equal(9, VPvPManager.Instance.myInfo.Ticket);
+    }
+
+    [Fact]
+    public void WithNoTicketTheMatchIsRefusedAndTheTicketsAreBoughtWithGem()
+    {
+        run.ToLobbyWithUser("Defender");
+        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1000, 0);
+        PvPRun.ToArena();
+        int gem = VUserManager.Instance.GetGem();
+
+        GameRun.Tap("bt_battle");
+        Assert.Equal("error_pvpTicketEmpty", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.Tap(CommonPopupManager.Instance.bt_no.transform);
+        GameRun.RunFrames(10);
+        Assert.Equal("Camp", Application.loadedLevelName);
+        Assert.Equal("0 / 10", Text("txt_ticket"));
+        int refused = 0;   // nor does the server start a match without a ticket
+        VPvPManager.Instance.NetStartGameMode(GameDefine.ContentType_PVP, 0, null, package => refused = package.ErrorCode);
+        GameRun.RunUntil(() => refused != 0, "the server's answer");
+        Assert.Equal(Stubs.Server.GameServer.ErrorBadRequest, refused);
+
+        GameRun.Tap("bt_battle");
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);   // the first refill at PVP_TICKET_COST_DISCOUNT_1
+        GameRun.RunUntil(() => VPvPManager.Instance.myInfo.Ticket == 10, "the tickets bought");
+        Assert.Equal(gem - 25, VUserManager.Instance.GetGem());
+        Assert.Equal("10 / 10", Text("txt_ticket"));
+        Assert.Equal(1, VPvPManager.Instance.buyCount);
+    }
+
+    [Fact]
+    public void TheDefenceHistoryShowsAMatchAgainstTheUserAndAWonDefencesRewardIsTakenOnce()
+    {
+        run.ToLobbyWithUser("Defender");
+        string defenderDevice = PlatformUtil.DeviceUniqueId;
+        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1000, 10);
+        PvPRun.ToArena();
+        PvPRun.StartMatch();
+        PvPRun.Retreat();   // the defender's defence won
+        GameRun.Tap("bt_next");
+        GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
+        PvPRun.BackToArena();
+
+        PlayerPrefs.SetString("s_DeviceID", defenderDevice);   // the game started again on the defender's device
+        PvPRun.Played(run, "Defender", 1000, 10);
+        GameRun.RunUntil(() =>
+        {
+            if (UI_Control.Instance.GetOpenUICount() > 0) GameRun.Tap("bt_close");   // the screens the lobby opened
+            return UI_Control.Instance.GetOpenUICount() == 0;
+        }, "the lobby");
+        GameRun.Tap("bt_right");
+        GameRun.RunUntil(() => GameRun.Find("bt_PvP") != null, "the camp's PvP area");
+        GameRun.RunFrames(20);
+        Collider board = System.Array.Find(Object.FindObjectsOfType<Collider>(), c => c.name == "col_pvp");
+        Input.PressAt(Camera.main.WorldToScreenPoint(board.bounds.center));   // the camp's PvP board
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PvPHistory) && GameRun.Find("bt_receive") != null, "the history");
+
+        Assert.Equal("Hero", Text("txt_name"));
+        Assert.Equal("0/5", Text("txt_count"));   // PVP_DEFENSE_DAILY_LIMIT
+        GameRun.Tap("bt_receive");
+        GameRun.RunUntil(() => VPvPManager.Instance.myInfo.Coin == 5, "the defence's PvP coin (PVP_DEFENSE_VC)");
+        Assert.Equal("1/5", Text("txt_count"));
+        Assert.Null(GameRun.Find("bt_receive"));   // taken: none to take again
+    }
+
+    [Fact]
+    public void TheCoinShopIsRefreshedAndItsGoodsAreBoughtWithPvPCoin()
+    {
+        run.ToLobbyWithUser("Hero");
+        PvPRun.Played(run, "Hero", 1000, 10, 2500);
+        PvPRun.ToArena();
+
+        GameRun.Tap("bt_pvpShop");
+        GameRun.RunUntil(() => GameRun.Find("bt_refresh_Free") != null, "the coin shop's free refresh");
+        GameRun.Tap("bt_refresh_Free");
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.RunUntil(() => Goods(5) != null, "T_PVP_Coin_Shop's goods");
+        Assert.Equal("icon_battlecoin 3500", Goods(5).Find("set_cost/num_cost").GetComponent<UILabel>().text);
+
+        GameRun.Tap(Goods(5));   // dearer than the coin held: the game's own check
+        GameRun.Tap("bt_buy");
+        Assert.Equal("error_notEnoughVampCoin", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.Equal(2500, VPvPManager.Instance.myInfo.Coin);
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup == null, "the message gone");
+        GameRun.Tap("bt_close");   // the detail closed: the shop again
+        GameRun.RunUntil(() => GameRun.Find("set_shop(Clone)") != null, "the shop again");
+
+        GameRun.Tap(Goods(4));   // a 4TO5_STAR_TICKET for 2000
+        GameRun.Tap("bt_buy");
+        GameRun.RunUntil(() => VPvPManager.Instance.myInfo.Coin == 500 && GameRun.Find("set_shop(Clone)") != null, "the coin paid, the shop again");
+        Assert.Equal(1, VItemManager.Instance.GetItemCount(1, "4TO5_STAR_TICKET"));
+        Assert.True(Goods(4).Find("soldOut").gameObject.activeSelf);   // sold out (CoinShop_SoldOut)
+    }
+
+    // The coin shop's goods of that slot (set_goods' grid).
+    static Transform Goods(int slot) => System.Array.Find(GameRun.Find("set_shop(Clone)").Find("set_goods").GetComponentsInChildren<ButtonHelper>(), b => b.index == slot)?.transform;
+
+    [Fact]
+    public void TheDefenceSetupIsSavedWhenItsScreenClosesAndLoadedBack()
+    {
+        run.ToLobbyWithUser("Hero");
+        PvPRun.Played(run, "Hero", 1000, 10);
+        PvPRun.ToArena();
+
+        GameRun.Tap("bt_defence");
+        GameRun.RunUntil(() => GameRun.Find("2_1") != null && GameRun.Find("2_1").childCount > 1, "the defender on its place");
+        Assert.Equal("804001_name", Text("txt_name"));   // T_PVP_Arena's first map
+        GameRun.Tap("bt_prevMap");                        // before the first map: nothing
+        Assert.Equal("804001_name", Text("txt_name"));
+        GameRun.Tap("bt_nextMap");
+        Assert.Equal("804011_name", Text("txt_name"));
+        GameRun.Tap("bt_close");                          // closed changed: saved (1318)
+        GameRun.RunFrames(10);
+
+        UserRun.StartAgain(run);
+        GameRun.RunFrames(5);
+        PvPRun.ToArena();
+        GameRun.Tap("bt_defence");
+        GameRun.RunFrames(5);
+        Assert.Equal("804011_name", Text("txt_name"));
+    }
+
+    [Fact]
+    public void TheRewardsGuideShowsTheTablesAndAnEndedLeaguesRewardIsTakenOnce()
+    {
+        run.ToLobbyWithUser("Hero");
+        PvPRun.Played(run, "Hero", 1550, 10, leagueEnded: true);   // league 5, first of the ranking
+        PvPRun.ToArena();
+        int gem = VUserManager.Instance.GetGem();
+
+        GameRun.Tap("bt_reward");
+        GameRun.RunUntil(() => VUserManager.Instance.GetGem() == gem + 300 + 1000, "the league's and the rank's weekly gem");
+        GameRun.Tap("bt_reward");   // taken already: the server refuses
+        GameRun.RunFrames(10);
+        Assert.Equal(gem + 1300, VUserManager.Instance.GetGem());
+
+        GameRun.Tap("bt_rewardGuide");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PvPReward), "the rewards' guide");
+        Transform first = GameRun.Find("set_rank");   // T_PVP_Ranking_Reward's first row
+        Assert.Equal("1", first.Find("txt_range").GetComponent<UILabel>().text);
+        Assert.Equal("1000", first.Find("txt_reward").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_tabLeague");
+        Transform league = GameRun.Find("set_league");   // T_PVP_League's last row first
+        Assert.Equal("challengeLeague_10", league.Find("txt_league").GetComponent<UILabel>().text);
+        Assert.Equal("600", league.Find("txt_reward").GetComponent<UILabel>().text);
+    }
+}
+
+/// <summary>PvP's way in: a player of another guest account, the arena from the lobby.</summary>
+static class PvPRun
+{
+    /// <summary>The game started again on a new device (its saves and device ID gone): another guest, its user made on the
+    /// nickname screen, then made one who has played (past the tutorial, level 10, the PvP point and tickets given) and
+    /// loaded again.</summary>
+    public static void PlayerOfAnotherGuest(GameRun run, string nickname, int point, int tickets)
+    {
+        VGameSetting.Instance.DeleteAll_SaveData();
+        VUserManager.Instance.ClearAllData();
+        run.Start.Boot();
+        Assert.Equal(StartState.Lobby, run.Start.Run());
+        GameRun.RunFrames(5);
+        UserRun.OpenNicknameScreen();
+        UserRun.NewUser(nickname, 0);
+        Played(run, nickname, point, tickets);
+    }
+
+    /// <summary>The user made one who has played (past the tutorial, level 10, the PvP point, tickets and coin given, maybe
+    /// a league ended since its own began), loaded again.</summary>
+    public static void Played(GameRun run, string nickname, int point, int tickets, int coin = 0, bool leagueEnded = false)
+    {
+        run.Start.Server.SetPlayedForTest(nickname, 10);
+        run.Start.Server.SetPvpForTest(nickname, point, tickets, coin, leagueEnded);
+        UserRun.StartAgain(run);
+        GameRun.RunFrames(5);
+    }
+
+    /// <summary>A match started from the open arena: the opponent shown on the PvP map.</summary>
+    public static void StartMatch()
+    {
+        GameRun.Tap("bt_battle");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Opponent), "the opponent shown on the PvP map", 20);
+    }
+
+    /// <summary>The stage's pause, its retreat answered yes: the match lost, its result shown.</summary>
+    public static void Retreat()
+    {
+        GameRun.RunUntil(() => GameRun.Find("bt_pause") != null, "the stage's frame", 20);
+        GameRun.Tap("bt_pause");
+        GameRun.Tap("bt_retreat");
+        GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result");
+    }
+
+    /// <summary>The statistics tapped away: the camp, the arena open again (UI_Camp after a PvP match).</summary>
+    public static void BackToArena()
+    {
+        Input.PressAnyKey();
+        GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.IsOpen(eGUISetID.PvP), "back in the arena", 20);
+    }
+
+    /// <summary>The camp turned to its PvP area, its start tapped.</summary>
+    public static void TapPvPArea()
+    {
+        GameRun.Tap("bt_right");
+        GameRun.RunUntil(() => GameRun.Find("bt_PvP") != null, "the camp's PvP area");
+        GameRun.Tap("bt_PvP");
+    }
+
+    /// <summary>The arena open, its ranking loaded.</summary>
+    public static void ToArena()
+    {
+        TapPvPArea();
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.PvP) && VPvPManager.Instance.RankerCount > 0, "the arena");
+    }
+}
