@@ -97,9 +97,30 @@ public class StageTests : IDisposable
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
         Assert.Equal(1, VFieldManager.Instance.CurrentFieldIndex());
-        StageRun.WalkToExit();
+        StageRun.WalkToExit(() => VFieldManager.Instance.CurrentFieldIndex() != 1);
         GameRun.RunUntil(() => VFieldManager.Instance.CurrentFieldIndex() == 2 && GameObject.FindWithTag("Respawn")?.GetComponent<Respawn>().loadingDone == true,
             "the next floor", 20f);
+    }
+
+    // The last floor's exit ends the field (1309 RESULT): a returning player's field of one floor, gone back into through
+    // the camp's portal, walked to its exit; the explorer's result shows it cleared, the zone's record counts the clear
+    // and its cube, and the result's button takes the party back to the camp.
+    [Fact]
+    public void TheLastFloorsExitEndsTheFieldWithItsResult()
+    {
+        CampRun.ToCamp(run, server => server.GiveFieldLeftByThePortal(1));
+        CampRun.TapBuilding("col_portal");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
+        GameRun.Tap("bt_start");
+        StageRun.Loaded();
+
+        StageRun.WalkToExit(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerResult));
+        GameRun.RunUntil(() => GameRun.Find("bt_camp") != null, "the result's button");
+        Assert.True(GameRun.Find("set_clear") != null && GameRun.Find("set_fail") == null, "cleared");
+        Assert.Equal(1, VFieldRewardManager.Instance.GetClearCountByAID(490001));
+        Assert.Equal(1, VFieldRewardManager.Instance.GetCubeCountByAID(490001));
+        GameRun.Tap("bt_camp");
+        GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.Find("bt_Adventure") != null, "back in the camp", 20f);
     }
 }
 
@@ -131,6 +152,12 @@ static class StageRun
         EnterArea(0);
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_newbieGuide), "the guide");
         GameRun.Tap("bt_goStage");
+        Loaded();
+    }
+
+    /// <summary>The stage loaded with its monsters.</summary>
+    public static void Loaded()
+    {
         GameRun.RunUntil(() => Application.loadedLevelName == "Stage" && GameObject.FindWithTag("Respawn")?.GetComponent<Respawn>().loadingDone == true
             && CharacterContainer.Instance.GetLeftEnemyCount() > 0, "the field loaded", 20f);
         GameRun.RunFrames(20);   // the stage's title, the party's torch
@@ -171,12 +198,13 @@ static class StageRun
             + foe._tileIndex.x + "," + foe._tileIndex.y);
     }
 
-    /// <summary>The party walks to the field's exit (the far end of the map), fighting the battles met on the way.</summary>
-    public static void WalkToExit()
+    /// <summary>The party walks to the field's exit (the far end of the map), fighting the battles met on the way, until it
+    /// has left the floor.</summary>
+    public static void WalkToExit(Func<bool> left)
     {
         Character lead = CharacterContainer.Instance.GetAlly(0);
         IntVector2 exit = UnityEngine.Object.FindObjectsOfType<TileIndex>().First(t => t.gameObject.layer == LayerMask.NameToLayer("map_exit")).GetIndex();
-        for (int step = 0; step < 40 && Stage != null && VFieldManager.Instance.CurrentFieldIndex() == 1; step++)
+        for (int step = 0; step < 40 && Stage != null && !left(); step++)
         {
             if (Stage.battleMode) { Met(); FightToTheEnd(); continue; }
             IntVector2 from = lead._tileIndex;
@@ -184,8 +212,7 @@ static class StageRun
             if (from == exit)   // a battle stopped the party on the exit: a step off it, then back on
                 dy = GameManager.Instance.GetTileTrans(new IntVector2(from.x, from.y - 1)) != null ? -1 : 1;
             Tap(new IntVector2(from.x + dx, from.y + dy));
-            GameRun.RunUntil(() => Stage == null || VFieldManager.Instance.CurrentFieldIndex() != 1 || Stage.battleMode
-                || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
+            GameRun.RunUntil(() => Stage == null || left() || Stage.battleMode || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
         }
     }
 

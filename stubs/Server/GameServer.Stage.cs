@@ -254,6 +254,13 @@ namespace Stubs.Server
             if (record == null) u.Zones.Add(record = new Row(ZoneColumns, "uID", u.NewId(KindZone), "AssetID", aid, "CubeReward", "[]"));
             record["ClearCnt"] = record.Int("ClearCnt") + 1;
             record["CubeCount"] = record.Int("CubeCount") + Get(zone.Value, "_cube_value");
+            // every cube reward of the zone's cube type with the times it was taken, as the client's refresh reads each one
+            var taken = new Dictionary<int, int>();
+            using (JsonDocument doc = JsonDocument.Parse(record.Str("CubeReward") is { Length: > 0 } json ? json : "[]"))
+                foreach (JsonElement cube in doc.RootElement.EnumerateArray())
+                    taken[Get(cube, "aID")] = Get(cube, "Count");
+            record["CubeReward"] = JsonSerializer.Serialize(Rows("T_Field_Cube_Reward", "_str_ID", GetStr(zone.Value, "_cube_type"))
+                .Select(c => new { aID = Get(c, "ID"), Count = taken.GetValueOrDefault(Get(c, "ID")) }));
             Push(r, 1211, w => w.Int(1).Int(aid).List(new[] { record }, (c, row) => row.Write(c)));
             return Command(r, r.Str("StrParam1"), aid.ToString(), record.Int("CubeCount").ToString()).Str(string.Empty).Done();
         }
