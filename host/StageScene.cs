@@ -44,6 +44,7 @@ namespace Host
             Placeholder<Ef_ani_loop_simple>(script.ef_swing, "swing");
             script.set_hit = Placeholder<Transform>(player.transform, "set_hit");
             Placeholder<ParticleSystem>(script.set_hit, "pt");
+            script.toonTex = new Texture[5];   // the scene's five toon shades (the torch lit: 0, out: 4)
             WireBlanks(script, player.transform);
 
             // The skills' effects (EffectManager): the battle screen it hands their hits on to.
@@ -63,6 +64,7 @@ namespace Host
             // The field's critters that run off as the party nears (their model's Animation first).
             spawn.obj_fun = Placeholder<Transform>(respawn.transform, "obj_fun");
             Placeholder<Animation>(spawn.obj_fun, "model", true);
+            spawn.bt_npcAction = Resources.Load<GameObject>("UI/bt_npcAction");   // a market NPC's button, copied for each
             WireBlanks(spawn, respawn.transform);
 
             GameObject ui = new GameObject("UI_Stage");
@@ -110,6 +112,7 @@ namespace Host
             // The stage's own buttons: the chat, the pause.
             Button(baseUI.Find("set_BottomLeft"), "bt_chatting", stage, "UIOn_Chatting");
             Button(baseUI.Find("set_TopRight"), "bt_pause", stage, "UIOn_Pause");
+            stage.bt_moveShortCut = Resources.Load<GameObject>("UI/bt_moveShortCut");   // the shortcuts to a market's NPCs
             WireBlanks(stage, ui.transform);
         }
 

@@ -270,6 +270,7 @@ namespace Stubs.Server
             if (e.value == 0) throw Missing("Count");
             if (IsFull(u, InvenBag, true)) throw Full("EquipBag");   // VEquipManager.IsMaxInventory
             Row row = NewEquip(u, info, e.value);
+            if (!string.IsNullOrEmpty(e.resultStr)) ShownValues(row, e.resultStr);   // the values a market showed (GameServer.Market.cs)
             e.itemId = row.Long("ItemSerial");
             e.resultStr = JsonSerializer.Serialize(new
             {

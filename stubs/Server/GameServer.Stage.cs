@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: the fields of the adventure (1309, VFieldManager; START in GameServer.Field.cs) and
 // their progress in the user's state. START of the explore mode or the darkness makes the field of the zone as the
 // client's VDataFieldInfo.SetCreateField makes one from the tables (its fields in order, a stage of each one's stage box
-// and maybe a boss of its boss box, by _pdf; no mart or extra field here) and pushes it (1209); the monsters and objects
+// and maybe a boss of its boss box, by _pdf; a market: GameServer.Market.cs) and pushes it (1209); the monsters and objects
 // are the client's to place. MOVE goes to a floor of that field (the first entry of a floor gives one of the cleared
 // floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
 // count and cubes, 1211). The field in progress and the zones' records are pushed at the login (1209, 1211). A battle's
@@ -95,7 +95,7 @@ namespace Stubs.Server
             List<JsonElement> fields = Rows("T_Field_Info", "_zone", zone.ToString()).OrderBy(f => Get(f, "_stage_number")).ToList();
             if (fields.Count == 0) return false;
             if (zone == ZoneDarkness) fields.RemoveRange(1, fields.Count - 1);
-            List<int> stages = new List<int>(), bosses = new List<int>();
+            List<int> ids = fields.Select(f => Get(f, "ID")).ToList(), stages = new List<int>(), bosses = new List<int>();
             foreach (JsonElement f in fields)
             {
                 (int stage, int boss) = DrawStage(f);
@@ -103,13 +103,18 @@ namespace Stubs.Server
                 stages.Add(stage);
                 bosses.Add(boss);
             }
-            u.Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(fields.Select(f => Get(f, "ID"))),
+            if (zone != ZoneDarkness) MakeMarket(u, zone, ids, stages, bosses);   // its market floor (GameServer.Market.cs)
+            u.Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(ids),
                 "StageList", Json(stages), "BossList", Json(bosses), "TombCount", Get(fields[0], "_tomb_count"));
             PushField(r, u.Field);
             return true;
         }
 
-        static void PushField(Request r, Row field) => Push(r, 1209, w => { w.Long(0); field.Write(w); return w; });
+        void PushField(Request r, Row field)
+        {
+            Push(r, 1209, w => { w.Long(0); field.Write(w); return w; });
+            PushMart(r, r.Account.User);   // the field's market (GameServer.Market.cs)
+        }
 
         /// <summary>The login's field and zone records (1209, 1211): the field in progress (ZoneIdx 0: none).</summary>
         void PushStage(Request r, User u)

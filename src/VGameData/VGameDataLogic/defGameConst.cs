@@ -53,7 +53,7 @@ namespace VGameData
         public const int INVEN_CATEGORY_2_STORAGE = 2;
         public const int INVEN_CATEGORY_3_MAIL = 3;
         public const int INVEN_CATEGORY_4_GROUND = 4;
-        public const int INVEN_CATEGORY_5_MART = 5;
+        public const int INVEN_CATEGORY_5_MART = 201;     // the mart's equipment on show: VMart_Chochiri's EQUIP_BOX_INVEN_TYPE, VEquipManager's "201"
         public const int INVEN_CATEGORY_6_PLAYER = 100;   // worn: the number VGEquipInfo.IsEquipItem and UI_MemberInfo compare
     }
 }
