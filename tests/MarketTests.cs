@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.script.Turn;
 using GameAsset;
 using HFramework;
+using Stubs.Server;
 using UnityEngine;
 using VGameData;
 using Xunit;
@@ -50,16 +51,89 @@ public class MarketTests : IDisposable
         Assert.Equal(gold - 500, VUserManager.Instance.GetGold());
         Assert.Single(VEquipManager.Instance.GetList(1));
     }
+
+    // Bachiri's inn: its rests at the costs the server rolled; one taken: its cost paid (1400 ReqType 10), the rest done.
+    [Fact]
+    public void AnInnsRestIsPaidFor()
+    {
+        MarketRun.ToMarket(run, 411002, 0, 0, "npc_mart", eGUISetID.Market_Inn);   // zone 1's Bachiri inn, level 1
+        Transform goods = GameRun.Find("set_market_inn(Clone)").GetChild(0);
+        Assert.Equal(5, goods.childCount);   // every rest of level 1
+        int gold = VUserManager.Instance.GetGold(), cost = MarketRun.Prices(goods).Min(), index = Array.IndexOf(MarketRun.Prices(goods), cost);
+        VGBaciriMart rest = VFieldManager.Instance.GetBarchiriMartItem(index);
+        GameRun.Tap(goods.GetChild(index).Find("bt_buy"));
+        GameRun.RunUntil(() => rest.m_Data.m_count == 1, "the rest");
+        Assert.Equal(gold - cost, VUserManager.Instance.GetGold());
+        Assert.True(goods.GetChild(index).Find("set_complete").gameObject.activeSelf);
+    }
+
+    // The campfire of an inn's floor: its units for hire (slot 1, in the box) at their prices; one opened (UI_MemberInfo)
+    // and persuaded (its YES): its price paid (1400 ReqType 23), the unit joins the user under its own ID.
+    [Fact]
+    public void AUnitForHireJoinsForItsPrice()
+    {
+        MarketRun.ToMarket(run, 411002, 409001, 0, "npc_campfire", eGUISetID.Market_Character);   // three knights of paradise
+        Transform units = GameRun.Find("set_market_character(Clone)").GetChild(0);
+        Assert.Equal(3, units.childCount);
+        int gold = VUserManager.Instance.GetGold(), count = VPlayerManager.Instance.m_UnitList.Count;
+        VPlayerUnit hired = VPlayerManager.Instance.FindIndex(11, 0);
+        int price = int.Parse(units.GetChild(0).Find("set_cost/num_cost").GetComponent<UILabel>().text);
+        Assert.Equal(hired.GetScoutCost(0), price);
+
+        GameRun.Tap(units.GetChild(0));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.MemberInfo), "the unit's info");
+        GameRun.Tap("bt_persuade");
+        CampRun.Answer();
+        GameRun.RunUntil(() => hired.m_Data.m_invenType == 0, "the unit hired");
+        Assert.Equal(gold - price, VUserManager.Instance.GetGold());
+        Assert.Equal(count + 1, VPlayerManager.Instance.m_UnitList.Count);
+    }
+
+    // The wanderer of a floor's mini shop (slot 2): an item and a material drawn from its boxes at their buying prices;
+    // the material bought (1400 ReqType 13): its price paid, the material in the bag, the goods sold out.
+    [Fact]
+    public void TheWanderersMaterialIsBought()
+    {
+        MarketRun.ToMarket(run, 411002, 0, 445001, "NPC_WANDERER", eGUISetID.Market_Wanderer);
+        Transform goods = GameRun.Find("set_market_wanderer(Clone)").GetChild(0);
+        VDataMartSlot2_Type1 material = VFieldManager.Instance.GetMartSlot2().m_SlotData.m_DataList[1];
+        int gold = VUserManager.Instance.GetGold(), price = AssetManager.Instance.item_Material_Info.FindID(material.m_rID)._buying_price;
+        Assert.Equal(price, MarketRun.Prices(goods)[1]);
+
+        GameRun.Tap(goods.GetChild(1).Find("bt_buy"));
+        GameRun.RunUntil(() => material.m_buyCnt == 1, "the purchase");
+        Assert.Equal(gold - price, VUserManager.Instance.GetGold());
+        VGMaterialInfo got = Assert.Single(VMaterialManager.Instance.m_itemList);
+        Assert.Equal((material.m_rID, material.m_rValue), (got.m_Asset.ID, got.GetCount()));
+        Assert.True(goods.GetChild(1).Find("set_complete").gameObject.activeSelf);
+    }
+
+    // The teleporter of a floor's mini shop (slot 2): its price paid (1400 ReqType 12), the party back in the camp, the
+    // field left by the portal (its state kept by the server: the field goes on from the camp).
+    [Fact]
+    public void TheTeleporterTakesThePartyToTheCamp()
+    {
+        MarketRun.ToMarket(run, 411002, 0, 445002, "NPC_TELEPORT", eGUISetID.Market_Teleport,
+            server => server.Give(defRewardType.GOLD, "", 2000));   // a returning player's gold: more than a new user's
+        int gold = VUserManager.Instance.GetGold();
+        Assert.Equal("2500", GameRun.Find("txt_price").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_teleport");
+        GameRun.RunUntil(() => GameManager.Instance.IsCamp() && GameRun.Find("bt_Adventure") != null, "the camp", 20f);
+        Assert.Equal(gold - 2500, VUserManager.Instance.GetGold());
+        Assert.True(VFieldManager.Instance.IsOpenPortal());
+    }
 }
 
 /// <summary>A market floor reached as the player reaches one, its NPC met, its goods tapped.</summary>
 static class MarketRun
 {
-    /// <summary>The lobby, the first field (its market on the second floor, with the slots given), its first floor walked
-    /// to the exit, the market floor loaded, its NPC's button tapped: the party walks there and the screen opens.</summary>
-    public static void ToMarket(GameRun run, int martId, int slot1, int slot2, string npc, eGUISetID screen)
+    /// <summary>The lobby (a new user's; a returning player's with what the fixture gives), the first field (its market on
+    /// the second floor, with the slots given), its first floor walked to the exit, the market floor loaded, its NPC's
+    /// button tapped: the party walks there and the screen opens.</summary>
+    public static void ToMarket(GameRun run, int martId, int slot1, int slot2, string npc, eGUISetID screen, Action<GameServer> fixture = null)
     {
-        run.ToLobbyWithUser();
+        if (fixture == null) run.ToLobbyWithUser();
+        else CampRun.ToCamp(run, fixture);   // a returning player with what the fixture gives
         run.Start.Server.MarketForTest(martId, slot1, slot2);
         StageRun.OpenWorld();
         StageRun.EnterFirstField();

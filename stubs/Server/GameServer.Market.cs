@@ -33,7 +33,8 @@ namespace Stubs.Server
         (int mart, int slot1, int slot2)? luckyMarket;
 
         /// <summary>Fixture: the next field made has a market, as the luckiest rolls make one: the mart given on the second
-        /// floor, every good of its level on show, the slots given (T_Field_Mart_slot1/2 IDs, 0 none).</summary>
+        /// floor, every good of its level on show, the units for hire at their deepest cut, the slots given
+        /// (T_Field_Mart_slot1/2 IDs, 0 none).</summary>
         internal void MarketForTest(int martId, int slot1Id = 0, int slot2Id = 0)
         {
             lock (stateLock) luckyMarket = (martId, slot1Id, slot2Id);
@@ -84,7 +85,7 @@ namespace Stubs.Server
                 }
             JsonElement? slot1 = Slot(m, 1, lucky?.slot1), slot2 = Slot(m, 2, lucky?.slot2);
             u.Mart = new Row(MartColumns, "MartID", ColInt(m, "ID"), "MartInfoJson", goods.ToJsonString(),
-                "MartSlotID1", slot1 == null ? 0 : ColInt(slot1.Value, "ID"), "MartSlotInfo1", slot1 == null ? string.Empty : ForHire(u, slot1.Value),
+                "MartSlotID1", slot1 == null ? 0 : ColInt(slot1.Value, "ID"), "MartSlotInfo1", slot1 == null ? string.Empty : ForHire(u, slot1.Value, lucky != null),
                 "MartSlotID2", slot2 == null ? 0 : ColInt(slot2.Value, "ID"), "MartSlotInfo2", slot2 == null ? string.Empty : SlotTwo(slot2.Value));
         }
 
@@ -97,16 +98,16 @@ namespace Stubs.Server
         }
 
         /// <summary>Slot 1: the units for hire (VDataMartSlot1), each of the slot's character box, with its price cut.</summary>
-        string ForHire(User u, JsonElement slot)
+        string ForHire(User u, JsonElement slot, bool lucky)
         {
             JsonArray units = new JsonArray();
             for (int i = 0; i < ColInt(slot, "_reward_value"); i++)
             {
                 JsonElement? pick = Pick(CampRows("T_Character_Box", "_str_ID", Col(slot, "_reward_str_ID")));
                 if (pick == null) continue;
-                units.Add(new JsonObject { ["m_aID"] = ColInt(slot, "ID"), ["m_salePct"] = Roll(slot, "_decrease_cost_pct"), ["m_count"] = 0,
-                    ["m_uSerial"] = u.NewId(KindCharacter), ["m_assetID"] = ColInt(pick.Value, "_Character_ID"), ["m_grade"] = GradeNormal,
-                    ["m_maxLv"] = FirstMaxLevel(GradeNormal) });
+                int cut = lucky ? ColInt(slot, "_decrease_cost_pct_max") : Roll(slot, "_decrease_cost_pct");
+                units.Add(new JsonObject { ["m_aID"] = ColInt(slot, "ID"), ["m_salePct"] = cut, ["m_count"] = 0, ["m_uSerial"] = u.NewId(KindCharacter),
+                    ["m_assetID"] = ColInt(pick.Value, "_Character_ID"), ["m_grade"] = GradeNormal, ["m_maxLv"] = FirstMaxLevel(GradeNormal) });
             }
             return units.ToJsonString();
         }
