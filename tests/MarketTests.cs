@@ -137,7 +137,7 @@ static class MarketRun
         run.Start.Server.MarketForTest(martId, slot1, slot2);
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
-        StageRun.WalkToExit();
+        StageRun.WalkToExit(() => VFieldManager.Instance.CurrentFieldIndex() != 1);
         GameRun.RunUntil(() => VFieldManager.Instance.IsMartField() && StageRun.Stage != null && NpcButton(npc) != null, "the market floor", 20f);
         GameRun.Tap(NpcButton(npc));
         GameRun.RunUntil(() => GameRun.IsOpen(screen), "the market open", 20f);
