@@ -240,9 +240,3 @@ public sealed class GameRun : IDisposable
         RunUntil(() => !IsOpen(eGUISetID.CreatNick), "the user created");
     }
 }
-
-/// <summary>StageTests' start again (its branch, stage2, still runs): GameRun.StartAgain.</summary>
-static class UserRun
-{
-    public static void StartAgain(GameRun run) => run.StartAgain();
-}

@@ -83,7 +83,7 @@ public class MarketTests : IDisposable
         GameRun.Tap(units.GetChild(0));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.MemberInfo), "the unit's info");
         GameRun.Tap("bt_persuade");
-        CampRun.Answer();
+        GameRun.Answer();
         GameRun.RunUntil(() => hired.m_Data.m_invenType == 0, "the unit hired");
         Assert.Equal(gold - price, VUserManager.Instance.GetGold());
         Assert.Equal(count + 1, VPlayerManager.Instance.m_UnitList.Count);
@@ -132,9 +132,9 @@ static class MarketRun
     /// button tapped: the party walks there and the screen opens.</summary>
     public static void ToMarket(GameRun run, int martId, int slot1, int slot2, string npc, eGUISetID screen, Action<GameServer> fixture = null)
     {
-        if (fixture == null) run.ToLobbyWithUser();
-        else CampRun.ToCamp(run, fixture);   // a returning player with what the fixture gives
-        run.Start.Server.MarketForTest(martId, slot1, slot2);
+        run.ToLobbyWithUser();
+        if (fixture != null) run.StartAgain(fixture);   // a returning player with what the fixture gives
+        run.Start.Server.LuckyMarket(martId, slot1, slot2);
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
         StageRun.WalkToExit(() => VFieldManager.Instance.CurrentFieldIndex() != 1);

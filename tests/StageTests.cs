@@ -53,9 +53,7 @@ public class StageTests : IDisposable
     [Fact]
     public void AnActiveSkillHitsItsTargetAndLowersItsDefenceAndWithNoTargetItIsRefused()
     {
-        run.ToLobbyWithUser();
-        run.Start.Server.LearnedSkill(1, 311001);
-        UserRun.StartAgain(run);
+        run.ToLobbyWithUser().StartAgain(server => server.Set("Info", "Skill_ID1", 311001));   // a returning player's skill learned
         GameRun.RunUntil(() => GameRun.Find("bt_Adventure") != null, "the lobby again");
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
@@ -108,8 +106,8 @@ public class StageTests : IDisposable
     [Fact]
     public void TheLastFloorsExitEndsTheFieldWithItsResult()
     {
-        CampRun.ToCamp(run, server => server.GiveFieldLeftByThePortal(1));
-        CampRun.TapBuilding("col_portal");
+        run.ToLobbyWithUser().StartAgain(server => server.LeaveFieldByThePortal(1));
+        GameRun.TapObject("col_portal");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
         GameRun.Tap("bt_start");
         StageRun.Loaded();

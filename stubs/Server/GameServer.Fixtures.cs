@@ -75,5 +75,13 @@ namespace Stubs.Server
                     "StageList", Json(new[] { DrawStage(field).stage }), "BossList", "[0]", "TombCount", ColInt(field, "_tomb_count"), "StateType", 1);
             }
         }
+
+        /// <summary>The next field made has a market, as the luckiest rolls make one: the mart given on the second
+        /// floor, every good of its level on show, the units for hire at their deepest cut, the slots given
+        /// (T_Field_Mart_slot1/2 IDs, 0 none).</summary>
+        internal void LuckyMarket(int martId, int slot1Id = 0, int slot2Id = 0)
+        {
+            lock (stateLock) luckyMarket = (martId, slot1Id, slot2Id);
+        }
     }
 }

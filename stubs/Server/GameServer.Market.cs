@@ -32,14 +32,6 @@ namespace Stubs.Server
 
         (int mart, int slot1, int slot2)? luckyMarket;
 
-        /// <summary>Fixture: the next field made has a market, as the luckiest rolls make one: the mart given on the second
-        /// floor, every good of its level on show, the units for hire at their deepest cut, the slots given
-        /// (T_Field_Mart_slot1/2 IDs, 0 none).</summary>
-        internal void MarketForTest(int martId, int slot1Id = 0, int slot2Id = 0)
-        {
-            lock (stateLock) luckyMarket = (martId, slot1Id, slot2Id);
-        }
-
         static bool Hit(int pct, bool lucky) => lucky || Random.Shared.Next(100) < pct;   // RandomUtils.IsHit
 
         static int Roll(JsonElement row, string column) => Random.Shared.Next(ColInt(row, column + "_min"), Math.Max(ColInt(row, column + "_min"), ColInt(row, column + "_max")) + 1);
@@ -53,8 +45,8 @@ namespace Stubs.Server
             luckyMarket = null;
             JsonElement? zoneRow = TableRow("T_Field_Zone_Info", "_zone", zone.ToString());
             if (zoneRow == null || fields.Count <= 2 || !Hit(Get(zoneRow.Value, "_mart_pct"), lucky != null)) return;
-            JsonElement? mart = lucky != null ? CharRow("T_Field_Mart_Info", "ID", lucky.Value.mart)
-                : Pick(CampRows("T_Field_Mart_Info", "_strID", GetStr(zoneRow.Value, "_mart_strID")).FindAll(m => ColInt(m, "_pdf") > 0));
+            JsonElement? mart = lucky != null ? TableRow("T_Field_Mart_Info", "ID", lucky.Value.mart)
+                : Pick(TableRows("T_Field_Mart_Info", "_strID", GetStr(zoneRow.Value, "_mart_strID")).FindAll(m => ColInt(m, "_pdf") > 0));
             if (mart == null) return;
             JsonElement m = mart.Value;
             int at = lucky != null ? 1 : 1 + Random.Shared.Next(fields.Count - 1);
@@ -64,9 +56,9 @@ namespace Stubs.Server
             string level = Col(m, "_mart_level");
             JsonArray goods = new JsonArray();
             if (Col(m, "_mart_type") == "CHOCHIRI_MART")
-                foreach (JsonElement g in CampRows("T_Field_Mart_Chochiri", "_mart_level", level).Where(g => Hit(ColInt(g, "_appearance_pct"), lucky != null)))
+                foreach (JsonElement g in TableRows("T_Field_Mart_Chochiri", "_mart_level", level).Where(g => Hit(ColInt(g, "_appearance_pct"), lucky != null)))
                 {
-                    JsonElement? box = Pick(CampRows("T_Item_Equip_Box", "_str_ID", Col(g, "_reward_str_ID")));
+                    JsonElement? box = Pick(TableRows("T_Item_Equip_Box", "_str_ID", Col(g, "_reward_str_ID")));
                     JsonElement? info = box == null ? null : TableRow("T_Item_Equip_Info", ColInt(box.Value, "_equip_ID"));
                     if (info == null) continue;
                     Row shown = NewEquip(u, info.Value, ColInt(g, "_reward_value"));   // rolled as a reward's, kept on show
@@ -77,7 +69,7 @@ namespace Stubs.Server
                         ["m_rValue"] = shown.Int("Count"), ["m_rUniqID"] = shown.Long("ItemSerial"), ["m_itemInfo"] = EquipInfo(shown), ["m_buyType"] = 0 });
                 }
             else if (Col(m, "_mart_type") == "BACHIRI_INN")
-                foreach (JsonElement g in CampRows("T_Field_Mart_Bachiri", "_mart_level", level).Where(g => Hit(ColInt(g, "_appearance_pct"), lucky != null)))
+                foreach (JsonElement g in TableRows("T_Field_Mart_Bachiri", "_mart_level", level).Where(g => Hit(ColInt(g, "_appearance_pct"), lucky != null)))
                 {
                     int cost = Roll(g, "_cost");
                     goods.Add(new JsonObject { ["m_aID"] = ColInt(g, "ID"), ["m_hp"] = Roll(g, "_hp_value"), ["m_mp"] = Roll(g, "_mp_value"),
@@ -93,8 +85,8 @@ namespace Stubs.Server
         JsonElement? Slot(JsonElement mart, int n, int? given)
         {
             string table = "T_Field_Mart_slot" + n, type = "_mart_slot" + n + "_type";
-            if (given != null) return given == 0 ? null : CharRow(table, "ID", given.Value);
-            return Hit(ColInt(mart, "_mart_slot" + n + "_pct"), false) ? Pick(CampRows(table, type, Col(mart, type))) : null;
+            if (given != null) return given == 0 ? null : TableRow(table, "ID", given.Value);
+            return Hit(ColInt(mart, "_mart_slot" + n + "_pct"), false) ? Pick(TableRows(table, type, Col(mart, type))) : null;
         }
 
         /// <summary>Slot 1: the units for hire (VDataMartSlot1), each of the slot's character box, with its price cut.</summary>
@@ -103,7 +95,7 @@ namespace Stubs.Server
             JsonArray units = new JsonArray();
             for (int i = 0; i < ColInt(slot, "_reward_value"); i++)
             {
-                JsonElement? pick = Pick(CampRows("T_Character_Box", "_str_ID", Col(slot, "_reward_str_ID")));
+                JsonElement? pick = Pick(TableRows("T_Character_Box", "_str_ID", Col(slot, "_reward_str_ID")));
                 if (pick == null) continue;
                 int cut = lucky ? ColInt(slot, "_decrease_cost_pct_max") : Roll(slot, "_decrease_cost_pct");
                 units.Add(new JsonObject { ["m_aID"] = ColInt(slot, "ID"), ["m_salePct"] = cut, ["m_count"] = 0, ["m_uSerial"] = u.NewId(KindCharacter),
@@ -122,7 +114,7 @@ namespace Stubs.Server
             {
                 string type = Col(slot, "_reward" + k + "_type");
                 int rewardType = type == "ITEM_BOX" ? RewardItemId : type == "MATERIAL_BOX" ? RewardMaterialId : 0;
-                JsonElement? pick = Pick(CampRows(rewardType == RewardItemId ? "T_Item_Box" : "T_Item_Material_Box", "_str_ID", Col(slot, "_reward" + k + "_str_ID")));
+                JsonElement? pick = Pick(TableRows(rewardType == RewardItemId ? "T_Item_Box" : "T_Item_Material_Box", "_str_ID", Col(slot, "_reward" + k + "_str_ID")));
                 if (rewardType == 0 || pick == null) continue;
                 goods.Add(new JsonObject { ["m_aID"] = ColInt(slot, "ID"), ["m_rType"] = rewardType, ["m_rID"] = ColInt(pick.Value, "_item_ID"),
                     ["m_rValue"] = ColInt(slot, "_reward" + k + "_value"), ["m_buyCnt"] = 0 });
@@ -194,7 +186,7 @@ namespace Stubs.Server
         {
             Row mart = MarketHere(u);
             JsonNode goods = Goods(mart, "MartInfoJson"), good = Unsold(goods, "m_aID", p.paramStr, "m_buyType");
-            JsonElement row = CharRow("T_Field_Mart_Chochiri", "ID", p.paramStr) ?? throw Missing("Goods");
+            JsonElement row = TableRow("T_Field_Mart_Chochiri", "ID", p.paramStr) ?? throw Missing("Goods");
             if (IsFull(u, InvenBag, true)) throw Full("EquipBag");
             PayGold(u, p, ColInt(row, "_goods_price"));
             p.Add(RewardEquipId, good["m_rID"].ToString(), 1).resultStr = (string)good["m_itemInfo"];
@@ -217,7 +209,7 @@ namespace Stubs.Server
         /// <summary>The market's slot 2 row when its NPC is the one named.</summary>
         JsonElement SlotTwoHere(Row mart, string npc)
         {
-            JsonElement? slot = CharRow("T_Field_Mart_slot2", "ID", mart.Int("MartSlotID2"));
+            JsonElement? slot = TableRow("T_Field_Mart_slot2", "ID", mart.Int("MartSlotID2"));
             if (slot == null || Col(slot.Value, "_name") != npc) throw Missing("Npc");
             return slot.Value;
         }
@@ -258,7 +250,7 @@ namespace Stubs.Server
             Row mart = MarketHere(u);
             JsonNode units = Goods(mart, "MartSlotInfo1"), unit = Unsold(units, "m_uSerial", p.paramStr, "m_count");
             int assetId = (int)unit["m_assetID"], maxLevel = (int)unit["m_maxLv"];
-            JsonElement info = CharRow("T_Character_Info", "ID", assetId) ?? throw Missing("Character");
+            JsonElement info = TableRow("T_Character_Info", "ID", assetId) ?? throw Missing("Character");
             int cost = (int)(ColInt(info, "_init_cost") * (1f - (int)unit["m_salePct"] * 0.01f));   // VPlayerUnit.GetScoutCost
             JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv").ToString());
             if (u.Units.Count >= (slots == null ? 100 : Get(slots.Value, "_max_slot"))) throw Full("Units");

@@ -189,13 +189,6 @@ namespace Stubs.Server
             e.resultStr = JsonSerializer.Serialize(results);
         }
 
-        /// <summary>Fixture: the last user made has learned the skill in the main character's slot (Skill_ID1-3), as a returning
-        /// player's may have.</summary>
-        internal void LearnedSkill(int slot, int skillId)
-        {
-            lock (stateLock) members.Values.Where(a => a.User != null).OrderBy(a => a.MemberId).Last().User.Info["Skill_ID" + slot] = skillId;
-        }
-
         /// <summary>1309 beside START: MOVE, CONTINUE and RESULT of the field in progress.</summary>
         byte[] StageCommand(Request r, User u)
         {
