@@ -2,15 +2,15 @@
 // A cell of no tile holds -1 (drawn clear).
 public static class DPT
 {
-	public static class Map
-	{
-		public enum Value
-		{
-			ERROR,
-			NORMAL,
-			ITEM,
-			MULTIPLE,
-			FREE,
-		}
-	}
+    public static class Map
+    {
+        public enum Value
+        {
+            ERROR,
+            NORMAL,
+            ITEM,
+            MULTIPLE,
+            FREE,
+        }
+    }
 }

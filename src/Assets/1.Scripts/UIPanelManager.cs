@@ -2,8 +2,8 @@
 // stops the one before in it. The other screens name their slots by number (1 to 4).
 public static class UIPanelManager
 {
-	public enum PanelIndex
-	{
-		PVP = 5,
-	}
+    public enum PanelIndex
+    {
+        PVP = 5,
+    }
 }

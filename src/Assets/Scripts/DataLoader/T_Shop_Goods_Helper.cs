@@ -1,6 +1,6 @@
 namespace GameAsset
 {
-    public class T_Shop_Goods_Helper : AssetHelper<T_Shop_Goods>, IAssetHelper
-    {
-    }
+	public class T_Shop_Goods_Helper : AssetHelper<T_Shop_Goods>, IAssetHelper
+	{
+	}
 }

@@ -1,6 +1,6 @@
 namespace GameAsset
 {
-    public class T_Shop_Package_Helper : AssetHelper<T_Shop_Package>, IAssetHelper
-    {
-    }
+	public class T_Shop_Package_Helper : AssetHelper<T_Shop_Package>, IAssetHelper
+	{
+	}
 }

@@ -1,6 +1,6 @@
 namespace GameAsset
 {
-    public class T_Skill_Info_Helper : AssetHelper<T_Skill_Info>, IAssetHelper
-    {
-    }
+	public class T_Skill_Info_Helper : AssetHelper<T_Skill_Info>, IAssetHelper
+	{
+	}
 }

@@ -1,6 +1,6 @@
 namespace GameAsset
 {
-    public class T_Field_Map_Object_Helper : AssetHelper<T_Field_Map_Object>, IAssetHelper
-    {
-    }
+	public class T_Field_Map_Object_Helper : AssetHelper<T_Field_Map_Object>, IAssetHelper
+	{
+	}
 }

@@ -5,14 +5,14 @@ using UnityEngine;
 // UIDragSimple.current is the pressed one.
 public class UIDragSimple : MonoBehaviour
 {
-	public static UIDragSimple current;
-	public List<EventDelegate> onPress = new List<EventDelegate>();
+    public static UIDragSimple current;
+    public List<EventDelegate> onPress = new List<EventDelegate>();
 
-	void OnPress(bool isPressed)
-	{
-		if (!isPressed || current != null) return;
-		current = this;
-		EventDelegate.Execute(onPress);
-		current = null;
-	}
+    void OnPress(bool isPressed)
+    {
+        if (!isPressed || current != null) return;
+        current = this;
+        EventDelegate.Execute(onPress);
+        current = null;
+    }
 }

@@ -1,8 +1,6 @@
-namespace VGameData
-{
+namespace VGameData {
     // A mail of the mail box (action 1210).
-    public class VPacketMailInfo
-    {
+    public class VPacketMailInfo {
         public long uID { get; set; }
         public int SendType { get; set; }
         public string Sender { get; set; }
@@ -17,8 +15,7 @@ namespace VGameData
         public int ItemCount { get; set; }
         public string ItemInfo { get; set; }
 
-        public VPacketMailInfo()
-        {
+        public VPacketMailInfo() {
             Sender = string.Empty;
             Body = string.Empty;
             Param = string.Empty;
@@ -27,25 +24,21 @@ namespace VGameData
             ItemInfo = string.Empty;
         }
 
-        public bool IsEternal()
-        {
+        public bool IsEternal() {
             return KeepTime <= 0;
         }
 
         // Seconds left before the mail expires (KeepTime seconds after ReceiveTick, a unix time).
-        public int GetRemainTime()
-        {
+        public int GetRemainTime() {
             long remain = ReceiveTick + KeepTime - HFramework.NetTimeUtil.NowTimeStamp;
             return remain > 0 ? (int)remain : 0;
         }
 
-        public bool IsTimeout()
-        {
+        public bool IsTimeout() {
             return IsEternal() == false && GetRemainTime() <= 0;
         }
 
-        public bool IsShopMail()
-        {
+        public bool IsShopMail() {
             return MailType == defMailType.BillingItem || MailType == defMailType.BillingPackageItem || MailType == defMailType.ShopGameItem;
         }
     }

@@ -1,8 +1,6 @@
-namespace VGameData
-{
+namespace VGameData {
     // A PvP battle of the history list (action 1223).
-    public class VPacketPvpHistory
-    {
+    public class VPacketPvpHistory {
         public long uID { get; set; }
         public int PvpIndex { get; set; }
         public long uTargetID { get; set; }
@@ -15,8 +13,7 @@ namespace VGameData
         public string UnitList { get; set; }
         public string SkinList { get; set; }
 
-        public VPacketPvpHistory()
-        {
+        public VPacketPvpHistory() {
             Nickname = string.Empty;
             UnitList = string.Empty;
             SkinList = string.Empty;

@@ -1,8 +1,6 @@
-namespace VGameData
-{
+namespace VGameData {
     // A user of the PvP ranking and their defence team (actions 1221, 1222).
-    public class VPacketPvpRankUser
-    {
+    public class VPacketPvpRankUser {
         public long uPlayerID { get; set; }
         public string Nickname { get; set; }
         public int Level { get; set; }
@@ -14,8 +12,7 @@ namespace VGameData
         public string OptionList { get; set; }
         public string SkinList { get; set; }
 
-        public VPacketPvpRankUser()
-        {
+        public VPacketPvpRankUser() {
             Nickname = string.Empty;
             DefenceInfo = string.Empty;
             UnitList = string.Empty;

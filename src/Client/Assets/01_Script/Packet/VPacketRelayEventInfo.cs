@@ -1,8 +1,6 @@
-namespace VGameData
-{
+namespace VGameData {
     // A relay event (action 1214): its dates, the wait before the reward, and four rewards.
-    public class VPacketRelayEventInfo
-    {
+    public class VPacketRelayEventInfo {
         public int id;
         public string _event_strID = string.Empty;
         public string _start_date = string.Empty;

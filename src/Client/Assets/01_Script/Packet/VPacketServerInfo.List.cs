@@ -1,8 +1,6 @@
-namespace VGameData
-{
+namespace VGameData {
     // A game server of the account server's list (serverListJson).
-    public class VPacketServerInfo
-    {
+    public class VPacketServerInfo {
         public int ServerID { get; set; }
         public string ServerName { get; set; }
         public string PublicIP { get; set; }
@@ -11,8 +9,7 @@ namespace VGameData
         public int MarkType { get; set; }
         public int SortIndex { get; set; }
 
-        public VPacketServerInfo()
-        {
+        public VPacketServerInfo() {
             ServerName = string.Empty;
             PublicIP = string.Empty;
         }

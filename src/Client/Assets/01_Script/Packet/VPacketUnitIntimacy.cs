@@ -1,8 +1,6 @@
-namespace VGameData
-{
+namespace VGameData {
     // A character's intimacy (action 1206).
-    public class VPacketUnitIntimacy
-    {
+    public class VPacketUnitIntimacy {
         public int CharAID { get; set; }
         public int Grade { get; set; }
         public int Intimacy { get; set; }

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using HFramework;
 
-namespace VGameData
-{
+namespace VGameData {
     // The user's state of an event check (action 1215): 1 in RewardType is a reward not yet received.
-    public class VPacketUserEventInfo : VIPacket
-    {
+    public class VPacketUserEventInfo : VIPacket {
         public long uID { get; set; }
         public int EvtType { get; set; }
         public string StrID { get; set; }
@@ -14,28 +12,22 @@ namespace VGameData
         public long UpdateTick { get; set; }
         public int RewardType { get; set; }
 
-        public VPacketUserEventInfo()
-        {
+        public VPacketUserEventInfo() {
             StrID = string.Empty;
             Param = string.Empty;
         }
 
-        public static List<string> ColumnList = new List<string>()
-        {
+        public static List<string> ColumnList = new List<string>() {
             "uID", "EvtType", "StrID", "Value", "Param", "UpdateTick", "RewardType"
         };
 
-        public override List<string> GetColumnList()
-        {
+        public override List<string> GetColumnList() {
             return ColumnList;
         }
 
-        public override object this[string index]
-        {
-            set
-            {
-                switch (index)
-                {
+        public override object this[string index] {
+            set {
+                switch (index) {
                     case "uID": uID = MathUtils.ToLong(value); break;
                     case "EvtType": EvtType = MathUtils.ToInt(value); break;
                     case "StrID": StrID = MathUtils.ToNotNullString(value); break;
@@ -45,10 +37,8 @@ namespace VGameData
                     case "RewardType": RewardType = MathUtils.ToInt(value); break;
                 }
             }
-            get
-            {
-                switch (index)
-                {
+            get {
+                switch (index) {
                     case "uID": return uID;
                     case "EvtType": return EvtType;
                     case "StrID": return StrID;

@@ -1,6 +1,6 @@
 namespace GameAsset
 {
-    public class T_Character_Common_Helper : AssetHelper<T_Character_Common>, IAssetHelper
-    {
-    }
+	public class T_Character_Common_Helper : AssetHelper<T_Character_Common>, IAssetHelper
+	{
+	}
 }
