@@ -137,8 +137,8 @@ public class OptionTests : IDisposable
         run.ToLobby();
     }
 
-    // The back key in the lobby closes the open screen first; with none open the game asks to quit (its common popup),
-    // and yes quits (UI_Quit's screen has no opener in the game: UI_Control.UIOn_Quit has no caller).
+    // The back key in the lobby closes the open screen first; with none open the game's quit screen (UI_Quit) opens, and
+    // its quit quits.
     [Fact]
     public void TheBackKeyClosesAScreenThenAsksToQuit()
     {
@@ -146,13 +146,12 @@ public class OptionTests : IDisposable
         OpenOptions();
         Input.PressKey(KeyCode.Escape);
         GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.Option), "the options closed");
-        Assert.Null(CommonPopupManager.Instance.CurrentPopup);
+        Assert.False(GameRun.IsOpen(eGUISetID.Quit));
         GameRun.RunFrames(2);
         Input.PressKey(KeyCode.Escape);
-        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup != null, "asked to quit");
-        Assert.Equal("confirm_quit", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Quit), "asked to quit");
         Assert.False(Application.isQuitting);
-        GameRun.Answer();
+        GameRun.Tap("bt_quit");
         Assert.True(Application.isQuitting);
     }
 

@@ -168,7 +168,7 @@ public partial class GameManager : MonoBehaviour
 
 	public void ApplicationQuit()
 	{
-		CommonPopupManager.Instance.StartPopup(CommonPopupManager.ePopupType.YESNO, Localization.Get("confirm_quit"), ApplicationQuit_Confirm);
+		UI_Control.Instance.UIOn_Quit();   // its Quit confirms (ApplicationQuit_Confirm)
 	}
 
 	public void ApplicationQuit_Confirm()
