@@ -12,9 +12,6 @@ namespace UnityEngine
         internal bool m_awoken, m_started, m_onEnableCalled;
         internal List<Coroutine> m_coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-        public static void print(object message) => Debug.Log(message);
-
         internal override object CloneComponent()
         {
             var c = (MonoBehaviour)base.CloneComponent();
@@ -143,14 +140,12 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo m = FindMethod(GetType(), methodName);
             if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
             Coroutine c = StartCoroutine(routine);
-            if (c != null) c.m_methodName = methodName;
             return c;
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
@@ -158,19 +153,11 @@ namespace UnityEngine
         {
             foreach (Coroutine c in m_coroutines.ToArray()) if (c.m_root == routine) c.Stop();
         }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in m_coroutines.ToArray()) if (c.m_methodName == methodName) c.Stop();
-        }
         public void StopAllCoroutines() { foreach (Coroutine c in m_coroutines.ToArray()) c.Stop(); }
 
         // ---- Invoke ----
-        public void Invoke(string methodName, float time) => PlayerLoop.AddInvoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => PlayerLoop.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => PlayerLoop.CancelInvoke(this, methodName);
-        public bool IsInvoking() => PlayerLoop.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => PlayerLoop.IsInvoking(this, methodName);
     }
 
     public abstract partial class YieldInstruction { }
@@ -180,42 +167,13 @@ namespace UnityEngine
         internal float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
-    public partial class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_until < 0) m_until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < m_until) return true;
-                m_until = -1;
-                return false;
-            }
-        }
-    }
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
     public abstract partial class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
-    }
-    public sealed partial class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting => !m_predicate();
-    }
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting => m_predicate();
     }
     public partial class AsyncOperation : YieldInstruction
     {
@@ -227,7 +185,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour m_owner;
         internal readonly IEnumerator m_root;
-        internal string m_methodName;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         object m_wait;
         float m_waitUntil;
