@@ -6,17 +6,15 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum WrapMode { Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
+    public enum PlayMode { StopSameLayer = 0 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
     public partial class AnimationClip : Object
     {
         /// <summary>The clips' art is absent: a clip without data lasts one second.</summary>
         public float length { get; set; } = 1;
-        public float frameRate { get; set; } = 30;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
     }
 
     public partial class AnimationState
@@ -26,11 +24,8 @@ namespace UnityEngine
         public string name { get; set; }
         public float speed { get; set; } = 1;
         public float time { get; set; }
-        public float weight { get; set; } = 1;
-        public bool enabled { get => m_playing; set => m_playing = value; }
         public WrapMode wrapMode { get; set; }
         public float length => clip.length;
-        public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
     }
 
     public partial class Animation : Behaviour, IEnumerable, IFrameTick
@@ -38,7 +33,6 @@ namespace UnityEngine
         readonly Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
         readonly List<AnimationState> m_queue = new List<AnimationState>();
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name] => State(name);
@@ -53,14 +47,11 @@ namespace UnityEngine
             return s;
         }
         public IEnumerator GetEnumerator() => m_states.Values.ToList().GetEnumerator();
-        public int GetClipCount() => m_states.Count;
-        public void AddClip(AnimationClip c, string newName) { m_states[newName] = new AnimationState { name = newName, clip = c, wrapMode = c.wrapMode }; }
         public AnimationClip GetClip(string name) => m_states.TryGetValue(name, out AnimationState s) ? s.clip : null;
 
         public bool isPlaying => m_states.Values.Any(s => s.m_playing);
         public bool IsPlaying(string name) => m_states.TryGetValue(name, out AnimationState s) && s.m_playing;
         public bool Play() => Play(clip?.name);
-        public bool Play(PlayMode mode) => Play();
         public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
         {
             AnimationState s = State(name);
@@ -78,11 +69,7 @@ namespace UnityEngine
             else m_queue.Add(s);
             return s;
         }
-        public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers) => PlayQueued(name, queue);
         public void Stop() { foreach (AnimationState s in m_states.Values) { s.m_playing = false; s.time = 0; } m_queue.Clear(); }
-        public void Stop(string name) { if (m_states.TryGetValue(name, out AnimationState s)) { s.m_playing = false; s.time = 0; } }
-        public void Rewind() { foreach (AnimationState s in m_states.Values) s.time = 0; }
-        public void Sample() { }
 
         void IFrameTick.FrameTick(float deltaTime)
         {
@@ -106,7 +93,6 @@ namespace UnityEngine
 
     public partial class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
         public static int PropertyToID(string name) => name.GetHashCode();
     }
 
@@ -130,12 +116,10 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public bool HasProperty(string name) => m_properties.ContainsKey(Shader.PropertyToID(name));
         public void SetColor(string name, Color value) => m_properties[Shader.PropertyToID(name)] = value;
         public Color GetColor(string name) => m_properties.TryGetValue(Shader.PropertyToID(name), out object v) ? (Color)v : Color.white;
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => m_properties[nameID] = value;
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => m_properties.TryGetValue(nameID, out object v) ? (float)v : 0;
         public void SetTexture(string name, Texture value) => m_properties[Shader.PropertyToID(name)] = value;
         public Texture GetTexture(string name) => m_properties.TryGetValue(Shader.PropertyToID(name), out object v) ? (Texture)v : null;
@@ -145,13 +129,8 @@ namespace UnityEngine
     {
         Material[] m_materials = { new Material((Shader)null) };
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Material material { get => m_materials.Length > 0 ? m_materials[0] : null; set => m_materials = new[] { value }; }
         public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials { get => m_materials; set => m_materials = value; }
-        public Material[] sharedMaterials { get => m_materials; set => m_materials = value; }
         internal override object CloneComponent()
         {
             var r = (Renderer)base.CloneComponent();
@@ -175,10 +154,8 @@ namespace UnityEngine
         float m_time;
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
-        public bool isStopped => !isPlaying && !isPaused;
         public bool loop { get; set; }
         public float duration { get; set; } = 5;
-        public float time => m_time;
         public void Play() => Play(true);
         public void Play(bool withChildren)
         {
@@ -191,7 +168,6 @@ namespace UnityEngine
             isPlaying = false; isPaused = false; m_time = 0;
             if (withChildren) foreach (ParticleSystem p in Children()) p.Stop(false);
         }
-        public void Pause() => Pause(true);
         public void Pause(bool withChildren)
         {
             if (isPlaying) { isPlaying = false; isPaused = true; }
@@ -199,7 +175,6 @@ namespace UnityEngine
         }
         public void Clear() => Clear(true);
         public void Clear(bool withChildren) { m_time = 0; if (withChildren) foreach (ParticleSystem p in Children()) p.Clear(false); }
-        public bool IsAlive() => IsAlive(true);
         public bool IsAlive(bool withChildren) => isPlaying || (withChildren && Children().Any(p => p.isPlaying));
         IEnumerable<ParticleSystem> Children() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
 
@@ -211,13 +186,12 @@ namespace UnityEngine
         }
     }
 
-    public enum LightType { Spot = 0, Directional = 1, Point = 2 }
+    public enum LightType { Spot = 0, Point = 2 }
     public partial class Light : Behaviour
     {
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1;
         public float range { get; set; } = 10;
-        public float spotAngle { get; set; } = 30;
     }
 }

@@ -151,14 +151,12 @@ namespace UnityEngine
     {
         public Vector3 position; public Quaternion rotation; public Vector3 scale;
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { position = pos, rotation = q, scale = s };
-        public Vector3 MultiplyPoint3x4(Vector3 p) => position + rotation * Vector3.Scale(scale, p);
     }
     public partial class Transform { public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale); }
     public partial class Mesh : Object { }
     public partial class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
     public partial struct CombineInstance
     {
@@ -177,7 +175,6 @@ namespace UnityEngine
         Vector3[] m_positions = new Vector3[0];
         public int positionCount { get => m_positions.Length; set => Array.Resize(ref m_positions, value); }
         public void SetPosition(int index, Vector3 p) => m_positions[index] = p;
-        public Vector3 GetPosition(int index) => m_positions[index];
     }
     public partial class TrailRenderer : Renderer { public void Clear() { } }
     public partial class AnimatorOverrideController : RuntimeAnimatorController { public RuntimeAnimatorController runtimeAnimatorController { get; set; } }
@@ -201,7 +198,6 @@ namespace UnityEngine
     }
     public static partial class Gizmos
     {
-        public static Color color { get; set; }
         public static void DrawCube(Vector3 center, Vector3 size) { }
     }
 
@@ -229,11 +225,10 @@ namespace UnityEngine
         public byte[] bytes { get; private set; }
         public string text => bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes);
         public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
         public void Dispose() { }
     }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public partial class Texture2D
     {
@@ -241,7 +236,6 @@ namespace UnityEngine
         public TextureWrapMode wrapMode { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public void SetPixel(int x, int y, Color c) { m_pixels ??= new Color[width * height]; m_pixels[y * width + x] = c; }
-        public Color GetPixel(int x, int y) => m_pixels == null ? default : m_pixels[y * width + x];
         public void Apply() { }
     }
 
@@ -324,8 +318,6 @@ namespace UnityEngine
     {
         public int shortNameHash { get; internal set; }
         public float length { get; internal set; }
-        public float normalizedTime { get; internal set; }
-        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
     public partial class Animator : IFrameTick
     {
@@ -370,7 +362,6 @@ namespace UnityEngine
         public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = State, length = 1 };
-        public void SetBool(string name, bool value) => m_parameters[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => m_parameters[id] = value;
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => m_parameters.TryGetValue(id, out object v) && (bool)v;
