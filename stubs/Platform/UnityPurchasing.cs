@@ -1,6 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a store with no payment behind it. Initialization hands back the
-// products that were configured; every purchase comes back failed as cancelled by the user (unpaid), unless a test
-// pays for the next one through the internal hook UnityPurchasing.PayNextPurchaseForTest.
+// products that were configured; every purchase comes back failed as cancelled by the user (unpaid).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,11 +9,11 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum ProductType { Consumable }
+    public enum PurchaseProcessingResult { Complete }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
+    public enum PurchaseFailureReason { UserCancelled }
+    public enum FakeStoreUIMode { Default }
 
     public interface IStoreListener
     {
@@ -111,11 +110,6 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        static string paidReceipt;
-
-        /// <summary>Test hook: the next purchase is paid with this receipt. Only tests can call it.</summary>
-        internal static void PayNextPurchaseForTest(string receipt) { paidReceipt = receipt; }
-
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var controller = new Controller(listener);
@@ -132,11 +126,7 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(Product product)
             {
-                string receipt = paidReceipt;
-                paidReceipt = null;
-                if (receipt == null) { listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled); return; }
-                product.receipt = receipt;
-                listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled);
             }
 
             public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
