@@ -18,8 +18,6 @@ public abstract partial class UITweener : MonoBehaviour
     bool mStarted;
     float mStartTime, mFactor, mDirection = 1;
 
-    public float tweenFactor => mFactor;
-
     public void PlayForward() => Play(true);
     public void PlayReverse() => Play(false);
     public void Play(bool forward)

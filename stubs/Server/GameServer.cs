@@ -234,7 +234,6 @@ namespace Stubs.Server
         sealed class Writer
         {
             readonly MemoryStream body = new MemoryStream();
-            readonly Stack<long> records = new Stack<long>();
             readonly int msgId, actionId;
 
             public Writer(int msgId, int actionId) { this.msgId = msgId; this.actionId = actionId; }
