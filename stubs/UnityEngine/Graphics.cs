@@ -120,7 +120,6 @@ namespace UnityEngine
         public Color GetColor(string name) => m_properties.TryGetValue(Shader.PropertyToID(name), out object v) ? (Color)v : Color.white;
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => m_properties[nameID] = value;
-        public float GetFloat(int nameID) => m_properties.TryGetValue(nameID, out object v) ? (float)v : 0;
         public void SetTexture(string name, Texture value) => m_properties[Shader.PropertyToID(name)] = value;
         public Texture GetTexture(string name) => m_properties.TryGetValue(Shader.PropertyToID(name), out object v) ? (Texture)v : null;
     }
@@ -128,7 +127,6 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         Material[] m_materials = { new Material((Shader)null) };
-        public bool enabled { get; set; } = true;
         public Material material { get => m_materials.Length > 0 ? m_materials[0] : null; set => m_materials = new[] { value }; }
         public Material sharedMaterial { get => material; set => material = value; }
         internal override object CloneComponent()
