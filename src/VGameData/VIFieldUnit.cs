@@ -13,7 +13,6 @@ namespace VGameData
         int GetAssetID();
         int GetUnitType();
         int GetLevel();
-        int MoveType();
 
         int GetHP();
         void SetHP(int _hp);

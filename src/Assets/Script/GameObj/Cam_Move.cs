@@ -18,9 +18,6 @@ public class Cam_Move : MonoBehaviour
     private float shakeLeft;
     private float zoom = 1f;
 
-    public bool IsBattleCamera { get { return battleMode; } }
-    public bool IsBloomOn { get { return bloom; } }
-
     private Vector3 Offset { get { return (battleMode ? battleOffset : offset) * zoom; } }
 
     public void SetTarget(Transform _target, float _speed)

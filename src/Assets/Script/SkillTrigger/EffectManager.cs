@@ -7,7 +7,7 @@ using UnityEngine;
 // on a tile, the end of an effect. The scene wires the battle screen and the prefabs.
 public class EffectManager : MonoBehaviour
 {
-    public enum CASTTYPE { NONE = 0, MAGIC, HEAL, BUFF }
+    public enum CASTTYPE { NONE = 0 }
     public enum FXTYPE { NearAttack = 0, Hit, GroudSplash }
 
     public static EffectManager Instance { get; private set; }
@@ -119,16 +119,5 @@ public class EffectManager : MonoBehaviour
     {
         Transform t = TileTrans(_tile);
         return t != null ? t.position : Vector3.zero;
-    }
-
-    // A lasting effect of a status (_status_type) on a unit: the passive effects (PassiveEffectManager) show it.
-    public void ShowSkillEffect(string _statusType, Transform _target, string _uID)
-    {
-        PassiveEffectManager.Instance.ShowSkillEffect(_statusType, _target, _uID);
-    }
-
-    public void ClearSkillEffect(string _statusType, string _uID)
-    {
-        PassiveEffectManager.Instance.ClearSkillEffect(_statusType, _uID);
     }
 }

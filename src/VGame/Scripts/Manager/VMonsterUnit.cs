@@ -39,7 +39,6 @@ namespace VGameData
         public int GetUnitType() { return m_unitType; }
         public bool IsBoss() { return m_AssetInfo != null && m_AssetInfo._is_boss == 1; }
         public int GetLevel() { return m_AssetInfo._lv; }
-        public int MoveType() { return m_AssetInfo._movement_index; }
 
         public int GetHP() { return m_Data.m_hp; }
         public void SetHP(int _hp) { m_Data.m_hp = Mathf.Clamp(_hp, 0, GetMaxHP()); }

@@ -24,8 +24,8 @@ public class Character : EventObj, iPawn
     public const int JOB_ARCHER = 2;
     public const int JOB_MAGE = 3;
 
-    public enum COLOR_TYPE_LIST { NORMAL = 0, ACTIVE, DAMAGE, HEAL }
-    public enum SkillUseAvail { skillOK = 0, SkillNone, NotAvailSkill, Silence, NotActiveCoolTime, NotEnoughMP, NotEnoughMp = NotEnoughMP, TargetNone }
+    public enum COLOR_TYPE_LIST { NORMAL = 0, ACTIVE }
+    public enum SkillUseAvail { skillOK = 0, SkillNone, NotAvailSkill, Silence, NotActiveCoolTime, NotEnoughMP, TargetNone }
 
     // IsUseSkillActive's answer as the stage screen asks it: Yes, the active skill may be used.
     public static class useSkillRemainType
@@ -576,12 +576,6 @@ public class Character : EventObj, iPawn
             return;
         Transform body = _trans.childCount > 0 ? _trans.GetChild(0) : _trans;
         body.rotation = Quaternion.Slerp(body.rotation, Quaternion.LookRotation(dir), Mathf.Clamp01(Time.deltaTime * _speed));
-    }
-
-    public void RotationTarget(Transform _target, float _speed)
-    {
-        if (_target != null)
-            RotationTarget(_target.position, _speed);
     }
 
     public void RotationTarget(Character _target, float _speed)
