@@ -235,12 +235,10 @@ namespace SkillTriggerSys
     // Several actions at once.
     public class CastMultiAct : Action
     {
-        private readonly Character caster;
         private readonly List<Action> acts;
 
         public CastMultiAct(Character _caster, List<Action> _acts)
         {
-            caster = _caster;
             acts = _acts;
         }
 
@@ -433,15 +431,13 @@ namespace SkillTriggerSys
     // Gives mp by a value or by a rate (%) of the max mp.
     public class MpRegen : Action
     {
-        private readonly Character caster;
         public float regenValue;
         public bool isPercent;
 
-        public MpRegen(Character _caster) { caster = _caster; }
+        public MpRegen(Character _caster) { }
 
         public MpRegen(Character _caster, float _value, bool _isPercent)
         {
-            caster = _caster;
             regenValue = _value;
             isPercent = _isPercent;
         }
@@ -627,11 +623,10 @@ namespace SkillTriggerSys
     // Shortens the unit's active skill cool time (or lengthens it, as a debuff).
     public class DecCoolTime : Action
     {
-        private readonly Character caster;
         public int val = 1;
         public bool isDebuff;
 
-        public DecCoolTime(Character _caster) { caster = _caster; }
+        public DecCoolTime(Character _caster) { }
 
         protected override void OnApply(Character _target)
         {
@@ -645,10 +640,9 @@ namespace SkillTriggerSys
     // Changes the rate (%) of the mp the unit's skills need.
     public class NeedMpRateControl : Action
     {
-        private readonly Character caster;
         public int val;
 
-        public NeedMpRateControl(Character _caster) { caster = _caster; }
+        public NeedMpRateControl(Character _caster) { }
 
         protected override void OnApply(Character _target)
         {
@@ -660,9 +654,7 @@ namespace SkillTriggerSys
     // The unit gets one more turn at once.
     public class InjectTurn : Action
     {
-        private readonly Character caster;
-
-        public InjectTurn(Character _caster) { caster = _caster; }
+        public InjectTurn(Character _caster) { }
 
         protected override void OnApply(Character _target)
         {
@@ -674,12 +666,10 @@ namespace SkillTriggerSys
     // The unit strikes once more.
     public class OneMoreStrike : Action
     {
-        private readonly Character caster;
         private readonly Player player;
 
         public OneMoreStrike(Character _caster, Player _player, GameAsset.T_Skill_Info _skillInfo)
         {
-            caster = _caster;
             player = _player;
             ID = _skillInfo.ID;
         }
@@ -694,12 +684,10 @@ namespace SkillTriggerSys
     // The unit strikes back at the one it counters (or its target).
     public class PlayCounter : Action
     {
-        private readonly Character caster;
         private readonly Player player;
 
         public PlayCounter(Character _caster, Player _player)
         {
-            caster = _caster;
             player = _player;
         }
 
@@ -831,14 +819,10 @@ namespace SkillTriggerSys
     // Gold for the party.
     public class AddGold : Action
     {
-        private readonly Character caster;
-        private readonly Player player;
         private readonly int val;
 
         public AddGold(Character _caster, Player _player, int _val)
         {
-            caster = _caster;
-            player = _player;
             val = _val;
         }
 
@@ -856,14 +840,12 @@ namespace SkillTriggerSys
         private readonly Player player;
         private readonly Character owner;
         private readonly Character ally;
-        private readonly IntVector2 tile;
 
         public ChainAttackAction(Player _player, Character _owner, Character _ally, IntVector2 _tile)
         {
             player = _player;
             owner = _owner;
             ally = _ally;
-            tile = _tile;
         }
 
         protected override void OnApply(Character _target)
@@ -879,14 +861,12 @@ namespace SkillTriggerSys
         private readonly Player player;
         private readonly Character owner;
         private readonly Character ally;
-        private readonly IntVector2 tile;
 
         public ChangePositionAction(Player _player, Character _owner, Character _ally, IntVector2 _tile)
         {
             player = _player;
             owner = _owner;
             ally = _ally;
-            tile = _tile;
         }
 
         protected override void OnApply(Character _target)
@@ -903,8 +883,6 @@ namespace SkillTriggerSys
     {
         public delegate List<ActionTile> ChangeTileLogicAction();
 
-        private readonly Character owner;
-        private readonly Player player;
         private readonly Action tileOnAction;
         private readonly TriggerEvent specifyEvent;
         private readonly ChangeTileLogicAction changeTileLogic;
@@ -912,8 +890,6 @@ namespace SkillTriggerSys
 
         public ChangeTile(Character _owner, Player _player, Action _tileOnAction, TriggerEvent _specifyEvent, ChangeTileLogicAction _changeTileLogic)
         {
-            owner = _owner;
-            player = _player;
             tileOnAction = _tileOnAction;
             specifyEvent = _specifyEvent;
             changeTileLogic = _changeTileLogic;

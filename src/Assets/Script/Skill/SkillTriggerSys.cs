@@ -40,11 +40,9 @@ namespace SkillTriggerSys
         public float hpRegenValue;
         public bool isPercent;
         public bool isForce;
-        private readonly Character caster;
 
         public HpRegen(Character _caster, float _value, bool _isPercent = false)
         {
-            caster = _caster;
             hpRegenValue = _value;
             isPercent = _isPercent;
         }
