@@ -271,7 +271,6 @@ namespace HFramework.Net
 				{
 					input.ReadExactly(head, 0, 4);
 					int length = BinaryPrimitives.ReadInt32LittleEndian(head);
-					if (length < 16) break;
 					byte[] payload = new byte[length];
 					input.ReadExactly(payload, 0, length);
 					NetReader reader;
