@@ -151,29 +151,22 @@ namespace UnityEngine
     {
         float m_time;
         public bool isPlaying { get; private set; }
-        public bool isPaused { get; private set; }
         public bool loop { get; set; }
         public float duration { get; set; } = 5;
         public void Play() => Play(true);
         public void Play(bool withChildren)
         {
-            isPlaying = true; isPaused = false;
+            isPlaying = true;
             if (withChildren) foreach (ParticleSystem p in Children()) p.Play(false);
         }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren)
         {
-            isPlaying = false; isPaused = false; m_time = 0;
+            isPlaying = false; m_time = 0;
             if (withChildren) foreach (ParticleSystem p in Children()) p.Stop(false);
-        }
-        public void Pause(bool withChildren)
-        {
-            if (isPlaying) { isPlaying = false; isPaused = true; }
-            if (withChildren) foreach (ParticleSystem p in Children()) p.Pause(false);
         }
         public void Clear() => Clear(true);
         public void Clear(bool withChildren) { m_time = 0; if (withChildren) foreach (ParticleSystem p in Children()) p.Clear(false); }
-        public bool IsAlive(bool withChildren) => isPlaying || (withChildren && Children().Any(p => p.isPlaying));
         IEnumerable<ParticleSystem> Children() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
 
         void IFrameTick.FrameTick(float deltaTime)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UnityEngine.MonoBehaviour: the script life cycle (Awake, OnEnable, Start, Update,
-// LateUpdate, OnDisable, OnDestroy, called by name as Unity does), coroutines, Invoke and InvokeRepeating.
+// LateUpdate, OnDisable, OnDestroy, called by name as Unity does), coroutines and InvokeRepeating.
 using System;
 using System.Collections;
 using System.Collections.Generic;

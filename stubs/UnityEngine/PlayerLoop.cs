@@ -35,8 +35,6 @@ namespace UnityEngine
             s_invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
         internal static void CancelInvoke(MonoBehaviour owner, string method) =>
             s_invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            s_invokes.Any(e => e.owner == (object)owner && (method == null || e.method == method));
 
         /// <summary>Runs one frame of the given length (seconds of game time before Time.timeScale).</summary>
         public static void Frame(float deltaTime = DefaultDeltaTime)
