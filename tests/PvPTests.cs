@@ -5,9 +5,9 @@ using VGameData;
 using Xunit;
 
 // PvP from the lobby: the arena (the user's PvP state, the ranking), a match against another user the server holds (a
-// ticket used, the opponent's defence on the PvP map, the result through the server) or the game's made-up one, the
-// tickets bought when none are left, the defence history and its rewards, the coin shop, the defence setup, the league's
-// rewards and their guide. Each user a guest of its own device in the same run.
+// ticket used, the opponent's defence on the PvP map fought to its end, the result through the server) or the game's
+// made-up one, the tickets bought when none are left, the defence history and its rewards, the coin shop, the defence
+// setup, the league's rewards and their guide. Each user a guest of its own device in the same run.
 public class PvPTests : System.IDisposable
 {
     readonly GameRun run = new GameRun();
@@ -35,7 +35,7 @@ public class PvPTests : System.IDisposable
     }
 
     [Fact]
-    public void AMatchUsesATicketIsPlayedAgainstTheOpponentsDefenceAndItsResultChangesThePoint()
+    public void AMatchUsesATicketIsFoughtAgainstTheOpponentsDefenceAndItsResultChangesThePoint()
     {
         run.ToLobbyWithUser("Defender");
         PvPRun.PlayerOfAnotherGuest(run, "Hero", 1950, 10);
@@ -47,14 +47,16 @@ public class PvPTests : System.IDisposable
         Assert.Equal(1, CharacterContainer.Instance.GetBattleEnemiesCount());   // its PvP deck: the main character
         Assert.Equal(9, VPvPManager.Instance.myInfo.Ticket);
 
-        PvPRun.Retreat();   // a match lost: league 7 loses 2 points (T_PVP_League)
-        Assert.Equal("defeated", Text("txt_title"));
+        PvPRun.AutoBattle();   // the level 10 attacker against a level 1 defender: won
+        Assert.Equal(0, CharacterContainer.Instance.GetBattleEnemiesCount());
+        Assert.Equal(1, CharacterContainer.Instance.GetAlliesCount());
+        Assert.Equal("victory", Text("txt_title"));
         GameRun.Tap("bt_next");
         GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
         Assert.Equal("Hero", Text("txt_nickA"));
         Assert.Equal("Defender", Text("txt_nickB"));
         PvPRun.BackToArena();
-        Assert.Equal("1948", Text("txt_point"));
+        Assert.Equal("1960", Text("txt_point"));   // league 7 wins 10 points (T_PVP_League)
         Assert.Equal("9 / 10", Text("txt_ticket"));
     }
 
@@ -259,6 +261,17 @@ static class PvPRun
         GameRun.Tap("bt_retreat");
         GameRun.Tap(CommonPopupManager.Instance.bt_yes.transform);
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result");
+    }
+
+    /// <summary>The stage's auto battle tapped: each side's units, by the battle's AI, close in on the other's and fight until one
+    /// side is dead, its result shown.</summary>
+    public static void AutoBattle()
+    {
+        GameRun.RunUntil(() => GameRun.Find("bt_auto") != null, "the stage's auto battle", 20);
+        GameRun.Tap("bt_auto");
+        int start = Time.frameCount;
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result", 60);
+        Assert.True(Time.frameCount - start < 1200, "no turn waits out the move's end (ExitState: 1200 frames)");
     }
 
     /// <summary>The statistics tapped away: the camp, the arena open again (UI_Camp after a PvP match).</summary>

@@ -342,9 +342,11 @@ namespace UnityEngine
         /// <summary>The clips' art is absent: a state lasts one second. As the art's controller and clips would have them
         /// (prefab content): the entry state, where the Animator starts and where a clip that plays once ends, and those
         /// clips ("State" or "State:Method"): at half its length such a clip's animation event calls the method on the
-        /// scripts of the Animator's object. The other states loop.</summary>
+        /// scripts of the Animator's object. The other states loop; those of `holds` ("State:bool") only while their bool
+        /// parameter is on, then the controller's transition takes the Animator back to the entry.</summary>
         public string entry = string.Empty;
         public string[] clips = new string[0];
+        public string[] holds = new string[0];
         int State => m_state ?? StringToHash(entry);
         public void Play(string stateName) => Play(StringToHash(stateName));
         public void Play(int stateNameHash)
@@ -356,6 +358,8 @@ namespace UnityEngine
         string Clip(int state) => clips.FirstOrDefault(c => StringToHash(c.Split(':')[0]) == state);
         void IFrameTick.FrameTick(float deltaTime)
         {
+            string held = holds.FirstOrDefault(h => StringToHash(h.Split(':')[0]) == State);
+            if (held != null && !GetBool(held.Split(':')[1])) { m_state = null; m_time = 0; return; }
             string clip = Clip(State);
             if (clip == null) return;
             m_time += deltaTime * speed;
