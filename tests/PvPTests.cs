@@ -61,6 +61,24 @@ public class PvPTests : System.IDisposable
     }
 
     [Fact]
+    public void AMatchWhoseAttackersAllFallIsLost()
+    {
+        run.ToLobbyWithUser("Defender");
+        run.Start.Server.SetPlayedForTest("Defender", 60);   // a defence far above the attacker
+        PvPRun.PlayerOfAnotherGuest(run, "Hero", 1950, 10);
+        PvPRun.ToArena();
+        PvPRun.StartMatch();
+
+        PvPRun.AutoBattle();
+        Assert.Equal(0, CharacterContainer.Instance.GetAlliesCount());
+        Assert.Equal("defeated", Text("txt_title"));
+        GameRun.Tap("bt_next");
+        GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
+        PvPRun.BackToArena();
+        Assert.Equal("1948", Text("txt_point"));   // league 7 loses 2 points (T_PVP_League)
+    }
+
+    [Fact]
     public void WithNoOtherUserTheMatchIsAgainstTheGamesMadeUpOpponent()
     {
         run.ToLobbyWithUser("Hero");

@@ -1046,6 +1046,8 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 		// 대륙 던전 패배
 		else if (VUserManager.Instance.GameMode == (int)VUserManager.GAME_MODE.PVP)
 		{
+			PawnHandler.Instance.EndTurnSystem();
+			VPvPManager.Instance.EndPvP(false);
 		}
 	}
 
