@@ -5,9 +5,9 @@ using VGameData;
 using Xunit;
 
 // PvP from the lobby: the arena (the user's PvP state, the ranking), a match against another user the server holds (a
-// ticket used, the opponent's defence on the PvP map, the result through the server) or the game's made-up one, the
-// tickets bought when none are left, the defence history and its rewards, the coin shop, the defence setup, the league's
-// rewards and their guide. Each user a guest of its own device in the same run.
+// ticket used, the opponent's defence on the PvP map fought to its end, the result through the server) or the game's
+// made-up one, the tickets bought when none are left, the defence history and its rewards, the coin shop, the defence
+// setup, the league's rewards and their guide. Each user a guest of its own device in the same run.
 public class PvPTests : System.IDisposable
 {
     readonly GameRun run = new GameRun();
@@ -35,7 +35,7 @@ public class PvPTests : System.IDisposable
     }
 
     [Fact]
-    public void AMatchUsesATicketIsPlayedAgainstTheOpponentsDefenceAndItsResultChangesThePoint()
+    public void AMatchUsesATicketIsFoughtAgainstTheOpponentsDefenceAndItsResultChangesThePoint()
     {
         run.ToLobbyWithUser("Defender");
         run.OnDevice("2").ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1950, 7, 10));
@@ -47,15 +47,35 @@ public class PvPTests : System.IDisposable
         Assert.Equal(1, CharacterContainer.Instance.GetBattleEnemiesCount());   // its PvP deck: the main character
         Assert.Equal(9, VPvPManager.Instance.myInfo.Ticket);
 
-        PvPRun.Retreat();   // a match lost: league 7 loses 2 points (T_PVP_League)
-        Assert.Equal("defeated", Text("txt_title"));
+        PvPRun.AutoBattle();   // the level 10 attacker against a level 1 defender: won
+        Assert.Equal(0, CharacterContainer.Instance.GetBattleEnemiesCount());
+        Assert.Equal(1, CharacterContainer.Instance.GetAlliesCount());
+        Assert.Equal("victory", Text("txt_title"));
         GameRun.Tap("bt_next");
         GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
         Assert.Equal("Hero", Text("txt_nickA"));
         Assert.Equal("Defender", Text("txt_nickB"));
         PvPRun.BackToArena();
-        Assert.Equal("1948", Text("txt_point"));
+        Assert.Equal("1960", Text("txt_point"));   // league 7 wins 10 points (T_PVP_League)
         Assert.Equal("9 / 10", Text("txt_ticket"));
+    }
+
+    [Fact]
+    public void AMatchWhoseAttackersAllFallIsLost()
+    {
+        run.ToLobbyWithUser("Defender");
+        run.Start.Server.Set("Main", "Level", 60);   // a defence far above the attacker
+        run.OnDevice("2").ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1950, 7, 10));
+        PvPRun.ToArena();
+        PvPRun.StartMatch();
+
+        PvPRun.AutoBattle();
+        Assert.Equal(0, CharacterContainer.Instance.GetAlliesCount());
+        Assert.Equal("defeated", Text("txt_title"));
+        GameRun.Tap("bt_next");
+        GameRun.RunUntil(() => GameRun.Find("txt_close") != null, "the statistics");
+        PvPRun.BackToArena();
+        Assert.Equal("1948", Text("txt_point"));   // league 7 loses 2 points (T_PVP_League)
     }
 
     [Fact]
@@ -207,11 +227,13 @@ public class PvPTests : System.IDisposable
 static class PvPRun
 {
     /// <summary>The user's past as one who has played: its main character at level 10 (PvP's join level), that PvP point
-    /// and its league (T_PVP_League), tickets and PvP coin.</summary>
+    /// and its league (T_PVP_League), tickets and PvP coin; no league maintenance (Mondays 12:00-12:10 by the config)
+    /// closes the arena to the test.</summary>
     public static void Played(GameServer s, int point, int league, int tickets, int coin = 0)
     {
         s.Set("Main", "Level", 10);
         s.Set("Pvp", "Point", point, "League", league, "Ticket", tickets, "Coin", coin);
+        s.Set("Config", "PVP_MAINTENANCE_TIME", 0);
     }
 
     /// <summary>A match started from the open arena: the opponent shown on the PvP map.</summary>
@@ -229,6 +251,17 @@ static class PvPRun
         GameRun.Tap("bt_retreat");
         GameRun.Answer();
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result");
+    }
+
+    /// <summary>The stage's auto battle tapped: each side's units, by the battle's AI, close in on the other's and fight until one
+    /// side is dead, its result shown.</summary>
+    public static void AutoBattle()
+    {
+        GameRun.RunUntil(() => GameRun.Find("bt_auto") != null, "the stage's auto battle", 20);
+        GameRun.Tap("bt_auto");
+        int start = Time.frameCount;
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result", 60);
+        Assert.True(Time.frameCount - start < 1200, "no turn waits out the move's end (ExitState: 1200 frames)");
     }
 
     /// <summary>The statistics tapped away: the camp, the arena open again (UI_Camp after a PvP match).</summary>

@@ -25,7 +25,8 @@ namespace Stubs.Server
         }
 
         /// <summary>Columns (name, value, ...) of the user's "Info", its main unit ("Main"), its PvP state ("Pvp"), the unit or
-        /// item of that serial (a long); or its saved keys ("Save": key, value, ...).</summary>
+        /// item of that serial (a long); or its saved keys ("Save": key, value, ...), or the config the game receives at its
+        /// next login ("Config").</summary>
         internal void Set(object part, params object[] columns)
         {
             lock (stateLock)
@@ -37,6 +38,7 @@ namespace Stubs.Server
                     switch (part)
                     {
                         case "Save": SetSave(u, name, columns[i + 1].ToString(), SaveServer); break;
+                        case "Config": config[name] = columns[i + 1].ToString(); break;
                         case "Info": u.Info[name] = columns[i + 1]; break;
                         case "Main": MainUnit(u)[name] = columns[i + 1]; break;
                         case "Pvp": PvpOf(u)[name] = columns[i + 1]; break;
