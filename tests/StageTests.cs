@@ -122,6 +122,22 @@ public class StageTests : IDisposable
         GameRun.Tap("bt_camp");
         GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.Find("bt_Adventure") != null, "back in the camp", 20f);
     }
+    // The minimap's button opens the field's whole map: the minimap's drawing on it, the party's point where the party stands.
+    [Fact]
+    public void TheMinimapsButtonOpensTheFieldsMapWithThePartyOnIt()
+    {
+        run.ToLobbyWithUser();
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        Transform miniMap = GameRun.Find("set_miniMap(Clone)");
+        GameRun.Tap(miniMap.Find("bt"));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Map), "the map");
+        UI_Map map = GameObject.FindObjectOfType<UI_Map>();
+        Assert.Same(UIRefreshManager.Instance.GetMiniMapTex(), map.img.GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.NotNull(map.img.GetComponent<MeshRenderer>().material.mainTexture);
+        Vector3 at = StageRun.Stage.transform.position;
+        Assert.Equal(new Vector3(at.x, at.z, 0) * 8.4f, map.point.localPosition);
+    }
 }
 
 /// <summary>The stage as the player plays it: the World's areas, the tiles tapped through the camera, the battle's turns.</summary>
