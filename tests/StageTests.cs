@@ -138,6 +138,76 @@ public class StageTests : IDisposable
         Vector3 at = StageRun.Stage.transform.position;
         Assert.Equal(new Vector3(at.x, at.z, 0) * 8.4f, map.point.localPosition);
     }
+
+    // The side menu's torch: full as the field starts (its oil refused: error_oil_max); a battle burns some (the server's
+    // reward lowers it by T_Field_Common's 25 to 75), its can of oil (250) fills it again and is used up.
+    [Fact]
+    public void TheTorchBurnsInBattleAndItsOilFillsItAgain()
+    {
+        run.ToLobbyWithUser();
+        run.Start.Server.Give(defRewardType.ITEM, "TORCH_OIL", 1);
+        UserRun.StartAgain(run);
+        GameRun.RunUntil(() => GameRun.Find("bt_Adventure") != null, "the lobby again");
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        Transform torch = GameRun.Find("set_sideMenu(Clone)").GetChild(3);
+        Assert.Equal("100.0%", torch.GetChild(0).GetComponent<UILabel>().text);
+        GameRun.Tap(torch);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Torch), "the torch");
+        Assert.Equal("1", GameRun.Find("num_amount").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_use");
+        Assert.Equal("error_oil_max", CommonPopupManager.Instance.CurrentPopup.message);
+        Input.PressKey(KeyCode.Escape);   // the back key: the message closed, then the torch
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup == null, "the message closed");
+        GameRun.RunFrames(2);
+        Input.PressKey(KeyCode.Escape);
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.Torch), "the torch closed");
+        GameRun.RunFrames(2);   // the key let go
+
+        StageRun.MeetNearestMonster();
+        StageRun.FightToTheEnd();
+        int burnt = 1000 - VFieldManager.Instance.GetTorchLight();
+        Assert.InRange(burnt, 25, 75);
+        GameRun.RunUntil(() => torch.GetChild(0).GetComponent<UILabel>().text == (100 - burnt / 10f).ToString("n1") + "%", "the torch's rate");
+        GameRun.Tap(torch);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Torch), "the torch");
+        GameRun.Tap("bt_use");
+        GameRun.RunUntil(() => VFieldManager.Instance.GetTorchLight() == 1000, "the torch filled");
+        Assert.Equal("100%", GameRun.Find("num_torch").GetComponent<UILabel>().text);
+        Assert.Equal("0", GameRun.Find("num_amount").GetComponent<UILabel>().text);
+    }
+
+    // The item shortcut bar's HP potion in a field: chosen, then a party member's portrait tapped. The main (healed to full
+    // as the field starts) is refused (error_fullHPMP); a hurt member of the party drinks it: one potion is gone.
+    [Fact]
+    public void AnHpPotionFromTheShortcutBarHealsAHurtMember()
+    {
+        CharRun.Lobby(run);
+        long raven = run.Start.Server.Give(defRewardType.CHARACTER_1, "100002", 1);
+        run.Start.Server.SetUnitColumn(raven, "Hp", 50);
+        run.Start.Server.Give(defRewardType.ITEM, "HP_POTION_1", 2);
+        CharRun.Again(run);
+        CharRun.OpenCharacterList();
+        CharRun.TapUnit(raven);
+        GameRun.Tap("bt_join");
+        GameRun.Tap("bt_confirm");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        Character main = CharacterContainer.Instance.GetAlly(0), hurt = CharacterContainer.Instance.GetAlly(1);
+        Assert.Equal(raven, hurt._uniqID);
+        Transform potion = GameRun.Find("set_itemShotcut(Clone)").GetChild(0).GetChild(0);
+        Assert.Equal("1", potion.GetChild(1).GetComponent<UILabel>().text);   // the stacks held (two potions in one)
+
+        GameRun.Tap(potion);
+        main._portraitTrans.SendMessage("OnPress", true);
+        GameRun.RunFrames(2);
+        Assert.Equal("error_fullHPMP", CommonPopupManager.Instance.CurrentPopup.message);
+        hurt._portraitTrans.SendMessage("OnPress", true);
+        GameRun.RunUntil(() => hurt.GetHP() > 50, "the potion drunk");
+        Assert.Equal(Math.Min(150, hurt._maxHp), hurt.GetHP());
+        Assert.Equal(1, VItemManager.Instance.FindStrID(1, "HP_POTION_1").GetCount());
+    }
 }
 
 /// <summary>The stage as the player plays it: the World's areas, the tiles tapped through the camera, the battle's turns.</summary>

@@ -87,6 +87,7 @@ namespace Stubs.Server
                 // a pouch gives up to its value (at least one): the tables give no lower bound
                 case "REWARD_RANDOM_GOLD": p.Add(RewardGold, string.Empty, Random.Shared.Next(1, value + 1)); break;
                 case "REWARD_RANDOM_GEM": p.Add(RewardGem, string.Empty, Random.Shared.Next(1, value + 1)); break;
+                case "INCREASE_TORCH_VALUE": p.Add(RewardTorch, string.Empty, value); break;   // oil: the field's torch (GameServer.Stage.cs)
             }
         }
 

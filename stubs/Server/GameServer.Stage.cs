@@ -5,7 +5,8 @@
 // are the client's to place. MOVE goes to a floor of that field (the first entry of a floor gives one of the cleared
 // floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
 // count and cubes, 1211). The field in progress and the zones' records are pushed at the login (1209, 1211). A battle's
-// reward (1400 ReqType 4): the monsters' drops and experience.
+// reward (1400 ReqType 4): the monsters' drops and experience, the torch's burning. The torch (the field's TorchLight):
+// full as a field starts, lowered by each battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +23,9 @@ namespace Stubs.Server
             + "TorchLight:i StateType:i";
         const string ZoneColumns = "uID:l AssetID:i CubeCount:i CubeReward:s ClearCnt:i";
         const int KindZone = 9;   // the stand-in's own kind of unique ID: a zone's record
+        const int RewardTorch = 104;   // defRewardType.BONUS_TorchLight: resultStr the torch's new value
+        // T_Field_Common's rows (the client's table in code): TORCH_VALUE_MAX, BATTLE_DECREASE_TORCH_VALUE_MIN and _MAX
+        const int TorchMax = 1000, BattleTorchMin = 25, BattleTorchMax = 75;
 
         sealed partial class User
         {
@@ -105,7 +109,7 @@ namespace Stubs.Server
             }
             if (zone != ZoneDarkness) MakeMarket(u, zone, ids, stages, bosses);   // its market floor (GameServer.Market.cs)
             u.Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(ids),
-                "StageList", Json(stages), "BossList", Json(bosses), "TombCount", Get(fields[0], "_tomb_count"));
+                "StageList", Json(stages), "BossList", Json(bosses), "TombCount", Get(fields[0], "_tomb_count"), "TorchLight", TorchMax);
             PushField(r, u.Field);
             return true;
         }
@@ -162,6 +166,19 @@ namespace Stubs.Server
                     if (unit.Int("Hp") > 0) alive.Add(unit.Long("UnitSerial"));
                 }
             if (exp > 0 && alive.Count > 0) p.Add(RewardPartyExp, string.Empty, exp).resultStr = JsonSerializer.Serialize(alive);
+            if (u.Field != null) p.Add(RewardTorch, string.Empty, -System.Random.Shared.Next(BattleTorchMin, BattleTorchMax + 1));
+        }
+
+        /// <summary>The field's torch raised or lowered by the value, within 0 and its max; a gain beyond a full torch is
+        /// refused.</summary>
+        [RewardType(RewardTorch)]
+        void Torch(User u, Reward e, RewardPacket p)
+        {
+            if (u.Field == null) throw Missing("Field");
+            int torch = u.Field.Int("TorchLight");
+            if (e.value > 0 && torch >= TorchMax) throw Full("Torch");
+            u.Field["TorchLight"] = Math.Clamp(torch + e.value, 0, TorchMax);
+            e.resultStr = u.Field.Int("TorchLight").ToString();
         }
 
         /// <summary>The party's experience (resultStr: the units' IDs, then their VPacketPlayerExp): each unit's level rises as the
