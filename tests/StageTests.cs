@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.script.Turn;
+using GameAsset;
 using HFramework;
 using UnityEngine;
 using HFramework.Net;
@@ -89,17 +90,29 @@ public class StageTests : IDisposable
     }
 
     // The field's exit: the party walks there (its battles on the way fought), the server moves the field to its next
-    // floor (1309 MOVE) and the stage loads it.
+    // floor (1309 MOVE) with the cleared floor's reward, one of its three boxes' (T_Field_Info 400001: ITEM_BOX_SC_ZONE_1,
+    // EQUIP_BOX_LV_1, MATERIAL_BOX_SC_1; no monster drops them); its box opens and the stage loads the next floor.
     [Fact]
-    public void TheExitLeadsToTheNextFloor()
+    public void TheExitLeadsToTheNextFloorWithTheFloorsReward()
     {
         run.ToLobbyWithUser();
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
         Assert.Equal(1, VFieldManager.Instance.CurrentFieldIndex());
-        StageRun.WalkToExit(() => VFieldManager.Instance.CurrentFieldIndex() != 1);
+        var boxes = AssetManager.Instance.item_Box.FindAll(b => b._str_ID == "ITEM_BOX_SC_ZONE_1").ConvertAll(b => b._item_ID)
+            .Concat(AssetManager.Instance.item_Equip_Box.FindAll(b => b._str_ID == "EQUIP_BOX_LV_1").ConvertAll(b => b._equip_ID))
+            .Concat(AssetManager.Instance.item_Material_Box.FindAll(b => b._str_ID == "MATERIAL_BOX_SC_1").ConvertAll(b => b._item_ID)).ToHashSet();
+        int Held() => VItemManager.Instance.m_itemList.Where(i => boxes.Contains(i.m_Data.m_assetID)).Sum(i => i.m_Data.m_count)
+            + VMaterialManager.Instance.m_itemList.Where(i => boxes.Contains(i.m_Data.m_assetID)).Sum(i => i.m_Data.m_count)
+            + VEquipManager.Instance.m_inven_Bag.Count(i => boxes.Contains(i.m_Data.m_assetID));
+        int held = Held();
+
+        StageRun.WalkToExit(() => GameRun.IsOpen(eGUISetID.Popup_FloorReward));
+        Assert.Equal(held + 1, Held());
+        GameRun.RunUntil(() => GameRun.Find("set_reward")?.gameObject.activeInHierarchy == true, "the box open");
         GameRun.RunUntil(() => VFieldManager.Instance.CurrentFieldIndex() == 2 && GameObject.FindWithTag("Respawn")?.GetComponent<Respawn>().loadingDone == true,
             "the next floor", 20f);
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.Popup_FloorReward), "the reward closed on the next floor");
     }
 
     // The last floor's exit ends the field (1309 RESULT): a returning player's field of one floor, gone back into through

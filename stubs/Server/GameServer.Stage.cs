@@ -23,6 +23,7 @@ namespace Stubs.Server
             + "TorchLight:i StateType:i";
         const string ZoneColumns = "uID:l AssetID:i CubeCount:i CubeReward:s ClearCnt:i";
         const int KindZone = 9;   // the stand-in's own kind of unique ID: a zone's record
+        const int InvenMaterial = 3;   // the materials' inventory of a 1208 update (VRecvUser.ResLoadItemNormal)
         const int RewardTorch = 104;   // defRewardType.BONUS_TorchLight: resultStr the torch's new value
         // T_Field_Common's rows (the client's table in code): TORCH_VALUE_MAX, BATTLE_DECREASE_TORCH_VALUE_MIN and _MAX
         const int TorchMax = 1000, BattleTorchMin = 25, BattleTorchMax = 75;
@@ -255,10 +256,35 @@ namespace Stubs.Server
             }
             JsonElement? toField = TableRow("T_Field_Info", to);
             u.Field["TombCount"] = toField == null ? 0 : Get(toField.Value, "_tomb_count");
-            string reward = string.Empty;
             PushField(r, u.Field);   // the field at its new floor, as the client loads it (1209) before the answer's NextStage
+            string reward = zone != ZoneDarkness && r.Int("StrParam3") == 1 && cleared != null ? FloorReward(r, u, cleared.Value) : string.Empty;
             return Command(r, r.Str("StrParam1"), zone == ZoneDarkness ? to.ToString() : zone.ToString(), zone == ZoneDarkness ? stage.ToString() : to.ToString())
                 .Str(reward).Done();
+        }
+
+        /// <summary>A cleared floor's reward: one of its three clear rewards (_sc_reward_*), the box's content drawn by _pdf,
+        /// given and pushed (1208 an item or a material, 1207 equipment); answered as a VRewardItem (empty: none, a full bag).</summary>
+        string FloorReward(Request r, User u, JsonElement floor)
+        {
+            int k = System.Random.Shared.Next(1, 4);
+            string box = GetStr(floor, "_sc_reward_type_" + k);
+            (int type, string table, string column) = box == "ITEM_BOX" ? (RewardItemId, "T_Item_Box", "_item_ID")
+                : box == "EQUIP_BOX" ? (RewardEquipId, "T_Item_Equip_Box", "_equip_ID") : (RewardMaterialId, "T_Item_Material_Box", "_item_ID");
+            JsonElement? pick = Pick(CampRows(table, "_str_ID", GetStr(floor, "_sc_reward_strID_" + k)));
+            if (pick == null) return string.Empty;
+            if (rewardTypes == null) FindRewardMethods();
+            Reward e = new Reward { rewardType = type, assetID = Get(pick.Value, column).ToString(), value = Get(floor, "_sc_reward_value_" + k) };
+            try { rewardTypes[type](u, e, new RewardPacket()); }
+            catch (Refusal) { return string.Empty; }
+            if (type == RewardEquipId)
+                Push(r, 1207, w => w.Long(0).Int(InvenBag).Long(e.itemId).List(new[] { u.Find(u.Equips, "ItemSerial", e.itemId) }, (c, row) => row.Write(c)));
+            else if (type == RewardItemId)
+                Push(r, 1208, w => w.Long(0).Int(InvenBag).Long(e.itemId).List(new[] { u.Find(u.Items, "ItemSerial", e.itemId) }, (c, row) => row.Write(c))
+                    .List(new Row[0], (c, row) => row.Write(c)));
+            else
+                Push(r, 1208, w => w.Long(0).Int(InvenMaterial).Long(e.itemId).List(new Row[0], (c, row) => row.Write(c))
+                    .List(new[] { u.Find(u.Materials, "ItemSerial", e.itemId) }, (c, row) => row.Write(c, "InvenType")));
+            return JsonSerializer.Serialize(new { m_Type = type, m_ID = Get(pick.Value, column), m_Count = e.value });
         }
 
         /// <summary>RESULT (StrParam1 1 cleared, 2 failed, 100 the map did not load): the field ends; a cleared explore zone's
