@@ -152,6 +152,25 @@ public class StageTests : IDisposable
         Assert.Equal(new Vector3(at.x, at.z, 0) * 8.4f, map.point.localPosition);
     }
 
+    // The top menu's map button opens the field's floors (set_totalMap: UI_miniMap): the stage's name, a point a floor,
+    // the current floor's mark on the first.
+    [Fact]
+    public void TheTopMenusMapShowsTheFieldsFloors()
+    {
+        run.ToLobbyWithUser();
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        GameRun.Tap(GameRun.Find("set_topMenu(Clone)").GetChild(2));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.TotalMap), "the field's floors");
+        Transform floors = GameRun.Find("set_totalMap(Clone)");
+        Assert.Equal(VFieldManager.Instance.GetStageName(), floors.Find("txt_title").GetComponent<UILabel>().text);
+        Transform curve = floors.GetChild(0);
+        Assert.Equal(VFieldManager.Instance.MaxStageCount, curve.Cast<Transform>().Count(p => p.gameObject.activeSelf));
+        Assert.True(VFieldManager.Instance.MaxStageCount > 1);
+        Assert.Equal(curve.GetChild(0).position, floors.Find("ef_current").position);
+        Assert.Equal("btn_slider", curve.GetChild(0).GetChild(0).GetComponent<UISprite>().spriteName);   // not passed yet
+    }
+
     // The side menu's torch: full as the field starts (its oil refused: error_oil_max); a battle burns some (the server's
     // reward lowers it by T_Field_Common's 25 to 75), its can of oil (250) fills it again and is used up.
     [Fact]
