@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Assets.script.Turn;
 using GameAsset;
@@ -35,12 +36,13 @@ public class MarketTests : IDisposable
         Assert.Equal(new[] { 500, 320, 2000, 1000 }, MarketRun.Prices(goods));   // every goods of level 1
         int gold = VUserManager.Instance.GetGold();
 
+        List<VGEquipInfo> had = VEquipManager.Instance.GetList(1).ToList();   // the first floor's reward may be equipment
         VGChochiriMart bought = MarketRun.Detail(goods, 500);
         VGEquipInfo shown = VEquipManager.Instance.FindUniqID(201, bought.m_Data.m_rUniqID);
         GameRun.Tap("bt_buy");
         GameRun.RunUntil(() => bought.m_Data.m_buyType == 1, "the purchase");
         Assert.Equal(gold - 500, VUserManager.Instance.GetGold());
-        VGEquipInfo got = Assert.Single(VEquipManager.Instance.GetList(1));
+        VGEquipInfo got = Assert.Single(VEquipManager.Instance.GetList(1).Except(had));
         Assert.Equal((shown.m_Data.m_assetID, shown.m_Data.m_ATK, shown.m_Data.m_DEF), (got.m_Data.m_assetID, got.m_Data.m_ATK, got.m_Data.m_DEF));
         Assert.False(goods.GetChild(0).Find("bt_buy").gameObject.activeSelf);
 
@@ -49,7 +51,7 @@ public class MarketTests : IDisposable
         Assert.Equal("error_shortGold", CommonPopupManager.Instance.CurrentPopup.message);
         GameRun.RunFrames(3);
         Assert.Equal(gold - 500, VUserManager.Instance.GetGold());
-        Assert.Single(VEquipManager.Instance.GetList(1));
+        Assert.Equal(had.Count + 1, VEquipManager.Instance.GetList(1).Count);
     }
 
     // Bachiri's inn: its rests at the costs the server rolled; one taken: its cost paid (1400 ReqType 10), the rest done.
@@ -98,13 +100,14 @@ public class MarketTests : IDisposable
         Transform goods = GameRun.Find("set_market_wanderer(Clone)").GetChild(0);
         VDataMartSlot2_Type1 material = VFieldManager.Instance.GetMartSlot2().m_SlotData.m_DataList[1];
         int gold = VUserManager.Instance.GetGold(), price = AssetManager.Instance.item_Material_Info.FindID(material.m_rID)._buying_price;
+        int Held() => VMaterialManager.Instance.m_itemList.Where(m => m.m_Asset.ID == material.m_rID).Sum(m => m.GetCount());
+        int held = Held();   // the first floor's reward may be a material
         Assert.Equal(price, MarketRun.Prices(goods)[1]);
 
         GameRun.Tap(goods.GetChild(1).Find("bt_buy"));
         GameRun.RunUntil(() => material.m_buyCnt == 1, "the purchase");
         Assert.Equal(gold - price, VUserManager.Instance.GetGold());
-        VGMaterialInfo got = Assert.Single(VMaterialManager.Instance.m_itemList);
-        Assert.Equal((material.m_rID, material.m_rValue), (got.m_Asset.ID, got.GetCount()));
+        Assert.Equal(held + material.m_rValue, Held());
         Assert.True(goods.GetChild(1).Find("set_complete").gameObject.activeSelf);
     }
 
