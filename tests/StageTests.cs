@@ -174,10 +174,7 @@ public class StageTests : IDisposable
     [Fact]
     public void TheTorchBurnsInBattleAndItsOilFillsItAgain()
     {
-        run.ToLobbyWithUser();
-        run.Start.Server.Give(defRewardType.ITEM, "TORCH_OIL", 1);
-        UserRun.StartAgain(run);
-        GameRun.RunUntil(() => GameRun.Find("bt_Adventure") != null, "the lobby again");
+        run.ToLobbyWithUser().StartAgain(server => server.Give(defRewardType.ITEM, "TORCH_OIL"));
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
         Transform torch = GameRun.Find("set_sideMenu(Clone)").GetChild(3);
@@ -212,11 +209,13 @@ public class StageTests : IDisposable
     [Fact]
     public void AnHpPotionFromTheShortcutBarHealsAHurtMember()
     {
-        CharRun.Lobby(run);
-        long raven = run.Start.Server.Give(defRewardType.CHARACTER_1, "100002", 1);
-        run.Start.Server.SetUnitColumn(raven, "Hp", 50);
-        run.Start.Server.Give(defRewardType.ITEM, "HP_POTION_1", 2);
-        CharRun.Again(run);
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(server =>
+        {
+            raven = server.Give(defRewardType.CHARACTER_1, "100002");
+            server.Set(raven, "Hp", 50);
+            server.Give(defRewardType.ITEM, "HP_POTION_1", 2);
+        });
         CharRun.OpenCharacterList();
         CharRun.TapUnit(raven);
         GameRun.Tap("bt_join");

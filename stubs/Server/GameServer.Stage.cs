@@ -263,7 +263,7 @@ namespace Stubs.Server
             string box = GetStr(floor, "_sc_reward_type_" + k);
             (int type, string table, string column) = box == "ITEM_BOX" ? (RewardItemId, "T_Item_Box", "_item_ID")
                 : box == "EQUIP_BOX" ? (RewardEquipId, "T_Item_Equip_Box", "_equip_ID") : (RewardMaterialId, "T_Item_Material_Box", "_item_ID");
-            JsonElement? pick = Pick(CampRows(table, "_str_ID", GetStr(floor, "_sc_reward_strID_" + k)));
+            JsonElement? pick = Pick(TableRows(table, "_str_ID", GetStr(floor, "_sc_reward_strID_" + k)));
             if (pick == null) return string.Empty;
             if (rewardTypes == null) FindRewardMethods();
             Reward e = new Reward { rewardType = type, assetID = Get(pick.Value, column).ToString(), value = Get(floor, "_sc_reward_value_" + k) };
