@@ -6,7 +6,7 @@
 // floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
 // count and cubes, 1211). The field in progress and the zones' records are pushed at the login (1209, 1211). A battle's
 // reward (1400 ReqType 4): the monsters' drops and experience, the torch's burning. The torch (the field's TorchLight):
-// full as a field starts, lowered by each battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
+// full as a field starts or is gone back into, lowered by each battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -215,6 +215,7 @@ namespace Stubs.Server
                 case GameModeMove: return MoveField(r, u);
                 case GameModeContinue:   // StrParam2: the zone of the field to go back into
                     if (u.Field == null || u.Field.Int("ZoneIdx") != r.Int("StrParam2")) return Refuse(r, "NoFieldInProgress");
+                    u.Field["TorchLight"] = TorchMax;   // the torch full again, as Player_camp.ContinueStageStart sets it
                     return Command(r).Str(string.Empty).Done();
                 case GameModeResult: return ResultField(r, u);
             }
