@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.script.Turn;
+using GameAsset;
 using HFramework;
 using UnityEngine;
 using HFramework.Net;
@@ -87,17 +88,29 @@ public class StageTests : IDisposable
     }
 
     // The field's exit: the party walks there (its battles on the way fought), the server moves the field to its next
-    // floor (1309 MOVE) and the stage loads it.
+    // floor (1309 MOVE) with the cleared floor's reward, one of its three boxes' (T_Field_Info 400001: ITEM_BOX_SC_ZONE_1,
+    // EQUIP_BOX_LV_1, MATERIAL_BOX_SC_1; no monster drops them); its box opens and the stage loads the next floor.
     [Fact]
-    public void TheExitLeadsToTheNextFloor()
+    public void TheExitLeadsToTheNextFloorWithTheFloorsReward()
     {
         run.ToLobbyWithUser();
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
         Assert.Equal(1, VFieldManager.Instance.CurrentFieldIndex());
-        StageRun.WalkToExit(() => VFieldManager.Instance.CurrentFieldIndex() != 1);
+        var boxes = AssetManager.Instance.item_Box.FindAll(b => b._str_ID == "ITEM_BOX_SC_ZONE_1").ConvertAll(b => b._item_ID)
+            .Concat(AssetManager.Instance.item_Equip_Box.FindAll(b => b._str_ID == "EQUIP_BOX_LV_1").ConvertAll(b => b._equip_ID))
+            .Concat(AssetManager.Instance.item_Material_Box.FindAll(b => b._str_ID == "MATERIAL_BOX_SC_1").ConvertAll(b => b._item_ID)).ToHashSet();
+        int Held() => VItemManager.Instance.m_itemList.Where(i => boxes.Contains(i.m_Data.m_assetID)).Sum(i => i.m_Data.m_count)
+            + VMaterialManager.Instance.m_itemList.Where(i => boxes.Contains(i.m_Data.m_assetID)).Sum(i => i.m_Data.m_count)
+            + VEquipManager.Instance.m_inven_Bag.Count(i => boxes.Contains(i.m_Data.m_assetID));
+        int held = Held();
+
+        StageRun.WalkToExit(() => GameRun.IsOpen(eGUISetID.Popup_FloorReward));
+        Assert.Equal(held + 1, Held());
+        GameRun.RunUntil(() => GameRun.Find("set_reward")?.gameObject.activeInHierarchy == true, "the box open");
         GameRun.RunUntil(() => VFieldManager.Instance.CurrentFieldIndex() == 2 && GameObject.FindWithTag("Respawn")?.GetComponent<Respawn>().loadingDone == true,
             "the next floor", 20f);
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.Popup_FloorReward), "the reward closed on the next floor");
     }
 
     // The last floor's exit ends the field (1309 RESULT): a returning player's field of one floor, gone back into through
@@ -119,6 +132,110 @@ public class StageTests : IDisposable
         Assert.Equal(1, VFieldRewardManager.Instance.GetCubeCountByAID(490001));
         GameRun.Tap("bt_camp");
         GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.Find("bt_Adventure") != null, "back in the camp", 20f);
+    }
+    // The minimap's button opens the field's whole map: the minimap's drawing on it, the party's point where the party stands.
+    [Fact]
+    public void TheMinimapsButtonOpensTheFieldsMapWithThePartyOnIt()
+    {
+        run.ToLobbyWithUser();
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        Transform miniMap = GameRun.Find("set_miniMap(Clone)");
+        GameRun.Tap(miniMap.Find("bt"));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Map), "the map");
+        UI_Map map = GameObject.FindObjectOfType<UI_Map>();
+        Assert.Same(UIRefreshManager.Instance.GetMiniMapTex(), map.img.GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.NotNull(map.img.GetComponent<MeshRenderer>().material.mainTexture);
+        Vector3 at = StageRun.Stage.transform.position;
+        Assert.Equal(new Vector3(at.x, at.z, 0) * 8.4f, map.point.localPosition);
+    }
+
+    // The top menu's map button opens the field's floors (set_totalMap: UI_miniMap): the stage's name, a point a floor,
+    // the current floor's mark on the first.
+    [Fact]
+    public void TheTopMenusMapShowsTheFieldsFloors()
+    {
+        run.ToLobbyWithUser();
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        GameRun.Tap(GameRun.Find("set_topMenu(Clone)").GetChild(2));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.TotalMap), "the field's floors");
+        Transform floors = GameRun.Find("set_totalMap(Clone)");
+        Assert.Equal(VFieldManager.Instance.GetStageName(), floors.Find("txt_title").GetComponent<UILabel>().text);
+        Transform curve = floors.GetChild(0);
+        Assert.Equal(VFieldManager.Instance.MaxStageCount, curve.Cast<Transform>().Count(p => p.gameObject.activeSelf));
+        Assert.True(VFieldManager.Instance.MaxStageCount > 1);
+        Assert.Equal(curve.GetChild(0).position, floors.Find("ef_current").position);
+        Assert.Equal("btn_slider", curve.GetChild(0).GetChild(0).GetComponent<UISprite>().spriteName);   // not passed yet
+    }
+
+    // The side menu's torch: full as the field starts (its oil refused: error_oil_max); a battle burns some (the server's
+    // reward lowers it by T_Field_Common's 25 to 75), its can of oil (250) fills it again and is used up.
+    [Fact]
+    public void TheTorchBurnsInBattleAndItsOilFillsItAgain()
+    {
+        run.ToLobbyWithUser().StartAgain(server => server.Give(defRewardType.ITEM, "TORCH_OIL"));
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        Transform torch = GameRun.Find("set_sideMenu(Clone)").GetChild(3);
+        Assert.Equal("100.0%", torch.GetChild(0).GetComponent<UILabel>().text);
+        GameRun.Tap(torch);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Torch), "the torch");
+        Assert.Equal("1", GameRun.Find("num_amount").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_use");
+        Assert.Equal("error_oil_max", CommonPopupManager.Instance.CurrentPopup.message);
+        Input.PressKey(KeyCode.Escape);   // the back key: the message closed, then the torch
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup == null, "the message closed");
+        GameRun.RunFrames(2);
+        Input.PressKey(KeyCode.Escape);
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.Torch), "the torch closed");
+        GameRun.RunFrames(2);   // the key let go
+
+        StageRun.MeetNearestMonster();
+        StageRun.FightToTheEnd();
+        int burnt = 1000 - VFieldManager.Instance.GetTorchLight();
+        Assert.InRange(burnt, 25, 75);
+        GameRun.RunUntil(() => torch.GetChild(0).GetComponent<UILabel>().text == (100 - burnt / 10f).ToString("n1") + "%", "the torch's rate");
+        GameRun.Tap(torch);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Torch), "the torch");
+        GameRun.Tap("bt_use");
+        GameRun.RunUntil(() => VFieldManager.Instance.GetTorchLight() == 1000, "the torch filled");
+        Assert.Equal("100%", GameRun.Find("num_torch").GetComponent<UILabel>().text);
+        Assert.Equal("0", GameRun.Find("num_amount").GetComponent<UILabel>().text);
+    }
+
+    // The item shortcut bar's HP potion in a field: chosen, then a party member's portrait tapped. The main (healed to full
+    // as the field starts) is refused (error_fullHPMP); a hurt member of the party drinks it: one potion is gone.
+    [Fact]
+    public void AnHpPotionFromTheShortcutBarHealsAHurtMember()
+    {
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(server =>
+        {
+            raven = server.Give(defRewardType.CHARACTER_1, "100002");
+            server.Set(raven, "Hp", 50);
+            server.Give(defRewardType.ITEM, "HP_POTION_1", 2);
+        });
+        CharRun.OpenCharacterList();
+        CharRun.TapUnit(raven);
+        GameRun.Tap("bt_join");
+        GameRun.Tap("bt_confirm");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        Character main = CharacterContainer.Instance.GetAlly(0), hurt = CharacterContainer.Instance.GetAlly(1);
+        Assert.Equal(raven, hurt._uniqID);
+        Transform potion = GameRun.Find("set_itemShotcut(Clone)").GetChild(0).GetChild(0);
+        Assert.Equal("1", potion.GetChild(1).GetComponent<UILabel>().text);   // the stacks held (two potions in one)
+
+        GameRun.Tap(potion);
+        main._portraitTrans.SendMessage("OnPress", true);
+        GameRun.RunFrames(2);
+        Assert.Equal("error_fullHPMP", CommonPopupManager.Instance.CurrentPopup.message);
+        hurt._portraitTrans.SendMessage("OnPress", true);
+        GameRun.RunUntil(() => hurt.GetHP() > 50, "the potion drunk");
+        Assert.Equal(Math.Min(150, hurt._maxHp), hurt.GetHP());
+        Assert.Equal(1, VItemManager.Instance.FindStrID(1, "HP_POTION_1").GetCount());
     }
 }
 
