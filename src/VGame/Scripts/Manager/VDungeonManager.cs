@@ -104,20 +104,11 @@ namespace VGameData {
             if (wave == null)
                 return;
 
-            List<T_Field_Monster_Box> boxList = AssetManager.Instance.monster_Box.FindAll(m => m._str_ID == wave._monster_box_ID);
-            List<int> randList = new List<int>();
-            foreach (T_Field_Monster_Box box in boxList)
-                randList.Add(box._pdf);
-
-            int count = UnityEngine.Random.Range(wave._monster_min, wave._monster_max + 1);
-            for (int i = 0; i < count; i++)
+            foreach (int monsterID in VMonsterManager.DrawBoxMonsters(wave._monster_box_ID, wave._monster_min, wave._monster_max))
             {
-                int index = VDataUtil.GetRandBoxIndex(randList);
-                if (index < 0)
-                    break;
                 VDataMonsterUnit data = new VDataMonsterUnit();
                 data.m_uniqID = VGenerateID.NewUniqID(eUniqIDType.OBJECT);
-                data.m_assetID = boxList[index]._monster_ID;
+                data.m_assetID = monsterID;
                 m_UnitList.Add(new VMonsterUnit(data, new VLocalMonsterUnit()));
             }
 

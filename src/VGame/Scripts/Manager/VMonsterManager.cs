@@ -107,6 +107,26 @@ namespace VGameData {
             return AssetManager.Instance.monster_Info.FindID(bossBoxList[index]._boss_ID);
         }
 
+        // The monsters drawn from a monster box (T_Field_Monster_Box by _pdf), between min and max of them.
+        public static List<int> DrawBoxMonsters(string _boxID, int _min, int _max)
+        {
+            List<T_Field_Monster_Box> monsterBoxList = AssetManager.Instance.monster_Box.FindAll(m => m._str_ID == _boxID);
+            List<int> randList = new List<int>();
+            foreach (T_Field_Monster_Box box in monsterBoxList)
+                randList.Add(box._pdf);
+
+            List<int> monsterIDs = new List<int>();
+            int count = UnityEngine.Random.Range(_min, _max + 1);
+            for (int i = 0; i < count; i++)
+            {
+                int index = VDataUtil.GetRandBoxIndex(randList);
+                if (index < 0)
+                    break;
+                monsterIDs.Add(monsterBoxList[index]._monster_ID);
+            }
+            return monsterIDs;
+        }
+
         public bool CreateFieldMonster(VGFieldInfo _fieldInfo)
         {
             ClearData();
@@ -118,19 +138,8 @@ namespace VGameData {
                 return false;
             }
 
-            List<T_Field_Monster_Box> monsterBoxList = AssetManager.Instance.monster_Box.FindAll(m => m._str_ID == fieldAsset._monster_box_ID);
-            List<int> randList = new List<int>();
-            foreach (T_Field_Monster_Box box in monsterBoxList)
-                randList.Add(box._pdf);
-
-            int count = UnityEngine.Random.Range(fieldAsset._monster_min, fieldAsset._monster_max + 1);
-            for (int i = 0; i < count; i++)
-            {
-                int index = VDataUtil.GetRandBoxIndex(randList);
-                if (index < 0)
-                    break;
-                NewUnit(0, monsterBoxList[index]._monster_ID);
-            }
+            foreach (int monsterID in DrawBoxMonsters(fieldAsset._monster_box_ID, fieldAsset._monster_min, fieldAsset._monster_max))
+                NewUnit(0, monsterID);
 
             int bossID = _fieldInfo.GetBossID(_fieldInfo.m_Data.FieldIdx);
             if (bossID != 0)
