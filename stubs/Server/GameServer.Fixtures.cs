@@ -17,9 +17,8 @@ namespace Stubs.Server
         {
             lock (stateLock)
             {
-                if (rewardTypes == null) FindRewardMethods();
                 Reward e = new Reward { rewardType = rewardType, assetID = assetId, value = value };
-                rewardTypes[rewardType](LastUser(), e, new RewardPacket());
+                Apply(LastUser(), e, new RewardPacket());
                 return e.itemId;
             }
         }

@@ -44,9 +44,9 @@ namespace Stubs.Server
             var lucky = luckyMarket;
             luckyMarket = null;
             JsonElement? zoneRow = TableRow("T_Field_Zone_Info", "_zone", zone.ToString());
-            if (zoneRow == null || fields.Count <= 2 || !Hit(Get(zoneRow.Value, "_mart_pct"), lucky != null)) return;
+            if (zoneRow == null || fields.Count <= 2 || !Hit(ColInt(zoneRow.Value, "_mart_pct"), lucky != null)) return;
             JsonElement? mart = lucky != null ? TableRow("T_Field_Mart_Info", "ID", lucky.Value.mart)
-                : Pick(TableRows("T_Field_Mart_Info", "_strID", GetStr(zoneRow.Value, "_mart_strID")).FindAll(m => ColInt(m, "_pdf") > 0));
+                : Pick(TableRows("T_Field_Mart_Info", "_strID", Col(zoneRow.Value, "_mart_strID")).FindAll(m => ColInt(m, "_pdf") > 0));
             if (mart == null) return;
             JsonElement m = mart.Value;
             int at = lucky != null ? 1 : 1 + Random.Shared.Next(fields.Count - 1);
@@ -237,7 +237,7 @@ namespace Stubs.Server
             int type = (int)good["m_rType"], id = (int)good["m_rID"];
             JsonElement info = TableRow(type == RewardItemId ? "T_Item_Info" : "T_Item_Material_Info", id) ?? throw Missing("Goods");
             if (type == RewardItemId && IsFull(u, InvenBag, false)) throw Full("ItemBag");
-            PayGold(u, p, Get(info, "_buying_price"));
+            PayGold(u, p, ColInt(info, "_buying_price"));
             p.Add(type, id.ToString(), (int)good["m_rValue"]);
             good["m_buyCnt"] = 1;
             mart["MartSlotInfo2"] = goods.ToJsonString();
@@ -253,7 +253,7 @@ namespace Stubs.Server
             JsonElement info = TableRow("T_Character_Info", "ID", assetId) ?? throw Missing("Character");
             int cost = (int)(ColInt(info, "_init_cost") * (1f - (int)unit["m_salePct"] * 0.01f));   // VPlayerUnit.GetScoutCost
             JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv").ToString());
-            if (u.Units.Count >= (slots == null ? 100 : Get(slots.Value, "_max_slot"))) throw Full("Units");
+            if (u.Units.Count >= (slots == null ? 100 : ColInt(slots.Value, "_max_slot"))) throw Full("Units");
             PayGold(u, p, cost - cost % 100);
             long id = (long)unit["m_uSerial"];
             u.Units.Add(new Row(UnitColumns, "UnitSerial", id, "AssetID", assetId, "Level", 1, "Grade", (int)unit["m_grade"], "MaxLevel", maxLevel,

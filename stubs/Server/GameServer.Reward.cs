@@ -126,13 +126,16 @@ namespace Stubs.Server
         /// <summary>Each entry of the packet checked and applied by its type (a Refusal when one can't be).</summary>
         void Apply(User u, RewardPacket p)
         {
+            foreach (Reward e in p.rewardList) Apply(u, e, p);
+        }
+
+        /// <summary>One entry applied by the method of its type (a Refusal when it can't be).</summary>
+        void Apply(User u, Reward e, RewardPacket p)
+        {
             if (rewardTypes == null) FindRewardMethods();
-            foreach (Reward e in p.rewardList)
-            {
-                e.assetID ??= string.Empty;
-                if (!rewardTypes.TryGetValue(e.rewardType, out Action<User, Reward, RewardPacket> apply)) throw Missing("RewardType");
-                apply(u, e, p);
-            }
+            e.assetID ??= string.Empty;
+            if (!rewardTypes.TryGetValue(e.rewardType, out Action<User, Reward, RewardPacket> apply)) throw Missing("RewardType");
+            apply(u, e, p);
         }
 
         /// <summary>The item stacks whose count changed and stayed, pushed (1208) before the answer: counts the client's

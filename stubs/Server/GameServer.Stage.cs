@@ -37,32 +37,18 @@ namespace Stubs.Server
 
         static int[] Ints(string json) => JsonSerializer.Deserialize<int[]>(string.IsNullOrEmpty(json) ? "[]" : json);
         static string Json(IEnumerable<int> ids) => "[" + string.Join(",", ids) + "]";
-        static int Get(JsonElement row, string column) => row.GetProperty(column).GetInt32();
-        static string GetStr(JsonElement row, string column) => row.GetProperty(column).GetString();
-
-        /// <summary>The rows of a table whose column holds the value given.</summary>
-        List<JsonElement> Rows(string table, string column, string value)
-        {
-            List<JsonElement> rows = new List<JsonElement>();
-            if (!tables.TryGetValue(table, out string json)) return rows;
-            using (JsonDocument doc = JsonDocument.Parse(json))
-                foreach (JsonElement row in doc.RootElement.EnumerateArray())
-                    if (row.TryGetProperty(column, out JsonElement v) && (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText()) == value)
-                        rows.Add(row.Clone());
-            return rows;
-        }
 
         /// <summary>The value of a box's row drawn by its _pdf weight (VDataUtil.GetRandBoxIndex), or 0.</summary>
         static int Draw(List<JsonElement> box, string column)
         {
-            int total = box.Sum(b => Math.Max(Get(b, "_pdf"), 0));
+            int total = box.Sum(b => Math.Max(ColInt(b, "_pdf"), 0));
             if (total <= 0) return 0;
             int roll = System.Random.Shared.Next(total);
             foreach (JsonElement b in box)
             {
-                int pdf = Get(b, "_pdf");
+                int pdf = ColInt(b, "_pdf");
                 if (pdf <= 0) continue;
-                if (roll < pdf) return Get(b, column);
+                if (roll < pdf) return ColInt(b, column);
                 roll -= pdf;
             }
             return 0;
@@ -75,20 +61,20 @@ namespace Stubs.Server
         {
             JsonElement? row = TableRow("T_Field_Zone_Info", "_zone", zone.ToString());
             if (row == null) return null;
-            int need = Get(row.Value, "_need_zone");
+            int need = ColInt(row.Value, "_need_zone");
             if (need == 0) return row;
-            if (Get(row.Value, "_mode") == ZoneModeDarkness)   // the darkness: that many zones cleared (UI_Darkness)
+            if (ColInt(row.Value, "_mode") == ZoneModeDarkness)   // the darkness: that many zones cleared (UI_Darkness)
                 return u.Zones.Count(z => z.Int("ClearCnt") > 0) >= need ? row : null;
             JsonElement? needed = TableRow("T_Field_Zone_Info", "_zone", need.ToString());
-            Row record = needed == null ? null : ZoneRecord(u, Get(needed.Value, "ID"));
+            Row record = needed == null ? null : ZoneRecord(u, ColInt(needed.Value, "ID"));
             return record != null && record.Int("ClearCnt") > 0 ? row : null;
         }
 
         /// <summary>A stage of the field's stage box and maybe a boss of its boss box (by the field's _boss_pct).</summary>
         (int stage, int boss) DrawStage(JsonElement field)
         {
-            int stage = Draw(Rows("T_Field_Stage_Box", "_str_ID", GetStr(field, "_stage_box_ID")), "_stage_ID");
-            int boss = System.Random.Shared.Next(100) < Get(field, "_boss_pct") ? Draw(Rows("T_Field_Boss_Box", "_str_ID", GetStr(field, "_boss_box_ID")), "_boss_ID") : 0;
+            int stage = Draw(TableRows("T_Field_Stage_Box", "_str_ID", Col(field, "_stage_box_ID")), "_stage_ID");
+            int boss = System.Random.Shared.Next(100) < ColInt(field, "_boss_pct") ? Draw(TableRows("T_Field_Boss_Box", "_str_ID", Col(field, "_boss_box_ID")), "_boss_ID") : 0;
             return (stage, boss);
         }
 
@@ -97,10 +83,10 @@ namespace Stubs.Server
         bool StartField(Request r, User u, int zone)
         {
             if (OpenZone(u, zone) == null) return false;
-            List<JsonElement> fields = Rows("T_Field_Info", "_zone", zone.ToString()).OrderBy(f => Get(f, "_stage_number")).ToList();
+            List<JsonElement> fields = TableRows("T_Field_Info", "_zone", zone.ToString()).OrderBy(f => ColInt(f, "_stage_number")).ToList();
             if (fields.Count == 0) return false;
             if (zone == ZoneDarkness) fields.RemoveRange(1, fields.Count - 1);
-            List<int> ids = fields.Select(f => Get(f, "ID")).ToList(), stages = new List<int>(), bosses = new List<int>();
+            List<int> ids = fields.Select(f => ColInt(f, "ID")).ToList(), stages = new List<int>(), bosses = new List<int>();
             foreach (JsonElement f in fields)
             {
                 (int stage, int boss) = DrawStage(f);
@@ -110,7 +96,7 @@ namespace Stubs.Server
             }
             if (zone != ZoneDarkness) MakeMarket(u, zone, ids, stages, bosses);   // its market floor (GameServer.Market.cs)
             u.Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(ids),
-                "StageList", Json(stages), "BossList", Json(bosses), "TombCount", Get(fields[0], "_tomb_count"), "TorchLight", TorchMax);
+                "StageList", Json(stages), "BossList", Json(bosses), "TombCount", ColInt(fields[0], "_tomb_count"), "TorchLight", TorchMax);
             PushField(r, u.Field);
             return true;
         }
@@ -148,13 +134,13 @@ namespace Stubs.Server
             foreach (int id in monsters)
             {
                 JsonElement monster = TableRow("T_Field_Monster", id) ?? throw Missing("Monster");
-                exp += Get(monster, "_acq_exp");
+                exp += ColInt(monster, "_acq_exp");
                 for (int i = 1; i <= 3; i++)
                 {
-                    int type = RewardTypeOf(GetStr(monster, "_reward" + i + "_type"));
-                    if (type == 0 || System.Random.Shared.Next(1000) >= Get(monster, "_reward" + i + "_drop_permil")) continue;
-                    var key = (type, GetStr(monster, "_reward" + i + "_strID"));
-                    drops[key] = drops.GetValueOrDefault(key) + Get(monster, "_reward" + i + "_value");
+                    int type = RewardTypeOf(Col(monster, "_reward" + i + "_type"));
+                    if (type == 0 || System.Random.Shared.Next(1000) >= ColInt(monster, "_reward" + i + "_drop_permil")) continue;
+                    var key = (type, Col(monster, "_reward" + i + "_strID"));
+                    drops[key] = drops.GetValueOrDefault(key) + ColInt(monster, "_reward" + i + "_value");
                 }
             }
             foreach (var drop in drops) p.Add(drop.Key.Item1, drop.Key.Item2, drop.Value);
@@ -195,7 +181,7 @@ namespace Stubs.Server
                 string need = unit.Int("HumanType") > HumanNormalMax ? "_need_exp_main" : "_need_exp";
                 unit["Exp"] = unit.Int("Exp") + e.value;
                 while (unit.Int("Level") < unit.Int("MaxLevel") && TableRow("T_Character_Exp_Table", "_index", (unit.Int("Level") + 1).ToString()) is JsonElement next
-                    && unit.Int("Exp") >= Get(next, need))
+                    && unit.Int("Exp") >= ColInt(next, need))
                 {
                     unit["Level"] = unit.Int("Level") + 1;
                     unit["SkillPoint"] = unit.Int("SkillPoint") + 1;
@@ -233,10 +219,10 @@ namespace Stubs.Server
             int to = r.Int("StrParam2"), stage;
             if (zone == ZoneDarkness)
             {
-                JsonElement? next = cleared == null ? null : Rows("T_Field_Info", "_zone", zone.ToString())
-                    .Find(f => Get(f, "_stage_number") == Get(cleared.Value, "_stage_number") + 1);
+                JsonElement? next = cleared == null ? null : TableRows("T_Field_Info", "_zone", zone.ToString())
+                    .Find(f => ColInt(f, "_stage_number") == ColInt(cleared.Value, "_stage_number") + 1);
                 if (next == null) return Refuse(r, "NoNextFloor");
-                to = Get(next.Value, "ID");
+                to = ColInt(next.Value, "ID");
                 stage = DrawStage(next.Value).stage;
                 u.Field["FieldList"] = Json(new[] { to });
                 u.Field["StageList"] = Json(new[] { stage });
@@ -249,7 +235,7 @@ namespace Stubs.Server
                 u.Field["FieldIdx"] = index + 1;
             }
             JsonElement? toField = TableRow("T_Field_Info", to);
-            u.Field["TombCount"] = toField == null ? 0 : Get(toField.Value, "_tomb_count");
+            u.Field["TombCount"] = toField == null ? 0 : ColInt(toField.Value, "_tomb_count");
             PushField(r, u.Field);   // the field at its new floor, as the client loads it (1209) before the answer's NextStage
             string reward = zone != ZoneDarkness && r.Int("StrParam3") == 1 && cleared != null ? FloorReward(r, u, cleared.Value) : string.Empty;
             return Command(r, r.Str("StrParam1"), zone == ZoneDarkness ? to.ToString() : zone.ToString(), zone == ZoneDarkness ? stage.ToString() : to.ToString())
@@ -261,14 +247,13 @@ namespace Stubs.Server
         string FloorReward(Request r, User u, JsonElement floor)
         {
             int k = System.Random.Shared.Next(1, 4);
-            string box = GetStr(floor, "_sc_reward_type_" + k);
+            string box = Col(floor, "_sc_reward_type_" + k);
             (int type, string table, string column) = box == "ITEM_BOX" ? (RewardItemId, "T_Item_Box", "_item_ID")
                 : box == "EQUIP_BOX" ? (RewardEquipId, "T_Item_Equip_Box", "_equip_ID") : (RewardMaterialId, "T_Item_Material_Box", "_item_ID");
-            JsonElement? pick = Pick(TableRows(table, "_str_ID", GetStr(floor, "_sc_reward_strID_" + k)));
+            JsonElement? pick = Pick(TableRows(table, "_str_ID", Col(floor, "_sc_reward_strID_" + k)));
             if (pick == null) return string.Empty;
-            if (rewardTypes == null) FindRewardMethods();
-            Reward e = new Reward { rewardType = type, assetID = Get(pick.Value, column).ToString(), value = Get(floor, "_sc_reward_value_" + k) };
-            try { rewardTypes[type](u, e, new RewardPacket()); }
+            Reward e = new Reward { rewardType = type, assetID = ColInt(pick.Value, column).ToString(), value = ColInt(floor, "_sc_reward_value_" + k) };
+            try { Apply(u, e, new RewardPacket()); }
             catch (Refusal) { return string.Empty; }
             if (type == RewardEquipId)
                 Push(r, 1207, w => w.Long(0).Int(InvenBag).Long(e.itemId).List(new[] { u.Find(u.Equips, "ItemSerial", e.itemId) }, (c, row) => row.Write(c)));
@@ -278,7 +263,7 @@ namespace Stubs.Server
             else
                 Push(r, 1208, w => w.Long(0).Int(InvenMaterial).Long(e.itemId).List(new Row[0], (c, row) => row.Write(c))
                     .List(new[] { u.Find(u.Materials, "ItemSerial", e.itemId) }, (c, row) => row.Write(c, "InvenType")));
-            return JsonSerializer.Serialize(new { m_Type = type, m_ID = Get(pick.Value, column), m_Count = e.value });
+            return JsonSerializer.Serialize(new { m_Type = type, m_ID = ColInt(pick.Value, column), m_Count = e.value });
         }
 
         /// <summary>RESULT (StrParam1 1 cleared, 2 failed, 100 the map did not load): the field ends; a cleared explore zone's
@@ -291,18 +276,18 @@ namespace Stubs.Server
                 return Command(r).Str(string.Empty).Done();
             JsonElement? zone = TableRow("T_Field_Zone_Info", "_zone", field.Int("ZoneIdx").ToString());
             if (zone == null) return Command(r).Str(string.Empty).Done();
-            int aid = Get(zone.Value, "ID");
+            int aid = ColInt(zone.Value, "ID");
             Row record = ZoneRecord(u, aid);
             if (record == null) u.Zones.Add(record = new Row(ZoneColumns, "uID", u.NewId(KindZone), "AssetID", aid, "CubeReward", "[]"));
             record["ClearCnt"] = record.Int("ClearCnt") + 1;
-            record["CubeCount"] = record.Int("CubeCount") + Get(zone.Value, "_cube_value");
+            record["CubeCount"] = record.Int("CubeCount") + ColInt(zone.Value, "_cube_value");
             // every cube reward of the zone's cube type with the times it was taken, as the client's refresh reads each one
             var taken = new Dictionary<int, int>();
             using (JsonDocument doc = JsonDocument.Parse(record.Str("CubeReward") is { Length: > 0 } json ? json : "[]"))
                 foreach (JsonElement cube in doc.RootElement.EnumerateArray())
-                    taken[Get(cube, "aID")] = Get(cube, "Count");
-            record["CubeReward"] = JsonSerializer.Serialize(Rows("T_Field_Cube_Reward", "_str_ID", GetStr(zone.Value, "_cube_type"))
-                .Select(c => new { aID = Get(c, "ID"), Count = taken.GetValueOrDefault(Get(c, "ID")) }));
+                    taken[ColInt(cube, "aID")] = ColInt(cube, "Count");
+            record["CubeReward"] = JsonSerializer.Serialize(TableRows("T_Field_Cube_Reward", "_str_ID", Col(zone.Value, "_cube_type"))
+                .Select(c => new { aID = ColInt(c, "ID"), Count = taken.GetValueOrDefault(ColInt(c, "ID")) }));
             Push(r, 1211, w => w.Int(1).Int(aid).List(new[] { record }, (c, row) => row.Write(c)));
             return Command(r, r.Str("StrParam1"), aid.ToString(), record.Int("CubeCount").ToString()).Str(string.Empty).Done();
         }
