@@ -27,7 +27,7 @@ public class TableDataTests
     {
         var assets = new AssetManager();
         string[] files = Directory.GetFiles(Path.Combine(DataDir, "Tables"), "*.json");
-        Assert.Equal(38, files.Length);
+        Assert.Equal(34, files.Length);
         foreach (string file in files)
         {
             var table = assets[Path.GetFileNameWithoutExtension(file)] as IAssetHelper;

@@ -41,21 +41,22 @@ namespace Stubs.Server
 
         readonly Dictionary<string, List<JsonElement>> tableRows = new Dictionary<string, List<JsonElement>>();
 
-        /// <summary>The rows of a table (the data folder's, else the game's own in code: its GameAsset.T_*_Helper's default
-        /// rows, in the game's assembly that the host and the tests load) whose column holds the value; all for no column.</summary>
+        /// <summary>The rows of a table whose column holds the value; all for no column. A table's rows are the game's own in
+        /// code (its GameAsset.T_*_Helper's default rows, in the game's assembly that the host and the tests load) and the
+        /// data folder's, which the game's SetJsonList adds to them (AssetHelper.Refresh: a row of the same ID replaced).</summary>
         List<JsonElement> TableRows(string table, string column = null, object value = null)
         {
             if (!tableRows.TryGetValue(table, out List<JsonElement> rows))
             {
-                if (!tables.TryGetValue(table, out string json))
-                {
-                    Type helper = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("GameAsset." + table + "_Helper")).FirstOrDefault(t => t != null);
-                    if (helper != null) json = (string)helper.GetMethod("GetJsonList").Invoke(Activator.CreateInstance(helper), null);
-                }
+                Type helper = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("GameAsset." + table + "_Helper")).FirstOrDefault(t => t != null);
                 rows = new List<JsonElement>();
-                if (json != null)
-                    using (JsonDocument doc = JsonDocument.Parse(json))
-                        foreach (JsonElement row in doc.RootElement.EnumerateArray()) rows.Add(row.Clone());
+                var at = new Dictionary<string, int>();   // a row's ID: its place
+                foreach (string json in new[] { (string)helper?.GetMethod("GetJsonList").Invoke(Activator.CreateInstance(helper), null), tables.GetValueOrDefault(table) })
+                    if (json != null)
+                        using (JsonDocument doc = JsonDocument.Parse(json))
+                            foreach (JsonElement row in doc.RootElement.EnumerateArray())
+                                if (at.TryGetValue(Col(row, "ID"), out int i)) rows[i] = row.Clone();
+                                else { at[Col(row, "ID")] = rows.Count; rows.Add(row.Clone()); }
                 lock (tableRows) tableRows[table] = rows;
             }
             if (column == null) return new List<JsonElement>(rows);
