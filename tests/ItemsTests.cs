@@ -173,7 +173,7 @@ public class ItemsTests : System.IDisposable
     [Fact]
     public void ItemsMoveBetweenTheBagAndTheStorageWithinTheirSlots()
     {
-        string[] twenty = new[] { "HP_POTION_", "MP_POTION_", "EXP_BOOK_", "GIFT_" }.SelectMany(n => Enumerable.Range(1, 5).Select(i => n + i)).ToArray();
+        string[] twenty = new[] { "HP_POTION_", "MP_POTION_", "EXP_POTION_", "GIFT_" }.SelectMany(n => Enumerable.Range(1, 5).Select(i => n + i)).ToArray();
         run.ToLobbyWithUser().StartAgain(s =>
         {
             s.Set(s.Give(defRewardType.ITEM, "GIFT_31"), "InvenType", IF.INVEN_CATEGORY_2_STORAGE);   // one put in the storage
