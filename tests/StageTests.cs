@@ -47,6 +47,27 @@ public class StageTests : IDisposable
         Assert.True(main.m_Data.m_exp > 0, "the battle's experience");
     }
 
+    // A returning player's second area (the first cleared, the main at its need level 2; the third still locked: its
+    // warning): its field loads with the monsters of its own boxes (T_Field_Info's monster and boss box of zone 2) standing.
+    [Fact]
+    public void TheSecondAreasFieldHasItsOwnMonsters()
+    {
+        run.ToLobbyWithUser().StartAgain(server => { server.ClearZones(1, 0); server.Set("Main", "Level", 2); });
+        StageRun.OpenWorld();
+        StageRun.EnterArea(2);
+        Assert.Equal("warning_not_open_stage", CommonPopupManager.Instance.CurrentPopup.message);
+        StageRun.EnterArea(1);
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_newbieGuide), "the guide");
+        GameRun.Tap("bt_goStage");
+        StageRun.Loaded();
+
+        T_Field_Info field = VFieldManager.Instance.GetFieldInfo().m_AssetField;
+        Assert.Equal(2, field._zone);
+        List<int> boxes = AssetManager.Instance.monster_Box.FindAll(m => m._str_ID == field._monster_box_ID).ConvertAll(m => m._monster_ID)
+            .Concat(AssetManager.Instance.boss_Box.FindAll(m => m._str_ID == field._boss_box_ID).ConvertAll(m => m._boss_ID)).ToList();
+        CharacterContainer.Instance.LoopEnemy(c => Assert.True(c.IsLive && boxes.Contains(c.GetFieldUnitData().GetAssetID()), "a monster of the field's boxes"));
+    }
+
     // A returning player's main character with a learned skill (DAMAGE_ATK_DEF_DOWN: on the monster in sight): pressed
     // before the player has looked at a monster, it is refused (TargetNone: the game's message); once a finger has picked
     // a fresh monster (its attack tile touched, slid off onto the monster), it hits it, costs its MP and puts its debuff

@@ -81,13 +81,15 @@ public class TableDataTests
                 || typeof(SkillTriggerFactory).GetMethods().Any(m => m.Name == skill._skill_option), "option of " + id);
         }
 
-        // the first zone's fields and the story fields: monsters, bosses, objects, stage-clear rewards
-        foreach (T_Field_Info f in a.field_Info.FindAll(m => m._zone == 1))
+        // every field and the story fields: monsters, bosses, stage-clear rewards, the first zone's objects; every zone's cubes
+        foreach (T_Field_Info f in a.field_Info.GetList())
         {
             Monsters(f._monster_box_ID);
-            a.boss_Box.FindAll(m => m._str_ID == f._boss_box_ID).ForEach(m => Need(a.monster_Info.FindID(m._boss_ID) != null, "boss " + m._boss_ID));
+            List<T_Field_Boss_Box> bosses = a.boss_Box.FindAll(m => m._str_ID == f._boss_box_ID);
+            Need(bosses.Count > 0, "boss box " + f._boss_box_ID);
+            bosses.ForEach(m => Need(a.monster_Info.FindID(m._boss_ID) != null, "boss " + m._boss_ID));
             List<T_Field_Map_Object_Box> objs = a.map_ObjectBox.FindAll(m => m._str_ID == f._map_object_box_ID);
-            Need(objs.Count > 0, "object box " + f._map_object_box_ID);
+            Need(objs.Count > 0 || f._zone != 1, "object box " + f._map_object_box_ID);
             objs.ForEach(m => Need(a.map_Object.FindID(m._map_object_ID) != null, "object " + m._map_object_ID));
             Reward(f._sc_reward_type_1, f._sc_reward_strID_1);
             Reward(f._sc_reward_type_2, f._sc_reward_strID_2);
@@ -100,7 +102,8 @@ public class TableDataTests
             Reward(f._sc_reward_type_1, f._sc_reward_strID_1);
         }
         a.dungeon_Wave.GetList().ForEach(w => Monsters(w._monster_box_ID));
-        a.mart_Chochiri.GetList().ForEach(m => { if (m._mart_level == 1) Reward("EQUIP_BOX", m._reward_str_ID); });
+        a.zoneInfo.GetList().ForEach(z => Need(a.cube_reward.Find(m => m._str_ID == z._cube_type) != null, "cube " + z._cube_type));
+        a.mart_Chochiri.GetList().ForEach(m => Reward("EQUIP_BOX", m._reward_str_ID));
 
         // the skills of every unit, job, monster and piece of equipment
         foreach (T_Character_Info c in a.character_Info.GetList())
