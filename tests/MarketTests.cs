@@ -54,19 +54,29 @@ public class MarketTests : IDisposable
         Assert.Equal(had.Count + 1, VEquipManager.Instance.GetList(1).Count);
     }
 
-    // Bachiri's inn: its rests at the costs the server rolled; one taken: its cost paid (1400 ReqType 10), the rest done.
+    // Bachiri's inn: its rests at the costs the server rolled; one taken by a party with a hurt member (joined in the
+    // lobby; a field's start heals only the main): its cost paid (1400 ReqType 10), the rest done, the member's HP healed by
+    // the rest's rate (its hp value, a percentage of the most HP).
     [Fact]
     public void AnInnsRestIsPaidFor()
     {
-        MarketRun.ToMarket(run, 411002, 0, 0, "npc_mart", eGUISetID.Market_Inn);   // zone 1's Bachiri inn, level 1
+        long raven = 0;
+        MarketRun.ToMarket(run, 411002, 0, 0, "npc_mart", eGUISetID.Market_Inn, server =>   // zone 1's Bachiri inn, level 1
+        {
+            raven = server.Give(defRewardType.CHARACTER_1, "100002");
+            server.Set(raven, "Hp", 50);
+        }, () => MarketRun.Join(raven));
         Transform goods = GameRun.Find("set_market_inn(Clone)").GetChild(0);
         Assert.Equal(5, goods.childCount);   // every rest of level 1
         int gold = VUserManager.Instance.GetGold(), cost = MarketRun.Prices(goods).Min(), index = Array.IndexOf(MarketRun.Prices(goods), cost);
         VGBaciriMart rest = VFieldManager.Instance.GetBarchiriMartItem(index);
+        Character hurt = CharacterContainer.Instance.GetAlly(1);
+        int hp = hurt.GetHP();
         GameRun.Tap(goods.GetChild(index).Find("bt_buy"));
         GameRun.RunUntil(() => rest.m_Data.m_count == 1, "the rest");
         Assert.Equal(gold - cost, VUserManager.Instance.GetGold());
         Assert.True(goods.GetChild(index).Find("set_complete").gameObject.activeSelf);
+        Assert.Equal(Math.Min(hurt._maxHp, hp + (int)(hurt._maxHp * rest.m_Data.m_hp / 100f)), hurt.GetHP());
     }
 
     // The campfire of an inn's floor: its units for hire (slot 1, in the box) at their prices; one opened (UI_MemberInfo)
@@ -133,10 +143,11 @@ static class MarketRun
     /// <summary>The lobby (a new user's; a returning player's with what the fixture gives), the first field (its market on
     /// the second floor, with the slots given), its first floor walked to the exit, the market floor loaded, its NPC's
     /// button tapped: the party walks there and the screen opens.</summary>
-    public static void ToMarket(GameRun run, int martId, int slot1, int slot2, string npc, eGUISetID screen, Action<GameServer> fixture = null)
+    public static void ToMarket(GameRun run, int martId, int slot1, int slot2, string npc, eGUISetID screen, Action<GameServer> fixture = null, Action lobby = null)
     {
         run.ToLobbyWithUser();
         if (fixture != null) run.StartAgain(fixture);   // a returning player with what the fixture gives
+        lobby?.Invoke();   // the player's taps in the lobby first
         run.Start.Server.LuckyMarket(martId, slot1, slot2);
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
@@ -149,6 +160,16 @@ static class MarketRun
     /// <summary>The button over the NPC's head (its copy of bt_npcAction follows the NPC).</summary>
     static Transform NpcButton(string npc) => UnityEngine.Object.FindObjectsOfType<UIFollowTarget>()
         .FirstOrDefault(f => f.target != null && f.target.name == npc)?.transform.GetChild(0);
+
+    /// <summary>The unit joins the party from the character list (its join and the deck's confirm).</summary>
+    public static void Join(long unit)
+    {
+        CharRun.OpenCharacterList();
+        CharRun.TapUnit(unit);
+        GameRun.Tap("bt_join");
+        GameRun.Tap("bt_confirm");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
+    }
 
     /// <summary>The prices shown on the goods' buttons, in order.</summary>
     public static int[] Prices(Transform goods) => goods.Cast<Transform>().Select(g => int.Parse(g.GetChild(3).GetComponent<UILabel>().text)).ToArray();

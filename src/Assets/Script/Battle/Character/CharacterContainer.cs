@@ -257,7 +257,7 @@ public class CharacterContainer : HFramework.Singleton<CharacterContainer>
         Recovery_mpRateAll(_rate);
     }
 
-    public void Recovery_hpValueRateAll(int _value) { LoopAllies(m => m.ChangeHp(_value, true)); }
+    public void Recovery_hpValueRateAll(int _value) { Recovery_hpRateAll(_value); }
 
     // Heals the live ally of that unit; false when it is not on the field.
     public bool Recovery_hpValue(long _uID, int _value)
