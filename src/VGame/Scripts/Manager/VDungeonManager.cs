@@ -81,7 +81,7 @@ namespace VGameData {
             isInitSporArea = false;
         }
 
-        // Starts a dungeon (one challenge of the day) at its first wave.
+        // Starts a dungeon (one challenge of the day) at its first wave, in the game mode the stage loads it by (Respawn: its map, waves).
         public bool SetNewDungeon(string _strID)
         {
             T_Dungeon_Creation asset = AssetManager.Instance.dungeon_Creation.Find(m => m._strID == _strID);
@@ -92,6 +92,7 @@ namespace VGameData {
             m_dungeonInfo.m_strID = asset._strID;
             m_dungeonInfo.m_mapResName = asset._strID;
             leftChallengeCnt--;
+            VUserManager.Instance.GameMode = VUserManager.GAME_MODE.DUNGEON;
             CreateWaveMonster();
             SaveData();
             return true;
