@@ -131,10 +131,12 @@ public class CampTests : IDisposable
         GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.SoulSearch), "the soul search closed");
         GameRun.Tap("bt_soul");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.SoulSearch), "the soul search open again");
+        string card = GameRun.Find("bt_ScoutNow").parent.GetChild(0).GetChild(2).GetComponent<UILabel>().text;   // the soul's level shown
         GameRun.Tap("bt_ScoutNow");
         GameRun.Answer();
         GameRun.RunUntil(() => VPlayerManager.Instance.m_UnitList.Count == 2, "the soul hired");
         Assert.Equal(gem - 50, VUserManager.Instance.GetGem());   // T_Scout_Hire_Cost: 50 gems for a soul of grade 1
+        Assert.Equal(card, "LV.1 / " + VPlayerManager.Instance.m_UnitList.Last().GetMaxLevel());
     }
 
     // The cube rewards from the world map (the adventure's start): a cube of a cleared zone opened gives one of the zone's

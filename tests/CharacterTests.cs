@@ -1,4 +1,5 @@
 using System.Linq;
+using GameAsset;
 using HFramework;
 using UnityEngine;
 using VGameData;
@@ -35,6 +36,8 @@ public class CharacterTests : System.IDisposable
 
         run.StartAgain();
         Assert.Equal(new[] { raven, 0, 0, 0 }, VPlayerManager.Instance.GetDeck().GetIDList());
+        VPlayerUnit unit = VPlayerManager.Instance.FindUniqID(raven);   // a unit gained comes with its Hp and Mp full
+        Assert.Equal((unit.GetMaxHP(), unit.GetMaxMP()), (unit.GetHP(), unit.GetMP()));
     }
 
     // A unit's skill 0 (its job's) upgraded on the member info's skill tab: T_Skill_Upgrade's gold and skill point
@@ -293,11 +296,13 @@ public class CharacterTests : System.IDisposable
     }
 
     // The book of characters from the top menu; a character's friendship from it, a gift for one the user has not
-    // refused by the game's own check.
+    // refused by the game's own check; a gift used on one the user has (1400 ReqType 3) raises its friendship as the
+    // game reckons it, the gift gone.
     [Fact]
     public void TheBookShowsTheCharactersAndTheirFriendship()
     {
-        run.ToLobbyWithUser().StartAgain();
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(s => { raven = s.Give(defRewardType.CHARACTER_1, "100002"); s.Give(defRewardType.ITEM, "GIFT_1", 2); });
         CharRun.OpenBook();
         Assert.Equal(58, GameRun.Find("list").childCount);   // the characters but the two mains and the NPCs
 
@@ -307,6 +312,19 @@ public class CharacterTests : System.IDisposable
         Assert.Equal("0 / 0", GameRun.Find("num_needPoint").GetComponent<UILabel>().text);
         GameRun.Tap(GameRun.Find("grid").GetChild(0));
         Assert.Equal("error_giftPossessCha", CommonPopupManager.Instance.CurrentPopup.message);
+        GameRun.CloseScreens();
+
+        CharRun.OpenBook();
+        GameRun.Tap(CharRun.BookItem(100002).Find("set_info/bt_friends"));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Friendship), "the friendship open");
+        Transform points = GameRun.Find("num_needPoint");
+        Assert.Equal("0 / 1", points.GetComponent<UILabel>().text);   // its friendship loaded (1206): the next grade's points
+        GameRun.Tap(GameRun.Find("grid").GetChild(0));
+        GameRun.Tap("bt_use");
+        int gift = VPlayerManager.Instance.FindUniqID(raven).GetFriendshipItemPoint(AssetManager.Instance.item_Info.Find(m => m._str_ID == "GIFT_1"));
+        GameRun.RunUntil(() => VFriendshipManager.Instance.GetFriendshipValue(100002) == gift, "the gift given");
+        Assert.StartsWith(gift + " / ", points.GetComponent<UILabel>().text);
+        Assert.Equal(1, VItemManager.Instance.GetItemCount(1, "GIFT_1"));
     }
 
     [Fact]

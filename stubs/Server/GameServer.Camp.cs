@@ -259,12 +259,10 @@ namespace Stubs.Server
         void ScoutHire(Request r, User u, RewardPacket p)
         {
             Row scout = ScoutSlot(u, p.paramStr, out JsonElement slot);
-            JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv").ToString());   // the unit's room, before the slot is marked
-            if (u.Units.Count >= (slots == null ? 100 : slots.Value.GetProperty("_max_slot").GetInt32())) throw Full("Units");
             int grade = slot.GetProperty("rType").GetInt32() - RewardCharacter1 + 1;
             if (p.reqType == ReqScoutByGold) Cost(u, p, "GOLD", slot.GetProperty("price").GetInt32());
             else Cost(u, p, "GEM", (TableRow("T_Scout_Hire_Cost", "_index", grade.ToString()) ?? throw Missing("HireCost")).GetProperty("_gem").GetInt32());
-            p.Add(slot.GetProperty("rType").GetInt32(), slot.GetProperty("rID").GetString(), 1);
+            p.Add(slot.GetProperty("rType").GetInt32(), slot.GetProperty("rID").GetString(), 1).maxLevel = slot.GetProperty("maxLv").GetInt32();   // as its card showed it
             string column = p.paramStr == "0" ? "SlotData1" : "SlotData2";
             Dictionary<string, object> hired = JsonSerializer.Deserialize<Dictionary<string, object>>(scout.Str(column));
             hired["slotType"] = 2;

@@ -382,6 +382,35 @@ namespace Stubs.Server
             return row == null ? ConfigInt("MaxUnitLevel", 200) : ColInt(row.Value, "_end_LV_min");
         }
 
+        /// <summary>A unit the user gains (the one way for each: the new game's main, a reward's, a market's hire): a room in
+        /// the party's slots (VPlayerManager.IsEmptyUnitSlot), at level 1 with its Hp and Mp full as the client's unit factory
+        /// gives them (VPlayerUnit.GetMaxHP/GetMaxMP: FORMULA.MaxHP_Unit and MaxMP_Unit of its job's base and its STR or INT,
+        /// a grade's stat bonus but the main's), its character's friendship kept from then on.</summary>
+        Row AddUnit(User u, long serial, int assetId, int grade, int maxLevel, int humanType = HumanNormal)
+        {
+            JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv"));
+            if (u.Units.Count >= (slots == null ? 100 : ColInt(slots.Value, "_max_slot"))) throw Full("Units");   // 100: IsEmptyUnitSlot's fallback
+            JsonElement info = TableRow("T_Character_Info", "ID", assetId) ?? throw Missing("Character");
+            JsonElement job = Need("T_Character_Job_Info", "ID", humanType == HumanMain ? MainJob(u, info) : ColInt(info, "_job_ID"));
+            int bonus = humanType == HumanMain ? 0 : ColInt(Need("T_Character_Grade_Info", "_index", grade), "_grade_stat_bonus");
+            Row row = new Row(UnitColumns, "UnitSerial", serial, "AssetID", assetId, "HumanType", humanType, "Level", 1, "Grade", grade, "MaxLevel", maxLevel,
+                "Hp", ColInt(job, "_base_HP") + (int)((ColInt(info, "_STR") + bonus) * ConfigFloat("HP_STR_factor", 1f)),
+                "Mp", ColInt(job, "_base_MP") + (int)((ColInt(info, "_INT") + bonus) * ConfigFloat("MP_INT_factor", 1f)),
+                "SkillLevelList", "[1,1,1,1]", "Thirst", ConfigInt("Def_Vampire_Thirst", 1000), "CreateDate", Now(), "OptionList", "[]");
+            u.Units.Add(row);
+            Friendship(u, assetId);
+            return row;
+        }
+
+        /// <summary>A new unit as the client's AddNewUnit reads it (VReward_CharacterInfo): its ID, max level and its character's
+        /// friendship.</summary>
+        static string UnitInfo(User u, Row unit)
+        {
+            Row friendship = Friendship(u, unit.Int("AssetID"));
+            return JsonSerializer.Serialize(new { UniqID = unit.Long("UnitSerial"), MaxLevel = unit.Int("MaxLevel"), Intimacy = friendship.Int("Intimacy"),
+                MedalCnt = friendship.Int("MedalCnt") });
+        }
+
         // ---- friendship (the 1206 load's intimacy records) ----
 
         const string FriendshipColumns = "CharAID:i Intimacy:i Rank:i PrevPoint:i PrevRank:i MedalCnt:i HonorPoint:i Grade:i";

@@ -4,6 +4,7 @@
 // 45 combine items, 70 extend the storage, 72 combine materials. The bags' sizes for the moves (1307, 1308) too.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 
 namespace Stubs.Server
@@ -78,8 +79,7 @@ namespace Stubs.Server
             Row item = OwnItem(u, u.Items, ToLong(p.paramStr), "Item");
             JsonElement info = ItemInfo(item, "T_Item_Info");
             if (item.Int("InvenType") != InvenBag || info.GetProperty("_is_usable").GetInt32() == 0) throw Missing("UsableItem");
-            long unit = ToLong(p.resultStr1);
-            if (unit != 0 && u.Find(u.Units, "UnitSerial", unit) == null) throw Missing("Unit");
+            Row unit = ToLong(p.resultStr1) == 0 ? null : UnitOf(u, p.resultStr1);
             p.Add(RewardItemId, item.Int("AssetID").ToString(), -1, item.Long("ItemSerial"));
             int value = info.GetProperty("_effect_value").GetInt32();
             switch (info.GetProperty("_effect_type").GetString())
@@ -88,7 +88,25 @@ namespace Stubs.Server
                 case "REWARD_RANDOM_GOLD": p.Add(RewardGold, string.Empty, Random.Shared.Next(1, value + 1)); break;
                 case "REWARD_RANDOM_GEM": p.Add(RewardGem, string.Empty, Random.Shared.Next(1, value + 1)); break;
                 case "INCREASE_TORCH_VALUE": p.Add(RewardTorch, string.Empty, value); break;   // oil: the field's torch (GameServer.Stage.cs)
+                case "GAIN_FRIENDSHIP":   // a gift to the unit's character: resultStr1 its friendship after
+                    Row friendship = Friendship(u, (unit ?? throw Missing("Unit")).Int("AssetID"));
+                    friendship["Intimacy"] = friendship.Int("Intimacy") + FriendshipPoint(u, info, unit);
+                    p.resultStr1 = friendship.Int("Intimacy").ToString();
+                    break;
             }
+        }
+
+        /// <summary>A gift's friendship points for a unit as VPlayerUnit.GetFriendshipItemPoint reckons them: its _effect_value,
+        /// twice for a character of its target's sex (SEX_W 1, SEX_M 0: the worn skin's, else the character's) or job (JOB_<ID>).</summary>
+        int FriendshipPoint(User u, JsonElement gift, Row unit)
+        {
+            JsonElement info = Need("T_Character_Info", "ID", unit.Int("AssetID"));
+            JsonElement? skin = u.Skins.FindAll(s => s.Int("ActiveType") == 1).Select(s => TableRow("T_Character_Skin_Info", s.Int("AssetID")))
+                .FirstOrDefault(s => s != null && Col(s.Value, "_link_character_strID") == Col(info, "_strID"));
+            string target = Col(gift, "_effect_strID") ?? string.Empty;
+            int sex = ColInt(skin ?? info, "_gender");
+            bool twice = target == "SEX_W" ? sex == 1 : target == "SEX_M" ? sex == 0 : target.StartsWith("JOB_") && target.Substring(4) == Col(info, "_job_ID");
+            return ColInt(gift, "_effect_value") * (twice ? 2 : 1);
         }
 
         [RewardRule(6)] // extend the bag: paramStr 0 equipment, 1 items; the next level's cost paid; resultStr1 the bag, resultStr2 its level

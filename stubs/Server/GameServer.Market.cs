@@ -252,15 +252,11 @@ namespace Stubs.Server
             int assetId = (int)unit["m_assetID"], maxLevel = (int)unit["m_maxLv"];
             JsonElement info = TableRow("T_Character_Info", "ID", assetId) ?? throw Missing("Character");
             int cost = (int)(ColInt(info, "_init_cost") * (1f - (int)unit["m_salePct"] * 0.01f));   // VPlayerUnit.GetScoutCost
-            JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv").ToString());
-            if (u.Units.Count >= (slots == null ? 100 : ColInt(slots.Value, "_max_slot"))) throw Full("Units");
             PayGold(u, p, cost - cost % 100);
-            long id = (long)unit["m_uSerial"];
-            u.Units.Add(new Row(UnitColumns, "UnitSerial", id, "AssetID", assetId, "Level", 1, "Grade", (int)unit["m_grade"], "MaxLevel", maxLevel,
-                "SkillLevelList", "[1,1,1,1]", "Thirst", ConfigInt("Def_Vampire_Thirst", 1000), "CreateDate", Now(), "OptionList", "[]"));
+            Row hired = AddUnit(u, (long)unit["m_uSerial"], assetId, (int)unit["m_grade"], maxLevel);   // GameServer.Character.cs
             unit["m_count"] = 1;
             mart["MartSlotInfo1"] = units.ToJsonString();
-            p.resultStr1 = JsonSerializer.Serialize(new { UniqID = id, MaxLevel = maxLevel, Intimacy = 0, MedalCnt = 0 });
+            p.resultStr1 = UnitInfo(u, hired);
         }
     }
 }

@@ -68,6 +68,8 @@ namespace Stubs.Server
             public int value;
             public long itemId;
             public string resultStr = string.Empty;
+            /// <summary>A unit's max level shown before it is given (a soul found); 0: its grade's first.</summary>
+            [JsonIgnore] public int maxLevel;
         }
 
         static readonly JsonSerializerOptions RewardJson = new JsonSerializerOptions { IncludeFields = true };
@@ -199,14 +201,10 @@ namespace Stubs.Server
                 return;
             }
             if (!int.TryParse(e.assetID, out int assetId) || assetId <= 0 || e.value == 0) throw Missing("Character");
-            JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv").ToString());
-            if (u.Units.Count >= (slots == null ? 100 : slots.Value.GetProperty("_max_slot").GetInt32())) throw Full("Units");   // VPlayerManager.IsEmptyUnitSlot (100 its fallback)
-            int maxLevel = FirstMaxLevel(e.rewardType - RewardCharacter1 + 1);   // GameServer.Character.cs
-            Row row = new Row(UnitColumns, "UnitSerial", u.NewId(KindCharacter), "AssetID", assetId, "Level", 1, "Grade", e.rewardType - RewardCharacter1 + 1,
-                "MaxLevel", maxLevel, "SkillLevelList", "[1,1,1,1]", "Thirst", ConfigInt("Def_Vampire_Thirst", 1000), "CreateDate", Now(), "OptionList", "[]");
-            u.Units.Add(row);
+            int grade = e.rewardType - RewardCharacter1 + 1;
+            Row row = AddUnit(u, u.NewId(KindCharacter), assetId, grade, e.maxLevel > 0 ? e.maxLevel : FirstMaxLevel(grade));   // GameServer.Character.cs
             e.itemId = row.Long("UnitSerial");
-            e.resultStr = JsonSerializer.Serialize(new { UniqID = e.itemId, MaxLevel = maxLevel, Intimacy = 0, MedalCnt = 0 });
+            e.resultStr = UnitInfo(u, row);
         }
 
         [RewardType(RewardSkin), RewardType(RewardSkinId)] // a character's skin: by its string ID (SKIN) or its ID (SKIN_ID)

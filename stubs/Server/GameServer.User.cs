@@ -117,9 +117,6 @@ namespace Stubs.Server
 
         const int KindCharacter = 1;                  // eUniqIDType.CHARACTER
         const int HumanMain = 2, GradeLegend = 5;     // defGameConst.eHumanType.Main, eGradeType.Legend
-        // The main characters' values in the client's own tables: T_Character_Info 100000/100001 (start level 1, STR 50,
-        // INT 50, job 101001), T_Character_Job_Info 101001 (base HP 400, MP 500).
-        const int MainBaseHp = 400, MainBaseMp = 500, MainStr = 50, MainInt = 50;
 
         static long Today() => new DateTimeOffset(DateTime.UtcNow.Date, TimeSpan.Zero).ToUnixTimeSeconds();
 
@@ -130,14 +127,9 @@ namespace Stubs.Server
             u.Info = new Row(UserColumns, "UserSerial", a.UserSerial, "Nickname", a.Nickname, "SexType", a.SexType,
                 "Gold", ConfigInt("NewGame_Gold", 0), "Gem", ConfigInt("NewGame_Gem", 0), "PartyBagLv", 1, "MemberInvenLv", 1,
                 "GameMode", 1, "ActiveDate", Now(), "ScenarioID", 1, "ItemBagLv", 1, "TodayDate", Today());  // eGameMode.Scenario, eScenarioIDType.CHAPTER1_START
-            // The main character: 100000 or 100001 by sex, at its start level, its Hp and Mp full as FORMULA.MaxHP_Unit and
-            // MaxMP_Unit reckon them at level 1 (the job's base, and STR or INT times the config's factor).
+            // The main character: 100000 or 100001 by sex (GameServer.Character.cs: its Hp and Mp from its tables).
             if (a.SexType == 0 || a.SexType == 1)
-                u.Units.Add(new Row(UnitColumns, "UnitSerial", u.NewId(KindCharacter), "AssetID", 100000 + a.SexType, "HumanType", HumanMain,
-                    "Level", 1, "Hp", MainBaseHp + (int)(MainStr * ConfigFloat("HP_STR_factor", 1f)),
-                    "Mp", MainBaseMp + (int)(MainInt * ConfigFloat("MP_INT_factor", 1f)),
-                    "Grade", GradeLegend, "MaxLevel", ConfigInt("MaxUnitLevel", 200), "SkillLevelList", "[1,1,1,1]",
-                    "Thirst", ConfigInt("Def_Vampire_Thirst", 1000), "CreateDate", Now(), "OptionList", "[]"));
+                AddUnit(u, u.NewId(KindCharacter), 100000 + a.SexType, GradeLegend, ConfigInt("MaxUnitLevel", 200), HumanMain);
             // The decks as VPlayerPartyDeck.NewGameData: Max_PLAYER_DECK of type 1, one of type 2 and of 3, the units from the first slot.
             int slots = ConfigInt("Max_GAME_CHA", 4);
             List<long> ids = new List<long>();

@@ -4,10 +4,11 @@ using System.Globalization;
 
 namespace HFramework.Net
 {
-	/// <summary>Named values of a request (ActionParam) or of a decoded answer (ActionResult).</summary>
+	/// <summary>Named values of a request (ActionParam) or of a decoded answer (ActionResult), by their names in any case (the
+	/// callers spell one name both ways: "RewardJson", "rewardJson").</summary>
 	public abstract class ActionData
 	{
-		private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+		private readonly Dictionary<string, object> values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
 		public object this[string key]
 		{
