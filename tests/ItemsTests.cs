@@ -75,22 +75,21 @@ public class ItemsTests : System.IDisposable
     [Fact]
     public void UsingAPouchFromTheBagGivesItsGoldAndShowsTheGain()
     {
-        run.ToLobbyWithUser().StartAgain(s => { s.Give(defRewardType.ITEM, "GOLD_POUCH", 2); s.Give(defRewardType.ITEM, "RETURN_FEATHER"); });   // two pouches in one stack
+        run.ToLobbyWithUser().StartAgain(s => { s.Give(defRewardType.ITEM, "GOLD_POUCH", 2); s.Give(defRewardType.ITEM, "RETURN_FEATHER"); });
         int gold = VUserManager.Instance.GetGold();
         ItemsRun.OpenBag();
         GameRun.Tap("bt_tabItem");
 
-        GameRun.Tap(ItemsRun.Slot(1));                 // the feather is for a stage only: nothing is used in the camp
+        GameRun.Tap(ItemsRun.Slot(2));                 // the feather is for a stage only: nothing is used in the camp
         GameRun.Tap("bt_use");
         GameRun.RunFrames(3);
-        Assert.Equal(2, VItemManager.Instance.m_inven_Bag.Count);
+        Assert.Equal(3, VItemManager.Instance.m_inven_Bag.Count);
         GameRun.Tap("bt_close");
 
         GameRun.Tap(ItemsRun.Slot(0));
         GameRun.Tap("bt_use");
-        VGItemInfo pouches = VItemManager.Instance.m_inven_Bag[0];
         GameRun.RunUntil(() => VUserManager.Instance.GetGold() > gold, "a pouch used");
-        Assert.Equal(1, pouches.GetCount());
+        Assert.Equal(1, VItemManager.Instance.GetItemCount(1, "GOLD_POUCH"));
         Assert.True(GameRun.IsOpen(eGUISetID.Popup_GetItemEf));
         int gained = VUserManager.Instance.GetGold() - gold;
         Assert.InRange(gained, 1, AssetManager.Instance.item_Info.Find(m => m._str_ID == "GOLD_POUCH")._effect_value);
@@ -98,11 +97,16 @@ public class ItemsTests : System.IDisposable
         Assert.Equal(gained.ToString(), GameRun.Find("bt_rewardItem(Clone)").Find("txt_count").GetComponent<UILabel>().text);
     }
 
-    // Equipment chosen on the bag's sale and sold (1400 ReqType 15) for its price; nothing chosen, nothing to agree to.
+    // Equipment chosen on the bag's sale and sold (1400 ReqType 15) for its price; nothing chosen, nothing to agree to. A
+    // potion of the two gained chosen and sold (16) for the price shown.
     [Fact]
     public void SellingChosenEquipmentGivesItsPrice()
     {
-        run.ToLobbyWithUser().StartAgain(s => { s.Give(defRewardType.EQUIP, "SWORD_5_1"); s.Give(defRewardType.EQUIP, "SWORD_1_1"); s.Give(defRewardType.EQUIP, "HELMET1_1_1"); });
+        run.ToLobbyWithUser().StartAgain(s =>
+        {
+            s.Give(defRewardType.EQUIP, "SWORD_5_1"); s.Give(defRewardType.EQUIP, "SWORD_1_1"); s.Give(defRewardType.EQUIP, "HELMET1_1_1");
+            s.Give(defRewardType.ITEM, "HP_POTION_2", 2);
+        });
         int gold = VUserManager.Instance.GetGold();
         ItemsRun.OpenBag();
         GameRun.Tap("bt_sell");
@@ -119,6 +123,15 @@ public class ItemsTests : System.IDisposable
 
         Assert.Equal(gold + 600, VUserManager.Instance.GetGold());
         Assert.Equal("SWORD_1_1", VEquipManager.Instance.m_inven_Bag.Single().m_Asset._strID);
+
+        GameRun.Tap("bt_tabItem");
+        GameRun.Tap("bt_sell");
+        GameRun.Tap(ItemsRun.Slot(0));
+        Assert.Equal("30", GameRun.Find("num_sellPrice").GetComponent<UILabel>().text);
+        GameRun.Tap("bt_sellAll");
+        GameRun.Answer();
+        GameRun.RunUntil(() => VItemManager.Instance.GetItemCount(1, "HP_POTION_2") == 1, "a potion sold");
+        Assert.Equal(gold + 630, VUserManager.Instance.GetGold());
     }
 
     // The bag extended (1400 ReqType 6): its next level's gold paid, its slots given; the level after costs gems, short of
@@ -143,11 +156,11 @@ public class ItemsTests : System.IDisposable
     }
 
     // Materials crafted at the craft table (1400 ReqType 72): the materials and gold taken, what it makes given and shown;
-    // more crafts than the materials held: refused.
+    // more crafts than the materials held: refused. Four potions gained: three make the next potion (45).
     [Fact]
     public void CraftingTakesTheMaterialsAndGoldAndGivesWhatItMakes()
     {
-        run.ToLobbyWithUser().StartAgain(s => s.Give(defRewardType.MATERIAL, "1_STAR_SEALED_STONE", 5));
+        run.ToLobbyWithUser().StartAgain(s => { s.Give(defRewardType.MATERIAL, "1_STAR_SEALED_STONE", 5); s.Give(defRewardType.ITEM, "HP_POTION_1", 4); });
         int gold = VUserManager.Instance.GetGold();
         ItemsRun.OpenBag();
         GameRun.Tap("bt_tabMaterial");
@@ -166,6 +179,17 @@ public class ItemsTests : System.IDisposable
         Assert.Equal(gold - 100, VUserManager.Instance.GetGold());
         GameRun.RunUntil(() => GameRun.Find("bt_rewardItem(Clone)") != null, "the stone shown");
         Assert.Equal("x 1", GameRun.Find("bt_rewardItem(Clone)").Find("txt_count").GetComponent<UILabel>().text);
+
+        GameRun.CloseScreens();
+        ItemsRun.OpenBag();
+        GameRun.Tap("bt_tabItem");
+        GameRun.Tap(ItemsRun.Slot(0));
+        GameRun.Tap("bt_combine");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CraftItem), "the craft table open");
+        GameRun.Tap("bt_compose");
+        GameRun.RunUntil(() => VItemManager.Instance.GetItemCount(1, "HP_POTION_2") == 1, "the potion made");
+        Assert.Equal(1, VItemManager.Instance.GetItemCount(1, "HP_POTION_1"));
+        Assert.Equal(gold - 200, VUserManager.Instance.GetGold());
     }
 
     // The storage from its building in the camp's left area (the bag in its out box mode): back into a full bag the game

@@ -37,7 +37,7 @@ public class MailTests : System.IDisposable
         GameRun.Tap(take);                          // again before the answer: the server has no such mail any more
         GameRun.RunUntil(() => VMailManager.Instance.FindMail(welcome.uID) == null, "the mail taken");
         GameRun.RunFrames(5);
-        Assert.Equal(welcome.ItemCount, VItemManager.Instance.FindStrID(1, welcome.ItemCode).m_Data.m_count);   // in the bag (InvenType_Bag)
+        Assert.Equal(welcome.ItemCount, VItemManager.Instance.GetItemCount(1, welcome.ItemCode));   // in the bag (InvenType_Bag)
 
         GameRun.Tap("bt_allread");
         GameRun.RunUntil(() => VMailManager.Instance.GetCount() == 0, "every mail taken");

@@ -226,7 +226,7 @@ public class StageTests : IDisposable
         Character main = CharacterContainer.Instance.GetAlly(0), hurt = CharacterContainer.Instance.GetAlly(1);
         Assert.Equal(raven, hurt._uniqID);
         Transform potion = GameRun.Find("set_itemShotcut(Clone)").GetChild(0).GetChild(0);
-        Assert.Equal("1", potion.GetChild(1).GetComponent<UILabel>().text);   // the stacks held (two potions in one)
+        Assert.Equal("2", potion.GetChild(1).GetComponent<UILabel>().text);   // the potions held
 
         GameRun.Tap(potion);
         main._portraitTrans.SendMessage("OnPress", true);
@@ -235,7 +235,7 @@ public class StageTests : IDisposable
         hurt._portraitTrans.SendMessage("OnPress", true);
         GameRun.RunUntil(() => hurt.GetHP() > 50, "the potion drunk");
         Assert.Equal(Math.Min(150, hurt._maxHp), hurt.GetHP());
-        Assert.Equal(1, VItemManager.Instance.FindStrID(1, "HP_POTION_1").GetCount());
+        Assert.Equal(1, VItemManager.Instance.GetItemCount(1, "HP_POTION_1"));
     }
 }
 

@@ -140,8 +140,8 @@ namespace Stubs.Server
             apply(u, e, p);
         }
 
-        /// <summary>The item stacks whose count changed and stayed, pushed (1208) before the answer: counts the client's
-        /// AddNewItem leaves as they were (an item it has already).</summary>
+        /// <summary>The item rows whose count changed and stayed, or more than an entry's first made, pushed (1208) before the
+        /// answer: the client's AddNewItem leaves an item it has already as it was and takes one new row an entry.</summary>
         static void PushStacks(Request r, User u, RewardPacket p)
         {
             List<Row> items = p.Updated.FindAll(row => u.Items.Contains(row));
@@ -219,26 +219,35 @@ namespace Stubs.Server
             e.itemId = row.Long("ItemSerial");
         }
 
-        [RewardType(RewardItem), RewardType(RewardItemId)] // an item: VItemManager.AddNewItem takes a new one, or drops one whose count is 0
+        /// <summary>An item: a row an item, as the client counts, crafts and sells them (VItemManager.GetItemCount, UI_Craft,
+        /// UI_PartyBag: a row is one); a gain of more makes as many rows, each in a slot of the bag, the first answered
+        /// (VItemManager.AddNewItem takes a new one), the others pushed (1208); a cost drops the row named (its count 0).</summary>
+        [RewardType(RewardItem), RewardType(RewardItemId)]
         void Item(User u, Reward e, RewardPacket p)
         {
             JsonElement info = Asset(e, "T_Item_Info", "_str_ID", RewardItemId, "Item");
-            if (e.value > 0 && IsFull(u, InvenBag, false)) throw Full("ItemBag");   // VRewardManager.IsValid_Inven
-            Stack(u, u.Items, info, KindItem, e, p);
+            if (e.value <= 0) { Stack(u, u.Items, info, KindItem, e, p); return; }
+            for (int i = 0; i < e.value; i++)
+            {
+                if (IsFull(u, InvenBag, false)) throw Full("ItemBag");   // VRewardManager.IsValid_Inven
+                Row row = new Row(ItemColumns, "ItemSerial", u.NewId(KindItem), "InvenType", InvenBag, "AssetID", ColInt(info, "ID"), "Count", 1, "CreateDate", Now());
+                u.Items.Add(row);
+                if (i > 0) p.Updated.Add(row);
+            }
+            e.itemId = u.Items[u.Items.Count - e.value].Long("ItemSerial");
+            e.resultStr = "1";
         }
 
         [RewardType(RewardMaterial), RewardType(RewardMaterialId)] // a material: VMaterialManager.AddNewItem sets the count of its serial
         void Material(User u, Reward e, RewardPacket p) => Stack(u, u.Materials, Asset(e, "T_Item_Material_Info", "_str_ID", RewardMaterialId, "Material"), KindMaterial, e, p);
 
-        /// <summary>A gain: a new stack in the bag (an item: the client's AddNewItem takes a new serial only), or added to the
-        /// stack of the material with room; a cost taken from the stack named (itemId) or one that holds enough; itemId and
-        /// resultStr: the stack's serial and count.</summary>
+        /// <summary>A gain: added to the stack of the material with room, or a new stack in the bag; a cost taken from the stack
+        /// named (itemId) or one that holds enough; itemId and resultStr: the stack's serial and count.</summary>
         void Stack(User u, List<Row> rows, JsonElement info, int kind, Reward e, RewardPacket p)
         {
             int assetId = info.GetProperty("ID").GetInt32(), max = info.TryGetProperty("_max_stack", out JsonElement m) ? m.GetInt32() : int.MaxValue;
             if (e.value == 0) throw Missing("Count");
             Row row = e.value < 0 && e.itemId != 0 ? u.Find(rows, "ItemSerial", e.itemId)
-                : e.value > 0 && kind == KindItem ? null
                 : rows.Find(s => s.Int("AssetID") == assetId && s.Int("Count") + e.value >= 0 && s.Int("Count") + e.value <= max);
             if (e.value < 0)
             {
