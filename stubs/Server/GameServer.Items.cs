@@ -13,13 +13,9 @@ namespace Stubs.Server
     {
         const int InvenStorage = 2;   // IF.INVEN_CATEGORY_2_STORAGE
 
-        // The rows of T_Party_Bag_Item_Cost_Helper and T_Party_Bag_Equip_Cost_Helper (the same for both; the client's tables
-        // in code): by level from 1, the slots and what the level costs.
-        static readonly (int Slots, string CostType, int Cost)[] BagLevels =
-        {
-            (20, "GOLD", 0), (25, "GOLD", 5000), (30, "GEM", 100), (35, "GEM", 250), (40, "GEM", 500),
-            (45, "GEM", 1000), (50, "GEM", 1500), (55, "GEM", 2000), (60, "GEM", 2500), (65, "GEM", 3000),
-        };
+        /// <summary>A bag's level (T_Party_Bag_Equip_Cost or T_Party_Bag_Item_Cost, the client's tables in code): its slots and
+        /// what it costs; null past the last.</summary>
+        JsonElement? BagLevel(bool equip, int level) => TableRow(equip ? "T_Party_Bag_Equip_Cost" : "T_Party_Bag_Item_Cost", "_index", level);
 
         static string StorageKey(bool equip) => equip ? "EqiupStorageCnt" : "ItemStorageCnt";   // VUserManager's save keys
 
@@ -27,10 +23,10 @@ namespace Stubs.Server
         /// kept); 0 for one without a limit.</summary>
         int Capacity(User u, int inven, bool equip)
         {
-            if (inven == InvenBag)
+            if (inven == InvenBag)   // VDataUserInfo.GetEquipBagSlotCount/GetItemBagSlotCount: its level's, else the first's, else 16
             {
-                int level = u.Info.Int(equip ? "PartyBagLv" : "ItemBagLv");
-                return BagLevels[Math.Clamp(level, 1, BagLevels.Length) - 1].Slots;
+                JsonElement? bag = BagLevel(equip, u.Info.Int(equip ? "PartyBagLv" : "ItemBagLv")) ?? BagLevel(equip, 1);
+                return bag == null ? 16 : ColInt(bag.Value, "_max_slot");
             }
             if (inven != InvenStorage) return 0;
             JsonElement? stash = TableRow("T_Camp_Stash", "_index", (StorageCount(u, equip) + 1).ToString()) ?? TableRow("T_Camp_Stash", "_index", "1");
@@ -116,8 +112,8 @@ namespace Stubs.Server
             if (bag != 0 && bag != 1) throw Missing("Bag");
             string column = bag == 0 ? "PartyBagLv" : "ItemBagLv";
             int level = u.Info.Int(column) + 1;
-            if (level > BagLevels.Length) throw Full("BagLevel");
-            p.Add(RewardType(BagLevels[level - 1].CostType), string.Empty, -BagLevels[level - 1].Cost);
+            JsonElement next = BagLevel(bag == 0, level) ?? throw Full("BagLevel");
+            p.Add(RewardType(Col(next, "_cost_type")), string.Empty, -ColInt(next, "_cost_value"));
             u.Info[column] = level;
             p.resultStr1 = bag.ToString();
             p.resultStr2 = level.ToString();

@@ -26,7 +26,11 @@ namespace Stubs.Server
         const int InvenMaterial = 3;   // the materials' inventory of a 1208 update (VRecvUser.ResLoadItemNormal)
         const int RewardTorch = 104;   // defRewardType.BONUS_TorchLight: resultStr the torch's new value
         // T_Field_Common's rows (the client's table in code): TORCH_VALUE_MAX, BATTLE_DECREASE_TORCH_VALUE_MIN and _MAX
-        const int TorchMax = 1000, BattleTorchMin = 25, BattleTorchMax = 75;
+        int TorchMax => FieldCommon("TORCH_VALUE_MAX");
+        int BattleTorchMin => FieldCommon("BATTLE_DECREASE_TORCH_VALUE_MIN");
+        int BattleTorchMax => FieldCommon("BATTLE_DECREASE_TORCH_VALUE_MAX");
+
+        int FieldCommon(string strId) => ColInt(TableRow("T_Field_Common", "_str_ID", strId) ?? throw Missing(strId), "_value");
 
         sealed partial class User
         {
@@ -168,9 +172,8 @@ namespace Stubs.Server
             e.resultStr = u.Field.Int("TorchLight").ToString();
         }
 
-        /// <summary>The party's experience (resultStr: the units' IDs, then their VPacketPlayerExp): each unit's level rises as the
-        /// experience table's need is met (to its MaxLevel), with a skill point and an increase point each level (every growing
-        /// policy of the client's table gives one).</summary>
+        /// <summary>The party's experience (resultStr: the units' IDs, then their VPacketPlayerExp): each unit's levels as the
+        /// client reckons them (GameServer.Character.cs AddExp).</summary>
         [RewardType(RewardPartyExp)]
         void PartyExp(User u, Reward e, RewardPacket p)
         {
@@ -178,15 +181,7 @@ namespace Stubs.Server
             foreach (long id in JsonSerializer.Deserialize<long[]>(e.resultStr))
             {
                 Row unit = u.Find(u.Units, "UnitSerial", id) ?? throw Missing("Unit");
-                string need = unit.Int("HumanType") > HumanNormalMax ? "_need_exp_main" : "_need_exp";
-                unit["Exp"] = unit.Int("Exp") + e.value;
-                while (unit.Int("Level") < unit.Int("MaxLevel") && TableRow("T_Character_Exp_Table", "_index", (unit.Int("Level") + 1).ToString()) is JsonElement next
-                    && unit.Int("Exp") >= ColInt(next, need))
-                {
-                    unit["Level"] = unit.Int("Level") + 1;
-                    unit["SkillPoint"] = unit.Int("SkillPoint") + 1;
-                    unit["IncreasePoint"] = unit.Int("IncreasePoint") + 1;
-                }
+                AddExp(unit, e.value, unit.Int("HumanType") > HumanNormalMax);
                 results.Add(new { uID = id, Exp = unit.Int("Exp"), Level = unit.Int("Level"), IncreasePoint = unit.Int("IncreasePoint"),
                     SkillPoint = unit.Int("SkillPoint"), AddExp = e.value });
             }
