@@ -50,9 +50,7 @@ namespace Stubs.Server
                 int opened = count != null && day != null && day.Str("StrValue") == Today().ToString() ? int.Parse(count.Str("StrValue")) : 0;
                 JsonElement? cost = TableRow("T_Camp_Darkness_Chest_Open", "_index", (opened + 1).ToString());
                 if (cost == null) throw new Refusal(ErrorBadRequest, "NoOpeningLeftToday");
-                int gem = cost.Value.GetProperty("_need_gem").GetInt32();
-                if (u.Info.Int("Gem") < gem) throw Short("Gem");
-                p.Add(RewardGem, string.Empty, -gem);
+                p.Add(RewardGem, string.Empty, -cost.Value.GetProperty("_need_gem").GetInt32());
                 SetSave(u, "DarknessOpenCnt", (opened + 1).ToString(), SaveServer);
                 SetSave(u, "DarknessOpenDay", Today().ToString(), SaveServer);
             }
@@ -74,16 +72,6 @@ namespace Stubs.Server
             return main != null && main.Int("Level") >= info.GetProperty("_need_character_lv").GetInt32() ? 0 : -1;
         }
 
-        /// <summary>A cost of a table's type name (GOLD, GEM) in the answer; refused here when the user lacks it, as the level
-        /// it pays for is kept before the list is applied.</summary>
-        static void Cost(User u, RewardPacket p, string type, int value)
-        {
-            string column = type == "GOLD" ? "Gold" : type == "GEM" ? "Gem" : null;
-            if (column == null) throw Missing("CostType");
-            if (u.Info.Int(column) < value) throw Short(column);
-            p.Add(column == "Gold" ? RewardGold : RewardGem, string.Empty, -value);
-        }
-
         void SetResearchLevel(User u, RewardPacket p, int id, int level)
         {
             Row skill = u.Find(u.PartySkills, "AssetID", id);
@@ -99,7 +87,7 @@ namespace Stubs.Server
         {
             JsonElement info = Research(p);
             if (ResearchLevel(u, info) >= 0) throw new Refusal(ErrorBadRequest, "ResearchOpen");
-            Cost(u, p, info.GetProperty("_open_cost_type").GetString(), info.GetProperty("_open_cost_value").GetInt32());
+            Cost(p, info.GetProperty("_open_cost_type").GetString(), null, info.GetProperty("_open_cost_value").GetInt32());
             SetResearchLevel(u, p, info.GetProperty("ID").GetInt32(), 0);
         }
 
@@ -115,7 +103,7 @@ namespace Stubs.Server
                 if (ResearchLevel(u, cut) is int cutLevel && cutLevel > 0)
                     reduce += cut.GetProperty("_effect_base").GetInt32() + cut.GetProperty("_effect_factor").GetInt32() * (cutLevel - 1);
             float cost = (info.GetProperty("_lv_up_cost_value_base").GetInt32() + level * info.GetProperty("_lv_up_cost_value_factor").GetInt32()) * (1 - reduce / 100f);
-            Cost(u, p, info.GetProperty("_lv_up_cost_type").GetString(), Math.Max(1, (int)cost));
+            Cost(p, info.GetProperty("_lv_up_cost_type").GetString(), null, Math.Max(1, (int)cost));
             SetResearchLevel(u, p, info.GetProperty("ID").GetInt32(), level + 1);
         }
 
@@ -191,10 +179,7 @@ namespace Stubs.Server
             if (unit == null || unit.Int("HumanType") != HumanCoffin) throw Missing("UnitInCoffin");
             int count = (int)ToLong(p.resultStr1);
             if (count <= 0) throw Missing("Count");
-            string water = CoffinCost(unit).GetProperty("_usable_material_strID").GetString();
-            Row held = u.Materials.Find(m => m.Int("AssetID") == AssetId("T_Item_Material_Info", "_str_ID", water));
-            if (held == null || held.Int("Count") < count) throw Short(water);
-            p.Add(RewardMaterial, water, -count, held.Long("ItemSerial"));
+            p.Add(RewardMaterial, CoffinCost(unit).GetProperty("_usable_material_strID").GetString(), -count);
             unit["CoffinDate"] = unit.Long("CoffinDate") - count * 3600L;
             p.resultStr1 = unit.Long("CoffinDate").ToString();
         }
@@ -204,7 +189,7 @@ namespace Stubs.Server
         void CoffinSlot(Request r, User u, RewardPacket p)
         {
             JsonElement slot = TableRow("T_Camp_Coffin_Slot", "_index", (u.Info.Int("CoffinSlot") + 2).ToString()) ?? throw Full("Coffin");
-            Cost(u, p, slot.GetProperty("_cost_type").GetString(), slot.GetProperty("_cost_value").GetInt32());
+            Cost(p, slot.GetProperty("_cost_type").GetString(), null, slot.GetProperty("_cost_value").GetInt32());
             u.Info["CoffinSlot"] = u.Info.Int("CoffinSlot") + 1;
             p.resultStr1 = u.Info.Int("CoffinSlot").ToString();
         }
@@ -229,15 +214,8 @@ namespace Stubs.Server
         // CHARACTER_BOX_TOTAL_1 by _pdf, each at its grade's end level (T_Character_Grade_Info) for its _init_cost in gold
         void ScoutRefresh(Request r, User u, RewardPacket p)
         {
-            if (p.paramStr == "1") Cost(u, p, "GEM", ConfigInt("SCOUT_PURCHASE_GEM", 50));
-            else
-            {
-                Row info = u.Info.Clone();
-                Crystal(u, new Reward { rewardType = RewardCrystal, value = -1 }, p);   // refused here when none is left
-                u.Info["Crystal"] = info.Int("Crystal");
-                u.Info["CryRefillDate"] = info.Long("CryRefillDate");
-                p.Add(RewardCrystal, string.Empty, -1);
-            }
+            if (p.paramStr == "1") Cost(p, "GEM", null, ConfigInt("SCOUT_PURCHASE_GEM", 50));
+            else p.Add(RewardCrystal, string.Empty, -1);
             List<JsonElement> souls = TableRows("T_Character_Box", "_str_ID", "CHARACTER_BOX_TOTAL_1").FindAll(box =>
                 TableRows("T_Character_Info", "ID", box.GetProperty("_Character_ID").GetInt32().ToString()).Exists(c => c.GetProperty("_grade").GetInt32() is >= 1 and <= 5));
             foreach (string column in new[] { "SlotData1", "SlotData2" })
@@ -251,7 +229,7 @@ namespace Stubs.Server
             }
             if (u.Scout.Long("uID") == 0) u.Scout["uID"] = u.NewId(KindObject);
             u.Scout["ScoutList"] = "[]";
-            PushScout(r, u);
+            p.Pushes = () => PushScout(r, u);
         }
 
         [RewardRule(ReqScoutByGold), RewardRule(ReqScoutByGem)] // a soul hired: paramStr its slot; its price in gold, or its grade's gems
@@ -260,8 +238,8 @@ namespace Stubs.Server
         {
             Row scout = ScoutSlot(u, p.paramStr, out JsonElement slot);
             int grade = slot.GetProperty("rType").GetInt32() - RewardCharacter1 + 1;
-            if (p.reqType == ReqScoutByGold) Cost(u, p, "GOLD", slot.GetProperty("price").GetInt32());
-            else Cost(u, p, "GEM", (TableRow("T_Scout_Hire_Cost", "_index", grade.ToString()) ?? throw Missing("HireCost")).GetProperty("_gem").GetInt32());
+            if (p.reqType == ReqScoutByGold) Cost(p, "GOLD", null, slot.GetProperty("price").GetInt32());
+            else Cost(p, "GEM", null, (TableRow("T_Scout_Hire_Cost", "_index", grade.ToString()) ?? throw Missing("HireCost")).GetProperty("_gem").GetInt32());
             p.Add(slot.GetProperty("rType").GetInt32(), slot.GetProperty("rID").GetString(), 1).maxLevel = slot.GetProperty("maxLv").GetInt32();   // as its card showed it
             string column = p.paramStr == "0" ? "SlotData1" : "SlotData2";
             Dictionary<string, object> hired = JsonSerializer.Deserialize<Dictionary<string, object>>(scout.Str(column));

@@ -12,7 +12,7 @@ namespace Stubs.Server
 {
     public sealed partial class GameServer
     {
-        const int HumanBitten = 1, HumanSleep = -2;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human), SLEEP (in the coffin)
+        const int HumanBitten = 1;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human)
 
         // ---- the comment board (1216, 1316) ----
 
@@ -121,7 +121,7 @@ namespace Stubs.Server
             if (ids == null || ids.Count == 0 || ids.Distinct().Count() != ids.Count) return Refuse(r, "BadUnits");
             Row main = u.Units.Find(x => x.Int("HumanType") == HumanMain);
             List<Row> bitten = ids.Select(id => u.Find(u.Units, "UnitSerial", id)).ToList();
-            if (main == null || bitten.Exists(x => x == null || x.Int("HumanType") >= HumanBitten || x.Int("HumanType") == HumanSleep))
+            if (main == null || bitten.Exists(x => x == null || x.Int("HumanType") >= HumanBitten || x.Int("HumanType") == HumanCoffin))
                 return Refuse(r, "CannotBite");
             int addExp = 0;
             var bites = new List<Dictionary<string, object>>();
@@ -172,17 +172,6 @@ namespace Stubs.Server
                 case "GEM": p.Add(RewardGem, string.Empty, -value); break;
                 case "MATERIAL": p.Add(RewardMaterial, strId, -value); break;
                 default: throw Missing("CostType");
-            }
-        }
-
-        /// <summary>The costs of the packet the user can pay, checked before a part the refusal does not put back changes.</summary>
-        void CanPay(User u, RewardPacket p)
-        {
-            foreach (Reward e in p.rewardList)
-            {
-                int have = e.rewardType == RewardGold ? u.Info.Int("Gold") : e.rewardType == RewardGem ? u.Info.Int("Gem")
-                    : e.rewardType == RewardMaterial ? u.Materials.FindAll(m => m.Int("AssetID") == AssetId("T_Item_Material_Info", "_str_ID", e.assetID)).Sum(m => m.Int("Count")) : int.MaxValue;
-                if (have + e.value < 0) throw Short(e.rewardType == RewardMaterial ? "Material" : "Money");
             }
         }
 
@@ -282,7 +271,6 @@ namespace Stubs.Server
             // VUnitElement.GetLevelupCost
             Cost(p, Col(element, "_lv_up_cost_type"), Col(element, "_lv_up_cost_strID"),
                 ColInt(element, "_lv_up_cost_value_base") + (level > 0 ? ColInt(element, "_lv_up_cost_value_factor") * level : 0));
-            CanPay(u, p);
             if (row == null) u.Elements.Add(row = new Row(ElementColumns, "CharAID", charAID, "AssetID", plateId));
             row["Level"] = level + 1;
             p.resultStr1 = plateId.ToString();
@@ -341,7 +329,6 @@ namespace Stubs.Server
             if (awakening.ValueKind == JsonValueKind.Undefined) throw Missing("Awakening");
             Cost(p, Col(awakening, "_need_type"), Col(awakening, "_need_strID"), ColInt(awakening, "_need_value"));
             p.Add(RewardGold, string.Empty, -ColInt(awakening, "_need_gold"));
-            CanPay(u, p);
             unit["Grade"] = grade + 1;
             unit["MaxLevel"] = ColInt(Need("T_Character_Grade_Info", "_index", grade + 1), "_end_LV_min");
             Row friendship = Friendship(u, unit.Int("AssetID"));

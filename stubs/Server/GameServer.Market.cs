@@ -174,21 +174,13 @@ namespace Stubs.Server
             return good;
         }
 
-        /// <summary>The price in gold (a cost of the packet), refused before the market keeps anything when the user lacks it.</summary>
-        static void PayGold(User u, RewardPacket p, int price)
-        {
-            if (u.Info.Int("Gold") < price) throw Short("Gold");
-            p.Add(RewardGold, string.Empty, -price);
-        }
-
         [RewardRule(ReqChochiri)] // paramStr: the goods' T_Field_Mart_Chochiri ID; the equipment on show to the bag (resultStr1: sold)
         void BuyChochiri(Request r, User u, RewardPacket p)
         {
             Row mart = MarketHere(u);
             JsonNode goods = Goods(mart, "MartInfoJson"), good = Unsold(goods, "m_aID", p.paramStr, "m_buyType");
             JsonElement row = TableRow("T_Field_Mart_Chochiri", "ID", p.paramStr) ?? throw Missing("Goods");
-            if (IsFull(u, InvenBag, true)) throw Full("EquipBag");
-            PayGold(u, p, ColInt(row, "_goods_price"));
+            p.Add(RewardGold, string.Empty, -ColInt(row, "_goods_price"));
             p.Add(RewardEquipId, good["m_rID"].ToString(), 1).resultStr = (string)good["m_itemInfo"];
             good["m_buyType"] = 1;
             mart["MartInfoJson"] = goods.ToJsonString();
@@ -200,7 +192,7 @@ namespace Stubs.Server
         {
             Row mart = MarketHere(u);
             JsonNode goods = Goods(mart, "MartInfoJson"), good = Unsold(goods, "m_aID", p.paramStr, "m_count");
-            PayGold(u, p, (int)good["m_cost"]);
+            p.Add(RewardGold, string.Empty, -(int)good["m_cost"]);
             good["m_count"] = 1;
             mart["MartInfoJson"] = goods.ToJsonString();
             p.resultStr1 = "1";
@@ -219,7 +211,7 @@ namespace Stubs.Server
         {
             Row mart = MarketHere(u);
             JsonElement slot = SlotTwoHere(mart, "NPC_TELEPORT");
-            PayGold(u, p, ColInt(slot, "_teleport_cost_value"));
+            p.Add(RewardGold, string.Empty, -ColInt(slot, "_teleport_cost_value"));
             JsonNode used = Goods(mart, "MartSlotInfo2");
             used["m_buyCnt"] = (int)used["m_buyCnt"] + 1;
             mart["MartSlotInfo2"] = used.ToJsonString();
@@ -236,8 +228,7 @@ namespace Stubs.Server
             JsonNode good = goods[index];
             int type = (int)good["m_rType"], id = (int)good["m_rID"];
             JsonElement info = TableRow(type == RewardItemId ? "T_Item_Info" : "T_Item_Material_Info", id) ?? throw Missing("Goods");
-            if (type == RewardItemId && IsFull(u, InvenBag, false)) throw Full("ItemBag");
-            PayGold(u, p, ColInt(info, "_buying_price"));
+            p.Add(RewardGold, string.Empty, -ColInt(info, "_buying_price"));
             p.Add(type, id.ToString(), (int)good["m_rValue"]);
             good["m_buyCnt"] = 1;
             mart["MartSlotInfo2"] = goods.ToJsonString();
@@ -252,7 +243,7 @@ namespace Stubs.Server
             int assetId = (int)unit["m_assetID"], maxLevel = (int)unit["m_maxLv"];
             JsonElement info = TableRow("T_Character_Info", "ID", assetId) ?? throw Missing("Character");
             int cost = (int)(ColInt(info, "_init_cost") * (1f - (int)unit["m_salePct"] * 0.01f));   // VPlayerUnit.GetScoutCost
-            PayGold(u, p, cost - cost % 100);
+            p.Add(RewardGold, string.Empty, -(cost - cost % 100));
             Row hired = AddUnit(u, (long)unit["m_uSerial"], assetId, (int)unit["m_grade"], maxLevel);   // GameServer.Character.cs
             unit["m_count"] = 1;
             mart["MartSlotInfo1"] = units.ToJsonString();

@@ -51,6 +51,8 @@ namespace Stubs.Server
             public List<Reward> rewardList = new List<Reward>();
             /// <summary>Rows of items whose count changed and stayed: pushed (1208) before the answer.</summary>
             [JsonIgnore] public List<Row> Updated = new List<Row>();
+            /// <summary>A rule's own pushes, made once the request stands, before the answer.</summary>
+            [JsonIgnore] public Action Pushes;
 
             public Reward Add(int type, string assetId, int value, long itemId = 0)
             {
@@ -122,6 +124,7 @@ namespace Stubs.Server
                 return r.W.Error(no.Code, no.Message);
             }
             PushStacks(r, u, p);
+            p.Pushes?.Invoke();
             return r.W.Int(p.reqType).Str(JsonSerializer.Serialize(p, RewardJson)).Done();
         }
 
@@ -282,11 +285,7 @@ namespace Stubs.Server
             Row row = NewEquip(u, info, e.value);
             if (!string.IsNullOrEmpty(e.resultStr)) ShownValues(row, e.resultStr);   // the values a market showed (GameServer.Market.cs)
             e.itemId = row.Long("ItemSerial");
-            e.resultStr = JsonSerializer.Serialize(new
-            {
-                UniqID = e.itemId, invenType = row.Int("InvenType"), ATK = row.Int("ATK"), DEF = row.Int("DEF"), STR = row.Int("STR"),
-                AGI = row.Int("AGI"), INT = row.Int("INT"), Skill_ID1 = row.Int("Skill_ID1"), Skill_ID2 = row.Int("Skill_ID2"), Skill_ID3 = row.Int("Skill_ID3")
-            });
+            e.resultStr = EquipInfo(row);   // GameServer.Market.cs
         }
 
         /// <summary>New equipment in the bag with its values rolled as VGEquipInfo rolls them: each stat between its min and max,
@@ -331,15 +330,15 @@ namespace Stubs.Server
             return row == null ? 0 : row.Value.GetProperty("ID").GetInt32();
         }
 
-        /// <summary>One row picked by its _pdf weight (VDataUtil.GetRandBoxIndex), or null.</summary>
+        /// <summary>One row picked by its _pdf weight (VDataUtil.GetRandBoxIndex; none below 0), or null.</summary>
         static JsonElement? Pick(List<JsonElement> rows)
         {
             int total = 0;
-            foreach (JsonElement row in rows) total += row.GetProperty("_pdf").GetInt32();
+            foreach (JsonElement row in rows) total += Math.Max(ColInt(row, "_pdf"), 0);
             if (total <= 0) return null;
             int roll = Random.Shared.Next(total);
             foreach (JsonElement row in rows)
-                if ((roll -= row.GetProperty("_pdf").GetInt32()) < 0) return row;
+                if ((roll -= Math.Max(ColInt(row, "_pdf"), 0)) < 0) return row;
             return null;
         }
 
@@ -356,20 +355,24 @@ namespace Stubs.Server
 
         sealed partial class User
         {
-            /// <summary>Keeps the parts a reward changes; the action given back puts them back (a refused request).</summary>
+            /// <summary>Keeps the whole user (each of its parts in any GameServer.*.cs: a row, a list of rows, a map, a number);
+            /// the action given back puts it back (a refused request).</summary>
             public Action Keep()
             {
-                Row info = Info.Clone(), pvp = Pvp?.Clone();
-                long id = lastId;
-                List<Row>[] parts = { Units, Skins, Decks, Equips, Items, Materials, Saves };
-                List<Row>[] kept = Array.ConvertAll(parts, part => part.ConvertAll(row => row.Clone()));
-                return () =>
-                {
-                    Info = info;
-                    Pvp = pvp;
-                    lastId = id;
-                    for (int i = 0; i < parts.Length; i++) { parts[i].Clear(); parts[i].AddRange(kept[i]); }
-                };
+                List<Action> back = new List<Action>();
+                foreach (FieldInfo f in typeof(User).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    switch (f.GetValue(this))
+                    {
+                        case Row row: Row copy = row.Clone(); back.Add(() => f.SetValue(this, copy)); break;
+                        case List<Row> rows: List<Row> copies = rows.ConvertAll(r => r.Clone()); back.Add(() => { rows.Clear(); rows.AddRange(copies); }); break;
+                        case Dictionary<int, int> map:
+                            var pairs = new Dictionary<int, int>(map);
+                            back.Add(() => { map.Clear(); foreach (var kv in pairs) map[kv.Key] = kv.Value; });
+                            break;
+                        case object value: back.Add(() => f.SetValue(this, value)); break;   // a number (a value's copy)
+                        default: back.Add(() => f.SetValue(this, null)); break;           // a row not made yet
+                    }
+                return () => back.ForEach(put => put());
             }
         }
     }

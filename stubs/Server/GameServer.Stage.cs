@@ -42,22 +42,6 @@ namespace Stubs.Server
         static int[] Ints(string json) => JsonSerializer.Deserialize<int[]>(string.IsNullOrEmpty(json) ? "[]" : json);
         static string Json(IEnumerable<int> ids) => "[" + string.Join(",", ids) + "]";
 
-        /// <summary>The value of a box's row drawn by its _pdf weight (VDataUtil.GetRandBoxIndex), or 0.</summary>
-        static int Draw(List<JsonElement> box, string column)
-        {
-            int total = box.Sum(b => Math.Max(ColInt(b, "_pdf"), 0));
-            if (total <= 0) return 0;
-            int roll = System.Random.Shared.Next(total);
-            foreach (JsonElement b in box)
-            {
-                int pdf = ColInt(b, "_pdf");
-                if (pdf <= 0) continue;
-                if (roll < pdf) return ColInt(b, column);
-                roll -= pdf;
-            }
-            return 0;
-        }
-
         Row ZoneRecord(User u, int zoneAid) => u.Zones.Find(z => z.Int("AssetID") == zoneAid);
 
         /// <summary>The zone of the mode's START (its T_Field_Zone_Info row), if it is open to the user: the zone it needs cleared.</summary>
@@ -77,9 +61,9 @@ namespace Stubs.Server
         /// <summary>A stage of the field's stage box and maybe a boss of its boss box (by the field's _boss_pct).</summary>
         (int stage, int boss) DrawStage(JsonElement field)
         {
-            int stage = Draw(TableRows("T_Field_Stage_Box", "_str_ID", Col(field, "_stage_box_ID")), "_stage_ID");
-            int boss = System.Random.Shared.Next(100) < ColInt(field, "_boss_pct") ? Draw(TableRows("T_Field_Boss_Box", "_str_ID", Col(field, "_boss_box_ID")), "_boss_ID") : 0;
-            return (stage, boss);
+            JsonElement? stage = Pick(TableRows("T_Field_Stage_Box", "_str_ID", Col(field, "_stage_box_ID")));   // a box's row by _pdf (GameServer.Reward.cs)
+            JsonElement? boss = System.Random.Shared.Next(100) < ColInt(field, "_boss_pct") ? Pick(TableRows("T_Field_Boss_Box", "_str_ID", Col(field, "_boss_box_ID"))) : null;
+            return (stage == null ? 0 : ColInt(stage.Value, "_stage_ID"), boss == null ? 0 : ColInt(boss.Value, "_boss_ID"));
         }
 
         /// <summary>START of a mode with fields (explore, the darkness): the new field of the zone, pushed (1209); false when the
