@@ -13,6 +13,11 @@ namespace Stubs.Server
     public sealed partial class GameServer
     {
         const int HumanBitten = 1;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human)
+        // The characters' CUserRewardPacket.reqType as their senders number them: VPlayerUnit's skill upgrade, UI_SkillLearn,
+        // UI_JobChange, UI_Element, UI_MemberInfo's stat and skill points back, eRewardReqType.Player_Dismiss,
+        // eRewardType.REWARD_TYPE_SOULAWAKEN, UI_SoulUpgrade's eReqType.REQ_SOULUPGRADE.
+        const int ReqSkillUpgrade = 32, ReqSkillLearn = 33, ReqJobChange = 34, ReqElementUp = 43, ReqStatReset = 62, ReqSkillReset = 63,
+            ReqDismiss = 69, ReqSoulAwaken = 71, ReqSoulUpgrade = 74;
 
         // ---- the comment board (1216, 1316) ----
 
@@ -195,7 +200,7 @@ namespace Stubs.Server
         /// <summary>The main's job: the user's (Job_ID, once changed), else its character's.</summary>
         static int MainJob(User u, JsonElement info) => u.Info.Int("Job_ID") != 0 ? u.Info.Int("Job_ID") : ColInt(info, "_job_ID");
 
-        [RewardRule(32)] // skill upgrade: the unit paramStr, its skill resultStr1; T_Skill_Upgrade's gold and skill points, its
+        [RewardRule(ReqSkillUpgrade)] // skill upgrade: the unit paramStr, its skill resultStr1; T_Skill_Upgrade's gold and skill points, its
         // success rate; answers success (resultStr2 1 or 0) and the skill points left (resultStr3)
         void SkillUpgrade(Request r, User u, RewardPacket p)
         {
@@ -219,7 +224,7 @@ namespace Stubs.Server
             p.resultStr3 = unit.Int("SkillPoint").ToString();
         }
 
-        [RewardRule(33)] // skill learn: the main paramStr learns into its slot resultStr1 the skill resultStr3 of the unit
+        [RewardRule(ReqSkillLearn)] // skill learn: the main paramStr learns into its slot resultStr1 the skill resultStr3 of the unit
         // resultStr2 (of the main's job) at its level, for LEARN_SKILL_COST_FACTOR gold a level; answers the slot, skill, level
         void SkillLearn(Request r, User u, RewardPacket p)
         {
@@ -241,7 +246,7 @@ namespace Stubs.Server
             p.resultStr3 = level.ToString();
         }
 
-        [RewardRule(34)] // job change: the main paramStr to the job resultStr1 (open at its level, not its own), its level times
+        [RewardRule(ReqJobChange)] // job change: the main paramStr to the job resultStr1 (open at its level, not its own), its level times
         // JOB_CHANGE_FACTOR gold; answers the job
         void JobChange(Request r, User u, RewardPacket p)
         {
@@ -256,7 +261,7 @@ namespace Stubs.Server
             p.resultStr1 = jobId.ToString();
         }
 
-        [RewardRule(43)] // element: the unit paramStr raises its plate resultStr1 (of its character's plate) a level, for the
+        [RewardRule(ReqElementUp)] // element: the unit paramStr raises its plate resultStr1 (of its character's plate) a level, for the
         // element's material; answers the plate and its level
         void ElementUp(Request r, User u, RewardPacket p)
         {
@@ -277,7 +282,7 @@ namespace Stubs.Server
             p.resultStr2 = (level + 1).ToString();
         }
 
-        [RewardRule(62)] // stat points back: the unit paramStr (above level 1), STAT_POINT_INIT_COST gem; answers its points
+        [RewardRule(ReqStatReset)] // stat points back: the unit paramStr (above level 1), STAT_POINT_INIT_COST gem; answers its points
         void StatReset(Request r, User u, RewardPacket p)
         {
             Row unit = UnitOf(u, p.paramStr);
@@ -288,7 +293,7 @@ namespace Stubs.Server
             p.resultStr1 = unit.Int("IncreasePoint").ToString();
         }
 
-        [RewardRule(63)] // skill points back: the unit paramStr, SKILL_POINT_INIT_COST gem; its skills at level 1; answers its points
+        [RewardRule(ReqSkillReset)] // skill points back: the unit paramStr, SKILL_POINT_INIT_COST gem; its skills at level 1; answers its points
         void SkillReset(Request r, User u, RewardPacket p)
         {
             Row unit = UnitOf(u, p.paramStr);
@@ -299,7 +304,7 @@ namespace Stubs.Server
             p.resultStr1 = unit.Int("SkillPoint").ToString();
         }
 
-        [RewardRule(74)] // soul upgrade: the unit paramStr (a human below its grade's last max level), T_Character_Unsealing's
+        [RewardRule(ReqSoulUpgrade)] // soul upgrade: the unit paramStr (a human below its grade's last max level), T_Character_Unsealing's
         // gold and material; answers its new max level
         void SoulUpgrade(Request r, User u, RewardPacket p)
         {
@@ -314,7 +319,7 @@ namespace Stubs.Server
             p.resultStr1 = unit.Int("MaxLevel").ToString();
         }
 
-        [RewardRule(71)] // soul awakening: the unit paramStr at its grade's last max level and at it, T_Character_Awakening's gold
+        [RewardRule(ReqSoulAwaken)] // soul awakening: the unit paramStr at its grade's last max level and at it, T_Character_Awakening's gold
         // and material; a grade up, the next grade's first max level, the grade's friendship points; answers the grade,
         // the max level, the friendship
         void SoulAwaken(Request r, User u, RewardPacket p)
@@ -339,7 +344,7 @@ namespace Stubs.Server
             p.resultStr3 = friendship.Int("Intimacy").ToString();
         }
 
-        [RewardRule((int)69)] // dismissal: the units of paramStr (a JSON list; not the main) leave, each giving its grade's
+        [RewardRule(ReqDismiss)] // dismissal: the units of paramStr (a JSON list; not the main) leave, each giving its grade's
         // T_Character_Dismissal_Reward; answers them (VPacketResult_Dismiss list) in resultStr1
         void Dismiss(Request r, User u, RewardPacket p)
         {

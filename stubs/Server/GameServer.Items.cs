@@ -12,6 +12,11 @@ namespace Stubs.Server
     public sealed partial class GameServer
     {
         const int InvenStorage = 2;   // IF.INVEN_CATEGORY_2_STORAGE
+        // The items' CUserRewardPacket.reqType as their senders number them: CUserRewardPacket.REQTYPE_USE_ITEM, VUserManager's
+        // bag and storage extensions, the sales of UI_PartyBag and ItemPopupManager, ItemPopupManager's take off,
+        // eItemCraftType.ITEM_COMBINE, VMaterialManager.ItemCombine.
+        const int ReqUseItem = 3, ReqExtendBag = 6, ReqSellEquips = 15, ReqSellItems = 16, ReqUnEquip = 44, ReqCombineItems = 45,
+            ReqExtendStorage = 70, ReqCombineMaterials = 72;
 
         /// <summary>A bag's level (T_Party_Bag_Equip_Cost or T_Party_Bag_Item_Cost, the client's tables in code): its slots and
         /// what it costs; null past the last.</summary>
@@ -69,7 +74,7 @@ namespace Stubs.Server
 
         JsonElement ItemInfo(Row row, string table) => TableRow(table, row.Int("AssetID")) ?? throw Missing("Asset");
 
-        [RewardRule(3)] // use an item: paramStr the item, resultStr1 the unit it is used on; one is taken, its effect given
+        [RewardRule(ReqUseItem)] // use an item: paramStr the item, resultStr1 the unit it is used on; one is taken, its effect given
         void UseItem(Request r, User u, RewardPacket p)
         {
             Row item = OwnItem(u, u.Items, ToLong(p.paramStr), "Item");
@@ -105,7 +110,7 @@ namespace Stubs.Server
             return ColInt(gift, "_effect_value") * (twice ? 2 : 1);
         }
 
-        [RewardRule(6)] // extend the bag: paramStr 0 equipment, 1 items; the next level's cost paid; resultStr1 the bag, resultStr2 its level
+        [RewardRule(ReqExtendBag)] // extend the bag: paramStr 0 equipment, 1 items; the next level's cost paid; resultStr1 the bag, resultStr2 its level
         void ExtendBag(Request r, User u, RewardPacket p)
         {
             int bag = (int)ToLong(p.paramStr);
@@ -119,7 +124,7 @@ namespace Stubs.Server
             p.resultStr2 = level.ToString();
         }
 
-        [RewardRule(70)] // extend the storage: paramStr 1 equipment, 2 items; T_Camp_Stash's next row paid; resultStr1 the extensions made
+        [RewardRule(ReqExtendStorage)] // extend the storage: paramStr 1 equipment, 2 items; T_Camp_Stash's next row paid; resultStr1 the extensions made
         void ExtendStorage(Request r, User u, RewardPacket p)
         {
             int kind = (int)ToLong(p.paramStr);
@@ -133,7 +138,7 @@ namespace Stubs.Server
             p.resultStr1 = count.ToString();
         }
 
-        [RewardRule(15)] // sell equipment: paramStr the list of items (not worn), each for its selling price
+        [RewardRule(ReqSellEquips)] // sell equipment: paramStr the list of items (not worn), each for its selling price
         void SellEquips(Request r, User u, RewardPacket p)
         {
             int gold = 0;
@@ -148,7 +153,7 @@ namespace Stubs.Server
             p.Add(RewardGold, string.Empty, gold);
         }
 
-        [RewardRule(16)] // sell items: paramStr the list of items, each whole stack for its selling price; none that sells for nothing
+        [RewardRule(ReqSellItems)] // sell items: paramStr the list of items, each whole stack for its selling price; none that sells for nothing
         void SellItems(Request r, User u, RewardPacket p)
         {
             int gold = 0;
@@ -164,7 +169,7 @@ namespace Stubs.Server
             p.Add(RewardGold, string.Empty, gold);
         }
 
-        [RewardRule(44)] // take off equipment: paramStr the unit, resultStr1 the item, resultStr2 the inventory it goes to; the
+        [RewardRule(ReqUnEquip)] // take off equipment: paramStr the unit, resultStr1 the item, resultStr2 the inventory it goes to; the
         void UnEquip(Request r, User u, RewardPacket p)  // config's UNEQUIP_COST_GOLD times its level paid (ItemPopupManager)
         {
             Row item = OwnItem(u, u.Equips, ToLong(p.resultStr1), "Equip");
@@ -179,7 +184,7 @@ namespace Stubs.Server
             item["OwnerID"] = 0;
         }
 
-        [RewardRule(72)] // combine materials: paramStr the material, resultStr1 how many times; T_Camp_Craft_Item's need and gold paid
+        [RewardRule(ReqCombineMaterials)] // combine materials: paramStr the material, resultStr1 how many times; T_Camp_Craft_Item's need and gold paid
         void CombineMaterials(Request r, User u, RewardPacket p)
         {
             Row material = OwnItem(u, u.Materials, ToLong(p.paramStr), "Material");
@@ -188,7 +193,7 @@ namespace Stubs.Server
                 p.Add(RewardMaterialId, material.Int("AssetID").ToString(), -need * times, material.Long("ItemSerial")));
         }
 
-        [RewardRule(45)] // combine items (eItemCraftType.ITEM_COMBINE): paramStr the items, one taken from each
+        [RewardRule(ReqCombineItems)] // combine items (eItemCraftType.ITEM_COMBINE): paramStr the items, one taken from each
         void CombineItems(Request r, User u, RewardPacket p)
         {
             List<long> serials = Serials(p.paramStr);

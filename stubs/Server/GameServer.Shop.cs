@@ -18,6 +18,7 @@ namespace Stubs.Server
     {
         const int KindNone = 0;          // eUniqIDType.None: a billing guid is no unit's, item's or material's ID
         const int ReqPurchase = 76;      // eUserRewardType.PURCHASE
+        const int ReqRelayGift = 66;     // TorsaroUiHoochiriGift's request
         // The reward types of the shop's goods by the table's names (defRewardType.GetType).
         static readonly Dictionary<string, int> GoodsTypes = new Dictionary<string, int> { { "GOLD", RewardGold }, { "GEM", RewardGem }, { "ITEM", RewardItem }, { "MATERIAL", RewardMaterial } };
         // The paid packages that bring the no-ads mode (VRecvUser.ResPayItemInfo).
@@ -117,7 +118,7 @@ namespace Stubs.Server
             return 0;
         }
 
-        [RewardRule(66)] // the relay gift's next reward; resultStr1 the rewards taken today
+        [RewardRule(ReqRelayGift)] // the relay gift's next reward; resultStr1 the rewards taken today
         void RelayReward(Request r, User u, RewardPacket p)
         {
             List<JsonElement> running = RelayEvents();
