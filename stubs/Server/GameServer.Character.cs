@@ -12,7 +12,12 @@ namespace Stubs.Server
 {
     public sealed partial class GameServer
     {
-        const int HumanBitten = 1, HumanSleep = -2;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human), SLEEP (in the coffin)
+        const int HumanBitten = 1;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human)
+        // The characters' CUserRewardPacket.reqType as their senders number them: VPlayerUnit's skill upgrade, UI_SkillLearn,
+        // UI_JobChange, UI_Element, UI_MemberInfo's stat and skill points back, eRewardReqType.Player_Dismiss,
+        // eRewardType.REWARD_TYPE_SOULAWAKEN, UI_SoulUpgrade's eReqType.REQ_SOULUPGRADE.
+        const int ReqSkillUpgrade = 32, ReqSkillLearn = 33, ReqJobChange = 34, ReqElementUp = 43, ReqStatReset = 62, ReqSkillReset = 63,
+            ReqDismiss = 69, ReqSoulAwaken = 71, ReqSoulUpgrade = 74;
 
         // ---- the comment board (1216, 1316) ----
 
@@ -121,7 +126,7 @@ namespace Stubs.Server
             if (ids == null || ids.Count == 0 || ids.Distinct().Count() != ids.Count) return Refuse(r, "BadUnits");
             Row main = u.Units.Find(x => x.Int("HumanType") == HumanMain);
             List<Row> bitten = ids.Select(id => u.Find(u.Units, "UnitSerial", id)).ToList();
-            if (main == null || bitten.Exists(x => x == null || x.Int("HumanType") >= HumanBitten || x.Int("HumanType") == HumanSleep))
+            if (main == null || bitten.Exists(x => x == null || x.Int("HumanType") >= HumanBitten || x.Int("HumanType") == HumanCoffin))
                 return Refuse(r, "CannotBite");
             int addExp = 0;
             var bites = new List<Dictionary<string, object>>();
@@ -175,17 +180,6 @@ namespace Stubs.Server
             }
         }
 
-        /// <summary>The costs of the packet the user can pay, checked before a part the refusal does not put back changes.</summary>
-        void CanPay(User u, RewardPacket p)
-        {
-            foreach (Reward e in p.rewardList)
-            {
-                int have = e.rewardType == RewardGold ? u.Info.Int("Gold") : e.rewardType == RewardGem ? u.Info.Int("Gem")
-                    : e.rewardType == RewardMaterial ? u.Materials.FindAll(m => m.Int("AssetID") == AssetId("T_Item_Material_Info", "_str_ID", e.assetID)).Sum(m => m.Int("Count")) : int.MaxValue;
-                if (have + e.value < 0) throw Short(e.rewardType == RewardMaterial ? "Material" : "Money");
-            }
-        }
-
         static List<int> SkillLevels(Row unit) => JsonSerializer.Deserialize<List<int>>(unit.Str("SkillLevelList")) ?? new List<int> { 1, 1, 1, 1 };
 
         /// <summary>The skill a unit has in a slot (VPlayerUnit.IsExistSkill): the main its job's and the ones it learned once
@@ -206,7 +200,7 @@ namespace Stubs.Server
         /// <summary>The main's job: the user's (Job_ID, once changed), else its character's.</summary>
         static int MainJob(User u, JsonElement info) => u.Info.Int("Job_ID") != 0 ? u.Info.Int("Job_ID") : ColInt(info, "_job_ID");
 
-        [RewardRule(32)] // skill upgrade: the unit paramStr, its skill resultStr1; T_Skill_Upgrade's gold and skill points, its
+        [RewardRule(ReqSkillUpgrade)] // skill upgrade: the unit paramStr, its skill resultStr1; T_Skill_Upgrade's gold and skill points, its
         // success rate; answers success (resultStr2 1 or 0) and the skill points left (resultStr3)
         void SkillUpgrade(Request r, User u, RewardPacket p)
         {
@@ -230,7 +224,7 @@ namespace Stubs.Server
             p.resultStr3 = unit.Int("SkillPoint").ToString();
         }
 
-        [RewardRule(33)] // skill learn: the main paramStr learns into its slot resultStr1 the skill resultStr3 of the unit
+        [RewardRule(ReqSkillLearn)] // skill learn: the main paramStr learns into its slot resultStr1 the skill resultStr3 of the unit
         // resultStr2 (of the main's job) at its level, for LEARN_SKILL_COST_FACTOR gold a level; answers the slot, skill, level
         void SkillLearn(Request r, User u, RewardPacket p)
         {
@@ -252,7 +246,7 @@ namespace Stubs.Server
             p.resultStr3 = level.ToString();
         }
 
-        [RewardRule(34)] // job change: the main paramStr to the job resultStr1 (open at its level, not its own), its level times
+        [RewardRule(ReqJobChange)] // job change: the main paramStr to the job resultStr1 (open at its level, not its own), its level times
         // JOB_CHANGE_FACTOR gold; answers the job
         void JobChange(Request r, User u, RewardPacket p)
         {
@@ -267,7 +261,7 @@ namespace Stubs.Server
             p.resultStr1 = jobId.ToString();
         }
 
-        [RewardRule(43)] // element: the unit paramStr raises its plate resultStr1 (of its character's plate) a level, for the
+        [RewardRule(ReqElementUp)] // element: the unit paramStr raises its plate resultStr1 (of its character's plate) a level, for the
         // element's material; answers the plate and its level
         void ElementUp(Request r, User u, RewardPacket p)
         {
@@ -282,14 +276,13 @@ namespace Stubs.Server
             // VUnitElement.GetLevelupCost
             Cost(p, Col(element, "_lv_up_cost_type"), Col(element, "_lv_up_cost_strID"),
                 ColInt(element, "_lv_up_cost_value_base") + (level > 0 ? ColInt(element, "_lv_up_cost_value_factor") * level : 0));
-            CanPay(u, p);
             if (row == null) u.Elements.Add(row = new Row(ElementColumns, "CharAID", charAID, "AssetID", plateId));
             row["Level"] = level + 1;
             p.resultStr1 = plateId.ToString();
             p.resultStr2 = (level + 1).ToString();
         }
 
-        [RewardRule(62)] // stat points back: the unit paramStr (above level 1), STAT_POINT_INIT_COST gem; answers its points
+        [RewardRule(ReqStatReset)] // stat points back: the unit paramStr (above level 1), STAT_POINT_INIT_COST gem; answers its points
         void StatReset(Request r, User u, RewardPacket p)
         {
             Row unit = UnitOf(u, p.paramStr);
@@ -300,7 +293,7 @@ namespace Stubs.Server
             p.resultStr1 = unit.Int("IncreasePoint").ToString();
         }
 
-        [RewardRule(63)] // skill points back: the unit paramStr, SKILL_POINT_INIT_COST gem; its skills at level 1; answers its points
+        [RewardRule(ReqSkillReset)] // skill points back: the unit paramStr, SKILL_POINT_INIT_COST gem; its skills at level 1; answers its points
         void SkillReset(Request r, User u, RewardPacket p)
         {
             Row unit = UnitOf(u, p.paramStr);
@@ -311,7 +304,7 @@ namespace Stubs.Server
             p.resultStr1 = unit.Int("SkillPoint").ToString();
         }
 
-        [RewardRule(74)] // soul upgrade: the unit paramStr (a human below its grade's last max level), T_Character_Unsealing's
+        [RewardRule(ReqSoulUpgrade)] // soul upgrade: the unit paramStr (a human below its grade's last max level), T_Character_Unsealing's
         // gold and material; answers its new max level
         void SoulUpgrade(Request r, User u, RewardPacket p)
         {
@@ -326,7 +319,7 @@ namespace Stubs.Server
             p.resultStr1 = unit.Int("MaxLevel").ToString();
         }
 
-        [RewardRule(71)] // soul awakening: the unit paramStr at its grade's last max level and at it, T_Character_Awakening's gold
+        [RewardRule(ReqSoulAwaken)] // soul awakening: the unit paramStr at its grade's last max level and at it, T_Character_Awakening's gold
         // and material; a grade up, the next grade's first max level, the grade's friendship points; answers the grade,
         // the max level, the friendship
         void SoulAwaken(Request r, User u, RewardPacket p)
@@ -341,7 +334,6 @@ namespace Stubs.Server
             if (awakening.ValueKind == JsonValueKind.Undefined) throw Missing("Awakening");
             Cost(p, Col(awakening, "_need_type"), Col(awakening, "_need_strID"), ColInt(awakening, "_need_value"));
             p.Add(RewardGold, string.Empty, -ColInt(awakening, "_need_gold"));
-            CanPay(u, p);
             unit["Grade"] = grade + 1;
             unit["MaxLevel"] = ColInt(Need("T_Character_Grade_Info", "_index", grade + 1), "_end_LV_min");
             Row friendship = Friendship(u, unit.Int("AssetID"));
@@ -352,7 +344,7 @@ namespace Stubs.Server
             p.resultStr3 = friendship.Int("Intimacy").ToString();
         }
 
-        [RewardRule((int)69)] // dismissal: the units of paramStr (a JSON list; not the main) leave, each giving its grade's
+        [RewardRule(ReqDismiss)] // dismissal: the units of paramStr (a JSON list; not the main) leave, each giving its grade's
         // T_Character_Dismissal_Reward; answers them (VPacketResult_Dismiss list) in resultStr1
         void Dismiss(Request r, User u, RewardPacket p)
         {
@@ -380,6 +372,35 @@ namespace Stubs.Server
         {
             JsonElement? row = TableRow("T_Character_Grade_Info", "_index", grade);
             return row == null ? ConfigInt("MaxUnitLevel", 200) : ColInt(row.Value, "_end_LV_min");
+        }
+
+        /// <summary>A unit the user gains (the one way for each: the new game's main, a reward's, a market's hire): a room in
+        /// the party's slots (VPlayerManager.IsEmptyUnitSlot), at level 1 with its Hp and Mp full as the client's unit factory
+        /// gives them (VPlayerUnit.GetMaxHP/GetMaxMP: FORMULA.MaxHP_Unit and MaxMP_Unit of its job's base and its STR or INT,
+        /// a grade's stat bonus but the main's), its character's friendship kept from then on.</summary>
+        Row AddUnit(User u, long serial, int assetId, int grade, int maxLevel, int humanType = HumanNormal)
+        {
+            JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv"));
+            if (u.Units.Count >= (slots == null ? 100 : ColInt(slots.Value, "_max_slot"))) throw Full("Units");   // 100: IsEmptyUnitSlot's fallback
+            JsonElement info = TableRow("T_Character_Info", "ID", assetId) ?? throw Missing("Character");
+            JsonElement job = Need("T_Character_Job_Info", "ID", humanType == HumanMain ? MainJob(u, info) : ColInt(info, "_job_ID"));
+            int bonus = humanType == HumanMain ? 0 : ColInt(Need("T_Character_Grade_Info", "_index", grade), "_grade_stat_bonus");
+            Row row = new Row(UnitColumns, "UnitSerial", serial, "AssetID", assetId, "HumanType", humanType, "Level", 1, "Grade", grade, "MaxLevel", maxLevel,
+                "Hp", ColInt(job, "_base_HP") + (int)((ColInt(info, "_STR") + bonus) * ConfigFloat("HP_STR_factor", 1f)),
+                "Mp", ColInt(job, "_base_MP") + (int)((ColInt(info, "_INT") + bonus) * ConfigFloat("MP_INT_factor", 1f)),
+                "SkillLevelList", "[1,1,1,1]", "Thirst", ConfigInt("Def_Vampire_Thirst", 1000), "CreateDate", Now(), "OptionList", "[]");
+            u.Units.Add(row);
+            Friendship(u, assetId);
+            return row;
+        }
+
+        /// <summary>A new unit as the client's AddNewUnit reads it (VReward_CharacterInfo): its ID, max level and its character's
+        /// friendship.</summary>
+        static string UnitInfo(User u, Row unit)
+        {
+            Row friendship = Friendship(u, unit.Int("AssetID"));
+            return JsonSerializer.Serialize(new { UniqID = unit.Long("UnitSerial"), MaxLevel = unit.Int("MaxLevel"), Intimacy = friendship.Int("Intimacy"),
+                MedalCnt = friendship.Int("MedalCnt") });
         }
 
         // ---- friendship (the 1206 load's intimacy records) ----

@@ -4,6 +4,7 @@
 // 45 combine items, 70 extend the storage, 72 combine materials. The bags' sizes for the moves (1307, 1308) too.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 
 namespace Stubs.Server
@@ -11,14 +12,15 @@ namespace Stubs.Server
     public sealed partial class GameServer
     {
         const int InvenStorage = 2;   // IF.INVEN_CATEGORY_2_STORAGE
+        // The items' CUserRewardPacket.reqType as their senders number them: CUserRewardPacket.REQTYPE_USE_ITEM, VUserManager's
+        // bag and storage extensions, the sales of UI_PartyBag and ItemPopupManager, ItemPopupManager's take off,
+        // eItemCraftType.ITEM_COMBINE, VMaterialManager.ItemCombine.
+        const int ReqUseItem = 3, ReqExtendBag = 6, ReqSellEquips = 15, ReqSellItems = 16, ReqUnEquip = 44, ReqCombineItems = 45,
+            ReqExtendStorage = 70, ReqCombineMaterials = 72;
 
-        // The rows of T_Party_Bag_Item_Cost_Helper and T_Party_Bag_Equip_Cost_Helper (the same for both; the client's tables
-        // in code): by level from 1, the slots and what the level costs.
-        static readonly (int Slots, string CostType, int Cost)[] BagLevels =
-        {
-            (20, "GOLD", 0), (25, "GOLD", 5000), (30, "GEM", 100), (35, "GEM", 250), (40, "GEM", 500),
-            (45, "GEM", 1000), (50, "GEM", 1500), (55, "GEM", 2000), (60, "GEM", 2500), (65, "GEM", 3000),
-        };
+        /// <summary>A bag's level (T_Party_Bag_Equip_Cost or T_Party_Bag_Item_Cost, the client's tables in code): its slots and
+        /// what it costs; null past the last.</summary>
+        JsonElement? BagLevel(bool equip, int level) => TableRow(equip ? "T_Party_Bag_Equip_Cost" : "T_Party_Bag_Item_Cost", "_index", level);
 
         static string StorageKey(bool equip) => equip ? "EqiupStorageCnt" : "ItemStorageCnt";   // VUserManager's save keys
 
@@ -26,10 +28,10 @@ namespace Stubs.Server
         /// kept); 0 for one without a limit.</summary>
         int Capacity(User u, int inven, bool equip)
         {
-            if (inven == InvenBag)
+            if (inven == InvenBag)   // VDataUserInfo.GetEquipBagSlotCount/GetItemBagSlotCount: its level's, else the first's, else 16
             {
-                int level = u.Info.Int(equip ? "PartyBagLv" : "ItemBagLv");
-                return BagLevels[Math.Clamp(level, 1, BagLevels.Length) - 1].Slots;
+                JsonElement? bag = BagLevel(equip, u.Info.Int(equip ? "PartyBagLv" : "ItemBagLv")) ?? BagLevel(equip, 1);
+                return bag == null ? 16 : ColInt(bag.Value, "_max_slot");
             }
             if (inven != InvenStorage) return 0;
             JsonElement? stash = TableRow("T_Camp_Stash", "_index", (StorageCount(u, equip) + 1).ToString()) ?? TableRow("T_Camp_Stash", "_index", "1");
@@ -72,14 +74,13 @@ namespace Stubs.Server
 
         JsonElement ItemInfo(Row row, string table) => TableRow(table, row.Int("AssetID")) ?? throw Missing("Asset");
 
-        [RewardRule(3)] // use an item: paramStr the item, resultStr1 the unit it is used on; one is taken, its effect given
+        [RewardRule(ReqUseItem)] // use an item: paramStr the item, resultStr1 the unit it is used on; one is taken, its effect given
         void UseItem(Request r, User u, RewardPacket p)
         {
             Row item = OwnItem(u, u.Items, ToLong(p.paramStr), "Item");
             JsonElement info = ItemInfo(item, "T_Item_Info");
             if (item.Int("InvenType") != InvenBag || info.GetProperty("_is_usable").GetInt32() == 0) throw Missing("UsableItem");
-            long unit = ToLong(p.resultStr1);
-            if (unit != 0 && u.Find(u.Units, "UnitSerial", unit) == null) throw Missing("Unit");
+            Row unit = ToLong(p.resultStr1) == 0 ? null : UnitOf(u, p.resultStr1);
             p.Add(RewardItemId, item.Int("AssetID").ToString(), -1, item.Long("ItemSerial"));
             int value = info.GetProperty("_effect_value").GetInt32();
             switch (info.GetProperty("_effect_type").GetString())
@@ -88,24 +89,42 @@ namespace Stubs.Server
                 case "REWARD_RANDOM_GOLD": p.Add(RewardGold, string.Empty, Random.Shared.Next(1, value + 1)); break;
                 case "REWARD_RANDOM_GEM": p.Add(RewardGem, string.Empty, Random.Shared.Next(1, value + 1)); break;
                 case "INCREASE_TORCH_VALUE": p.Add(RewardTorch, string.Empty, value); break;   // oil: the field's torch (GameServer.Stage.cs)
+                case "GAIN_FRIENDSHIP":   // a gift to the unit's character: resultStr1 its friendship after
+                    Row friendship = Friendship(u, (unit ?? throw Missing("Unit")).Int("AssetID"));
+                    friendship["Intimacy"] = friendship.Int("Intimacy") + FriendshipPoint(u, info, unit);
+                    p.resultStr1 = friendship.Int("Intimacy").ToString();
+                    break;
             }
         }
 
-        [RewardRule(6)] // extend the bag: paramStr 0 equipment, 1 items; the next level's cost paid; resultStr1 the bag, resultStr2 its level
+        /// <summary>A gift's friendship points for a unit as VPlayerUnit.GetFriendshipItemPoint reckons them: its _effect_value,
+        /// twice for a character of its target's sex (SEX_W 1, SEX_M 0: the worn skin's, else the character's) or job (JOB_<ID>).</summary>
+        int FriendshipPoint(User u, JsonElement gift, Row unit)
+        {
+            JsonElement info = Need("T_Character_Info", "ID", unit.Int("AssetID"));
+            JsonElement? skin = u.Skins.FindAll(s => s.Int("ActiveType") == 1).Select(s => TableRow("T_Character_Skin_Info", s.Int("AssetID")))
+                .FirstOrDefault(s => s != null && Col(s.Value, "_link_character_strID") == Col(info, "_strID"));
+            string target = Col(gift, "_effect_strID") ?? string.Empty;
+            int sex = ColInt(skin ?? info, "_gender");
+            bool twice = target == "SEX_W" ? sex == 1 : target == "SEX_M" ? sex == 0 : target.StartsWith("JOB_") && target.Substring(4) == Col(info, "_job_ID");
+            return ColInt(gift, "_effect_value") * (twice ? 2 : 1);
+        }
+
+        [RewardRule(ReqExtendBag)] // extend the bag: paramStr 0 equipment, 1 items; the next level's cost paid; resultStr1 the bag, resultStr2 its level
         void ExtendBag(Request r, User u, RewardPacket p)
         {
             int bag = (int)ToLong(p.paramStr);
             if (bag != 0 && bag != 1) throw Missing("Bag");
             string column = bag == 0 ? "PartyBagLv" : "ItemBagLv";
             int level = u.Info.Int(column) + 1;
-            if (level > BagLevels.Length) throw Full("BagLevel");
-            p.Add(RewardType(BagLevels[level - 1].CostType), string.Empty, -BagLevels[level - 1].Cost);
+            JsonElement next = BagLevel(bag == 0, level) ?? throw Full("BagLevel");
+            p.Add(RewardType(Col(next, "_cost_type")), string.Empty, -ColInt(next, "_cost_value"));
             u.Info[column] = level;
             p.resultStr1 = bag.ToString();
             p.resultStr2 = level.ToString();
         }
 
-        [RewardRule(70)] // extend the storage: paramStr 1 equipment, 2 items; T_Camp_Stash's next row paid; resultStr1 the extensions made
+        [RewardRule(ReqExtendStorage)] // extend the storage: paramStr 1 equipment, 2 items; T_Camp_Stash's next row paid; resultStr1 the extensions made
         void ExtendStorage(Request r, User u, RewardPacket p)
         {
             int kind = (int)ToLong(p.paramStr);
@@ -119,7 +138,7 @@ namespace Stubs.Server
             p.resultStr1 = count.ToString();
         }
 
-        [RewardRule(15)] // sell equipment: paramStr the list of items (not worn), each for its selling price
+        [RewardRule(ReqSellEquips)] // sell equipment: paramStr the list of items (not worn), each for its selling price
         void SellEquips(Request r, User u, RewardPacket p)
         {
             int gold = 0;
@@ -134,7 +153,7 @@ namespace Stubs.Server
             p.Add(RewardGold, string.Empty, gold);
         }
 
-        [RewardRule(16)] // sell items: paramStr the list of items, each whole stack for its selling price; none that sells for nothing
+        [RewardRule(ReqSellItems)] // sell items: paramStr the list of items, each whole stack for its selling price; none that sells for nothing
         void SellItems(Request r, User u, RewardPacket p)
         {
             int gold = 0;
@@ -150,7 +169,7 @@ namespace Stubs.Server
             p.Add(RewardGold, string.Empty, gold);
         }
 
-        [RewardRule(44)] // take off equipment: paramStr the unit, resultStr1 the item, resultStr2 the inventory it goes to; the
+        [RewardRule(ReqUnEquip)] // take off equipment: paramStr the unit, resultStr1 the item, resultStr2 the inventory it goes to; the
         void UnEquip(Request r, User u, RewardPacket p)  // config's UNEQUIP_COST_GOLD times its level paid (ItemPopupManager)
         {
             Row item = OwnItem(u, u.Equips, ToLong(p.resultStr1), "Equip");
@@ -165,7 +184,7 @@ namespace Stubs.Server
             item["OwnerID"] = 0;
         }
 
-        [RewardRule(72)] // combine materials: paramStr the material, resultStr1 how many times; T_Camp_Craft_Item's need and gold paid
+        [RewardRule(ReqCombineMaterials)] // combine materials: paramStr the material, resultStr1 how many times; T_Camp_Craft_Item's need and gold paid
         void CombineMaterials(Request r, User u, RewardPacket p)
         {
             Row material = OwnItem(u, u.Materials, ToLong(p.paramStr), "Material");
@@ -174,7 +193,7 @@ namespace Stubs.Server
                 p.Add(RewardMaterialId, material.Int("AssetID").ToString(), -need * times, material.Long("ItemSerial")));
         }
 
-        [RewardRule(45)] // combine items (eItemCraftType.ITEM_COMBINE): paramStr the items, one taken from each
+        [RewardRule(ReqCombineItems)] // combine items (eItemCraftType.ITEM_COMBINE): paramStr the items, one taken from each
         void CombineItems(Request r, User u, RewardPacket p)
         {
             List<long> serials = Serials(p.paramStr);

@@ -51,6 +51,8 @@ namespace Stubs.Server
             public List<Reward> rewardList = new List<Reward>();
             /// <summary>Rows of items whose count changed and stayed: pushed (1208) before the answer.</summary>
             [JsonIgnore] public List<Row> Updated = new List<Row>();
+            /// <summary>A rule's own pushes, made once the request stands, before the answer.</summary>
+            [JsonIgnore] public Action Pushes;
 
             public Reward Add(int type, string assetId, int value, long itemId = 0)
             {
@@ -68,6 +70,8 @@ namespace Stubs.Server
             public int value;
             public long itemId;
             public string resultStr = string.Empty;
+            /// <summary>A unit's max level shown before it is given (a soul found); 0: its grade's first.</summary>
+            [JsonIgnore] public int maxLevel;
         }
 
         static readonly JsonSerializerOptions RewardJson = new JsonSerializerOptions { IncludeFields = true };
@@ -120,6 +124,7 @@ namespace Stubs.Server
                 return r.W.Error(no.Code, no.Message);
             }
             PushStacks(r, u, p);
+            p.Pushes?.Invoke();
             return r.W.Int(p.reqType).Str(JsonSerializer.Serialize(p, RewardJson)).Done();
         }
 
@@ -138,8 +143,8 @@ namespace Stubs.Server
             apply(u, e, p);
         }
 
-        /// <summary>The item stacks whose count changed and stayed, pushed (1208) before the answer: counts the client's
-        /// AddNewItem leaves as they were (an item it has already).</summary>
+        /// <summary>The item rows whose count changed and stayed, or more than an entry's first made, pushed (1208) before the
+        /// answer: the client's AddNewItem leaves an item it has already as it was and takes one new row an entry.</summary>
         static void PushStacks(Request r, User u, RewardPacket p)
         {
             List<Row> items = p.Updated.FindAll(row => u.Items.Contains(row));
@@ -199,14 +204,10 @@ namespace Stubs.Server
                 return;
             }
             if (!int.TryParse(e.assetID, out int assetId) || assetId <= 0 || e.value == 0) throw Missing("Character");
-            JsonElement? slots = TableRow("T_Party_Member_Cost", "_index", u.Info.Int("MemberInvenLv").ToString());
-            if (u.Units.Count >= (slots == null ? 100 : slots.Value.GetProperty("_max_slot").GetInt32())) throw Full("Units");   // VPlayerManager.IsEmptyUnitSlot (100 its fallback)
-            int maxLevel = FirstMaxLevel(e.rewardType - RewardCharacter1 + 1);   // GameServer.Character.cs
-            Row row = new Row(UnitColumns, "UnitSerial", u.NewId(KindCharacter), "AssetID", assetId, "Level", 1, "Grade", e.rewardType - RewardCharacter1 + 1,
-                "MaxLevel", maxLevel, "SkillLevelList", "[1,1,1,1]", "Thirst", ConfigInt("Def_Vampire_Thirst", 1000), "CreateDate", Now(), "OptionList", "[]");
-            u.Units.Add(row);
+            int grade = e.rewardType - RewardCharacter1 + 1;
+            Row row = AddUnit(u, u.NewId(KindCharacter), assetId, grade, e.maxLevel > 0 ? e.maxLevel : FirstMaxLevel(grade));   // GameServer.Character.cs
             e.itemId = row.Long("UnitSerial");
-            e.resultStr = JsonSerializer.Serialize(new { UniqID = e.itemId, MaxLevel = maxLevel, Intimacy = 0, MedalCnt = 0 });
+            e.resultStr = UnitInfo(u, row);
         }
 
         [RewardType(RewardSkin), RewardType(RewardSkinId)] // a character's skin: by its string ID (SKIN) or its ID (SKIN_ID)
@@ -221,26 +222,35 @@ namespace Stubs.Server
             e.itemId = row.Long("ItemSerial");
         }
 
-        [RewardType(RewardItem), RewardType(RewardItemId)] // an item: VItemManager.AddNewItem takes a new one, or drops one whose count is 0
+        /// <summary>An item: a row an item, as the client counts, crafts and sells them (VItemManager.GetItemCount, UI_Craft,
+        /// UI_PartyBag: a row is one); a gain of more makes as many rows, each in a slot of the bag, the first answered
+        /// (VItemManager.AddNewItem takes a new one), the others pushed (1208); a cost drops the row named (its count 0).</summary>
+        [RewardType(RewardItem), RewardType(RewardItemId)]
         void Item(User u, Reward e, RewardPacket p)
         {
             JsonElement info = Asset(e, "T_Item_Info", "_str_ID", RewardItemId, "Item");
-            if (e.value > 0 && IsFull(u, InvenBag, false)) throw Full("ItemBag");   // VRewardManager.IsValid_Inven
-            Stack(u, u.Items, info, KindItem, e, p);
+            if (e.value <= 0) { Stack(u, u.Items, info, KindItem, e, p); return; }
+            for (int i = 0; i < e.value; i++)
+            {
+                if (IsFull(u, InvenBag, false)) throw Full("ItemBag");   // VRewardManager.IsValid_Inven
+                Row row = new Row(ItemColumns, "ItemSerial", u.NewId(KindItem), "InvenType", InvenBag, "AssetID", ColInt(info, "ID"), "Count", 1, "CreateDate", Now());
+                u.Items.Add(row);
+                if (i > 0) p.Updated.Add(row);
+            }
+            e.itemId = u.Items[u.Items.Count - e.value].Long("ItemSerial");
+            e.resultStr = "1";
         }
 
         [RewardType(RewardMaterial), RewardType(RewardMaterialId)] // a material: VMaterialManager.AddNewItem sets the count of its serial
         void Material(User u, Reward e, RewardPacket p) => Stack(u, u.Materials, Asset(e, "T_Item_Material_Info", "_str_ID", RewardMaterialId, "Material"), KindMaterial, e, p);
 
-        /// <summary>A gain: a new stack in the bag (an item: the client's AddNewItem takes a new serial only), or added to the
-        /// stack of the material with room; a cost taken from the stack named (itemId) or one that holds enough; itemId and
-        /// resultStr: the stack's serial and count.</summary>
+        /// <summary>A gain: added to the stack of the material with room, or a new stack in the bag; a cost taken from the stack
+        /// named (itemId) or one that holds enough; itemId and resultStr: the stack's serial and count.</summary>
         void Stack(User u, List<Row> rows, JsonElement info, int kind, Reward e, RewardPacket p)
         {
             int assetId = info.GetProperty("ID").GetInt32(), max = info.TryGetProperty("_max_stack", out JsonElement m) ? m.GetInt32() : int.MaxValue;
             if (e.value == 0) throw Missing("Count");
             Row row = e.value < 0 && e.itemId != 0 ? u.Find(rows, "ItemSerial", e.itemId)
-                : e.value > 0 && kind == KindItem ? null
                 : rows.Find(s => s.Int("AssetID") == assetId && s.Int("Count") + e.value >= 0 && s.Int("Count") + e.value <= max);
             if (e.value < 0)
             {
@@ -275,11 +285,7 @@ namespace Stubs.Server
             Row row = NewEquip(u, info, e.value);
             if (!string.IsNullOrEmpty(e.resultStr)) ShownValues(row, e.resultStr);   // the values a market showed (GameServer.Market.cs)
             e.itemId = row.Long("ItemSerial");
-            e.resultStr = JsonSerializer.Serialize(new
-            {
-                UniqID = e.itemId, invenType = row.Int("InvenType"), ATK = row.Int("ATK"), DEF = row.Int("DEF"), STR = row.Int("STR"),
-                AGI = row.Int("AGI"), INT = row.Int("INT"), Skill_ID1 = row.Int("Skill_ID1"), Skill_ID2 = row.Int("Skill_ID2"), Skill_ID3 = row.Int("Skill_ID3")
-            });
+            e.resultStr = EquipInfo(row);   // GameServer.Market.cs
         }
 
         /// <summary>New equipment in the bag with its values rolled as VGEquipInfo rolls them: each stat between its min and max,
@@ -324,15 +330,15 @@ namespace Stubs.Server
             return row == null ? 0 : row.Value.GetProperty("ID").GetInt32();
         }
 
-        /// <summary>One row picked by its _pdf weight (VDataUtil.GetRandBoxIndex), or null.</summary>
+        /// <summary>One row picked by its _pdf weight (VDataUtil.GetRandBoxIndex; none below 0), or null.</summary>
         static JsonElement? Pick(List<JsonElement> rows)
         {
             int total = 0;
-            foreach (JsonElement row in rows) total += row.GetProperty("_pdf").GetInt32();
+            foreach (JsonElement row in rows) total += Math.Max(ColInt(row, "_pdf"), 0);
             if (total <= 0) return null;
             int roll = Random.Shared.Next(total);
             foreach (JsonElement row in rows)
-                if ((roll -= row.GetProperty("_pdf").GetInt32()) < 0) return row;
+                if ((roll -= Math.Max(ColInt(row, "_pdf"), 0)) < 0) return row;
             return null;
         }
 
@@ -349,20 +355,24 @@ namespace Stubs.Server
 
         sealed partial class User
         {
-            /// <summary>Keeps the parts a reward changes; the action given back puts them back (a refused request).</summary>
+            /// <summary>Keeps the whole user (each of its parts in any GameServer.*.cs: a row, a list of rows, a map, a number);
+            /// the action given back puts it back (a refused request).</summary>
             public Action Keep()
             {
-                Row info = Info.Clone(), pvp = Pvp?.Clone();
-                long id = lastId;
-                List<Row>[] parts = { Units, Skins, Decks, Equips, Items, Materials, Saves };
-                List<Row>[] kept = Array.ConvertAll(parts, part => part.ConvertAll(row => row.Clone()));
-                return () =>
-                {
-                    Info = info;
-                    Pvp = pvp;
-                    lastId = id;
-                    for (int i = 0; i < parts.Length; i++) { parts[i].Clear(); parts[i].AddRange(kept[i]); }
-                };
+                List<Action> back = new List<Action>();
+                foreach (FieldInfo f in typeof(User).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    switch (f.GetValue(this))
+                    {
+                        case Row row: Row copy = row.Clone(); back.Add(() => f.SetValue(this, copy)); break;
+                        case List<Row> rows: List<Row> copies = rows.ConvertAll(r => r.Clone()); back.Add(() => { rows.Clear(); rows.AddRange(copies); }); break;
+                        case Dictionary<int, int> map:
+                            var pairs = new Dictionary<int, int>(map);
+                            back.Add(() => { map.Clear(); foreach (var kv in pairs) map[kv.Key] = kv.Value; });
+                            break;
+                        case object value: back.Add(() => f.SetValue(this, value)); break;   // a number (a value's copy)
+                        default: back.Add(() => f.SetValue(this, null)); break;           // a row not made yet
+                    }
+                return () => back.ForEach(put => put());
             }
         }
     }

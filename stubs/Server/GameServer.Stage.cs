@@ -26,7 +26,11 @@ namespace Stubs.Server
         const int InvenMaterial = 3;   // the materials' inventory of a 1208 update (VRecvUser.ResLoadItemNormal)
         const int RewardTorch = 104;   // defRewardType.BONUS_TorchLight: resultStr the torch's new value
         // T_Field_Common's rows (the client's table in code): TORCH_VALUE_MAX, BATTLE_DECREASE_TORCH_VALUE_MIN and _MAX
-        const int TorchMax = 1000, BattleTorchMin = 25, BattleTorchMax = 75;
+        int TorchMax => FieldCommon("TORCH_VALUE_MAX");
+        int BattleTorchMin => FieldCommon("BATTLE_DECREASE_TORCH_VALUE_MIN");
+        int BattleTorchMax => FieldCommon("BATTLE_DECREASE_TORCH_VALUE_MAX");
+
+        int FieldCommon(string strId) => ColInt(TableRow("T_Field_Common", "_str_ID", strId) ?? throw Missing(strId), "_value");
 
         sealed partial class User
         {
@@ -37,22 +41,6 @@ namespace Stubs.Server
 
         static int[] Ints(string json) => JsonSerializer.Deserialize<int[]>(string.IsNullOrEmpty(json) ? "[]" : json);
         static string Json(IEnumerable<int> ids) => "[" + string.Join(",", ids) + "]";
-
-        /// <summary>The value of a box's row drawn by its _pdf weight (VDataUtil.GetRandBoxIndex), or 0.</summary>
-        static int Draw(List<JsonElement> box, string column)
-        {
-            int total = box.Sum(b => Math.Max(ColInt(b, "_pdf"), 0));
-            if (total <= 0) return 0;
-            int roll = System.Random.Shared.Next(total);
-            foreach (JsonElement b in box)
-            {
-                int pdf = ColInt(b, "_pdf");
-                if (pdf <= 0) continue;
-                if (roll < pdf) return ColInt(b, column);
-                roll -= pdf;
-            }
-            return 0;
-        }
 
         Row ZoneRecord(User u, int zoneAid) => u.Zones.Find(z => z.Int("AssetID") == zoneAid);
 
@@ -73,9 +61,9 @@ namespace Stubs.Server
         /// <summary>A stage of the field's stage box and maybe a boss of its boss box (by the field's _boss_pct).</summary>
         (int stage, int boss) DrawStage(JsonElement field)
         {
-            int stage = Draw(TableRows("T_Field_Stage_Box", "_str_ID", Col(field, "_stage_box_ID")), "_stage_ID");
-            int boss = System.Random.Shared.Next(100) < ColInt(field, "_boss_pct") ? Draw(TableRows("T_Field_Boss_Box", "_str_ID", Col(field, "_boss_box_ID")), "_boss_ID") : 0;
-            return (stage, boss);
+            JsonElement? stage = Pick(TableRows("T_Field_Stage_Box", "_str_ID", Col(field, "_stage_box_ID")));   // a box's row by _pdf (GameServer.Reward.cs)
+            JsonElement? boss = System.Random.Shared.Next(100) < ColInt(field, "_boss_pct") ? Pick(TableRows("T_Field_Boss_Box", "_str_ID", Col(field, "_boss_box_ID"))) : null;
+            return (stage == null ? 0 : ColInt(stage.Value, "_stage_ID"), boss == null ? 0 : ColInt(boss.Value, "_boss_ID"));
         }
 
         /// <summary>START of a mode with fields (explore, the darkness): the new field of the zone, pushed (1209); false when the
@@ -168,9 +156,8 @@ namespace Stubs.Server
             e.resultStr = u.Field.Int("TorchLight").ToString();
         }
 
-        /// <summary>The party's experience (resultStr: the units' IDs, then their VPacketPlayerExp): each unit's level rises as the
-        /// experience table's need is met (to its MaxLevel), with a skill point and an increase point each level (every growing
-        /// policy of the client's table gives one).</summary>
+        /// <summary>The party's experience (resultStr: the units' IDs, then their VPacketPlayerExp): each unit's levels as the
+        /// client reckons them (GameServer.Character.cs AddExp).</summary>
         [RewardType(RewardPartyExp)]
         void PartyExp(User u, Reward e, RewardPacket p)
         {
@@ -178,15 +165,7 @@ namespace Stubs.Server
             foreach (long id in JsonSerializer.Deserialize<long[]>(e.resultStr))
             {
                 Row unit = u.Find(u.Units, "UnitSerial", id) ?? throw Missing("Unit");
-                string need = unit.Int("HumanType") > HumanNormalMax ? "_need_exp_main" : "_need_exp";
-                unit["Exp"] = unit.Int("Exp") + e.value;
-                while (unit.Int("Level") < unit.Int("MaxLevel") && TableRow("T_Character_Exp_Table", "_index", (unit.Int("Level") + 1).ToString()) is JsonElement next
-                    && unit.Int("Exp") >= ColInt(next, need))
-                {
-                    unit["Level"] = unit.Int("Level") + 1;
-                    unit["SkillPoint"] = unit.Int("SkillPoint") + 1;
-                    unit["IncreasePoint"] = unit.Int("IncreasePoint") + 1;
-                }
+                AddExp(unit, e.value, unit.Int("HumanType") > HumanNormalMax);
                 results.Add(new { uID = id, Exp = unit.Int("Exp"), Level = unit.Int("Level"), IncreasePoint = unit.Int("IncreasePoint"),
                     SkillPoint = unit.Int("SkillPoint"), AddExp = e.value });
             }
