@@ -99,6 +99,13 @@ public sealed class GameRun : IDisposable
         Tap(button.transform);
     }
 
+    /// <summary>The intro's "press to start" once the account server has answered: a tap anywhere.</summary>
+    public static void PressToStart()
+    {
+        RunUntil(() => VNetManager.Instance.GetLoginProcess() == defVLoginProcess.Try_GameLogin, "press to start");
+        Input.PressAnyKey();
+    }
+
     /// <summary>A tap on the object of that name in the world (its collider: a camp's building ...), as the main camera shows it.</summary>
     public static void TapObject(string name)
     {

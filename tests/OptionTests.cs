@@ -53,12 +53,14 @@ public class OptionTests : IDisposable
     }
 
     // The account tab offers a guest the sign-ins to link the account to; the sign-in stand-ins answer "not signed in",
-    // so no link is asked (1104) and the account stays the guest's. Logging out starts the game anew at the sign-in choice.
+    // so no link is asked (1104) and the account stays the guest's. Logging out starts the game anew at the sign-in choice,
+    // where the guest's tap logs in to the same user.
     [Fact]
     public void AGuestsLinkToASignInThatFailsLeavesTheAccountAndLogOutStartsAnew()
     {
         run.ToLobbyWithUser().StartAgain();
         string guest = VAccountManager.Instance.GetAccountID();
+        long user = VUserManager.Instance.GetUniqID();
         OpenOptions();
         GameRun.Tap("tab_account");
         Assert.Equal(VUserManager.Instance.GetUniqID().ToString(), GameRun.Find("num_id").GetComponent<UILabel>().text);
@@ -72,6 +74,11 @@ public class OptionTests : IDisposable
         GameRun.Tap("bt_logout");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Account), "the sign-in choice");
         Assert.Equal(VAccountManager.AccountType.NONE, VAccountManager.Instance.GetAccountType());
+        GameRun.Tap("bt_guest");
+        GameRun.PressToStart();
+        GameRun.BackToLobby();   // the shop the lobby shows at a first visit closed: log out forgot the visit
+        Assert.Equal(guest, VAccountManager.Instance.GetAccountID());
+        Assert.Equal(user, VUserManager.Instance.GetUniqID());
     }
 
     // A first start in Korean asks for the terms (UI_Terms): one signed is not enough, both signed close them and the
@@ -156,7 +163,7 @@ public class OptionTests : IDisposable
     }
 
     // The stage's pause opens only in a battle (UI_Stage's check): the retreat's remark shown, going back without a
-    // return feather refused (the shop offered: no), resume back to the battle.
+    // return feather refused (the shop offered: no), resume back to the battle; retry starts the game anew, into the field.
     [Fact]
     public void TheStagesPauseOpensInABattle()
     {
@@ -178,6 +185,11 @@ public class OptionTests : IDisposable
         GameRun.Tap("bt_resume");
         Assert.False(GameRun.IsOpen(eGUISetID.Pause));
         Assert.True(StageRun.Stage.battleMode);
+        GameRun.Tap("bt_pause");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Pause), "the pause");
+        GameRun.Tap("bt_retry");
+        GameRun.PressToStart();   // the game started anew: the login, the field in progress
+        StageRun.Loaded();
     }
 
     // The language chosen in the options (the device's is Korean) switches the texts the game shows and is kept at the

@@ -177,15 +177,19 @@ public partial class GameManager : MonoBehaviour
         Application.Quit();
     }
 
-    // Back to the first scene, as a new start of the player; _clearAll forgets the saved sign-in too.
+    // Back to the first scene, as a new start of the player: the login and the user's data anew; _clearAll forgets the
+    // saved data (the sign-in too) as the game's own reset does, keeping the device, the language and the terms' sign.
     public void ApplicationRestart(bool _clearAll = false)
     {
         if (_clearAll)
         {
-            PlayerPrefs.DeleteAll();
+            VGameData.VGameSetting.Instance.DeleteAll_SaveData(true);
             PlayerPrefs.Save();
         }
         Debug.Log("ApplicationRestart : clearAll=" + _clearAll);
+        VGameData.VNetManager.Instance.ClearData();
+        VGameData.VUserManager.Instance.ClearAllData();
+        HFramework.Singleton<UI_Control>.Instance.ClearData();	// the scene's screens go with it
         nextSceneName = "Intro";
         curScene = eSceneType.Intro;
         s_instance = null;
