@@ -8,7 +8,7 @@ namespace Host
         // story plays and a UI is open, and shows it again once the player is named), the camp's screen UI_Camp (tag "ui"), its Player_camp (tag "Player": the party's slots, the
         // cameras) and Respawn_camp (tag "Respawn": the ground and the three areas, Resources/Camp/area_<n>). UI_Camp
         // and Player_camp look each other up in Awake: they wake once the scene is built, as in Unity.
-        static partial void BuildCamp(Transform uiRoot)
+        static void BuildCamp(Transform uiRoot)
         {
             Transform baseUI = Placeholder<Transform>(uiRoot, "baseUI", true);
             foreach (string set in new[] { "set_TopLeft", "set_right", "set_BottomLeft", "set_TopRight", "set_Bottom" })

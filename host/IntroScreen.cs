@@ -6,7 +6,7 @@ namespace Host
     public static partial class Scenes
     {
         // The intro screen: the object tagged "ui" with UI_Intro, and the fields its scene wires.
-        static partial void BuildIntroScreen(Transform uiRoot)
+        static void BuildIntroScreen(Transform uiRoot)
         {
             GameObject go = new GameObject("UI_Intro");
             go.transform.SetParent(uiRoot, false);
@@ -14,7 +14,7 @@ namespace Host
             go.SetActive(false);
             UI_Intro intro = go.AddComponent<UI_Intro>();
             Transform t = go.transform;
-            intro.bt_language = Placeholder<Transform>(t, "bt_language", true);
+            intro.bt_language = Button(t, "bt_language", intro, "OnClick_LanguageSetup");
             Placeholder<UISprite>(intro.bt_language, "icon_language", true);
             Placeholder<UISprite>(intro.bt_language, "icon_flag", true);
             intro.txt_progress = Placeholder<UILabel>(t, "txt_progress", true);
@@ -28,11 +28,6 @@ namespace Host
             go.SetActive(true);
         }
 
-        static partial void IntroScreenReady(ref bool ready)
-        {
-            ready = ready && Object.FindObjectOfType<UI_Intro>() != null;
-        }
-
         // The language the intro chose shows on its language button ("icon_language_<code>").
         public static bool LanguageShown()
         {
@@ -43,14 +38,9 @@ namespace Host
 
     public sealed partial class Start
     {
-        partial void PrepareResources()
-        {
-            AddSetupTexts(Server.HttpUrl);
-        }
-
-        /// <summary>Resources/Script: GameSetup (version, package, service type) and AccountHost_<service type> =
-        /// the account server's url (the stand-in server), as the build carries them
-        /// (VGameSetting.Load_SetupScript, VNetAccount.Load_HostIP read them).</summary>
+        /// <summary>What the build would carry in Resources beside src/Resources, pointing the game at the stand-in server:
+        /// Resources/Script: GameSetup (version, package, service type) and AccountHost_<service type> = the account
+        /// server's url, as the build carries them (VGameSetting.Load_SetupScript, VNetAccount.Load_HostIP read them).</summary>
         public static void AddSetupTexts(string accountUrl)
         {
             string serviceType = defVersionType.GetStrName(1);
@@ -63,7 +53,7 @@ namespace Host
         // once the account server answered,
         // "press to start": a tap anywhere (UI_Intro.Update reads Input.anyKeyDown; the engine stand-in has a way
         // to press for this: Input.PressAnyKey).
-        partial void Tap()
+        void Tap()
         {
             if (Object.FindObjectOfType<UI_Intro>() == null) return;   // nothing to tap before the intro is up
             if (HFramework.Singleton<UI_Control>.Instance.IsOpenUI(eGUISetID.UserTerms))   // the terms, each signed
@@ -88,7 +78,7 @@ namespace Host
         }
 
         // Read once the intro is up (the game's managers come with it), and on through the scenes after it.
-        partial void ReadLoginState(ref StartState state)
+        void ReadLoginState(ref StartState state)
         {
             string scene = Application.loadedLevelName;
             if (state < StartState.Intro && (scene == "Intro" || scene == "")) return;

@@ -47,6 +47,7 @@ namespace Host
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
             mainCamera.AddComponent<BlurSimple>().enabled = false;
+            mainCamera.AddComponent<UnityStandardAssets.ImageEffects.BloomOptimized>().enabled = false;
             GameObject sound = new GameObject("Sound");
             sound.tag = "sound";
             sound.SetActive(false);
@@ -59,19 +60,10 @@ namespace Host
             return root.transform;
         }
 
-        static partial void BuildCamp(Transform uiRoot);
-        static partial void BuildStage(Transform uiRoot);
-
-        // The intro screen (UI_Intro and what it looks up), once it is in the build.
-        static partial void BuildIntroScreen(Transform uiRoot);
-        static partial void IntroScreenReady(ref bool ready);
-
         public static bool IntroReady()
         {
             GameManager gm = UnityEngine.Object.FindObjectOfType<GameManager>();
-            bool ready = gm != null && gm.IsIntro();
-            IntroScreenReady(ref ready);
-            return ready;
+            return gm != null && gm.IsIntro() && UnityEngine.Object.FindObjectOfType<UI_Intro>() != null;
         }
 
         /// <summary>A blank child object holding a component of the type a scene field wants (inactive ones stay hidden).</summary>

@@ -11,7 +11,7 @@ namespace Host
         // "Respawn": the map loader, MapLoader with MapCombine_Devide, the exit's sign, the rim light) and UI_Stage
         // (tag "ui": the portraits, gauges, name cards and the battle order). Player wakes first (Respawn reads its
         // move manager in Awake). What the scripts only hold, show or play gets a blank placeholder.
-        static partial void BuildStage(Transform uiRoot)
+        static void BuildStage(Transform uiRoot)
         {
             Transform baseUI = Placeholder<Transform>(uiRoot, "baseUI", true);
             baseUI.gameObject.AddComponent<UIPanel>();

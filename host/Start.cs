@@ -48,26 +48,18 @@ namespace Host
                 device ??= "1";
             }
             else
-            {
                 PlayerPrefs.Save();   // the prefs kept as the player's quit keeps them
-                VGameData.VUserManager.Instance.ClearAllData();   // as a fresh process: no user data of the run before
-            }
             if (device != null)
             {
                 Application.persistentDataPath = Path.Combine(dataFolder, "device" + device);
                 Directory.CreateDirectory(Application.persistentDataPath);
             }
-            HFramework.Singleton<UI_Control>.Instance.ClearData();   // as a fresh process: no UI set of a run before,
-            VGameData.VUserManager.Instance.sign = PlayerPrefs.GetInt("Signed", 0);   // the terms signed as its VUserManager reads them
-            PrepareResources();
+            HFramework.Singletons.ForgetAll();   // as a fresh process: the game's managers made anew, each reading the device's prefs
+            AddSetupTexts(Server.HttpUrl);
 
             PlayerLoop.sceneBuilder = Scenes.Build;
             Application.LoadLevel("Intro");
         }
-
-        // What the build would carry in Resources beside what it holds (src/Resources): the setup texts that point the
-        // game at the stand-in server.
-        partial void PrepareResources();
 
         /// <summary>The furthest state the game is in now.</summary>
         public StartState State
@@ -80,12 +72,6 @@ namespace Host
                 return state;
             }
         }
-
-        // The sign-in and login states, read from the game's own managers once they are in the build.
-        partial void ReadLoginState(ref StartState state);
-
-        // The player's taps, as NGUI's camera hands them to a button (the OnClick message): the guest sign-in.
-        partial void Tap();
 
         /// <summary>Runs frames until the lobby is reached or the run time is up; returns the furthest state seen.</summary>
         public StartState Run()

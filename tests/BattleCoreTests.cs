@@ -13,7 +13,7 @@ public class BattleCoreTests
     public BattleCoreTests()
     {
         PlayerLoop.Reset();
-        Fresh<PawnHandler>();   // no turn left paused by a battle of a test before
+        Singletons.ForgetAll();   // a fresh start: no turn left paused by a battle of a test before
         Singleton<PawnHandler>.Instance.Clear();
         Singleton<CharacterContainer>.Instance.Clear();
         ((IAssetHelper)Singleton<AssetManager>.Instance["T_Field_Monster"]).SetJsonList(
@@ -23,10 +23,6 @@ public class BattleCoreTests
             "[{\"ID\":8001,\"_skill_option\":\"DAMAGE_ATK_DEF_DOWN\",\"_damage_type\":\"ATK_DAMAGE\",\"_is_active\":1,\"_skill_range\":1,\"_need_MP_base\":5,"
             + "\"_bonus_stat_type_1\":\"0\",\"_bonus_stat_type_2\":\"0\"}]");
     }
-
-    /// <summary>A new instance of the singleton, as a fresh process would have.</summary>
-    internal static void Fresh<T>() where T : class, new() =>
-        typeof(Singleton<T>).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 
     static Character Unit(long _uID, int _hp, bool _enemy, int _assetID = 9001)
     {

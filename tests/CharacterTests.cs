@@ -225,7 +225,7 @@ public class CharacterTests : System.IDisposable
         CharRun.OpenMemberInfo(other);
         GameRun.Tap("bt_awaken");
         GameRun.Tap("bt_ok");
-        Assert.StartsWith("error_maxSoulAwaken1", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.Equal("지금은 레벨 21이(가) 최대입니다. 영혼 강화로 40까지 올릴 수 있습니다.", CommonPopupManager.Instance.CurrentPopup.message);
         GameRun.Tap(CommonPopupManager.Instance.bt_no.transform);
         GameRun.CloseScreens();
 

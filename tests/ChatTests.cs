@@ -59,8 +59,6 @@ public class ChatTests : IDisposable
     [Fact]
     public void TheChatOpensInAStage()
     {
-        BattleCoreTests.Fresh<Assets.script.Turn.PawnHandler>();   // no turn left paused, no unit left, by a battle of a test before
-        BattleCoreTests.Fresh<CharacterContainer>();
         run.ToLobbyWithUser().StartAgain(s => s.Set("Main", "Level", VGConfig.Instance.GetInt("LEVEL_OPENCHAT", 3)));
         using var other = new OtherDevice(run.Start.Server.Address, "Other");
         StageRun.OpenWorld();

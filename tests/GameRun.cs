@@ -37,13 +37,21 @@ public sealed class GameRun : IDisposable
     /// on the one named): the login loads the user, the screens the lobby opens by itself are closed by taps.</summary>
     public GameRun StartAgain(Action<GameServer> past = null, string device = null)
     {
-        RunUntil(() => Net.Instance.GetSendPackageCount() == 0, "the game's requests answered");   // quit once its saves are made
-        Start.Server.Set("Info", "ScenarioID", 3);
-        past?.Invoke(Start.Server);
-        Start.Boot(device);
+        Restart(past, device);
         Assert.Equal(StartState.Lobby, Start.Run());
         RunUntil(() => VUserManager.Instance.m_netLoadingComplete && VMailManager.Instance.IsLoaded(), "the user loaded");
         CloseScreens();
+        return this;
+    }
+
+    /// <summary>StartAgain's start, up to its intro: the game quit once its saves are answered, the past arranged, started again.</summary>
+    public GameRun Restart(Action<GameServer> past = null, string device = null)
+    {
+        RunUntil(() => Net.Instance.GetSendPackageCount() == 0, "the game's requests answered");
+        Start.Server.PastTheTutorial();
+        past?.Invoke(Start.Server);
+        Start.Boot(device);
+        RunUntil(Scenes.IntroReady, "the intro");
         return this;
     }
 

@@ -187,7 +187,7 @@ public class ItemsTests : System.IDisposable
 
         GameRun.Tap(GameRun.Find("set_itemsOutBox").GetChild(0));
         GameRun.Tap("bt_toBag");                        // the bag full
-        Assert.Equal("confirm_expend_bag", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.Equal("가방을 5칸 늘릴까요?", CommonPopupManager.Instance.CurrentPopup.message);
         GameRun.Answer(false);
         GameRun.RunFrames(3);
         Assert.Single(VItemManager.Instance.m_inven_Storage);

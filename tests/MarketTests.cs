@@ -14,15 +14,7 @@ using Xunit;
 // the offers the server drew from the mart tables, a purchase paid through the server (1400).
 public class MarketTests : IDisposable
 {
-    readonly GameRun run;
-
-    public MarketTests()
-    {
-        BattleCoreTests.Fresh<PawnHandler>();
-        BattleCoreTests.Fresh<CharacterContainer>();
-        run = new GameRun();
-    }
-
+    readonly GameRun run = new GameRun();
     public void Dispose() { run.Dispose(); }
 
     // Chochiri's mart: its equipment on show (inventory 201) with its prices; one bought in its detail: its price taken, the

@@ -31,20 +31,28 @@ public class OptionTests : IDisposable
         return title;
     }
 
-    // The settings are kept in the game's prefs and take effect: the music's volume (a slider dragged), the notifications
-    // (a toggle tapped), the frame rate (a switch tapped); the next start's sounds and options have them.
+    // The settings are kept in the game's prefs and take effect: the music's volume (a slider dragged; at first the options'
+    // half), the glow (a toggle tapped: the main camera's bloom once the options close), the notifications (a toggle), the
+    // frame rate (a switch tapped); the next start's sounds, frame rate and options have them.
     [Fact]
     public void TheSettingsAreKeptAtTheNextStart()
     {
         run.ToLobbyWithUser().StartAgain();
+        Assert.Equal(0.5f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         OpenOptions();
+        Assert.Equal(0.5f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         GameRun.Find("bgm").GetChild(0).GetComponent<UISlider>().value = 0.2f;   // the player drags
+        GameRun.Tap(GameRun.Find("glow").GetChild(0));
         GameRun.Tap(GameRun.Find("alarm").GetChild(0));
         GameRun.Tap(GameRun.Find("frame").GetChild(0));
         Assert.Equal(0.2f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         Assert.Equal(30, Application.targetFrameRate);
+        Assert.False(Camera.main.GetComponent<UnityStandardAssets.ImageEffects.BloomOptimized>().enabled);
+        GameRun.Tap("bt_close");
+        Assert.True(Camera.main.GetComponent<UnityStandardAssets.ImageEffects.BloomOptimized>().enabled);
 
         run.StartAgain();
+        Assert.Equal(30, Application.targetFrameRate);
         Assert.Equal(0.2f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         OpenOptions();
         Assert.Equal(0.2f, GameRun.Find("bgm").GetChild(0).GetComponent<UISlider>().value);
@@ -96,6 +104,21 @@ public class OptionTests : IDisposable
         Assert.Equal(2, VUserManager.Instance.IsSigned());
     }
 
+    // The intro's language button at the sign-in choice opens the languages: the one chosen is the texts'.
+    [Fact]
+    public void TheIntrosLanguageButtonSwitchesTheLanguage()
+    {
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.UserTerms), "the terms");
+        GameRun.Tap("bt_signTerms");
+        GameRun.Tap("bt_signPolicy");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Account), "the sign-in choice");
+        GameRun.Tap("bt_language");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.LanguageSetup), "the languages open");
+        GameRun.Tap("US");
+        GameRun.Tap("bt_confirm");
+        Assert.Equal("English", Localization.language);
+    }
+
     // A development build's option menu offers the GM screen (UI_Cheat): its rewards are asked (1400 ReqType 9999) and
     // given (gold; an item picked from the list of items); a stage's command in the camp is refused by the game; a
     // notice goes to every user (5001) and shows.
@@ -125,19 +148,19 @@ public class OptionTests : IDisposable
         Assert.Equal("Maintenance at six", GameRun.Find("popup_FLASHNOTICE(Clone)").GetChild(0).GetComponent<UILabel>().text);
     }
 
-    // The server list from the intro once the account server has answered (102's list: the stand-in's one server): the
-    // server chosen shows on the intro's button, and the start goes on to the lobby.
+    // The server list from the intro once the account server has answered (102's list: the stand-in's one server, the
+    // account's user there with its main's level): the server chosen shows on the intro's button, and the start goes on to
+    // the lobby.
     [Fact]
     public void AServerIsChosenFromTheList()
     {
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Account), "the sign-in choice");
-        GameRun.Tap("bt_guest");
+        run.ToLobbyWithUser("Hero").Restart(s => s.Set("Main", "Level", 7));
         GameRun.RunUntil(() => GameRun.Find("bt_server") != null, "the server button");
         GameRun.Tap("bt_server");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.ServerList), "the server list");
         Transform server = GameRun.Find("bt_serverItem(Clone)");
         Assert.Equal("Local 서버", server.GetChild(0).GetComponent<UILabel>().text);
-        Assert.Equal("", server.GetChild(1).GetComponent<UILabel>().text);   // no user of this account there yet
+        Assert.Equal("LV.7 Hero", server.GetChild(1).GetComponent<UILabel>().text);
         GameRun.Tap(server);
         Assert.False(GameRun.IsOpen(eGUISetID.ServerList));
         Assert.Equal("Local 서버", GameRun.Find("txt_server").GetComponent<UILabel>().text);
@@ -167,8 +190,6 @@ public class OptionTests : IDisposable
     [Fact]
     public void TheStagesPauseOpensInABattle()
     {
-        BattleCoreTests.Fresh<Assets.script.Turn.PawnHandler>();   // no turn left paused, no unit left, by a battle of a test before
-        BattleCoreTests.Fresh<CharacterContainer>();
         run.ToLobbyWithUser();
         StageRun.OpenWorld();
         StageRun.EnterFirstField();

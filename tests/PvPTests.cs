@@ -20,7 +20,7 @@ public class PvPTests : System.IDisposable
     {
         run.ToLobbyWithUser("Rookie");
         PvPRun.TapPvPArea();
-        Assert.Equal("warnig_NotEnoughLv", CommonPopupManager.Instance.CurrentPopup.message);   // below PVP_JOIN_LV
+        Assert.Equal("레벨 10부터 할 수 있습니다.", CommonPopupManager.Instance.CurrentPopup.message);   // below PVP_JOIN_LV
         Assert.False(GameRun.IsOpen(eGUISetID.PvP));
 
         run.OnDevice("2").ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1950, 7, 10));

@@ -111,7 +111,7 @@ public class ShopTests : System.IDisposable
     }
 
     // The relay gift from the lobby (its button beside the level while a relay event runs): its four rewards as the server's
-    // event has them; the first taken once the event's play time has passed since the day's start (1400 ReqType 66; the play
+    // event has them with the play time each needs; the first taken once the event's play time has passed since the day's start (1400 ReqType 66; the play
     // time the game reported, 1302), the next before another such time refused by the game's own check.
     [Fact]
     public void RelayGiftsRewardIsTakenAfterThePlayTime()
@@ -122,6 +122,7 @@ public class ShopTests : System.IDisposable
         Transform items = GameRun.Find("set_item");
         GameRun.RunUntil(() => items.GetChild(0).gameObject.activeSelf, "the rewards shown");
         Assert.Equal(new[] { "300", "3", "10", "1000" }, Enumerable.Range(0, 4).Select(i => items.GetChild(i).GetChild(2).GetComponent<UILabel>().text));
+        Assert.Equal(new[] { "30분", "60분", "90분", "120분" }, Enumerable.Range(0, 4).Select(i => items.GetChild(i).GetChild(3).GetComponent<UILabel>().text));
 
         int gold = VUserManager.Instance.GetGold();
         GameRun.Tap(items.GetChild(0).Find("bt_receive"));

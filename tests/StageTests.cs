@@ -13,15 +13,7 @@ using Xunit;
 // user's deck and the field's monsters, a battle fought by taps on the tiles and the skill button, its reward.
 public class StageTests : IDisposable
 {
-    readonly GameRun run;
-
-    public StageTests()
-    {
-        BattleCoreTests.Fresh<PawnHandler>();   // no turn left paused, no unit left, by a battle of a test before
-        BattleCoreTests.Fresh<CharacterContainer>();
-        run = new GameRun();
-    }
-
+    readonly GameRun run = new GameRun();
     public void Dispose() { run.Dispose(); }
 
     // The World's first area (a locked one refused: its warning), the guide's way in, the field's battle: the party's

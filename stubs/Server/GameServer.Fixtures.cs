@@ -23,6 +23,9 @@ namespace Stubs.Server
             }
         }
 
+        /// <summary>The story at the chapters after the tutorial's, as UI_Create's skip leaves it (the user's ScenarioID 3).</summary>
+        internal void PastTheTutorial() => Set("Info", "ScenarioID", 3);
+
         /// <summary>Columns (name, value, ...) of the user's "Info", its main unit ("Main"), its PvP state ("Pvp"), the unit or
         /// item of that serial (a long); or its saved keys ("Save": key, value, ...), or the config the game receives at its
         /// next login ("Config").</summary>

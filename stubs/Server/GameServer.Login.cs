@@ -58,8 +58,8 @@ namespace Stubs.Server
         string ServerListJson() => JsonSerializer.Serialize(new[] { new Dictionary<string, object>
             { ["ServerID"] = 1, ["ServerName"] = "Local", ["PublicIP"] = Address, ["ServerState"] = 1, ["UserState"] = 0, ["SortIndex"] = 1 } });
 
-        static string UserListJson(Account a) => a.UserSerial == 0 ? "[]" : JsonSerializer.Serialize(new[] { new Dictionary<string, object>
-            { ["ServerID"] = 1, ["UserSerial"] = a.UserSerial, ["Nickname"] = a.Nickname, ["Level"] = 1, ["RegistDate"] = a.RegistDate, ["LoginDate"] = Now() } });
+        string UserListJson(Account a) => a.UserSerial == 0 ? "[]" : JsonSerializer.Serialize(new[] { new Dictionary<string, object>
+            { ["ServerID"] = 1, ["UserSerial"] = a.UserSerial, ["Nickname"] = a.Nickname, ["Level"] = MainUnit(a.User).Int("Level"), ["RegistDate"] = a.RegistDate, ["LoginDate"] = Now() } });
 
         [Action(1001)] // game login: a new session for the account
         byte[] GameLogin(Request r)

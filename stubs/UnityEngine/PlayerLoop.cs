@@ -77,13 +77,16 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame(deltaTime);
         }
 
-        /// <summary>Destroys every object, as a new player start would find the world, and sets the clock back.</summary>
+        /// <summary>Destroys every object, as a new player start would find the world, and sets the clock, the frame rate and
+        /// the screen's size back.</summary>
         public static void Reset()
         {
             foreach (GameObject go in RootGameObjects()) Object.DestroyImmediate(go);
             s_gameObjects.Clear(); s_behaviours.Clear(); s_destroyQueue.Clear(); s_scheduled.Clear(); s_invokes.Clear();
             Application.SetLoadedLevel("");
             Application.isQuitting = false;
+            Application.targetFrameRate = -1;
+            Screen.SetResolution(1280, 720, true);   // the defaults of Screen
             Time.ResetClock();
         }
 

@@ -19,8 +19,6 @@ namespace VGameData
         public void LoadSkinInfo(List<VPacketUnitSkinItem> infoList)
         {
             this.skinInfoList = infoList;
-            usedSkinList.Clear();   // a load replaces the skins worn and their options
-            pack.Clear();
 
             for (int i = 0; i < skinInfoList.Count; i++)
             {

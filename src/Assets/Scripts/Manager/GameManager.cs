@@ -50,6 +50,8 @@ public partial class GameManager : MonoBehaviour
         curScene = ToSceneType(Application.loadedLevelName);
         nextSceneName = Application.loadedLevelName;
         SetLanguage();
+        SetResolution();   // the options chosen before, from the start on
+        SetGameFrame();
     }
 
     #region SCENE

@@ -7,7 +7,6 @@ public partial class GameManager
 {
     public const float LowResolutionScale = 0.75f;
 
-    public bool mainCamBloom { get; private set; }
     public float uiCamBloom { get; private set; }
 
     private int savedCamMask = -1;
@@ -48,7 +47,12 @@ public partial class GameManager
 
     public void SetMainCamBloom(bool _on)
     {
-        mainCamBloom = _on && PlayerPrefs.GetInt("Option_Bloom", 0) == 1;
+        Camera cam = Camera.main;
+        if (cam == null)
+            return;
+        UnityStandardAssets.ImageEffects.BloomOptimized bloom = cam.GetComponent<UnityStandardAssets.ImageEffects.BloomOptimized>();
+        if (bloom != null)
+            bloom.enabled = _on && PlayerPrefs.GetInt("Option_Bloom", 0) == 1;
     }
 
     // The UI camera's bloom goes to _intensity in _time seconds.

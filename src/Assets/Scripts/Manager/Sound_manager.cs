@@ -42,9 +42,9 @@ public class Sound_manager : MonoBehaviour
 
     void Awake()
     {
-        volume_bgm = PlayerPrefs.GetFloat("Option_Volume_bgm", 1f);
-        volume_fx = PlayerPrefs.GetFloat("Option_Volume_sfx", 1f);
-        volume_voice = PlayerPrefs.GetFloat("Option_Volume_voice", 1f);
+        volume_bgm = PlayerPrefs.GetFloat("Option_Volume_bgm", 0.5f);   // the options' default (UI_Option)
+        volume_fx = PlayerPrefs.GetFloat("Option_Volume_sfx", 0.5f);
+        volume_voice = PlayerPrefs.GetFloat("Option_Volume_voice", 0.5f);
         if (source_bgm != null)
         {
             source_bgm.loop = true;
