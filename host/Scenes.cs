@@ -36,7 +36,7 @@ namespace Host
         }
 
         // What every scene's UI looks up: the NGUI root (tag "uiRoot", its camera first), the main camera with the
-        // blur behind open UI sets, and the sounds (tag "sound"). Returns the UI Root.
+        // blur behind open UI sets and its bloom (the glow option), and the sounds (tag "sound"). Returns the UI Root.
         static Transform BuildCommon()
         {
             GameObject root = new GameObject("UI Root");

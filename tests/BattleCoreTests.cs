@@ -222,31 +222,4 @@ public class BattleCoreTests
         Assert.Equal(BuffElement.BeginResult.Remove, ice.BeginAction(PawnObserver.TurnType.NormalTurn));
         Assert.Equal(90, cha.GetHP());   // 50 - 10 + 50 % of 100
     }
-
-    class Pawn : iPawn
-    {
-        public PawnObserver observer;
-        public List<string> log;
-        public string name;
-        public int rounds;
-
-        public void StartTurn(PawnObserver.TurnType _turnType, PawnObserver _forceTarget)
-        {
-            log.Add(name);
-            observer.NotifyTurnEnd();
-        }
-
-        public void RoundEnd() { rounds++; }
-        public bool StartBeforeCheck(PawnObserver _observer) { return true; }
-        public bool DeletePawn() { return true; }
-    }
-
-    static Pawn Register(string _name, int _order, List<string> _log)
-    {
-        var observer = new PawnObserver { name = _name, order = _order, uID = _order };
-        var pawn = new Pawn { observer = observer, log = _log, name = _name };
-        observer.SetEvent(pawn);
-        Singleton<PawnHandler>.Instance.RegistAlly(observer);
-        return pawn;
-    }
 }

@@ -105,28 +105,16 @@ public partial class UIWrapContent : MonoBehaviour
 
 public partial class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
-    public float cellWidth = 200, cellHeight = 200;
-    public bool hideInactive;
+    const float CellWidth = 200;   // NGUI's default cell
 
     void Start() => Reposition();
 
-    /// <summary>Places the children in cells, line by line (maxPerLine cells a line, 0 for one line).</summary>
+    /// <summary>Places the children in cells, in one line.</summary>
     public void Reposition()
     {
-        int x = 0, y = 0;
+        int x = 0;
         foreach (Transform t in transform)
-        {
-            if (hideInactive && !t.gameObject.activeSelf) continue;
-            float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, z)
-                : new Vector3(cellWidth * y, -cellHeight * x, z);
-            if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
-        }
+            t.localPosition = new Vector3(CellWidth * x++, 0, t.localPosition.z);
     }
 }
 

@@ -1,5 +1,5 @@
 // Stand-in for NGUI (Tasharen's Unity UI plug-in): the tweens. A UITweener moves its factor from 0 to 1 (forward)
-// or back over `duration` seconds after `delay`, in Update, by RealTime (ignoreTimeScale) or by game Time, and
+// or back over `duration` seconds after `delay`, in Update, by RealTime (as NGUI's ignoreTimeScale), once, and
 // applies it: TweenPosition to localPosition, TweenScale to localScale, TweenAlpha to the UIRect's alpha,
 // TweenLetters to the letters of a UILabel, one after another. TypewriterEffect prints a label's text letter by letter.
 using System.Collections.Generic;
@@ -7,12 +7,8 @@ using UnityEngine;
 
 public abstract partial class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-
-    public Style style = Style.Once;
     public float delay;
     public float duration = 1;
-    public bool ignoreTimeScale = true;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool mStarted;
@@ -39,18 +35,10 @@ public abstract partial class UITweener : MonoBehaviour
 
     void Update()
     {
-        float time = ignoreTimeScale ? RealTime.time : Time.time;
-        if (!mStarted) { mStarted = true; mStartTime = time + delay; }
-        if (time < mStartTime) return;
-        float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
-        mFactor += (duration > 0 ? 1 / duration : 1000) * delta * mDirection;
-        if (style == Style.Loop && mFactor > 1) mFactor -= Mathf.Floor(mFactor);
-        else if (style == Style.PingPong && (mFactor > 1 || mFactor < 0))
-        {
-            mFactor = mFactor > 1 ? 2 - mFactor : -mFactor;
-            mDirection = -mDirection;
-        }
-        if (style == Style.Once && (mFactor > 1 || mFactor < 0 || duration == 0))
+        if (!mStarted) { mStarted = true; mStartTime = RealTime.time + delay; }
+        if (RealTime.time < mStartTime) return;
+        mFactor += (duration > 0 ? 1 / duration : 1000) * RealTime.deltaTime * mDirection;
+        if (mFactor > 1 || mFactor < 0 || duration == 0)
         {
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);

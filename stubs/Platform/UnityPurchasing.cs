@@ -3,15 +3,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
-
-[assembly: InternalsVisibleTo("Game.Tests")]
 
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable }
     public enum PurchaseProcessingResult { Complete }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { }
     public enum PurchaseFailureReason { UserCancelled }
     public enum FakeStoreUIMode { Default }
 
@@ -44,7 +41,6 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id;
-        public ProductType type;
     }
 
     public class ProductMetadata
@@ -59,7 +55,7 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; internal set; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
         public bool availableToPurchase { get; internal set; }
-        public string receipt { get; internal set; }
+        public string receipt { get; private set; }
     }
 
     public class ProductCollection
@@ -75,7 +71,7 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        public Product purchasedProduct { get; internal set; }
+        public Product purchasedProduct { get; private set; }
     }
 
     /// <summary>Store-specific product ids: new IDs { { id, GooglePlay.Name }, ... }.</summary>
@@ -103,7 +99,7 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            products.Add(new ProductDefinition { id = id, type = type });
+            products.Add(new ProductDefinition { id = id });
             return this;
         }
     }

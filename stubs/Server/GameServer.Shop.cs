@@ -1,9 +1,9 @@
 // Stand-in for the game's servers: the shop. Goods of T_Shop_Goods bought through 1400 (ReqType PURCHASE, paramStr the
 // goods' ID): its cost taken and its reward given (GameServer.Reward.cs applies both), within its account or daily limit;
 // the counts bought kept under the server's key PurchaseData (as UI_Shop reads it: [{assetID, count}], the daily goods'
-// counted from the day's start) and pushed (1219) with the answer. Goods paid by an ad (FILM) are given only in the
-// no-ads mode a paid package brings (the server sees no ad watched). The paid products' history (1220, pushed with the
-// user's load; it grows only by a store's verified payment, which no stand-in store makes) and the start of a paid
+// counted from the day's start) and pushed (1219) with the answer. Goods paid by an ad (FILM) are refused: the server
+// sees no ad watched, and no store pays for the no-ads package. The paid products' history (1220, pushed with the
+// user's load: empty, as no stand-in store makes a verified payment) and the start of a paid
 // purchase (3000: the product of T_Shop_Billing and a new billing guid; the client then asks the store, which answers
 // unpaid). The relay gift: the running relay events (Events.json's RelayEvents, listed by 1214) and their rewards
 // through 1400 (ReqType 66), four a day, each once the play time the game reports (1302) since the last reaches the
@@ -20,12 +20,9 @@ namespace Stubs.Server
         const int ReqPurchase = 76;      // eUserRewardType.PURCHASE
         // The reward types of the shop's goods by the table's names (defRewardType.GetType).
         static readonly Dictionary<string, int> GoodsTypes = new Dictionary<string, int> { { "GOLD", RewardGold }, { "GEM", RewardGem }, { "ITEM", RewardItem }, { "MATERIAL", RewardMaterial } };
-        // The paid packages that bring the no-ads mode (VRecvUser.ResPayItemInfo).
-        static readonly string[] NoAdsPackages = { "PACKAGE_NOADS", "PACKAGE_CART" };
 
         sealed partial class User
         {
-            public readonly List<Row> PayItems = new List<Row>();   // AssetID BuyCount RewardCount LastBuyDate RewardDate ParamData
             public long PurchaseDay, RelayDay;
             public int RelayPlayTime;   // the play time (minutes) at the relay gift's last reward or the day's start
         }
@@ -41,7 +38,7 @@ namespace Stubs.Server
         {
             BoughtToday(u);
             RelayToday(u);
-            Push(r, 1220, w => w.Int(0).List(u.PayItems, (c, row) => row.Write(c)));
+            Push(r, 1220, w => w.Int(0).List(Array.Empty<Row>(), (c, row) => row.Write(c)));
         }
 
         /// <summary>The counts bought (PurchaseData), those of the daily goods from today's start only.</summary>
@@ -67,12 +64,8 @@ namespace Stubs.Server
             if (b == null) bought.Add(b = new Bought { assetID = id });
             if ((account > 0 && b.count >= account) || (account <= 0 && daily > 0 && b.count >= daily)) throw new Refusal(ErrorBadRequest, "BuyLimit");
             string cost = goods.GetProperty("_cost_type").GetString();
-            if (cost == "FILM")
-            {
-                if (!u.PayItems.Exists(row => Array.IndexOf(NoAdsPackages, TableRow("T_Shop_Billing", row.Int("AssetID"))?.GetProperty("_strID").GetString()) >= 0))
-                    throw new Refusal(ErrorBadRequest, "NoAdWatched");
-            }
-            else p.Add(GoodsType(cost), goods.GetProperty("_cost_strID").GetString(), -goods.GetProperty("_cost_value").GetInt32());
+            if (cost == "FILM") throw new Refusal(ErrorBadRequest, "NoAdWatched");
+            p.Add(GoodsType(cost), goods.GetProperty("_cost_strID").GetString(), -goods.GetProperty("_cost_value").GetInt32());
             p.Add(GoodsType(goods.GetProperty("_reward_type").GetString()), goods.GetProperty("_reward_strID").GetString(), goods.GetProperty("_reward_value").GetInt32());
 
             TryOn(u, p);   // the count only once the cost and the goods are sure

@@ -25,7 +25,6 @@ namespace UnityEngine
         {
             string text = message?.ToString() ?? "Null";
             Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
-            Application.RaiseLog(text, type == LogType.Exception ? message?.ToString() : "", type);
         }
     }
 
@@ -34,10 +33,6 @@ namespace UnityEngine
 
     public static partial class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
-
         /// <summary>The folder of the player's data; here the program's own folder.</summary>
         public static string dataPath { get; set; } = AppContext.BaseDirectory;
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-client-data");
