@@ -31,20 +31,28 @@ public class OptionTests : IDisposable
         return title;
     }
 
-    // The settings are kept in the game's prefs and take effect: the music's volume (a slider dragged), the notifications
-    // (a toggle tapped), the frame rate (a switch tapped); the next start's sounds and options have them.
+    // The settings are kept in the game's prefs and take effect: the music's volume (a slider dragged; at first the options'
+    // half), the glow (a toggle tapped: the main camera's bloom once the options close), the notifications (a toggle), the
+    // frame rate (a switch tapped); the next start's sounds, frame rate and options have them.
     [Fact]
     public void TheSettingsAreKeptAtTheNextStart()
     {
         run.ToLobbyWithUser().StartAgain();
+        Assert.Equal(0.5f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         OpenOptions();
+        Assert.Equal(0.5f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         GameRun.Find("bgm").GetChild(0).GetComponent<UISlider>().value = 0.2f;   // the player drags
+        GameRun.Tap(GameRun.Find("glow").GetChild(0));
         GameRun.Tap(GameRun.Find("alarm").GetChild(0));
         GameRun.Tap(GameRun.Find("frame").GetChild(0));
         Assert.Equal(0.2f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         Assert.Equal(30, Application.targetFrameRate);
+        Assert.False(Camera.main.GetComponent<UnityStandardAssets.ImageEffects.BloomOptimized>().enabled);
+        GameRun.Tap("bt_close");
+        Assert.True(Camera.main.GetComponent<UnityStandardAssets.ImageEffects.BloomOptimized>().enabled);
 
         run.StartAgain();
+        Assert.Equal(30, Application.targetFrameRate);
         Assert.Equal(0.2f, UI_Control.Instance.GetSoundObj().source_bgm.volume);
         OpenOptions();
         Assert.Equal(0.2f, GameRun.Find("bgm").GetChild(0).GetComponent<UISlider>().value);
@@ -53,12 +61,14 @@ public class OptionTests : IDisposable
     }
 
     // The account tab offers a guest the sign-ins to link the account to; the sign-in stand-ins answer "not signed in",
-    // so no link is asked (1104) and the account stays the guest's. Logging out starts the game anew at the sign-in choice.
+    // so no link is asked (1104) and the account stays the guest's. Logging out starts the game anew at the sign-in choice,
+    // where the guest's tap logs in to the same user.
     [Fact]
     public void AGuestsLinkToASignInThatFailsLeavesTheAccountAndLogOutStartsAnew()
     {
         run.ToLobbyWithUser().StartAgain();
         string guest = VAccountManager.Instance.GetAccountID();
+        long user = VUserManager.Instance.GetUniqID();
         OpenOptions();
         GameRun.Tap("tab_account");
         Assert.Equal(VUserManager.Instance.GetUniqID().ToString(), GameRun.Find("num_id").GetComponent<UILabel>().text);
@@ -72,6 +82,11 @@ public class OptionTests : IDisposable
         GameRun.Tap("bt_logout");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Account), "the sign-in choice");
         Assert.Equal(VAccountManager.AccountType.NONE, VAccountManager.Instance.GetAccountType());
+        GameRun.Tap("bt_guest");
+        GameRun.PressToStart();
+        GameRun.BackToLobby();   // the shop the lobby shows at a first visit closed: log out forgot the visit
+        Assert.Equal(guest, VAccountManager.Instance.GetAccountID());
+        Assert.Equal(user, VUserManager.Instance.GetUniqID());
     }
 
     // A first start in Korean asks for the terms (UI_Terms): one signed is not enough, both signed close them and the
@@ -87,6 +102,21 @@ public class OptionTests : IDisposable
         Assert.Equal(2, PlayerPrefs.GetInt("Signed"));
         run.ToLobby();
         Assert.Equal(2, VUserManager.Instance.IsSigned());
+    }
+
+    // The intro's language button at the sign-in choice opens the languages: the one chosen is the texts'.
+    [Fact]
+    public void TheIntrosLanguageButtonSwitchesTheLanguage()
+    {
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.UserTerms), "the terms");
+        GameRun.Tap("bt_signTerms");
+        GameRun.Tap("bt_signPolicy");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Account), "the sign-in choice");
+        GameRun.Tap("bt_language");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.LanguageSetup), "the languages open");
+        GameRun.Tap("US");
+        GameRun.Tap("bt_confirm");
+        Assert.Equal("English", Localization.language);
     }
 
     // A development build's option menu offers the GM screen (UI_Cheat): its rewards are asked (1400 ReqType 9999) and
@@ -118,19 +148,19 @@ public class OptionTests : IDisposable
         Assert.Equal("Maintenance at six", GameRun.Find("popup_FLASHNOTICE(Clone)").GetChild(0).GetComponent<UILabel>().text);
     }
 
-    // The server list from the intro once the account server has answered (102's list: the stand-in's one server): the
-    // server chosen shows on the intro's button, and the start goes on to the lobby.
+    // The server list from the intro once the account server has answered (102's list: the stand-in's one server, the
+    // account's user there with its main's level): the server chosen shows on the intro's button, and the start goes on to
+    // the lobby.
     [Fact]
     public void AServerIsChosenFromTheList()
     {
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Account), "the sign-in choice");
-        GameRun.Tap("bt_guest");
+        run.ToLobbyWithUser("Hero").Restart(s => s.Set("Main", "Level", 7));
         GameRun.RunUntil(() => GameRun.Find("bt_server") != null, "the server button");
         GameRun.Tap("bt_server");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.ServerList), "the server list");
         Transform server = GameRun.Find("bt_serverItem(Clone)");
         Assert.Equal("Local 서버", server.GetChild(0).GetComponent<UILabel>().text);
-        Assert.Equal("", server.GetChild(1).GetComponent<UILabel>().text);   // no user of this account there yet
+        Assert.Equal("LV.7 Hero", server.GetChild(1).GetComponent<UILabel>().text);
         GameRun.Tap(server);
         Assert.False(GameRun.IsOpen(eGUISetID.ServerList));
         Assert.Equal("Local 서버", GameRun.Find("txt_server").GetComponent<UILabel>().text);
@@ -156,12 +186,10 @@ public class OptionTests : IDisposable
     }
 
     // The stage's pause opens only in a battle (UI_Stage's check): the retreat's remark shown, going back without a
-    // return feather refused (the shop offered: no), resume back to the battle.
+    // return feather refused (the shop offered: no), resume back to the battle; retry starts the game anew, into the field.
     [Fact]
     public void TheStagesPauseOpensInABattle()
     {
-        BattleCoreTests.Fresh<Assets.script.Turn.PawnHandler>();   // no turn left paused, no unit left, by a battle of a test before
-        BattleCoreTests.Fresh<CharacterContainer>();
         run.ToLobbyWithUser();
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
@@ -178,6 +206,11 @@ public class OptionTests : IDisposable
         GameRun.Tap("bt_resume");
         Assert.False(GameRun.IsOpen(eGUISetID.Pause));
         Assert.True(StageRun.Stage.battleMode);
+        GameRun.Tap("bt_pause");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Pause), "the pause");
+        GameRun.Tap("bt_retry");
+        GameRun.PressToStart();   // the game started anew: the login, the field in progress
+        StageRun.Loaded();
     }
 
     // The language chosen in the options (the device's is Korean) switches the texts the game shows and is kept at the
