@@ -5,6 +5,6 @@ using UnityEngine;
 // over the camp (UI_Camp).
 public class CampObj : MonoBehaviour
 {
-	public int objIndex;
-	public string fuctionNameKey;
+    public int objIndex;
+    public string fuctionNameKey;
 }

@@ -3,23 +3,23 @@
 
 public enum eSceneType
 {
-	None = 0,
-	Intro,
-	Loading,
-	Camp,
-	Stage,
-	Depot,
-	Empty,
+    None = 0,
+    Intro,
+    Loading,
+    Camp,
+    Stage,
+    Depot,
+    Empty,
 }
 
 public enum eGameModeType
 {
-	DEFAULT = 0,
-	field = 1,
-	DARKNESS = 1,
-	dungeon = 2,
-	PVP = 3,
-	returntoathome = 4,
-	ADVENTURE = 4,
-	setting = 5,
+    DEFAULT = 0,
+    field = 1,
+    DARKNESS = 1,
+    dungeon = 2,
+    PVP = 3,
+    returntoathome = 4,
+    ADVENTURE = 4,
+    setting = 5,
 }

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 // A skill effect's particles drawn to their target: once started, the effect flies to the target in duration seconds.
-public class particleAttractorMove : MonoBehaviour
-{
+public class particleAttractorMove : MonoBehaviour {
     public Transform target;
     public float duration = 0.5f;
 
@@ -10,15 +9,13 @@ public class particleAttractorMove : MonoBehaviour
     private float time;
     private Vector3 from;
 
-    public void StartAttract()
-    {
+    public void StartAttract() {
         attracting = true;
         time = 0f;
         from = transform.position;
     }
 
-    void Update()
-    {
+    void Update() {
         if (!attracting || target == null)
             return;
         time += Time.deltaTime;

@@ -2,7 +2,7 @@
 // defCoffinMode, defBreedMode and defExtractorMode.
 public enum eUI_CharSelectType
 {
-	CHARACTER = 0,
-	COFFIN = 1,
-	SOULEXTRACTOR = 3,
+    CHARACTER = 0,
+    COFFIN = 1,
+    SOULEXTRACTOR = 3,
 }

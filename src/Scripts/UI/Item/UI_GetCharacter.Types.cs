@@ -2,13 +2,13 @@
 // awakening), as the callers of UI_Control.UIOn_GetCharacter name them.
 public partial class UI_GetCharacter
 {
-	public static class eGetType
-	{
-		public const int AWAKEN = 2;
-	}
+    public static class eGetType
+    {
+        public const int AWAKEN = 2;
+    }
 }
 
 public enum eGetCharacterType
 {
-	SOUL_UP = 1,
+    SOUL_UP = 1,
 }

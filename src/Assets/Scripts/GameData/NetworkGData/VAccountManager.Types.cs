@@ -9,10 +9,8 @@ namespace VGameData
         public const int Facebook = 3;
         public const int GameCenter = 4;
 
-        public static string GetStrName(int _accountType)
-        {
-            switch (_accountType)
-            {
+        public static string GetStrName(int _accountType) {
+            switch (_accountType) {
                 case Device: return "Guest";
                 case Google: return "Google";
                 case Facebook: return "Facebook";
@@ -52,8 +50,7 @@ namespace VGameData
         /// <summary>
         /// 계정 타입만 설정 (게스트는 기기 ID가 계정 ID)
         /// </summary>
-        public void SetAccountType(int _type)
-        {
+        public void SetAccountType(int _type) {
             SetAccountType(_type, string.Empty);
         }
     }

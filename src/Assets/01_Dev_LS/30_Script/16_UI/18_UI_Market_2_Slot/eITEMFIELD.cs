@@ -4,7 +4,7 @@ using VGameData;
 // their item or material by its ID (the screen finds its row with FindID).
 public enum eITEMFIELD
 {
-    GOLD = defRewardType.GOLD,
-    ITEM = defRewardType.ITEMID,
-    ITEM_MATERIAL = defRewardType.MATERIALID,
+	GOLD = defRewardType.GOLD,
+	ITEM = defRewardType.ITEMID,
+	ITEM_MATERIAL = defRewardType.MATERIALID,
 }
