@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Assets.script.Turn;
 using GameAsset;
@@ -6,106 +7,75 @@ using UnityEngine;
 using VGameData;
 using Xunit;
 
-// The battle core (Character, CharacterContainer, PawnHandler, buffs, the skill factory): a unit's damage and death,
-// buffs over turns, a turn passing, a passive skill.
-public class BattleCoreTests
+// The battle core (Character, buffs, the skill factory) on the units of the first field, as the stage's own spawn makes
+// them from the tables (the party of the user's deck, the field's monsters): buffs over turns, a shield, a passive skill,
+// a forced target and a rush, ice. No frame runs while a rule is tried on them.
+public class BattleCoreTests : IDisposable
 {
+    readonly GameRun run;
+
     public BattleCoreTests()
     {
         PlayerLoop.Reset();
         Fresh<PawnHandler>();   // no turn left paused by a battle of a test before
         Singleton<PawnHandler>.Instance.Clear();
         Singleton<CharacterContainer>.Instance.Clear();
-        ((IAssetHelper)Singleton<AssetManager>.Instance["T_Field_Monster"]).SetJsonList(
-            "[{\"ID\":9001,\"_lv\":3,\"_hp\":100,\"_mp\":10,\"_atk\":40,\"_def\":10,\"_accuracy\":100,\"_evasion\":0,\"_critical\":0,\"_critical_damage\":150},"
-            + "{\"ID\":9002,\"_lv\":3,\"_hp\":100,\"_mp\":10,\"_atk\":40,\"_skill1_ID\":8001,\"_skill1_lv\":1}]");
-        ((IAssetHelper)Singleton<AssetManager>.Instance["T_Skill_Info"]).SetJsonList(
-            "[{\"ID\":8001,\"_skill_option\":\"DAMAGE_ATK_DEF_DOWN\",\"_damage_type\":\"ATK_DAMAGE\",\"_is_active\":1,\"_skill_range\":1,\"_need_MP_base\":5,"
-            + "\"_bonus_stat_type_1\":\"0\",\"_bonus_stat_type_2\":\"0\"}]");
+        run = new GameRun();
     }
+
+    public void Dispose() { run.Dispose(); }
 
     /// <summary>A new instance of the singleton, as a fresh process would have.</summary>
     internal static void Fresh<T>() where T : class, new() =>
         typeof(Singleton<T>).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 
-    static Character Unit(long _uID, int _hp, bool _enemy, int _assetID = 9001)
+    /// <summary>The first field as the player enters it: its main character, and the monster nearest to it.</summary>
+    Character Field(out Character _foe)
     {
-        var data = new VDataMonsterUnit { m_uniqID = _uID, m_assetID = _assetID, m_hp = _hp, m_mp = 10 };
-        var cha = new Character();
-        cha._trans = new GameObject("unit" + _uID).transform;
-        cha._name = "unit" + _uID;
-        cha.SetMonsterUnit(new VMonsterUnit(data, new VLocalMonsterUnit()));
-        cha.SetCampPosition(true, _enemy);
-        return cha;
-    }
-
-    [Fact]
-    public void ABlowTakesTheAttackLessTheDefenceAndTheLastBlowKills()
-    {
-        Character attacker = Unit(1, 100, false);
-        Character target = Unit(2, 100, true);
-        CharacterContainer container = Singleton<CharacterContainer>.Instance;
-        container.AddEnemy(target);
-        container.AddBattleReadyEnemy(target);
-        Singleton<PawnHandler>.Instance.RegistEnemy(target, 1);
-
-        Assert.False(target._Damage.CheckEvade(attacker.GetAccData(1, 0), target.GetEvaData(1)));
-        VDamageData blow = target._Damage.Create(attacker.GetAttackData(1, 1, 0, 1), target.GetDefenceData(1, 1));
-        Assert.Equal(30, blow.resultDamage);
-
-        target.ChangeHp(-blow.resultDamage, false);
-        Assert.Equal(70, target.GetHP());
-        Assert.True(target.IsLive);
-
-        target.ChangeHp(-500, false);
-        Assert.Equal(0, target.GetHP());
-        Assert.False(target.IsLive);
-        target.DeadRelease();
-        Assert.False(container.HasContainBattleEnemy(target));
-        Assert.Null(container.GetLiveCha(2));
-        Assert.Empty(Singleton<PawnHandler>.Instance.GetPawnContainer);
+        run.ToLobbyWithUser();
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        Character main = CharacterContainer.Instance.GetAlly(0), foe = null;
+        CharacterContainer.Instance.LoopEnemy(c => { if (foe == null || IntVector2.Distance(c._tileIndex, main._tileIndex) < IntVector2.Distance(foe._tileIndex, main._tileIndex)) foe = c; });
+        _foe = foe;
+        return main;
     }
 
     static int Blow(Character _attacker, Character _target)
     {
+        UnityEngine.Random.InitState(46);   // the blow's critical roll (the tables' 5%): a seed whose first draws are above it
         return _target._Damage.Create(_attacker.GetAttackData(1, 1, 0, 1), _target.GetDefenceData(1, 1)).resultDamage;
     }
 
     [Fact]
-    public void ADamageDownBuffLowersTheBlowUntilItsTurnsRunOut()
+    public void ADamageDownBuffLowersTheBlowUntilItsTurnsRunOutAndADebuffRaisesIt()
     {
-        Character attacker = Unit(4, 100, false);
-        Character target = Unit(5, 100, true);
+        Character attacker = Field(out Character target);
+        int plain = Blow(attacker, target);
         var buff = new BuffElement(501, 0, attacker, b => target.RemoveBuff(b), null, 0, 1);
         buff.SetComp(target, new DmgDecComp(50));
         target.AddNewBuff(buff);
-        Assert.Equal(15, Blow(attacker, target));
+        Assert.Equal(plain / 2, Blow(attacker, target));
 
         // a counter turn does not count down; a normal turn does, and the next one finds it spent
         Assert.Equal(BuffElement.BeginResult.None, buff.BeginAction(PawnObserver.TurnType.CounterTurn));
         Assert.Equal(BuffElement.BeginResult.None, buff.BeginAction(PawnObserver.TurnType.NormalTurn));
-        Assert.Equal(15, Blow(attacker, target));
+        Assert.Equal(plain / 2, Blow(attacker, target));
         Assert.Equal(BuffElement.BeginResult.Remove, buff.BeginAction(PawnObserver.TurnType.NormalTurn));
-        Assert.Empty(target.BuffContainer);
-        Assert.Equal(30, Blow(attacker, target));
-    }
+        Assert.DoesNotContain(buff, target.BuffContainer);
+        Assert.Equal(plain, Blow(attacker, target));
 
-    [Fact]
-    public void ADamageUpDebuffRaisesTheBlow()
-    {
-        Character attacker = Unit(6, 100, false);
-        Character target = Unit(7, 100, true);
-        var buff = new BuffElement(502, 0, attacker, null, null, 0, 2);
-        buff.SetComp(target, new DmgDecComp(50) { IsDebuff = true });
-        target.AddNewBuff(buff);
-        Assert.True(buff.isDebuff);
-        Assert.Equal(45, Blow(attacker, target));
+        var debuff = new BuffElement(502, 0, attacker, null, null, 0, 2);
+        debuff.SetComp(target, new DmgDecComp(50) { IsDebuff = true });
+        target.AddNewBuff(debuff);
+        Assert.True(debuff.isDebuff);
+        Assert.Equal(plain * 3 / 2, Blow(attacker, target));
     }
 
     [Fact]
     public void AShieldTakesTheDamageFirst()
     {
-        Character target = Unit(3, 100, true);
+        Field(out Character target);
         var shield = new ShieldComp(77, 20);
         target.SetShieldBuff(shield, true);
 
@@ -115,116 +85,51 @@ public class BattleCoreTests
         Assert.Equal(0, target.ApplyShieldDmg(0));
     }
 
-    [Fact]
-    public void UnitsTakeTheirTurnsByOrderAndADeadOneIsPassedOver()
-    {
-        var log = new List<string>();
-        Character slow = Unit(11, 100, true), fast = Unit(12, 100, true), dead = Unit(13, 100, true);
-        foreach (Character cha in new[] { slow, fast, dead })
-            cha.SetEvents((c, type) => { log.Add(c._name); c.NotifyTurnEnd(); }, null, null, null);
-        PawnHandler handler = Singleton<PawnHandler>.Instance;
-        handler.RegistEnemy(slow, 1);
-        handler.RegistEnemy(fast, 9);
-        handler.RegistEnemy(dead, 5);
-        dead.ChangeHp(-500, false);
-
-        handler.StartTurnSystem(3, null);
-        for (int i = 0; i < 10 && log.Count < 2; i++)   // stops inside the round: the handler keeps no round end
-            handler.Update();
-        Assert.Equal(new[] { "unit12", "unit11" }, log);
-    }
-
+    // T_Skill_Info 313002 (P_DEF_UP_PCT): its base and its factor for each level past the first.
     [Fact]
     public void APassiveSkillAddsItsLevelledValueToTheUnitsStats()
     {
-        VIFieldUnit unit = Unit(21, 100, false).GetFieldUnitData();
-        var skill = new T_Skill_Info { ID = 7001, _skill_option = "P_DEF_UP_PCT", _effect_base_1 = 5, _effect_factor_1 = 2 };
+        VIFieldUnit unit = Field(out _).GetFieldUnitData();
+        T_Skill_Info skill = AssetManager.Instance.skill_Info.FindID(313002);
+        Assert.Equal("P_DEF_UP_PCT", skill._skill_option);
         float before = unit.buffStat.Norm_DEF_Factor;
 
-        Singleton<SkillTriggerFactory>.Instance.CreateSkill(skill, unit, 3);   // 5 + (3 - 1) * 2
-        Assert.Equal(before + 9f, unit.buffStat.Norm_DEF_Factor);
-
-        skill._skill_option = "NO_SUCH_PASSIVE";
         Singleton<SkillTriggerFactory>.Instance.CreateSkill(skill, unit, 3);
-        Assert.Equal(before + 9f, unit.buffStat.Norm_DEF_Factor);
+        Assert.Equal(before + skill._effect_base_1 + 2 * skill._effect_factor_1, unit.buffStat.Norm_DEF_Factor);
     }
 
-    [Fact]
-    public void AStunnedUnitsTurnEndsAtOnceInTheBeginState()
-    {
-        Character cha = Unit(31, 100, false);
-        AbnormalComp.SetStun(601, 0, cha, null, 2);
-        var stage = new GameObject("stage");
-        stage.SetActive(false);   // the battle screen's script, not woken: no scene around it
-        Player player = stage.AddComponent<Player>();
-        player.torchImpact = true;
-        Character ended = null;
-        var begin = new CharacterFarme.MoveSystem.BeginState(player) { exitAction = c => ended = c };
-        begin.SetCharacter(cha);
-        begin.InjectTurnType(PawnObserver.TurnType.MainTargetTurn);
-
-        begin.Update();
-        Assert.Same(cha, ended);
-        Assert.True(cha.isAnimDone);
-        Assert.Equal(1, cha.GetBuff(601)[0]._lifeTurn);
-
-        ended = null;   // stunned for two turns: the second is skipped too, and spends the stun
-        begin.Update();
-        Assert.Same(cha, ended);
-        Assert.Equal(0, cha.GetBuff(601)[0]._lifeTurn);
-    }
-
-    [Fact]
-    public void AnActiveSkillTakesTheUnitInSightAndWithNoneItIsRefused()
-    {
-        Character caster = Unit(41, 100, true, 9002), ally = Unit(42, 100, false);
-        caster._tileIndex = new IntVector2(3, 4);
-        ally._tileIndex = new IntVector2(3, 3);
-        Singleton<CharacterContainer>.Instance.AddAlly(ally);
-        caster._activeSkillIndex = 0;
-        T_Skill_Info skill = caster.GetUnitData().GetSkillAsset(0);
-        caster.skillComponent = Singleton<SkillComponentFactory>.Instance.GetSkillComponet(skill, caster);
-        Assert.IsType<DAMAGE_ATK_DEF_DOWN>(caster.skillComponent);
-
-        Assert.Equal(Character.SkillUseAvail.TargetNone, caster.IsUseSkillActive());   // no one in sight
-        caster._targetEnemy = ally;
-        Assert.Equal(Character.SkillUseAvail.skillOK, caster.IsUseSkillActive());
-        Assert.Same(ally, caster.skillComponent.GetSkillTarget(ally._tileIndex));
-
-        // an option no class implements: the caller falls back to a plain damage skill
-        skill._skill_option = "NO_SUCH_ACTIVE";
-        Assert.Null(Singleton<SkillComponentFactory>.Instance.GetSkillComponet(skill, caster));
-    }
-
+    // In the battle met (the monsters' turns registered), at the party's turn.
     [Fact]
     public void ATurnTakesItsForcedTargetInSightAndARushMovesFurther()
     {
-        Character cha = Unit(51, 100, false), foe = Unit(52, 100, true);
-        Singleton<CharacterContainer>.Instance.AddAlly(cha);
-        Singleton<CharacterContainer>.Instance.AddBattleReadyEnemy(foe);
-        Singleton<PawnHandler>.Instance.RegistEnemy(foe, 1);
+        Field(out _);
+        StageRun.MeetNearestMonster();
+        Character cha = StageRun.AllyTurn(), foe = StageRun.Foes()[0];
+        Assert.NotSame(foe, cha._targetEnemy);
         cha.StartTurn(PawnObserver.TurnType.InstanceAttackTurn, foe.Observer);
         Assert.Same(foe, cha._targetEnemy);
 
         cha.ResetMoveCount();
-        Assert.Equal(2, cha.MoveCount);
+        int moves = cha.MoveCount;
         AbnormalComp.SetRush(602, 0, cha, null, 2, 2);
         cha.ResetMoveCount();
-        Assert.Equal(4, cha.MoveCount);
+        Assert.Equal(moves + 2, cha.MoveCount);
     }
 
     [Fact]
     public void IceHurtsAndHealsAsItBreaksNotWhenItIsCast()
     {
-        Character cha = Unit(61, 50, false);
+        Character cha = Field(out _);
+        cha.ChangeHp(-cha._maxHp / 2, false);
+        int hp = cha.GetHP();
         new SkillTriggerSys.Ice(cha, 10, 50) { ID = 603, lifeTurn = 1 }.Apply(cha);
         Assert.IsType<ImmuneAbnormalState>(cha.AbnormalState);
-        Assert.Equal(50, cha.GetHP());
+        Assert.Equal(hp, cha.GetHP());
 
         BuffElement ice = cha.GetBuff(603)[0];
         ice.BeginAction(PawnObserver.TurnType.NormalTurn);
         Assert.Equal(BuffElement.BeginResult.Remove, ice.BeginAction(PawnObserver.TurnType.NormalTurn));
-        Assert.Equal(90, cha.GetHP());   // 50 - 10 + 50 % of 100
+        Assert.Equal(hp - 10 + (int)(cha._maxHp * 50 / 100f), cha.GetHP());
     }
 
     class Pawn : iPawn

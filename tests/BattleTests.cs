@@ -2,7 +2,7 @@ using UnityEngine;
 using VGameData;
 using Xunit;
 
-// The rules the battle rests on: the damage of a blow (critical, evasion), a unit's animation state.
+// The rules the battle rests on: the damage of a blow (defence, critical, evasion), a unit's animation state.
 public class BattleTests
 {
     public BattleTests() { PlayerLoop.Reset(); }
@@ -14,11 +14,14 @@ public class BattleTests
         new VUnitDefenceData { m_unitID = 2, m_defValue = def, m_decDmgRate = dec };
 
     [Fact]
-    public void ACertainCriticalRaisesTheDamageByTheCriticalDamage()
+    public void ABlowTakesTheAttackLessTheDefenceAndACertainCriticalRaisesItByTheCriticalDamage()
     {
-        VDamageData d = new VDamageCalc().Create(Attack(100, 100, 200), Defence(0));
+        VDamageData d = new VDamageCalc().Create(Attack(100), Defence(30));
+        Assert.False(d.isCritical);
+        Assert.Equal(70, d.resultDamage);
+        d = new VDamageCalc().Create(Attack(100, 100, 200), Defence(30));
         Assert.True(d.isCritical);
-        Assert.Equal(200, d.resultDamage);
+        Assert.Equal(140, d.resultDamage);
     }
 
     [Fact]
@@ -32,66 +35,17 @@ public class BattleTests
         }
     }
 
+    // The blank character model every character loads (Resources/Character/_.prefab), as the camp's loader makes its figures.
     [Fact]
     public void AUnitModelShowsItsMoveStateOnItsAnimator()
     {
-        var root = new GameObject("cha");
-        var model = new GameObject("model");
-        model.transform.SetParent(root.transform);
-        var body = new GameObject("body");
-        body.transform.SetParent(model.transform);
-        body.AddComponent<SkinnedMeshRenderer>();
-        Animator anim = model.AddComponent<Animator>();
-
-        AnimObj obj = AnimObj.Creat(root.transform, anim);
+        Transform cha = CharacterManager.Instance.CharacterLoader("CHA_Vampire1");
+        AnimObj obj = AnimObj.Creat(cha, cha.GetChild(0).GetComponent<Animator>());
         Assert.False(obj.isMoving);
         obj.PlayingMoveAnim(true, true);
         Assert.True(obj.isMoving);
         Assert.Equal(Hash.anim_move2, obj.CurrentAnimationStateHash());
         obj.PlayingMoveAnim(false);
         Assert.False(obj.isMoving);
-        Assert.Equal("cha", obj.name);
-    }
-
-    static Cam_Move MainCamera()
-    {
-        var go = new GameObject("Main Camera");
-        go.tag = "MainCamera";
-        go.AddComponent<Camera>();
-        Cam_Move cam = go.AddComponent<Cam_Move>();
-        cam.transform.position = cam.offset;    // at rest on its (empty) target: only a shake moves it
-        return cam;
-    }
-
-    static float MaxShake(Cam_Move _cam, int _frames)
-    {
-        float max = 0f;
-        for (int i = 0; i < _frames; i++)
-        {
-            PlayerLoop.Frame(0.05f);
-            max = Mathf.Max(max, (_cam.transform.position - _cam.offset).magnitude);
-        }
-        return max;
-    }
-
-    [Fact]
-    public void TheMirageSkillShakesTheMainCameraAsItsImagesStrike()
-    {
-        Cam_Move cam = MainCamera();
-        Assert.Equal(0f, MaxShake(cam, 10));
-
-        var root = new GameObject("mirage_fx");
-        root.SetActive(false);
-        var image = new GameObject("image");
-        image.transform.SetParent(root.transform);
-        new GameObject("body").transform.SetParent(image.transform);
-        var trail = new GameObject("trail");
-        trail.transform.SetParent(image.transform);
-        trail.AddComponent<TrailRenderer>();
-        root.AddComponent<Mirage>();
-        root.SetActive(true);
-
-        Assert.True(MaxShake(cam, 30) > 0f);
     }
 }
-

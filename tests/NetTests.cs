@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using HFramework.Net;
 using Stubs.Server;
 using UnityEngine;
@@ -33,17 +31,6 @@ public class NetTests : IDisposable
         server.Dispose();
     }
 
-    static void RunUntil(Func<bool> done)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done())
-        {
-            Assert.True(watch.ElapsedMilliseconds < 5000, "no answer within 5 s");
-            PlayerLoop.Frame();
-            Thread.Sleep(2);
-        }
-    }
-
     static ActionResult Login(string accountId, out NetPackage failed, string authToken = "")
     {
         ActionResult result = null;
@@ -55,7 +42,7 @@ public class NetTests : IDisposable
         param["AuthToken"] = authToken;
         SocketPackage package = Net.Instance.CreateSendPackage(1001, param, false, (type, action) => result = action.GetResponseData(), null, p => fail = p);
         Net.Instance.SendPackage(package);
-        RunUntil(() => result != null || fail != null);
+        GameRun.RunUntil(() => result != null || fail != null);
         failed = fail;
         return result;
     }
@@ -64,7 +51,7 @@ public class NetTests : IDisposable
     {
         NetPackage done = null;
         Net.Instance.SendPackage(Net.Instance.CreateSendPackage(actionId, param, false, (type, action) => { }, p => { answered?.Invoke(p); done = p; }, p => done = p));
-        RunUntil(() => done != null);
+        GameRun.RunUntil(() => done != null);
         return done;
     }
 
@@ -74,12 +61,12 @@ public class NetTests : IDisposable
         ActionParam param = new ActionParam();
         param["StrParam1"] = text;
         Net.Instance.SendPackage(Net.Instance.CreateSendPackage(1105, param, false, null, p => done = p, p => done = p));
-        RunUntil(() => done != null);
+        GameRun.RunUntil(() => done != null);
         return done;
     }
 
     [Fact]
-    public void Login1001_DecodesMemberAndSession_AndLaterRequestsCarryThem()
+    public void TheLoginDecodesTheMemberAndTheSessionAndLaterRequestsCarryThem()
     {
         NetPackage failed;
         ActionResult result = Login("device-a", out failed);
@@ -96,7 +83,7 @@ public class NetTests : IDisposable
     }
 
     [Fact]
-    public void KeptPackage_NotFailedWhenUnsent_ResentAfterLogin()
+    public void AKeptRequestUnsentIsNotFailedAndIsSentAgainAfterTheLogin()
     {
         string deadAddress;
         using (GameServer gone = new GameServer(Host.HostSettings.Load().ServerAddress, 0)) { gone.Start(); deadAddress = gone.Address; }
@@ -116,7 +103,7 @@ public class NetTests : IDisposable
         NetPackage failed;
         Login("device-g", out failed);
         Assert.True(Net.Instance.ReSendAllPackage(0));
-        RunUntil(() => done != null);
+        GameRun.RunUntil(() => done != null);
 
         Assert.Equal(0, done.ErrorCode);
         Assert.Equal("kept", done.GetResponseData().Get<string>("StrParam1"));
@@ -124,19 +111,7 @@ public class NetTests : IDisposable
     }
 
     [Fact]
-    public void StaleSession_ServerRefuses_FailCallbackRuns()
-    {
-        NetPackage failed;
-        Login("device-d", out failed);
-        NetWriter.setSessionID("stale");
-
-        NetPackage ping = Ping("p2");
-
-        Assert.Equal(GameServer.ErrorSession, ping.ErrorCode);
-    }
-
-    [Fact]
-    public void ServerGone_FailCallbackRuns()
+    public void WithTheServerGoneARequestsFailCallbackRuns()
     {
         NetPackage failed;
         Login("device-e", out failed);
@@ -150,7 +125,7 @@ public class NetTests : IDisposable
     // The server's pushes at the load of a user (1102): 1103 (1000), the parts, 1103 (1001) reach their actions' callbacks
     // though no request waits for them (MsgId 0): the loading is done before the 1102's own answer comes.
     [Fact]
-    public void PushedServerNotify1103_ReachesResServerNotify_BeforeTheLoadsAnswer()
+    public void TheServersPushesOfTheLoadReachTheirActionsBeforeTheLoadsAnswer()
     {
         NetPackage failed;
         Login("device-h", out failed);

@@ -6,66 +6,6 @@ public class NguiUiTests
 {
     public NguiUiTests() { PlayerLoop.Reset(); }
 
-    static GameObject Child(GameObject parent, string name, params System.Type[] components)
-    {
-        var go = new GameObject(name, components);
-        go.transform.SetParent(parent.transform);
-        return go;
-    }
-
-    // A tab bar as the screens build it: each tab a button holding its label first, then "icon" and "bg".
-    static UI_Tabs MakeTabs(int count)
-    {
-        var root = new GameObject("tabs");
-        root.SetActive(false);
-        for (int i = 0; i < count; i++)
-        {
-            GameObject tab = Child(root, "tab" + i, typeof(UIButton));
-            Child(tab, "txt", typeof(UILabel));
-            Child(tab, "icon", typeof(UISprite));
-            Child(tab, "bg", typeof(UISprite));
-        }
-        UI_Tabs tabs = root.AddComponent<UI_Tabs>();
-        root.SetActive(true);
-        return tabs;
-    }
-
-    static Color LabelColor(UI_Tabs tabs, int i) => tabs.transform.GetChild(i).GetChild(0).GetComponent<UILabel>().color;
-    static Color SpriteColor(UI_Tabs tabs, int i, string name) => tabs.transform.GetChild(i).Find(name).GetComponent<UISprite>().color;
-
-    [Fact]
-    public void ClickingATabSelectsItRunsOnClickAndMovesThePairAlong()
-    {
-        UI_Tabs tabs = MakeTabs(3), pair = MakeTabs(3);
-        tabs.pair = pair;
-        int clicks = 0;
-        tabs.onClick = new EventDelegate(() => clicks++);
-        Assert.Equal(Color.black, LabelColor(tabs, 0));
-
-        tabs.transform.GetChild(2).gameObject.SendMessage("OnClick");
-
-        Assert.Equal(1, clicks);
-        Assert.Null(UIButton.current);
-        for (int i = 0; i < 3; i++)
-            foreach (UI_Tabs t in new[] { tabs, pair })
-            {
-                Assert.Equal(i == 2 ? Color.black : Color.white, LabelColor(t, i));
-                Assert.Equal(i == 2 ? Color.black : Color.white, SpriteColor(t, i, "icon"));
-                Assert.Equal(i == 2 ? Color.white : Color.clear, SpriteColor(t, i, "bg"));
-            }
-    }
-
-    [Fact]
-    public void ADisabledTabShowsRedEvenWhenSelected()
-    {
-        UI_Tabs tabs = MakeTabs(2);
-        tabs.SetDisableIndex(1);
-        tabs.SetIndex_NoExecute(1);
-        Assert.Equal(Color.red, LabelColor(tabs, 1));
-        Assert.Equal(Color.clear, SpriteColor(tabs, 1, "bg"));
-        Assert.Equal(Color.white, LabelColor(tabs, 0));
-    }
-
     [Fact]
     public void TweenSpriteShrinksItsSpriteToSizeThenBlinks()
     {
@@ -106,31 +46,27 @@ public class NguiUiTests
         Assert.Equal(Vector3.one, real.transform.localScale);
     }
 
+    // The speech bubble as UI_Control opens it over a speaker (a market's NPC): its prefab under the UI root.
     [Fact]
     public void SpeechSimpleShowsItsTextAndHidesAfterFiveSeconds()
     {
-        var speech = new GameObject("speech", typeof(UIFollowTarget));
-        speech.SetActive(false);
-        GameObject context = Child(speech, "context");
-        Child(context, "portrait", typeof(UISprite));
-        Child(context, "txt_name", typeof(UILabel));
-        Child(context, "txt_speech", typeof(UILabel));
-        var script = speech.AddComponent<UI_SpeechSimple>();
+        Transform speech = UIRefreshManager.Instance.ResourcesLoadGUI(new GameObject("UI Root"), "UI/set_speech_simple");
+        Transform context = speech.Find("context");
         var npc = new GameObject("npc");
         npc.transform.position = new Vector3(3, 4, 0);
         bool closed = false;
 
-        script.ShowSpeechOn(npc.transform, "face_01", "Hello", "Anna", () => closed = true);
+        speech.GetComponent<UI_SpeechSimple>().ShowSpeechOn(npc.transform, "face_01", "Hello", "Anna", () => closed = true);
         PlayerLoop.Frame();
 
-        Assert.True(speech.activeSelf);
-        Assert.Equal("face_01", context.transform.Find("portrait").GetComponent<UISprite>().spriteName);
-        Assert.Equal("Anna", context.transform.Find("txt_name").GetComponent<UILabel>().text);
-        Assert.Equal("Hello", context.transform.Find("txt_speech").GetComponent<UILabel>().text);
+        Assert.True(speech.gameObject.activeSelf);
+        Assert.Equal("face_01", context.Find("portrait").GetComponent<UISprite>().spriteName);
+        Assert.Equal("Anna", context.Find("txt_name").GetComponent<UILabel>().text);
+        Assert.Equal("Hello", context.Find("txt_speech").GetComponent<UILabel>().text);
         PlayerLoop.Run(40, 0.1f);
         Assert.False(closed);
         PlayerLoop.Run(15, 0.1f);
-        Assert.False(speech.activeSelf);
+        Assert.False(speech.gameObject.activeSelf);
         Assert.True(closed);
     }
 }

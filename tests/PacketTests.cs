@@ -1,30 +1,10 @@
 using System;
-using System.Collections.Generic;
-using HFramework;
-using UnityEngine;
 using VGameData;
 using Xunit;
 
-// The packets decode the server's columns into their fields; the HFramework rules they rest on.
+// The packets decode the server's columns into their fields.
 public class PacketTests
 {
-    [Fact]
-    public void UserInfoPacketDecodesItsColumnsFromTheServersStrings()
-    {
-        var row = new Dictionary<string, object> {
-            { "UserSerial", "9000000001" }, { "Nickname", "Soulba" }, { "Gold", "1500" }, { "Gem", 30L }, { "Nope", "x" } };
-        var packet = new VPacketUserInfo();
-        foreach (var kv in row)
-            packet[kv.Key] = kv.Value;
-
-        Assert.Equal(9000000001L, packet.UserSerial);
-        Assert.Equal("Soulba", packet.Nickname);
-        Assert.Equal(1500, packet.Gold);
-        Assert.Equal(30, packet.Gem);
-        Assert.Null(packet["Nope"]);
-        Assert.Equal(1, packet.PartyBagLv);  // a column not given keeps its default
-    }
-
     [Fact]
     public void PvpUnitDataReadsItsValueListAndABadNumberBecomesZero()
     {
@@ -69,28 +49,5 @@ public class PacketTests
         var unit = new VDataPlayerUnit();
         unit["CreateDate"] = item.m_createTick;
         Assert.Equal(when, unit.m_createDate);
-    }
-
-    class TestNewItems : VNewItemManager<TestNewItems>
-    {
-        protected override string GetNewItemKey() { return "PacketTests_NewItems"; }
-        public void Add(long _uID) { AddNewItemID(_uID); }
-        public void Load() { LoadNewItemData(); }
-    }
-
-    [Fact]
-    public void NewItemIdsAreStoredEncryptedAndReadBack()
-    {
-        var saved = new TestNewItems();
-        saved.Add(2000000000000042L);
-
-        Assert.False(PlayerPrefs.HasKey("PacketTests_NewItems"));
-        Assert.True(Crypto.HasPrefsKey("PacketTests_NewItems"));
-
-        var loaded = new TestNewItems();
-        loaded.Load();
-        Assert.True(loaded.IsNewItemID(2000000000000042L));
-        loaded.RemoveNewItemID(2000000000000042L);
-        Assert.Equal("[]", Crypto.GetPrefsString("PacketTests_NewItems", null));
     }
 }

@@ -140,13 +140,17 @@ public class StageTests : IDisposable
         run.ToLobbyWithUser();
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
+        Character lead = CharacterContainer.Instance.GetAlly(0);
+        StageRun.Tap(new IntVector2(lead._tileIndex.x + 2, lead._tileIndex.y));   // a few steps off the start, the origin
+        GameRun.RunUntil(() => !lead._moveOn && lead.position == lead._targetPos, "the party's walk");
         Transform miniMap = GameRun.Find("set_miniMap(Clone)");
         GameRun.Tap(miniMap.Find("bt"));
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Map), "the map");
         UI_Map map = GameObject.FindObjectOfType<UI_Map>();
         Assert.Same(UIRefreshManager.Instance.GetMiniMapTex(), map.img.GetComponent<MeshRenderer>().material.mainTexture);
         Assert.NotNull(map.img.GetComponent<MeshRenderer>().material.mainTexture);
-        Vector3 at = StageRun.Stage.transform.position;
+        Vector3 at = lead.position;
+        Assert.NotEqual(Vector3.zero, at);
         Assert.Equal(new Vector3(at.x, at.z, 0) * 8.4f, map.point.localPosition);
     }
 

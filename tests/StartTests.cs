@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.Threading;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -13,23 +11,13 @@ public class StartTests : IDisposable
     public StartTests() { start.Boot(); }
     public void Dispose() { start.Dispose(); }
 
-    static void RunUntil(Func<bool> done, float seconds = 5f)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done())
-        {
-            Assert.True(watch.Elapsed.TotalSeconds < seconds, "not reached within " + seconds + " s");
-            PlayerLoop.Frame(0.1f);
-        }
-    }
-
     // No account kept and no tap: after the logo the intro opens the sign-in choice and waits there (the platform
     // sign-ins answer "not signed in"; nothing is chosen for the player).
     [Fact]
     public void WithNoAccountKeptTheIntroWaitsAtTheSignInChoice()
     {
         UI_Control ui = HFramework.Singleton<UI_Control>.Instance;
-        RunUntil(() => ui.IsOpenUI(eGUISetID.Account));
+        GameRun.RunUntil(() => ui.IsOpenUI(eGUISetID.Account));
         for (int i = 0; i < 30; i++) PlayerLoop.Frame(0.1f);
 
         Assert.True(ui.IsOpenUI(eGUISetID.Account));
@@ -39,14 +27,14 @@ public class StartTests : IDisposable
     [Fact]
     public void MoveSceneGoesThroughTheLoadingSceneAndKeepsTheGameManager()
     {
-        RunUntil(Scenes.IntroReady);
+        GameRun.RunUntil(Scenes.IntroReady);
         GameManager gm = GameManager.Instance;
 
         gm.MoveScene("Camp");
         Assert.False(gm.IsIntro());
         Assert.False(gm.CheckDataLoad());
-        RunUntil(() => Application.loadedLevelName == "Loading");
-        RunUntil(() => gm.CheckDataLoad());
+        GameRun.RunUntil(() => Application.loadedLevelName == "Loading");
+        GameRun.RunUntil(() => gm.CheckDataLoad());
 
         Assert.Equal("Camp", Application.loadedLevelName);
         Assert.True(gm.IsCamp());
@@ -58,10 +46,10 @@ public class StartTests : IDisposable
     [Fact]
     public void MoveSceneWithoutLoadingCallsTheLoadedActionOnceThere()
     {
-        RunUntil(Scenes.IntroReady);
+        GameRun.RunUntil(Scenes.IntroReady);
         bool loaded = false;
         GameManager.Instance.MoveScene("Depot", false, () => loaded = Application.loadedLevelName == "Depot");
-        RunUntil(() => loaded);
+        GameRun.RunUntil(() => loaded);
         Assert.True(GameManager.Instance.CheckDataLoad());
     }
 
@@ -97,7 +85,7 @@ public class StartTests : IDisposable
     [Fact]
     public void AGaugeWithLevelUpsFillsToTheEndOnceEachThenStopsAtItsTarget()
     {
-        RunUntil(Scenes.IntroReady);
+        GameRun.RunUntil(Scenes.IntroReady);
         UIProgressBar bar = new GameObject("bar").AddComponent<UIProgressBar>();
         var levels = new System.Collections.Generic.List<int>();
         GameManager.Instance.GaugeAnimation(bar, 0f, 1f, 0.5f, 0.25f, 2, (id, level) => { Assert.Equal(7L, id); levels.Add(level); }, 7);

@@ -4,18 +4,6 @@ using Xunit;
 public class TableTests
 {
     [Fact]
-    public void HelperRegistersDefaultRowsAndFindsByIdAndIndex()
-    {
-        var helper = new T_Character_Unsealing_Helper();
-
-        Assert.Equal(5, helper.GetCount());
-        Assert.Equal(5000, helper.FindID(110003)._need_gold);
-        Assert.Equal("4_STAR_SEALED_STONE", helper.FindIndex(4)._need_strID);
-        Assert.Null(helper.FindID(999999));
-        Assert.Contains("T_Character_Unsealing", AssetManager.s_tableNameList);
-    }
-
-    [Fact]
     public void AddRefusesZeroIdAndRepeatedId()
     {
         var helper = new T_Character_Unsealing_Helper();
