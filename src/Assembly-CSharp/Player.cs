@@ -329,7 +329,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 
 		float reaperDmgFactor = 0.25f; //default
 		VGFieldInfo fieldInfo = VFieldManager.Instance.GetFieldInfo();
-		if( fieldInfo != null )
+		if( fieldInfo != null && fieldInfo.m_AssetZone != null )
 		{
 			T_Field_Zone_Info tAssetZone = fieldInfo.m_AssetZone;
 			
