@@ -27,6 +27,7 @@ public class ChatTests : IDisposable
 
         GameRun.Tap("bt_chatting");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Chatting), "the chat open");
+        Assert.Equal("Channel 1", GameRun.Find("bt_channel").GetChild(0).GetComponent<UILabel>().text);   // the room the server put the user in
         GameRun.Tap("bt_channel");
         Type("input_channel", "7");
         GameRun.Tap("bt_confirm");

@@ -2,7 +2,7 @@
 // client writes it); 5001 sends a message, pushed (5002: NickName, Type, Msg, as VRecvUser.ResChatResponse reads it) to
 // every connection of a game user in the sender's room, the sender's own included (the client shows its own message as
 // it comes back); a notice (eChatType.All, the GM screen's) goes to every room. A connection starts in room 1, the
-// client's first (NetChat.m_roomNumber).
+// client's first (NetChat.m_roomNumber), which the user's load tells the client (5003 pushed, GameServer.User.cs).
 namespace Stubs.Server
 {
     public sealed partial class GameServer

@@ -169,6 +169,7 @@ namespace Stubs.Server
             PushScout(r, u);
             PushEvents(r, u);
             PushPvp(r, u);   // 1218, GameServer.PvP.cs
+            Push(r, 5003, w => w.Byte((byte)r.Connection.ChatRoom));   // the chat room the connection is in (GameServer.Chat.cs)
             Push(r, 1103, w => w.Int(1001).Str(string.Empty).Str(string.Empty).Str(string.Empty));
             return r.W.Int(r.Int("ReqType")).Done();
         }
