@@ -90,7 +90,7 @@ public class OptionTests : IDisposable
     }
 
     // A development build's option menu offers the GM screen (UI_Cheat): its rewards are asked (1400 ReqType 9999) and
-    // given (gold; an item picked from the list of items); a stage's command in the camp is refused by the game; a
+    // given (gold; an item picked from the list of items; a box opened); a stage's command in the camp is refused by the game; a
     // notice goes to every user (5001) and shows.
     [Fact]
     public void TheGmScreensCommandsRun()
@@ -111,6 +111,9 @@ public class OptionTests : IDisposable
         const int potion = 203001;   // the list's first potion (of the data's items)
         GameRun.Tap(Array.Find(GameRun.Find("scroll").GetComponentsInChildren<ButtonHelper>(), b => b.index == potion).transform);
         GameRun.RunUntil(() => VItemManager.Instance.FindID(1, potion) != null, "the item given (in the bag)");
+
+        GameRun.Tap("CheatMaterial");   // a box (MATERIAL_BOX ELEMENT_COMMON) of 10: one of its element stones, 10 of it
+        GameRun.RunUntil(() => VMaterialManager.Instance.GetItemCount(1, "ELEMENT_EXP", true) == 10, "the box's material given");
 
         GameRun.Find("input").GetComponent<UIInput>().value = "Maintenance at six";   // the GM types
         GameRun.Tap("bt_notice");

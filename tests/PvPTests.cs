@@ -38,7 +38,7 @@ public class PvPTests : System.IDisposable
     public void AMatchUsesATicketIsFoughtAgainstTheOpponentsDefenceAndItsResultChangesThePoint()
     {
         run.ToLobbyWithUser("Defender");
-        run.OnDevice("2").ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1950, 7, 10));
+        run.OnDevice("2").ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 2195, 7, 10));
         PvPRun.ToArena();
 
         PvPRun.StartMatch();
@@ -56,7 +56,8 @@ public class PvPTests : System.IDisposable
         Assert.Equal("Hero", Text("txt_nickA"));
         Assert.Equal("Defender", Text("txt_nickB"));
         PvPRun.BackToArena();
-        Assert.Equal("1960", Text("txt_point"));   // league 7 wins 10 points (T_PVP_League)
+        Assert.Equal("2205", Text("txt_point"));   // league 7 wins 10 points (T_PVP_League)
+        Assert.Equal("challengeLeague_8", Text("txt_league"));   // past 2200: the next league
         Assert.Equal("9 / 10", Text("txt_ticket"));
     }
 
@@ -143,7 +144,7 @@ public class PvPTests : System.IDisposable
     [Fact]
     public void TheCoinShopIsRefreshedAndItsGoodsAreBoughtWithPvPCoin()
     {
-        run.ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1000, 1, 10, 2500));
+        run.ToLobbyWithUser("Hero").StartAgain(s => PvPRun.Played(s, 1000, 1, 10, 3000));
         PvPRun.ToArena();
 
         GameRun.Tap("bt_pvpShop");
@@ -156,16 +157,23 @@ public class PvPTests : System.IDisposable
         GameRun.Tap(Goods(5));   // dearer than the coin held: the game's own check
         GameRun.Tap("bt_buy");
         Assert.Equal("error_notEnoughVampCoin", CommonPopupManager.Instance.CurrentPopup.message);
-        Assert.Equal(2500, VPvPManager.Instance.myInfo.Coin);
+        Assert.Equal(3000, VPvPManager.Instance.myInfo.Coin);
         GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup == null, "the message gone");
         GameRun.Tap("bt_close");   // the detail closed: the shop again
         GameRun.RunUntil(() => GameRun.Find("set_shop(Clone)") != null, "the shop again");
 
         GameRun.Tap(Goods(4));   // a 4TO5_STAR_TICKET for 2000
         GameRun.Tap("bt_buy");
-        GameRun.RunUntil(() => VPvPManager.Instance.myInfo.Coin == 500 && GameRun.Find("set_shop(Clone)") != null, "the coin paid, the shop again");
+        GameRun.RunUntil(() => VPvPManager.Instance.myInfo.Coin == 1000 && GameRun.Find("set_shop(Clone)") != null, "the coin paid, the shop again");
         Assert.Equal(1, VItemManager.Instance.GetItemCount(1, "4TO5_STAR_TICKET"));
         Assert.True(Goods(4).Find("soldOut").gameObject.activeSelf);   // sold out (CoinShop_SoldOut)
+
+        VPacketCoinShop box = VPvPManager.Instance.GetVampCoinShopInfo(2);   // CHARACTER_BOX_4 for 1000: the character it holds shown
+        GameRun.Tap(Goods(2));
+        GameRun.Tap("bt_buy");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_GetCharacter), "the box's character shown");
+        Assert.Equal(4, VPlayerManager.Instance.FindID(int.Parse(box.rID)).GetGrade());
+        Assert.Equal(0, VPvPManager.Instance.myInfo.Coin);
     }
 
     // The coin shop's goods of that slot (set_goods' grid).
@@ -207,8 +215,9 @@ public class PvPTests : System.IDisposable
 
         GameRun.Tap("bt_reward");
         GameRun.RunUntil(() => VUserManager.Instance.GetGem() == gem + 300 + 1000, "the league's and the rank's weekly gem");
-        GameRun.Tap("bt_reward");   // taken already: the server refuses
-        GameRun.RunFrames(10);
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup == null, "the message gone");
+        GameRun.Tap("bt_reward");   // taken already: the new league is going on
+        Assert.Equal("error_league_ing", CommonPopupManager.Instance.CurrentPopup.message);
         Assert.Equal(gem + 1300, VUserManager.Instance.GetGem());
 
         GameRun.Tap("bt_rewardGuide");

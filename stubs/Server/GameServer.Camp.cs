@@ -2,7 +2,8 @@
 // records of GameServer.Stage.cs) and the camp's tables: the dark box (1400 DARKNESS_BOX_OPEN), research (1400
 // UnlockResearch, LevelUpResearch), a zone's cubes (1400 BUY_CUBE_REWARD, RESET_CUBE_COUNT), the coffin (1304 in
 // GameServer.UserSave.cs; 1400 its sleep cut short, its slots opened), soul search (1212 the souls found, pushed at the
-// load; 1400 found anew, talked down, hired): [RewardRule]s of GameServer.Reward.cs.
+// load; 1400 found anew, talked down, hired): [RewardRule]s of GameServer.Reward.cs. The boxes of the tables (a reward of a
+// box type gives what the box holds, one of its rows by _pdf) and a zone's cubes as a reward: [RewardType]s.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +29,7 @@ namespace Stubs.Server
         const int ReqResearchLevelUp = 73, ReqResearchUnlock = 80;   // RequestType
         const int KindPartySkill = 6;      // eUniqIDType.PARTY_SKILL
         const int ReqCubeOpen = 5, ReqCubeReset = 7;   // eUserRewardReqType.BUY_CUBE_REWARD, RESET_CUBE_COUNT
+        const int RewardCube = 5, RewardCharacterBox = 51, RewardItemBox = 52, RewardEquipBox = 53, RewardMaterialBox = 54;   // defRewardType
         const int ReqCoffinSlot = 8, ReqCoffinHasten = 38;   // VCoffinManager.ExpandCoffin, DecTime
         const int ReqScoutTalk = 47, ReqScoutByGold = 48, ReqScoutByGem = 49, ReqScoutRefresh = 50;   // UI_SoulSearch's requests
 
@@ -121,15 +123,22 @@ namespace Stubs.Server
 
         // ---- the cube rewards of a zone (UI_CubeReward, VFieldRewardManager; T_Field_Cube_Reward by the zone's _cube_type) ----
 
-        /// <summary>The zone's record named by paramStr, and its cube rewards taken (VCubeReward: aID, Count).</summary>
+        /// <summary>The zone's record named by paramStr, and its cube rewards taken.</summary>
         Row Zone(User u, RewardPacket p, out Dictionary<int, int> taken)
         {
             Row zone = ZoneRecord(u, (int)ToLong(p.paramStr)) ?? throw Missing("Zone");
-            taken = new Dictionary<int, int>();
+            taken = CubeTaken(zone);
+            return zone;
+        }
+
+        /// <summary>A zone record's cube rewards taken (VCubeReward: aID, Count).</summary>
+        static Dictionary<int, int> CubeTaken(Row zone)
+        {
+            var taken = new Dictionary<int, int>();
             using (JsonDocument doc = JsonDocument.Parse(zone.Str("CubeReward") is { Length: > 0 } json ? json : "[]"))
                 foreach (JsonElement cube in doc.RootElement.EnumerateArray())
                     taken[cube.GetProperty("aID").GetInt32()] = cube.GetProperty("Count").GetInt32();
-            return zone;
+            return taken;
         }
 
         static void SetTaken(Row zone, Dictionary<int, int> taken) =>
@@ -144,20 +153,7 @@ namespace Stubs.Server
             string type = Col(TableRow("T_Field_Zone_Info", "ID", zone.Int("AssetID")) ?? throw Missing("ZoneInfo"), "_cube_type");
             JsonElement reward = Pick(TableRows("T_Field_Cube_Reward", "_str_ID", type).FindAll(c =>
                 !taken.TryGetValue(c.GetProperty("ID").GetInt32(), out int n) || n < c.GetProperty("_max_count").GetInt32())) ?? throw Missing("CubeReward");
-            string strId = reward.GetProperty("_reward_strID").GetString();
-            int value = reward.GetProperty("_reward_value").GetInt32();
-            switch (reward.GetProperty("_reward_type").GetString())
-            {
-                case "GOLD": p.Add(RewardGold, string.Empty, value); break;
-                case "GEM": p.Add(RewardGem, string.Empty, value); break;
-                case "ITEM": p.Add(RewardItem, strId, value); break;
-                case "MATERIAL": p.Add(RewardMaterial, strId, value); break;
-                case "MATERIAL_BOX":
-                    JsonElement content = Pick(TableRows("T_Item_Material_Box", "_str_ID", strId)) ?? throw Missing("Box");
-                    p.Add(RewardMaterialId, content.GetProperty("_item_ID").GetInt32().ToString(), value);
-                    break;
-                default: throw Missing("RewardType");
-            }
+            p.Add(RewardTypeOf(reward.GetProperty("_reward_type").GetString()), reward.GetProperty("_reward_strID").GetString(), reward.GetProperty("_reward_value").GetInt32());
             int id = reward.GetProperty("ID").GetInt32();
             taken[id] = taken.GetValueOrDefault(id) + 1;
             SetTaken(zone, taken);
@@ -173,6 +169,46 @@ namespace Stubs.Server
             Row zone = Zone(u, p, out Dictionary<int, int> taken);
             if (taken.Values.All(n => n == 0)) throw Missing("CubeRewardTaken");
             SetTaken(zone, new Dictionary<int, int>());
+        }
+
+        [RewardType(RewardCube)] // cubes of the zone assetID (its T_Field_Zone_Info ID) to open; resultStr the zone's cubes after
+        void Cube(User u, Reward e, RewardPacket p)
+        {
+            int aid = ColInt(TableRow("T_Field_Zone_Info", "ID", e.assetID) ?? throw Missing("Zone"), "ID");
+            Row zone = ZoneRecord(u, aid);
+            if (zone == null) u.Zones.Add(zone = new Row(ZoneColumns, "uID", u.NewId(KindZone), "AssetID", aid, "CubeReward", "[]"));
+            if (zone.Int("CubeCount") + e.value < 0) throw Short("Cube");
+            zone["CubeCount"] = zone.Int("CubeCount") + e.value;
+            e.resultStr = zone.Int("CubeCount").ToString();
+        }
+
+        // ---- the boxes of the tables (a box names its rows by their _str_ID; one is drawn by _pdf) ----
+
+        /// <summary>What a reward of a box type holds, drawn from its table: its reward type and asset ID (an item, equipment or a
+        /// material by its ID; a character of grade 1-5 by its ID, a unit of the grade given, else of its own); another reward as it is.</summary>
+        (int type, string id) Open(int type, string id, int grade = 0)
+        {
+            (string table, string column, int content) = type switch
+            {
+                RewardItemBox => ("T_Item_Box", "_item_ID", RewardItemId),
+                RewardEquipBox => ("T_Item_Equip_Box", "_equip_ID", RewardEquipId),
+                RewardMaterialBox => ("T_Item_Material_Box", "_item_ID", RewardMaterialId),
+                RewardCharacterBox => ("T_Character_Box", "_Character_ID", RewardCharacter1),
+                _ => (null, null, type)
+            };
+            if (table == null) return (type, id);
+            int Grade(JsonElement box) => TableRow("T_Character_Info", "ID", ColInt(box, column)) is JsonElement c ? ColInt(c, "_grade") : 0;
+            JsonElement pick = Pick(TableRows(table, "_str_ID", id).FindAll(box => type != RewardCharacterBox || Grade(box) is >= 1 and <= 5)) ?? throw Missing("Box");
+            return (type == RewardCharacterBox ? content + (grade > 0 ? grade : Grade(pick)) - 1 : content, ColInt(pick, column).ToString());
+        }
+
+        [RewardType(RewardCharacterBox), RewardType(RewardItemBox), RewardType(RewardEquipBox), RewardType(RewardMaterialBox)]
+        // a box opened: the entry becomes what it holds (value times), applied as its type
+        void Box(User u, Reward e, RewardPacket p)
+        {
+            if (e.value <= 0) throw Missing("Box");
+            (e.rewardType, e.assetID) = Open(e.rewardType, e.assetID);
+            Apply(u, e, p);
         }
 
         // ---- the coffin (VCoffinManager, UI_CoffinRecover; T_Camp_Coffin_Recovery_Cost, T_Camp_Coffin_Slot) ----
@@ -238,11 +274,9 @@ namespace Stubs.Server
                 u.Info["CryRefillDate"] = info.Long("CryRefillDate");
                 p.Add(RewardCrystal, string.Empty, -1);
             }
-            List<JsonElement> souls = TableRows("T_Character_Box", "_str_ID", "CHARACTER_BOX_TOTAL_1").FindAll(box =>
-                TableRows("T_Character_Info", "ID", box.GetProperty("_Character_ID").GetInt32().ToString()).Exists(c => c.GetProperty("_grade").GetInt32() is >= 1 and <= 5));
             foreach (string column in new[] { "SlotData1", "SlotData2" })
             {
-                JsonElement soul = TableRows("T_Character_Info", "ID", Pick(souls).Value.GetProperty("_Character_ID").GetInt32().ToString())[0];
+                JsonElement soul = TableRow("T_Character_Info", "ID", Open(RewardCharacterBox, "CHARACTER_BOX_TOTAL_1").id).Value;
                 int grade = soul.GetProperty("_grade").GetInt32();
                 JsonElement end = TableRows("T_Character_Grade_Info", "_index", grade.ToString())[0];
                 int min = end.GetProperty("_end_LV_min").GetInt32(), max = end.GetProperty("_end_LV_max").GetInt32();

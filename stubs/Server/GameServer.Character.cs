@@ -165,14 +165,10 @@ namespace Stubs.Server
         /// <summary>A cost by its table's type name (GOLD, GEM, MATERIAL and its string ID) into the packet's list.</summary>
         static void Cost(RewardPacket p, string type, string strId, int value)
         {
+            int t = RewardTypeOf(type);
             if (value <= 0) return;
-            switch (type)
-            {
-                case "GOLD": p.Add(RewardGold, string.Empty, -value); break;
-                case "GEM": p.Add(RewardGem, string.Empty, -value); break;
-                case "MATERIAL": p.Add(RewardMaterial, strId, -value); break;
-                default: throw Missing("CostType");
-            }
+            if (t != RewardGold && t != RewardGem && t != RewardMaterial) throw Missing("CostType");
+            p.Add(t, t == RewardMaterial ? strId : string.Empty, -value);
         }
 
         /// <summary>The costs of the packet the user can pay, checked before a part the refusal does not put back changes.</summary>

@@ -49,14 +49,6 @@ namespace Stubs.Server
             return slots > 0 && (equip ? u.Equips : u.Items).FindAll(row => row.Int("InvenType") == inven).Count >= slots;
         }
 
-        static readonly Dictionary<string, int> RewardTypeNames = new Dictionary<string, int>
-        {
-            { "GOLD", RewardGold }, { "GEM", RewardGem }, { "ITEM", RewardItem }, { "EQUIP", RewardEquip }, { "MATERIAL", RewardMaterial },
-        };
-
-        /// <summary>A reward type by its table name (defRewardType.GetType).</summary>
-        static int RewardType(string name) => RewardTypeNames.TryGetValue(name ?? string.Empty, out int type) ? type : 0;
-
         static List<long> Serials(string json)
         {
             try { return JsonSerializer.Deserialize<List<long>>(json) ?? new List<long>(); }
@@ -99,7 +91,7 @@ namespace Stubs.Server
             string column = bag == 0 ? "PartyBagLv" : "ItemBagLv";
             int level = u.Info.Int(column) + 1;
             if (level > BagLevels.Length) throw Full("BagLevel");
-            p.Add(RewardType(BagLevels[level - 1].CostType), string.Empty, -BagLevels[level - 1].Cost);
+            p.Add(RewardTypeOf(BagLevels[level - 1].CostType), string.Empty, -BagLevels[level - 1].Cost);
             u.Info[column] = level;
             p.resultStr1 = bag.ToString();
             p.resultStr2 = level.ToString();
@@ -114,7 +106,7 @@ namespace Stubs.Server
             int count = StorageCount(u, equip) + 1;
             JsonElement next = TableRow("T_Camp_Stash", "_index", (count + 1).ToString()) ?? throw Full("StorageLevel");
             string suffix = equip ? "_equip" : "_item";
-            p.Add(RewardType(next.GetProperty("_cost_type" + suffix).GetString()), string.Empty, -next.GetProperty("_cost_value" + suffix).GetInt32());
+            p.Add(RewardTypeOf(next.GetProperty("_cost_type" + suffix).GetString()), string.Empty, -next.GetProperty("_cost_value" + suffix).GetInt32());
             SetSave(u, StorageKey(equip), count.ToString(), SaveServer);
             p.resultStr1 = count.ToString();
         }
@@ -195,7 +187,7 @@ namespace Stubs.Server
         {
             JsonElement craft = TableRow("T_Camp_Craft_Item", "_strID", strId) ?? throw Missing("Craft");
             int need = craft.GetProperty("_need_value").GetInt32(), make = craft.GetProperty("_result_value").GetInt32();
-            int type = RewardType(craft.GetProperty("_result_type").GetString());
+            int type = RewardTypeOf(craft.GetProperty("_result_type").GetString());
             if (need <= 0 || make <= 0 || type == 0) throw Missing("Craft");
             if (times == 0) times = Math.Max(1, Serials(p.paramStr).Count / need);
             if (times < 1) throw Missing("Count");

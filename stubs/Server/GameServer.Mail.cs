@@ -38,7 +38,8 @@ namespace Stubs.Server
                     m.GetProperty("ItemCount").GetInt32());
         }
 
-        /// <summary>A reward type by the tables' name (defRewardType.GetType), 0 for one no reward type applies.</summary>
+        /// <summary>A reward type by the tables' name (defRewardType.GetType; CHARACTER_BOX_n: the character box of grade n,
+        /// GameServer.Camp.cs), 0 for one no reward type applies: the server's one map of the names.</summary>
         static int RewardTypeOf(string name)
         {
             switch (name)
@@ -47,6 +48,9 @@ namespace Stubs.Server
                 case "GOLD_BATTLE": return RewardGoldBattle;
                 case "GEM": return RewardGem;
                 case "SEARCH_CRYSTAL": return RewardCrystal;
+                case "CUBE": return RewardCube;
+                case "VAMP_COIN": return RewardVampCoin;
+                case "PVP_TICKET": return RewardPvpTicket;
                 case "SKIN": return RewardSkin;
                 case "SKIN_ID": return RewardSkinId;
                 case "ITEM": return RewardItem;
@@ -55,7 +59,13 @@ namespace Stubs.Server
                 case "EQUIPID": return RewardEquipId;
                 case "MATERIAL": return RewardMaterial;
                 case "MATERIALID": return RewardMaterialId;
+                case "CHARACTER_BOX": return RewardCharacterBox;
+                case "ITEM_BOX": return RewardItemBox;
+                case "EQUIP_BOX": return RewardEquipBox;
+                case "MATERIAL_BOX": return RewardMaterialBox;
             }
+            if (name == null) return 0;
+            if (name.StartsWith("CHARACTER_BOX_")) return RewardCharacterBox;
             return name.StartsWith("CHARACTER_") && int.TryParse(name.Substring(10), out int grade) && grade >= 1 && grade <= 5 ? RewardCharacter1 + grade - 1 : 0;
         }
 

@@ -3,10 +3,11 @@
 // at the user's load (1218) and answered: 1218 the user's PvP state, 1221 the ranking (every game user by point),
 // 1223 the history, 1318 the defence setup saved, 1323 the history's rewards still to receive; 1309 of PvP (handed on
 // by GameServer.Field.cs): START uses a ticket and pushes the opponent (1226: the other user nearest by point, with its
-// PvP deck as its defence; none: no user), RESULT (5 won, 6 lost) changes the point and coin by the league's table
+// PvP deck as its defence, its worn skins and research; none: no user), RESULT (5 won, 6 lost) changes the point and coin by the league's table
 // and writes the match into the defender's history. 1400 (GameServer.Reward.cs) with the PvP coin and tickets as reward
-// types and PvP's own requests: a ticket refill bought with gem, the coin shop's refresh and goods, the league's weekly
-// reward, a won defence's reward.
+// types and PvP's own requests: a ticket refill bought with gem, the coin shop's refresh and goods (a box's goods: what it
+// holds, drawn at the refresh), the league's weekly reward, a won defence's reward. The state pushed again (1218) where a
+// match or the league's reward changes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,8 +26,6 @@ namespace Stubs.Server
         const int DeckPvp = 3;   // the PvP deck (UI_Camp.StageStart_PvP: GetDeck(eGameModeType.PVP))
         const int ActionPvpOpponent = 1226;
         const int RewardVampCoin = 6, RewardPvpTicket = 7, SoldOut = 67;   // defRewardType; Protocol.Type.CoinShop_SoldOut
-        // defRewardType's numbers of the coin shop's goods (T_PVP_Coin_Shop names CHARACTER_BOX_4, _5: the character box).
-        static readonly Dictionary<string, int> ShopGoodsTypes = new Dictionary<string, int> { ["ITEM"] = 20, ["MATERIAL_BOX"] = 54, ["CHARACTER_BOX"] = 51 };
 
         sealed partial class User
         {
@@ -117,6 +116,29 @@ namespace Stubs.Server
                 e["AssetID"], e["Count"], e["ATK"], e["DEF"], e["STR"], e["AGI"], e["INT"], e["Skill_ID1"], e["Skill_ID2"], e["Skill_ID3"] }));
         }
 
+        /// <summary>The skins the user wears (1204's ActiveType 1) as VPacketPvpUnitSkinData: the character's ID and the skin's.</summary>
+        string SkinList(User u) => JsonSerializer.Serialize(u.Skins.Where(s => s.Int("ActiveType") == 1).Select(s => new
+        {
+            CharAID = ColInt(Need("T_Character_Info", "_strID", Col(Need("T_Character_Skin_Info", "ID", s.Int("AssetID")), "_link_character_strID")), "ID"),
+            SkinAID = s.Int("AssetID")
+        }));
+
+        // The research of the whole party (VMPartySkill.OnUpdateStat) by the stat it raises: CharacterBuffStatPack's stat id (its
+        // field's place, from 1), which the opponent's options name.
+        static readonly Dictionary<string, int> ResearchStats = new Dictionary<string, int>
+        {
+            ["RESEARCH_STR_UP"] = 1, ["RESEARCH_AGI_UP"] = 2, ["RESEARCH_INT_UP"] = 3, ["RESEARCH_MAX_HP_UP"] = 6, ["RESEARCH_MAX_MP_UP"] = 8,
+            ["RESEARCH_ATK_UP"] = 10, ["RESEARCH_DEF_UP"] = 13, ["RESEARCH_ACC_UP"] = 17, ["RESEARCH_EVA_UP"] = 19, ["RESEARCH_CRI_UP"] = 21,
+        };
+        const int StatGroupAll = 1;   // eStat_Group_Type.CharacterAll
+
+        /// <summary>The user's research (1203) as VPacketStatOptionData's columns: each level's effect (base + factor a level after
+        /// the first) on every character.</summary>
+        string OptionList(User u) => ValueLists(u.PartySkills.Where(x => x.Int("Level") > 0).Select(x => (info: TableRow("T_Party_Research_Info", x.Int("AssetID")), level: x.Int("Level")))
+            .Where(x => x.info != null && ResearchStats.ContainsKey(Col(x.info.Value, "_strID")))
+            .Select(x => new object[] { StatGroupAll, 0, ResearchStats[Col(x.info.Value, "_strID")],
+                ColInt(x.info.Value, "_effect_base") + ColInt(x.info.Value, "_effect_factor") * (x.level - 1) }));
+
         static Writer PvpRow(Writer w, Row p) { p.Write(w); return w; }
 
         /// <summary>The user's PvP state pushed with its load (1102).</summary>
@@ -140,7 +162,7 @@ namespace Stubs.Server
             {
                 Row p = PvpOf(x);
                 w.Long(x.Info.Long("UserSerial")).Int(p.Int("Point")).Int(p.Int("League")).Int(MainUnit(x)?.Int("Level") ?? 1)
-                    .Str(x.Info.Str("Nickname")).Str(UnitList(x)).Str(p.Str("DefenceInfo")).Str("[]");
+                    .Str(x.Info.Str("Nickname")).Str(UnitList(x)).Str(p.Str("DefenceInfo")).Str(SkinList(x));
             }).Done();
         }
 
@@ -208,7 +230,7 @@ namespace Stubs.Server
                 if (o == null) return w;
                 Row op = PvpOf(o);
                 return w.Long(u.PvpOpponent).Int(op.Int("Point")).Int(op.Int("League")).Int(MainUnit(o)?.Int("Level") ?? 1).Str(o.Info.Str("Nickname"))
-                    .Str(UnitList(o)).Str(EquipList(o)).Str("[]").Str(op.Str("DefenceInfo")).Str("[]");
+                    .Str(UnitList(o)).Str(EquipList(o)).Str(OptionList(o)).Str(op.Str("DefenceInfo")).Str(SkinList(o));
             });
             return Command(r, "VPacketPvpTicket", Ticket(p), string.Empty).Str(string.Empty).Done();
         }
@@ -232,10 +254,11 @@ namespace Stubs.Server
                 {
                     o.PvpHistory.Add(new Row(PvpHistoryColumns, "uID", o.NewId(0), "uTargetID", u.Info["UserSerial"], "Nickname", u.Info["Nickname"],
                         "RewardType", result == PvpWon ? 0 : 1, "PvpDate", Now(), "PvpIndex", p["PvpIndex"], "League", p["League"],
-                        "Level", MainUnit(u)?.Int("Level") ?? 1, "Point", p["Point"], "UnitList", UnitList(u), "SkinList", "[]"));
+                        "Level", MainUnit(u)?.Int("Level") ?? 1, "Point", p["Point"], "UnitList", UnitList(u), "SkinList", SkinList(u)));
                     int keep = PvpCommon("DEFENSE_HISTORY_MAX_CNT");
                     if (o.PvpHistory.Count > keep) o.PvpHistory.RemoveRange(0, o.PvpHistory.Count - keep);
                 }
+                PushPvp(r, u);   // the league and the rest, which the client reads from 1218 alone
             }
             return Command(r, r.Str("StrParam1"), p.Int("Point").ToString(), p.Int("Coin").ToString()).Str(string.Empty).Done();
         }
@@ -284,10 +307,11 @@ namespace Stubs.Server
             Row pvp = PvpOf(u);
             if (p.paramStr == "1") p.Add(RewardGem, string.Empty, -PvpCommon("PVP_MARKET_RESET_COST"));
             else if (pvp.Long("ShopRefreshDate") + PvpCommon("PVP_MARKET_RECOVERY_TIME") > Now()) throw Short("RefreshTime");
-            pvp["ShopInfo"] = JsonSerializer.Serialize(TableRows("T_PVP_Coin_Shop").OrderBy(g => ColInt(g, "_index")).Select(g => new
+            pvp["ShopInfo"] = JsonSerializer.Serialize(TableRows("T_PVP_Coin_Shop").OrderBy(g => ColInt(g, "_index")).Select(g =>
             {
-                rType = ShopGoodsTypes.GetValueOrDefault(Col(g, "_market_reward_type").TrimEnd('_', '0', '1', '2', '3', '4', '5', '6', '7', '8', '9')),
-                rID = Col(g, "_market_reward_strID"), rCount = ColInt(g, "_market_reward_value"), cost = ColInt(g, "_cost_value"), buyType = 0
+                string type = Col(g, "_market_reward_type");   // a box shows what it holds (CHARACTER_BOX_n: a character of grade n)
+                (int rType, string rID) = Open(RewardTypeOf(type), Col(g, "_market_reward_strID"), type.StartsWith("CHARACTER_BOX_") ? (int)ToLong(type.Substring(14)) : 0);
+                return new { rType, rID, rCount = ColInt(g, "_market_reward_value"), cost = ColInt(g, "_cost_value"), buyType = 0 };
             }));
             pvp["ShopRefreshDate"] = Now();
             p.resultStr1 = pvp.Str("ShopInfo");
@@ -325,13 +349,14 @@ namespace Stubs.Server
             Row pvp = PvpOf(u);
             if (pvp.Long("InitDate") >= LeagueStart() && pvp.Int("RewardType") == 0) throw Missing("LeagueReward");
             JsonElement league = LeagueRow(pvp);
-            p.Add(RewardType(Col(league, "_weekly_reward_type")), Col(league, "_weekly_reward_ID"), ColInt(league, "_weekly_reward_value"));
+            p.Add(RewardTypeOf(Col(league, "_weekly_reward_type")), Col(league, "_weekly_reward_ID"), ColInt(league, "_weekly_reward_value"));
             int rank = pvp.Int("Rank");
             foreach (JsonElement row in TableRows("T_PVP_Ranking_Reward").Where(x => rank >= ColInt(x, "_ranking_min") && rank <= ColInt(x, "_ranking_max")))
-                p.Add(RewardType(Col(row, "_weekly_reward_type")), Col(row, "_weekly_reward_ID"), ColInt(row, "_weekly_reward_value"));
+                p.Add(RewardTypeOf(Col(row, "_weekly_reward_type")), Col(row, "_weekly_reward_ID"), ColInt(row, "_weekly_reward_value"));
             pvp["InitDate"] = Now();
             pvp["RewardType"] = 0;
             pvp["PrevRank"] = pvp["Rank"];
+            PushPvp(r, u);   // the new league's date, which the client reads from 1218 alone (its weekly rewards, gem, are not refused)
         }
 
         [RewardRule(61)] // Protocol.Type.Reward_For_PVPDefHistory: paramStr a won defence of the history, its PvP coin (T_PVP_Common

@@ -18,8 +18,6 @@ namespace Stubs.Server
     {
         const int KindNone = 0;          // eUniqIDType.None: a billing guid is no unit's, item's or material's ID
         const int ReqPurchase = 76;      // eUserRewardType.PURCHASE
-        // The reward types of the shop's goods by the table's names (defRewardType.GetType).
-        static readonly Dictionary<string, int> GoodsTypes = new Dictionary<string, int> { { "GOLD", RewardGold }, { "GEM", RewardGem }, { "ITEM", RewardItem }, { "MATERIAL", RewardMaterial } };
         // The paid packages that bring the no-ads mode (VRecvUser.ResPayItemInfo).
         static readonly string[] NoAdsPackages = { "PACKAGE_NOADS", "PACKAGE_CART" };
 
@@ -72,8 +70,8 @@ namespace Stubs.Server
                 if (!u.PayItems.Exists(row => Array.IndexOf(NoAdsPackages, TableRow("T_Shop_Billing", row.Int("AssetID"))?.GetProperty("_strID").GetString()) >= 0))
                     throw new Refusal(ErrorBadRequest, "NoAdWatched");
             }
-            else p.Add(GoodsType(cost), goods.GetProperty("_cost_strID").GetString(), -goods.GetProperty("_cost_value").GetInt32());
-            p.Add(GoodsType(goods.GetProperty("_reward_type").GetString()), goods.GetProperty("_reward_strID").GetString(), goods.GetProperty("_reward_value").GetInt32());
+            else p.Add(RewardTypeOf(cost), goods.GetProperty("_cost_strID").GetString(), -goods.GetProperty("_cost_value").GetInt32());
+            p.Add(RewardTypeOf(goods.GetProperty("_reward_type").GetString()), goods.GetProperty("_reward_strID").GetString(), goods.GetProperty("_reward_value").GetInt32());
 
             TryOn(u, p);   // the count only once the cost and the goods are sure
             b.count++;
@@ -89,8 +87,6 @@ namespace Stubs.Server
             try { Apply(u, p); }
             finally { putBack(); p.Updated.Clear(); }
         }
-
-        static int GoodsType(string name) => GoodsTypes.TryGetValue(name, out int type) ? type : throw Missing("RewardType");
 
         // ---- the relay gift (UI_HoochiriGift): four rewards a day, each after the event's play time since the last ----
 
@@ -127,7 +123,7 @@ namespace Stubs.Server
             if (taken >= 4) throw new Refusal(ErrorBadRequest, "RelayDone");
             if (PlayTime(u) - u.RelayPlayTime < e.GetProperty("_reward_need_time").GetInt32()) throw new Refusal(ErrorBadRequest, "RelayTime");
             string n = (taken + 1).ToString();
-            p.Add(GoodsType(Text(e, "_reward_type_" + n)), Text(e, "_reward_ID_" + n), e.GetProperty("_reward_value_" + n).GetInt32());
+            p.Add(RewardTypeOf(Text(e, "_reward_type_" + n)), Text(e, "_reward_ID_" + n), e.GetProperty("_reward_value_" + n).GetInt32());
             TryOn(u, p);
             u.RelayPlayTime = PlayTime(u);
             SetSave(u, "RelayRewardCnt", n, SaveServer);

@@ -247,14 +247,11 @@ namespace Stubs.Server
         string FloorReward(Request r, User u, JsonElement floor)
         {
             int k = System.Random.Shared.Next(1, 4);
-            string box = Col(floor, "_sc_reward_type_" + k);
-            (int type, string table, string column) = box == "ITEM_BOX" ? (RewardItemId, "T_Item_Box", "_item_ID")
-                : box == "EQUIP_BOX" ? (RewardEquipId, "T_Item_Equip_Box", "_equip_ID") : (RewardMaterialId, "T_Item_Material_Box", "_item_ID");
-            JsonElement? pick = Pick(TableRows(table, "_str_ID", Col(floor, "_sc_reward_strID_" + k)));
-            if (pick == null) return string.Empty;
-            Reward e = new Reward { rewardType = type, assetID = ColInt(pick.Value, column).ToString(), value = ColInt(floor, "_sc_reward_value_" + k) };
-            try { Apply(u, e, new RewardPacket()); }
+            Reward e = new Reward { rewardType = RewardTypeOf(Col(floor, "_sc_reward_type_" + k)), assetID = Col(floor, "_sc_reward_strID_" + k),
+                value = ColInt(floor, "_sc_reward_value_" + k) };
+            try { Apply(u, e, new RewardPacket()); }   // the box opened (GameServer.Camp.cs)
             catch (Refusal) { return string.Empty; }
+            int type = e.rewardType;
             if (type == RewardEquipId)
                 Push(r, 1207, w => w.Long(0).Int(InvenBag).Long(e.itemId).List(new[] { u.Find(u.Equips, "ItemSerial", e.itemId) }, (c, row) => row.Write(c)));
             else if (type == RewardItemId)
@@ -263,7 +260,7 @@ namespace Stubs.Server
             else
                 Push(r, 1208, w => w.Long(0).Int(InvenMaterial).Long(e.itemId).List(new Row[0], (c, row) => row.Write(c))
                     .List(new[] { u.Find(u.Materials, "ItemSerial", e.itemId) }, (c, row) => row.Write(c, "InvenType")));
-            return JsonSerializer.Serialize(new { m_Type = type, m_ID = ColInt(pick.Value, column), m_Count = e.value });
+            return JsonSerializer.Serialize(new { m_Type = type, m_ID = (int)ToLong(e.assetID), m_Count = e.value });
         }
 
         /// <summary>RESULT (StrParam1 1 cleared, 2 failed, 100 the map did not load): the field ends; a cleared explore zone's
@@ -282,10 +279,7 @@ namespace Stubs.Server
             record["ClearCnt"] = record.Int("ClearCnt") + 1;
             record["CubeCount"] = record.Int("CubeCount") + ColInt(zone.Value, "_cube_value");
             // every cube reward of the zone's cube type with the times it was taken, as the client's refresh reads each one
-            var taken = new Dictionary<int, int>();
-            using (JsonDocument doc = JsonDocument.Parse(record.Str("CubeReward") is { Length: > 0 } json ? json : "[]"))
-                foreach (JsonElement cube in doc.RootElement.EnumerateArray())
-                    taken[ColInt(cube, "aID")] = ColInt(cube, "Count");
+            Dictionary<int, int> taken = CubeTaken(record);   // GameServer.Camp.cs
             record["CubeReward"] = JsonSerializer.Serialize(TableRows("T_Field_Cube_Reward", "_str_ID", Col(zone.Value, "_cube_type"))
                 .Select(c => new { aID = ColInt(c, "ID"), Count = taken.GetValueOrDefault(ColInt(c, "ID")) }));
             Push(r, 1211, w => w.Int(1).Int(aid).List(new[] { record }, (c, row) => row.Write(c)));
