@@ -9,8 +9,8 @@ using UnityEngine;
 using VGameData;
 using Xunit;
 
-// The markets of the adventure's fields as the player meets them: the field's first floor walked to its exit, the market
-// floor the server made (its roll won by the fixture), the NPC's button, the party's walk to it, the market's screen with
+// The markets of the adventure's fields as the player meets them: the market floor of a field left by the portal (the
+// fixture's), gone back into from the camp, the NPC's button, the party's walk to it, the market's screen with
 // the offers the server drew from the mart tables, a purchase paid through the server (1400).
 public class MarketTests : IDisposable
 {
@@ -74,7 +74,8 @@ public class MarketTests : IDisposable
     [Fact]
     public void AUnitForHireJoinsForItsPrice()
     {
-        MarketRun.ToMarket(run, 411002, 409001, 0, "npc_campfire", eGUISetID.Market_Character);   // three knights of paradise
+        MarketRun.ToMarket(run, 411002, 409001, 0, "npc_campfire", eGUISetID.Market_Character,   // three knights of paradise
+            server => server.Give(defRewardType.GOLD, "", 2000));   // a returning player's gold: more than a new user's
         Transform units = GameRun.Find("set_market_character(Clone)").GetChild(0);
         Assert.Equal(3, units.childCount);
         int gold = VUserManager.Instance.GetGold(), count = VPlayerManager.Instance.m_UnitList.Count;
@@ -130,17 +131,19 @@ public class MarketTests : IDisposable
 /// <summary>A market floor reached as the player reaches one, its NPC met, its goods tapped.</summary>
 static class MarketRun
 {
-    /// <summary>The lobby (a new user's; a returning player's with what the fixture gives), the first field (its market on
-    /// the second floor, with the slots given), its first floor walked to the exit, the market floor loaded, its NPC's
-    /// button tapped: the party walks there and the screen opens.</summary>
+    /// <summary>A returning player (with what the fixture gives) who left zone 1's field by the portal on its market floor (the
+    /// second, with the slots given), the camp's portal tapped, the market floor loaded, its NPC's button tapped: the party
+    /// walks there and the screen opens.</summary>
     public static void ToMarket(GameRun run, int martId, int slot1, int slot2, string npc, eGUISetID screen, Action<GameServer> fixture = null)
     {
-        run.ToLobbyWithUser();
-        if (fixture != null) run.StartAgain(fixture);   // a returning player with what the fixture gives
-        run.Start.Server.LuckyMarket(martId, slot1, slot2);
-        StageRun.OpenWorld();
-        StageRun.EnterFirstField();
-        StageRun.WalkToExit(() => VFieldManager.Instance.CurrentFieldIndex() != 1);
+        run.ToLobbyWithUser().StartAgain(server =>
+        {
+            fixture?.Invoke(server);
+            server.MarketByThePortal(1, martId, slot1, slot2);
+        });
+        GameRun.TapObject("col_portal");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
+        GameRun.Tap("bt_start");
         GameRun.RunUntil(() => VFieldManager.Instance.IsMartField() && StageRun.Stage != null && NpcButton(npc) != null, "the market floor", 20f);
         GameRun.Tap(NpcButton(npc));
         GameRun.RunUntil(() => GameRun.IsOpen(screen), "the market open", 20f);

@@ -2,6 +2,7 @@
 // chapters after the tutorial, a unit's level, gold, items, keys, cleared zones, a fallen unit, PvP's point ...), set on
 // the last user made before the game starts again on its device and loads it. No action reaches these (internal,
 // visible to the tests alone).
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 
@@ -77,12 +78,21 @@ namespace Stubs.Server
             }
         }
 
-        /// <summary>The next field made has a market, as the luckiest rolls make one: the mart given on the second
-        /// floor, every good of its level on show, the units for hire at their deepest cut, the slots given
-        /// (T_Field_Mart_slot1/2 IDs, 0 none).</summary>
-        internal void LuckyMarket(int martId, int slot1Id = 0, int slot2Id = 0)
+        /// <summary>A field of the zone in progress whose second floor is the mart given (T_Field_Mart_Info), every good of its
+        /// level on show, with the slots given (T_Field_Mart_slot1/2 IDs, 0 none); the party on the mart's floor, left by the
+        /// portal (as LeaveFieldByThePortal).</summary>
+        internal void MarketByThePortal(int zone, int martId, int slot1Id = 0, int slot2Id = 0)
         {
-            lock (stateLock) luckyMarket = (martId, slot1Id, slot2Id);
+            lock (stateLock)
+            {
+                User u = LastUser();
+                List<JsonElement> fields = TableRows("T_Field_Info", "_zone", zone).OrderBy(f => ColInt(f, "_stage_number")).ToList();
+                List<int> ids = fields.Select(f => ColInt(f, "ID")).ToList(), stages = fields.Select(f => DrawStage(f).stage).ToList(), bosses = fields.Select(f => 0).ToList();
+                PutMarket(u, TableRow("T_Field_Mart_Info", martId).Value, 1, ids, stages, bosses, g => true,
+                    slot1Id == 0 ? null : TableRow("T_Field_Mart_slot1", slot1Id), slot2Id == 0 ? null : TableRow("T_Field_Mart_slot2", slot2Id));
+                u.Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 2, "FieldList", Json(ids), "StageList", Json(stages), "BossList", Json(bosses),
+                    "TombCount", ColInt(fields[0], "_tomb_count"), "TorchLight", TorchMax, "StateType", 1);
+            }
         }
     }
 }

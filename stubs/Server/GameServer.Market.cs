@@ -30,9 +30,7 @@ namespace Stubs.Server
             public readonly List<Row> MartEquips = new List<Row>();
         }
 
-        (int mart, int slot1, int slot2)? luckyMarket;
-
-        static bool Hit(int pct, bool lucky) => lucky || Random.Shared.Next(100) < pct;   // RandomUtils.IsHit
+        static bool Hit(int pct) => Random.Shared.Next(100) < pct;   // RandomUtils.IsHit
 
         static int Roll(JsonElement row, string column) => Random.Shared.Next(ColInt(row, column + "_min"), Math.Max(ColInt(row, column + "_min"), ColInt(row, column + "_max")) + 1);
 
@@ -41,22 +39,25 @@ namespace Stubs.Server
         {
             u.Mart = new Row(MartColumns);
             u.MartEquips.Clear();
-            var lucky = luckyMarket;
-            luckyMarket = null;
             JsonElement? zoneRow = TableRow("T_Field_Zone_Info", "_zone", zone.ToString());
-            if (zoneRow == null || fields.Count <= 2 || !Hit(ColInt(zoneRow.Value, "_mart_pct"), lucky != null)) return;
-            JsonElement? mart = lucky != null ? TableRow("T_Field_Mart_Info", "ID", lucky.Value.mart)
-                : Pick(TableRows("T_Field_Mart_Info", "_strID", Col(zoneRow.Value, "_mart_strID")).FindAll(m => ColInt(m, "_pdf") > 0));
+            if (zoneRow == null || fields.Count <= 2 || !Hit(ColInt(zoneRow.Value, "_mart_pct"))) return;
+            JsonElement? mart = Pick(TableRows("T_Field_Mart_Info", "_strID", Col(zoneRow.Value, "_mart_strID")).FindAll(m => ColInt(m, "_pdf") > 0));
             if (mart == null) return;
-            JsonElement m = mart.Value;
-            int at = lucky != null ? 1 : 1 + Random.Shared.Next(fields.Count - 1);
+            PutMarket(u, mart.Value, 1 + Random.Shared.Next(fields.Count - 1), fields, stages, bosses, g => Hit(ColInt(g, "_appearance_pct")),
+                Slot(mart.Value, 1), Slot(mart.Value, 2));
+        }
+
+        /// <summary>The mart put on the field's floor at that place, with the goods of its level that show and the slots given.</summary>
+        void PutMarket(User u, JsonElement m, int at, List<int> fields, List<int> stages, List<int> bosses, Func<JsonElement, bool> onShow,
+            JsonElement? slot1, JsonElement? slot2)
+        {
             fields.Insert(at, ColInt(m, "ID"));
             stages.Insert(at, 0);
             bosses.Insert(at, 0);
             string level = Col(m, "_mart_level");
             JsonArray goods = new JsonArray();
             if (Col(m, "_mart_type") == "CHOCHIRI_MART")
-                foreach (JsonElement g in TableRows("T_Field_Mart_Chochiri", "_mart_level", level).Where(g => Hit(ColInt(g, "_appearance_pct"), lucky != null)))
+                foreach (JsonElement g in TableRows("T_Field_Mart_Chochiri", "_mart_level", level).Where(onShow))
                 {
                     JsonElement? box = Pick(TableRows("T_Item_Equip_Box", "_str_ID", Col(g, "_reward_str_ID")));
                     JsonElement? info = box == null ? null : TableRow("T_Item_Equip_Info", ColInt(box.Value, "_equip_ID"));
@@ -69,35 +70,33 @@ namespace Stubs.Server
                         ["m_rValue"] = shown.Int("Count"), ["m_rUniqID"] = shown.Long("ItemSerial"), ["m_itemInfo"] = EquipInfo(shown), ["m_buyType"] = 0 });
                 }
             else if (Col(m, "_mart_type") == "BACHIRI_INN")
-                foreach (JsonElement g in TableRows("T_Field_Mart_Bachiri", "_mart_level", level).Where(g => Hit(ColInt(g, "_appearance_pct"), lucky != null)))
+                foreach (JsonElement g in TableRows("T_Field_Mart_Bachiri", "_mart_level", level).Where(onShow))
                 {
                     int cost = Roll(g, "_cost");
                     goods.Add(new JsonObject { ["m_aID"] = ColInt(g, "ID"), ["m_hp"] = Roll(g, "_hp_value"), ["m_mp"] = Roll(g, "_mp_value"),
                         ["m_cost"] = cost - cost % 100, ["m_count"] = 0 });   // VDataUtil.RtnClipNumber(cost, 100)
                 }
-            JsonElement? slot1 = Slot(m, 1, lucky?.slot1), slot2 = Slot(m, 2, lucky?.slot2);
             u.Mart = new Row(MartColumns, "MartID", ColInt(m, "ID"), "MartInfoJson", goods.ToJsonString(),
-                "MartSlotID1", slot1 == null ? 0 : ColInt(slot1.Value, "ID"), "MartSlotInfo1", slot1 == null ? string.Empty : ForHire(u, slot1.Value, lucky != null),
+                "MartSlotID1", slot1 == null ? 0 : ColInt(slot1.Value, "ID"), "MartSlotInfo1", slot1 == null ? string.Empty : ForHire(u, slot1.Value),
                 "MartSlotID2", slot2 == null ? 0 : ColInt(slot2.Value, "ID"), "MartSlotInfo2", slot2 == null ? string.Empty : SlotTwo(slot2.Value));
         }
 
-        /// <summary>A slot of the mart (by its pct, a row of its type by _pdf), or the one given (0: none).</summary>
-        JsonElement? Slot(JsonElement mart, int n, int? given)
+        /// <summary>A slot of the mart: by its pct, a row of its type by _pdf.</summary>
+        JsonElement? Slot(JsonElement mart, int n)
         {
             string table = "T_Field_Mart_slot" + n, type = "_mart_slot" + n + "_type";
-            if (given != null) return given == 0 ? null : TableRow(table, "ID", given.Value);
-            return Hit(ColInt(mart, "_mart_slot" + n + "_pct"), false) ? Pick(TableRows(table, type, Col(mart, type))) : null;
+            return Hit(ColInt(mart, "_mart_slot" + n + "_pct")) ? Pick(TableRows(table, type, Col(mart, type))) : null;
         }
 
         /// <summary>Slot 1: the units for hire (VDataMartSlot1), each of the slot's character box, with its price cut.</summary>
-        string ForHire(User u, JsonElement slot, bool lucky)
+        string ForHire(User u, JsonElement slot)
         {
             JsonArray units = new JsonArray();
             for (int i = 0; i < ColInt(slot, "_reward_value"); i++)
             {
                 JsonElement? pick = Pick(TableRows("T_Character_Box", "_str_ID", Col(slot, "_reward_str_ID")));
                 if (pick == null) continue;
-                int cut = lucky ? ColInt(slot, "_decrease_cost_pct_max") : Roll(slot, "_decrease_cost_pct");
+                int cut = Roll(slot, "_decrease_cost_pct");
                 units.Add(new JsonObject { ["m_aID"] = ColInt(slot, "ID"), ["m_salePct"] = cut, ["m_count"] = 0, ["m_uSerial"] = u.NewId(KindCharacter),
                     ["m_assetID"] = ColInt(pick.Value, "_Character_ID"), ["m_grade"] = GradeNormal, ["m_maxLv"] = FirstMaxLevel(GradeNormal) });
             }
