@@ -79,6 +79,23 @@ public class PvPTests : System.IDisposable
         Assert.Equal("1948", Text("txt_point"));   // league 7 loses 2 points (T_PVP_League)
     }
 
+    // At the round limit (PVP_ROUND_MAX, here 1) the reaper comes at each round's end, stops the auto battle and strikes
+    // the attackers (a quarter of their HP: no field, the default) until the match ends.
+    [Fact]
+    public void AtTheRoundLimitTheReaperEndsTheMatch()
+    {
+        run.ToLobbyWithUser("Hero").StartAgain(s => { PvPRun.Played(s, 1000, 1, 10); s.Set("Config", "PVP_ROUND_MAX", 1); });
+        PvPRun.ToArena();
+        PvPRun.StartMatch();
+        GameRun.RunUntil(() => GameRun.Find("bt_auto") != null, "the stage's auto battle", 20);
+        for (int reaper = 0; reaper < 8 && !GameRun.IsOpen(eGUISetID.Popup_PvPResult); reaper++)
+        {
+            GameRun.Tap("bt_auto");   // again after each reaper
+            GameRun.RunUntil(() => !StageRun.Stage.AutoMode || GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the reaper or the result", 20);
+        }
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_PvPResult), "the result", 20);
+    }
+
     [Fact]
     public void WithNoOtherUserTheMatchIsAgainstTheGamesMadeUpOpponent()
     {
