@@ -3,11 +3,11 @@
 // at the user's load (1218) and answered: 1218 the user's PvP state, 1221 the ranking (every game user by point),
 // 1223 the history, 1318 the defence setup saved, 1323 the history's rewards still to receive; 1309 of PvP (handed on
 // by GameServer.Field.cs): START uses a ticket and pushes the opponent (1226: the other user nearest by point, with its
-// PvP deck as its defence, its worn skins and research; none: no user), RESULT (5 won, 6 lost) changes the point and coin by the league's table
-// and writes the match into the defender's history. 1400 (GameServer.Reward.cs) with the PvP coin and tickets as reward
-// types and PvP's own requests: a ticket refill bought with gem, the coin shop's refresh and goods (a box's goods: what it
-// holds, drawn at the refresh), the league's weekly reward, a won defence's reward. The state pushed again (1218) where a
-// match or the league's reward changes it.
+// PvP deck as its defence, its worn skins and research; none: no user), RESULT (5 won, 6 lost) changes the point and
+// coin by the league's table and writes the match into the defender's history. 1400 (GameServer.Reward.cs) with the PvP
+// coin and tickets as reward types and PvP's own requests: a ticket refill bought with gem, the coin shop's refresh and
+// goods (a box's goods: what it holds, drawn at the refresh), the league's weekly reward, a won defence's reward. The
+// state pushed again (1218) where a match or the league's reward changes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
