@@ -8,16 +8,16 @@ public class DataCoreTests : IDisposable
     readonly GameRun run = new GameRun();
     public void Dispose() { run.Dispose(); }
 
-    // A cost of more potions than the bag holds (a reward's negative count, as VRewardManager checks a price): refused
-    // with the game's message; all of them is allowed.
+    // A cost of more potions than the bag holds (a reward's negative count, as VRewardManager checks a price; a row an
+    // item, as the server gives them): refused with the game's message; all of it is allowed.
     [Fact]
     public void UsingMoreOfAnItemThanTheBagHoldsIsRefused()
     {
-        run.ToLobbyWithUser().StartAgain(s => s.Give(defRewardType.ITEM, "HP_POTION_1", 3));
+        run.ToLobbyWithUser().StartAgain(s => s.Give(defRewardType.ITEM, "HP_POTION_1", 1));
 
-        Assert.True(VRewardManager.Instance.IsValid(defRewardType.ADD_ITEM, "HP_POTION_1", -3));
+        Assert.True(VRewardManager.Instance.IsValid(defRewardType.ADD_ITEM, "HP_POTION_1", -1));
         Assert.Null(CommonPopupManager.Instance.CurrentPopup);
-        Assert.False(VRewardManager.Instance.IsValid(defRewardType.ADD_ITEM, "HP_POTION_1", -4));
+        Assert.False(VRewardManager.Instance.IsValid(defRewardType.ADD_ITEM, "HP_POTION_1", -2));
         Assert.Equal("error_notEnoughMaterial", CommonPopupManager.Instance.CurrentPopup.message);
     }
 }

@@ -19,8 +19,6 @@ namespace Stubs.Server
         const int KindNone = 0;          // eUniqIDType.None: a billing guid is no unit's, item's or material's ID
         const int ReqPurchase = 76;      // eUserRewardType.PURCHASE
         const int ReqRelayGift = 66;     // TorsaroUiHoochiriGift's request
-        // The reward types of the shop's goods by the table's names (defRewardType.GetType).
-        static readonly Dictionary<string, int> GoodsTypes = new Dictionary<string, int> { { "GOLD", RewardGold }, { "GEM", RewardGem }, { "ITEM", RewardItem }, { "MATERIAL", RewardMaterial } };
 
         sealed partial class User
         {
@@ -66,8 +64,8 @@ namespace Stubs.Server
             if ((account > 0 && b.count >= account) || (account <= 0 && daily > 0 && b.count >= daily)) throw new Refusal(ErrorBadRequest, "BuyLimit");
             string cost = goods.GetProperty("_cost_type").GetString();
             if (cost == "FILM") throw new Refusal(ErrorBadRequest, "NoAdWatched");
-            p.Add(GoodsType(cost), goods.GetProperty("_cost_strID").GetString(), -goods.GetProperty("_cost_value").GetInt32());
-            p.Add(GoodsType(goods.GetProperty("_reward_type").GetString()), goods.GetProperty("_reward_strID").GetString(), goods.GetProperty("_reward_value").GetInt32());
+            p.Add(RewardTypeOf(cost), goods.GetProperty("_cost_strID").GetString(), -goods.GetProperty("_cost_value").GetInt32());
+            p.Add(RewardTypeOf(goods.GetProperty("_reward_type").GetString()), goods.GetProperty("_reward_strID").GetString(), goods.GetProperty("_reward_value").GetInt32());
 
             TryOn(u, p);   // the count only once the cost and the goods are sure
             b.count++;
@@ -83,8 +81,6 @@ namespace Stubs.Server
             try { Apply(u, p); }
             finally { putBack(); p.Updated.Clear(); }
         }
-
-        static int GoodsType(string name) => GoodsTypes.TryGetValue(name, out int type) ? type : throw Missing("RewardType");
 
         // ---- the relay gift (UI_HoochiriGift): four rewards a day, each after the event's play time since the last ----
 
@@ -121,7 +117,7 @@ namespace Stubs.Server
             if (taken >= 4) throw new Refusal(ErrorBadRequest, "RelayDone");
             if (PlayTime(u) - u.RelayPlayTime < e.GetProperty("_reward_need_time").GetInt32()) throw new Refusal(ErrorBadRequest, "RelayTime");
             string n = (taken + 1).ToString();
-            p.Add(GoodsType(Text(e, "_reward_type_" + n)), Text(e, "_reward_ID_" + n), e.GetProperty("_reward_value_" + n).GetInt32());
+            p.Add(RewardTypeOf(Text(e, "_reward_type_" + n)), Text(e, "_reward_ID_" + n), e.GetProperty("_reward_value_" + n).GetInt32());
             TryOn(u, p);
             u.RelayPlayTime = PlayTime(u);
             SetSave(u, "RelayRewardCnt", n, SaveServer);
