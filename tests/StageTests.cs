@@ -50,7 +50,8 @@ public class StageTests : IDisposable
     // A returning player's main character with a learned skill (DAMAGE_ATK_DEF_DOWN: on the monster in sight): pressed
     // before the player has looked at a monster, it is refused (TargetNone: the game's message); once a finger has picked
     // a fresh monster (its attack tile touched, slid off onto the monster), it hits it, costs its MP and puts its debuff
-    // on, which lowers its defence and goes with it. A fresh monster of the first field (80 HP) outlives the blow.
+    // on, which lowers its defence and goes with it. A fresh monster of the first field (80 HP) outlives the blow. On the
+    // caster's next turn the skill waits its cool time (the game's message).
     [Fact]
     public void AnActiveSkillHitsItsTargetAndLowersItsDefenceAndWithNoTargetItIsRefused()
     {
@@ -80,6 +81,15 @@ public class StageTests : IDisposable
         Assert.True(foe.IsLive);
         Assert.Contains(foe.BuffContainer, b => b.ID == 311001);
         Assert.True(foe.GetDefenceData(1, 1).m_defValue < def);
+
+        Character next = StageRun.AllyTurn();   // the caster's next turn: its skill (_cool_time 3) waits
+        while (next != null && next != caster)
+            next = StageRun.Act(next);
+        Assert.Same(caster, next);
+        GameRun.Find("bt_skill").SendMessage("OnPress", true);
+        GameRun.RunFrames(2);
+        Assert.Equal("tip_skillCool", GameRun.Find("set_msg(Clone)").GetChild(0).GetComponent<UILabel>().text);
+        Assert.Null(StageRun.Stage.activeSkillContext);
 
         StageRun.FightToTheEnd();
         CharacterContainer.Instance.LoopTotalAllies(c => Assert.Empty(c.BuffContainer));

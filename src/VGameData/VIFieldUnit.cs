@@ -39,7 +39,6 @@ namespace VGameData
         int GetSkillNeedMP(int _index);
         int GetSkillATK(int _index, int _factor);
         int GetSkillDamageType(int _skillIndex);
-        int GetSkillCoolTime();
         string GetSkillResName(int _idx);
     }
 }

@@ -112,8 +112,6 @@ namespace VGameData
             return (skill == null) ? 0 : VSkillManager.GetSkillDamageType(skill);
         }
 
-        public int GetSkillCoolTime() { return m_Data.m_cooltime; }
-
         public string GetSkillResName(int _idx)
         {
             T_Skill_Info skill = GetSkillAsset(_idx);

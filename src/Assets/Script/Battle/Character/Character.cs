@@ -169,7 +169,15 @@ public class Character : EventObj, iPawn
     public bool IsBoss { get { return IsMonster && GetMonsterUnit().IsBoss(); } }
     public bool IsEnemyCamp { get { return campPosition == defEnemyCamp || campPosition == defPvPCamp; } }
     public int ReadyEventCnt { get { return startEventQueue.Count; } }
-    public int GetMaxCoolTime { get { return _FieldUnit != null ? _FieldUnit.GetSkillCoolTime() : 0; } }
+    // the active skill's turns to wait (T_Skill_Info._cool_time), shortened by the buffs' SkillTurnDec (as the cast's log shows them)
+    public int GetMaxCoolTime
+    {
+        get
+        {
+            T_Skill_Info skill = _FieldUnit != null ? _FieldUnit.GetSkillAsset(_activeSkillIndex) : null;
+            return skill != null ? Math.Max(0, skill._cool_time - (int)_FieldUnit.buffStat.SkillTurnDec) : 0;
+        }
+    }
     public bool IsPlayingSkillAnim { get { return IsPlayingAnimation("Skill"); } }
     public bool IsPlayingEmotionAnim { get { return IsPlayingAnimation("Emotion"); } }
 
