@@ -279,8 +279,6 @@ namespace Stubs.Server
             int aid = ColInt(zone.Value, "ID");
             Row record = ZoneRecord(u, aid);
             if (record == null) u.Zones.Add(record = new Row(ZoneColumns, "uID", u.NewId(KindZone), "AssetID", aid, "CubeReward", "[]"));
-            record["ClearCnt"] = record.Int("ClearCnt") + 1;
-            record["CubeCount"] = record.Int("CubeCount") + ColInt(zone.Value, "_cube_value");
             // every cube reward of the zone's cube type with the times it was taken, as the client's refresh reads each one
             var taken = new Dictionary<int, int>();
             using (JsonDocument doc = JsonDocument.Parse(record.Str("CubeReward") is { Length: > 0 } json ? json : "[]"))
@@ -288,7 +286,11 @@ namespace Stubs.Server
                     taken[ColInt(cube, "aID")] = ColInt(cube, "Count");
             record["CubeReward"] = JsonSerializer.Serialize(TableRows("T_Field_Cube_Reward", "_str_ID", Col(zone.Value, "_cube_type"))
                 .Select(c => new { aID = ColInt(c, "ID"), Count = taken.GetValueOrDefault(ColInt(c, "ID")) }));
+            // pushed as it stood before this clear: the client's answer handler counts the clear and sets the cubes itself
+            // (VFieldRewardManager.SetCubeCount)
             Push(r, 1211, w => w.Int(1).Int(aid).List(new[] { record }, (c, row) => row.Write(c)));
+            record["ClearCnt"] = record.Int("ClearCnt") + 1;
+            record["CubeCount"] = record.Int("CubeCount") + ColInt(zone.Value, "_cube_value");
             return Command(r, r.Str("StrParam1"), aid.ToString(), record.Int("CubeCount").ToString()).Str(string.Empty).Done();
         }
     }

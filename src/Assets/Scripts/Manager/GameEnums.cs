@@ -20,6 +20,6 @@ public enum eGameModeType
 	dungeon = 2,
 	PVP = 3,
 	returntoathome = 4,
-	ADVENTURE = 4,
+	ADVENTURE = 1,
 	setting = 5,
 }
