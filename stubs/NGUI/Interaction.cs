@@ -30,10 +30,16 @@ public partial class EventDelegate
         return true;
     }
 
+    /// <summary>Runs each callback; one that throws is logged and the others run on (NGUI's own catches them so: the button's
+    /// current is cleared after, and the next tap is taken).</summary>
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
-        foreach (EventDelegate del in list.ToArray()) del?.Execute();
+        foreach (EventDelegate del in list.ToArray())
+        {
+            try { del?.Execute(); }
+            catch (System.Exception e) { Debug.LogException(e is System.Reflection.TargetInvocationException ? e.InnerException : e); }
+        }
     }
 
     /// <summary>Adds the callback unless the list holds it already.</summary>
