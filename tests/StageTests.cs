@@ -160,8 +160,8 @@ public class StageTests : IDisposable
         Assert.Equal(new Vector3(at.x, at.z, 0) * 8.4f, map.point.localPosition);
     }
 
-    // The top menu's map button opens the field's floors (set_totalMap: UI_miniMap): the stage's name, a point a floor,
-    // the current floor's mark on the first.
+    // The top menu's map button opens the field's floors (set_totalMap: UI_miniMap): the stage's name, a point a floor
+    // sized by its stage, the current floor's mark on the first.
     [Fact]
     public void TheTopMenusMapShowsTheFieldsFloors()
     {
@@ -177,6 +177,7 @@ public class StageTests : IDisposable
         Assert.True(VFieldManager.Instance.MaxStageCount > 1);
         Assert.Equal(curve.GetChild(0).position, floors.Find("ef_current").position);
         Assert.Equal("btn_slider", curve.GetChild(0).GetChild(0).GetComponent<UISprite>().spriteName);   // not passed yet
+        Assert.InRange(curve.GetChild(0).GetChild(1).GetComponent<UISprite>().width, 40, 90);   // its size by its stage (or market)
     }
 
     // The side menu's torch: full as the field starts (its oil refused: error_oil_max); a battle burns some (the server's

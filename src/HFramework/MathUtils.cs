@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 namespace HFramework
 {
@@ -10,6 +14,20 @@ namespace HFramework
         // lists and objects that a constructor fills are replaced by the JSON's, not added to
         private static readonly JsonSerializerSettings s_parseSettings =
             new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
+
+        // the engine's structs (Vector3 ...) written as their fields, x, y, z, as Unity writes them (their normalized loops)
+        private static readonly JsonSerializerSettings s_writeSettings =
+            new JsonSerializerSettings { ContractResolver = new EngineStructFields() };
+
+        private sealed class EngineStructFields : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type _type)
+            {
+                if (_type.IsValueType && _type.Namespace == "UnityEngine")
+                    return _type.GetFields(BindingFlags.Public | BindingFlags.Instance).Cast<MemberInfo>().ToList();
+                return base.GetSerializableMembers(_type);
+            }
+        }
 
         public static int ToInt(object _value) { return _value.ToInt(); }
         public static long ToLong(object _value) { return _value.ToLong(); }
@@ -32,7 +50,7 @@ namespace HFramework
 
         public static string ToJson<T>(T _obj)
         {
-            return JsonConvert.SerializeObject(_obj);
+            return JsonConvert.SerializeObject(_obj, s_writeSettings);
         }
 
         public static T ParseJson<T>(string _json)
