@@ -143,6 +143,48 @@ public class StageTests : IDisposable
         GameRun.Tap("bt_camp");
         GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.Find("bt_Adventure") != null, "back in the camp", 20f);
     }
+
+    // A party that falls in a field ends it (1309 RESULT, failed): a returning player's party of one hired unit at 1 HP (the
+    // main left out by the character list), its battle lost; the explorer's result shows the failure, the gold lost as it
+    // reckons it (INIT_GOLD_SAVE 50 kept) is gone. Started again, the fallen unit is dead: the character list refuses it
+    // back into the party (error_partyMemberDead).
+    [Fact]
+    public void APartyThatFallsEndsTheFieldWithItsResult()
+    {
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(server =>
+        {
+            raven = server.Give(defRewardType.CHARACTER_1, "100002");
+            server.Set(raven, "Hp", 1);
+        });
+        CharRun.OpenCharacterList();
+        CharRun.TapUnit(VPlayerManager.Instance.GetMainUnit().GetUniqID());
+        GameRun.Tap("bt_join");   // out of the party
+        CharRun.TapUnit(raven);
+        GameRun.Tap("bt_join");
+        GameRun.Tap("bt_confirm");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        int gold = VUserManager.Instance.GetGold();
+
+        StageRun.MeetNearestMonster();
+        for (Character unit = StageRun.AllyTurn(); unit != null; )
+            unit = StageRun.Act(unit);
+        GameRun.RunUntil(() => GameRun.Find("bt_camp") != null, "the result's button", 20f);
+        Assert.True(GameRun.Find("set_fail") != null && GameRun.Find("set_clear") == null, "failed");
+        Assert.Equal(gold - gold / 2, VUserManager.Instance.GetGold());
+        GameRun.Tap("bt_camp");
+        GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.Find("bt_Adventure") != null, "back in the camp", 20f);
+
+        run.StartAgain();
+        CharRun.OpenCharacterList();
+        CharRun.TapUnit(raven);
+        GameRun.Tap("bt_join");   // out of the party, and back: refused
+        CharRun.TapUnit(raven);
+        GameRun.Tap("bt_join");
+        Assert.Equal("error_partyMemberDead", CommonPopupManager.Instance.CurrentPopup.message);
+    }
     // The minimap's button opens the field's whole map: the minimap's drawing on it, the party's point where the party stands.
     [Fact]
     public void TheMinimapsButtonOpensTheFieldsMapWithThePartyOnIt()
@@ -354,11 +396,11 @@ static class StageRun
     static bool Waits(Character unit) => Stage.battleMode && unit != null && !unit.IsEnemyCamp && Stage.IsCurrentTurnCha(unit)
         && Stage.MoveManager.IsCurrentStateBegin && unit.ReadyEventCnt == 0 && !Stage.isSkillCastDoing;
 
-    /// <summary>Frames until a party member's turn waits for the player's tap, or the battle's end.</summary>
+    /// <summary>Frames until a party member's turn waits for the player's tap, or the battle's end (or the party's fall).</summary>
     public static Character AllyTurn()
     {
-        GameRun.RunUntil(() => !Stage.battleMode || Waits(TurnUnit), "an ally's turn", 20f);
-        return Stage.battleMode ? TurnUnit : null;
+        GameRun.RunUntil(() => !Stage.battleMode || CharacterContainer.Instance.GetAlliesCount() == 0 || Waits(TurnUnit), "an ally's turn", 20f);
+        return Stage.battleMode && CharacterContainer.Instance.GetAlliesCount() > 0 ? TurnUnit : null;
     }
 
     public static IntVector2 Tile(Character unit, ActionTile.TileType type) => unit.behaviourTile.Find(t => t.Type == type).tileIndex;

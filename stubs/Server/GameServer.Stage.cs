@@ -4,7 +4,7 @@
 // and maybe a boss of its boss box, by _pdf; a market: GameServer.Market.cs) and pushes it (1209); the monsters and objects
 // are the client's to place. MOVE goes to a floor of that field (the first entry of a floor gives one of the cleared
 // floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
-// count and cubes, 1211). The field in progress and the zones' records are pushed at the login (1209, 1211). A battle's
+// count and cubes, 1211; a failed field's gold lost). The field in progress and the zones' records are pushed at the login (1209, 1211). A battle's
 // reward (1400 ReqType 4): the monsters' drops and experience, the torch's burning. The torch (the field's TorchLight):
 // full as a field starts or is gone back into, lowered by each battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
 using System;
@@ -18,7 +18,7 @@ namespace Stubs.Server
     {
         const int GameModeMove = 3, GameModeContinue = 4, GameModeResult = 5;   // eGameModeCmdType
         const int ModeExplore = 1, ZoneDarkness = 100, ZoneModeDarkness = 5;     // VUserManager.GAME_MODE.EXPLORE, the darkness zone and its _mode
-        const int ResultClear = 1;                                              // NetResultGameMode: 1 cleared, 2 failed, 100 the map did not load
+        const int ResultClear = 1, ResultFailed = 2;                            // NetResultGameMode: 1 cleared, 2 failed, 100 the map did not load
         const string FieldColumns = "ZoneIdx:i FieldIdx:i FieldList:s SoulCount:i TombCount:i ObjectInfo:s MonsterInfo:s StageList:s BossList:s "
             + "TorchLight:i StateType:i";
         const string ZoneColumns = "uID:l AssetID:i CubeCount:i CubeReward:s ClearCnt:i";
@@ -266,12 +266,14 @@ namespace Stubs.Server
             return JsonSerializer.Serialize(new { m_Type = type, m_ID = ColInt(pick.Value, column), m_Count = e.value });
         }
 
-        /// <summary>RESULT (StrParam1 1 cleared, 2 failed, 100 the map did not load): the field ends; a cleared explore zone's
-        /// record counts the clear and the zone's cubes (answered: the zone's ID and its cubes, the records pushed, 1211).</summary>
+        /// <summary>RESULT (StrParam1 1 cleared, 2 failed, 100 the map did not load): the field ends; a failed one loses its gold;
+        /// a cleared explore zone's record counts the clear and the zone's cubes (answered: the zone's ID and its cubes, the
+        /// records pushed, 1211).</summary>
         byte[] ResultField(Request r, User u)
         {
             Row field = u.Field;
             u.Field = null;
+            if (field != null && r.Int("StrParam1") == ResultFailed) LoseGold(r, u);
             if (field == null || r.Int("StrParam1") != ResultClear || u.Info.Int("GameMode") != ModeExplore || field.Int("ZoneIdx") == ZoneDarkness)
                 return Command(r).Str(string.Empty).Done();
             JsonElement? zone = TableRow("T_Field_Zone_Info", "_zone", field.Int("ZoneIdx").ToString());
@@ -292,6 +294,18 @@ namespace Stubs.Server
             record["ClearCnt"] = record.Int("ClearCnt") + 1;
             record["CubeCount"] = record.Int("CubeCount") + ColInt(zone.Value, "_cube_value");
             return Command(r, r.Str("StrParam1"), aid.ToString(), record.Int("CubeCount").ToString()).Str(string.Empty).Done();
+        }
+
+        /// <summary>A failed field's gold lost as the client's result reckons it (UI_ExplorerResult.ShowGold): all but the config's
+        /// INIT_GOLD_SAVE percent, less the research's RESEARCH_GOLD_SAVE percent kept; the user's columns pushed (1202).</summary>
+        void LoseGold(Request r, User u)
+        {
+            int gold = u.Info.Int("Gold"), save = 0;
+            foreach (Row skill in u.PartySkills.Where(s => s.Int("Level") > 0))
+                if (TableRow("T_Party_Research_Info", skill.Int("AssetID")) is JsonElement info && Col(info, "_strID") == "RESEARCH_GOLD_SAVE")
+                    save += ColInt(info, "_effect_base") + ColInt(info, "_effect_factor") * (skill.Int("Level") - 1);
+            u.Info["Gold"] = gold - (gold * (100 - ConfigInt("INIT_GOLD_SAVE", 0)) / 100 - gold * save / 100);
+            Push(r, 1202, w => { u.Info.Write(w); return w; });
         }
     }
 }

@@ -982,13 +982,14 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 			return;
 		}
 
-		if (VUserManager.Instance.GameMode == (int)VUserManager.GAME_MODE.DUNGEON)
+		if (VUserManager.Instance.GameMode == (int)VUserManager.GAME_MODE.DUNGEON || VUserManager.Instance.GameMode == VUserManager.GAME_MODE.EXPLORE)
 		{
 			CharacterContainer.Instance.LoopDeadAllies( iter => 
 			{
 				if ( iter._humanType == 0 )
 				{
 					iter.GetPlayerUnit().m_Data.m_humanType = -1;
+					VPlayerManager.Instance.NetSaveUnit(iter._uniqID, 0, "HumanType", "Hp");	// the death kept on the server
 				}
 			});
 			beforeFailGold = VUserManager.Instance.GetGold();

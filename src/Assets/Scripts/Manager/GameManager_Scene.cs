@@ -34,15 +34,19 @@ public partial class GameManager
         Singleton<VUserManager>.Instance.SetSceneType(eSceneType.Stage, true);
     }
 
-    // Leaving a field: given up (retreat), finished (come back, cleared or not), or warped from the depot.
+    // Leaving a field: given up (retreat: the field ends failed, the server takes the gold its result showed lost),
+    // finished (come back after its result, the field over; or warped out by the portal, the field kept to go back
+    // into), or warped from the depot.
     public void RetreatCamp()
     {
-        MoveScene("Camp");
+        Singleton<VFieldManager>.Instance.NetResultGameMode((int)VFieldManager.DungeonState.Failed, _p => ComeBackCamp(true), _p => ComeBackCamp(true));
     }
 
     public void ComeBackCamp(bool _clear)
     {
         Debug.Log("ComeBackCamp : clear=" + _clear);
+        if (_clear)
+            Singleton<VFieldManager>.Instance.ResetFieldData();
         MoveScene("Camp");
     }
 
