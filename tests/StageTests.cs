@@ -47,6 +47,23 @@ public class StageTests : IDisposable
         Assert.True(main.m_Data.m_exp > 0, "the battle's experience");
     }
 
+    // A monster killed by an overkill (one blow of 1.5 times its max HP, OVER_KILL_FACTOR_MONSTER) gives its overkill reward
+    // beside its plain drop: a returning player's main of great strength fells each monster of the first field (80 HP; gold
+    // 10, and an overkill's gold 20 at permil 1000) with one blow, and the battle's gold is 30 a monster.
+    [Fact]
+    public void AMonsterKilledByAnOverkillGivesItsOverkillReward()
+    {
+        run.ToLobbyWithUser().StartAgain(server => server.Set("Main", "IncreaseSTR", 300));
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        int gold = VUserManager.Instance.GetGold();
+
+        StageRun.MeetNearestMonster();
+        List<Character> foes = StageRun.Foes();
+        StageRun.FightToTheEnd();
+        Assert.Equal(gold + 30 * foes.Count, VUserManager.Instance.GetGold());
+    }
+
     // A returning player's main character with a learned skill (DAMAGE_ATK_DEF_DOWN: on the monster in sight): pressed
     // before the player has looked at a monster, it is refused (TargetNone: the game's message); once a finger has picked
     // a fresh monster (its attack tile touched, slid off onto the monster), it hits it, costs its MP and puts its debuff

@@ -5,7 +5,7 @@
 // are the client's to place. MOVE goes to a floor of that field (the first entry of a floor gives one of the cleared
 // floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
 // count and cubes, 1211; a failed field's gold lost). The field in progress and the zones' records are pushed at the login (1209, 1211). A battle's
-// reward (1400 ReqType 4): the monsters' drops and experience, the torch's burning. The torch (the field's TorchLight):
+// reward (1400 ReqType 4): the monsters' drops (an overkill's too) and experience, the torch's burning. The torch (the field's TorchLight):
 // full as a field starts or is gone back into, lowered by each battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
 using System;
 using System.Collections.Generic;
@@ -119,28 +119,29 @@ namespace Stubs.Server
         const int ReqBattleReward = 4, RewardPartyExp = 103;   // VMonsterManager.REQTYPE_BATTLE_REWARD, defRewardType.REWARD_PARTY_EXP
         const int HumanNormalMax = 0;                            // VPlayerUnit.GetNeedExp: a unit of a human type above 0 needs _need_exp_main
 
-        /// <summary>The battle's monsters (paramStr: their asset IDs) give their drops (each of a monster's three rewards by its
-        /// _drop_permil, those of the reward types kept here) and their _acq_exp to each party member alive after the battle;
-        /// the party's HP, MP and cooldown after it (resultStr1: VPacketPlayerBattleResult) are kept.</summary>
+        /// <summary>The battle's monsters (paramStr: each one's asset ID and 1 when an overkill killed it) give their drops (each
+        /// of a monster's three rewards by its _drop_permil, and an overkilled one's _ok_reward by its permil, those of the reward
+        /// types kept here) and their _acq_exp to each party member alive after the battle; the party's HP, MP and cooldown
+        /// after it (resultStr1: VPacketPlayerBattleResult) are kept.</summary>
         [RewardRule(ReqBattleReward)]
         void BattleReward(Request r, User u, RewardPacket p)
         {
-            int[] monsters;
-            try { monsters = JsonSerializer.Deserialize<int[]>(p.paramStr); }
+            int[][] monsters;
+            try { monsters = JsonSerializer.Deserialize<int[][]>(p.paramStr); }
             catch (JsonException) { monsters = null; }
-            if (monsters == null || monsters.Length == 0) throw Missing("Monster");
+            if (monsters == null || monsters.Length == 0 || Array.Exists(monsters, m => m == null || m.Length != 2)) throw Missing("Monster");
             int exp = 0;
             var drops = new Dictionary<(int, string), int>();
-            foreach (int id in monsters)
+            foreach (int[] killed in monsters)
             {
-                JsonElement monster = TableRow("T_Field_Monster", id) ?? throw Missing("Monster");
+                JsonElement monster = TableRow("T_Field_Monster", killed[0]) ?? throw Missing("Monster");
                 exp += ColInt(monster, "_acq_exp");
-                for (int i = 1; i <= 3; i++)
+                foreach (string drop in new[] { "_reward1_", "_reward2_", "_reward3_", "_ok_reward_" }.Take(killed[1] == 1 ? 4 : 3))
                 {
-                    int type = RewardTypeOf(Col(monster, "_reward" + i + "_type"));
-                    if (type == 0 || System.Random.Shared.Next(1000) >= ColInt(monster, "_reward" + i + "_drop_permil")) continue;
-                    var key = (type, Col(monster, "_reward" + i + "_strID"));
-                    drops[key] = drops.GetValueOrDefault(key) + ColInt(monster, "_reward" + i + "_value");
+                    int type = RewardTypeOf(Col(monster, drop + "type"));
+                    if (type == 0 || System.Random.Shared.Next(1000) >= ColInt(monster, drop + "drop_permil")) continue;
+                    var key = (type, Col(monster, drop + "strID"));
+                    drops[key] = drops.GetValueOrDefault(key) + ColInt(monster, drop + "value");
                 }
             }
             foreach (var drop in drops) p.Add(drop.Key.Item1, drop.Key.Item2, drop.Value);

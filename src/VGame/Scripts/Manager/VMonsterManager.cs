@@ -191,25 +191,25 @@ namespace VGameData {
             m_battleObjBreakCount++;
         }
 
-        // Asks the server for the reward of the battle's monsters (their asset IDs, the party's state after the
-        // battle, the objects broken). Returns 1 when the request went out (a callback ends the battle), 0 when
-        // there was nothing to reward.
+        // Asks the server for the reward of the battle's monsters (each one's asset ID and 1 when an overkill killed it, 0
+        // else; the party's state after the battle, the objects broken). Returns 1 when the request went out (a callback
+        // ends the battle), 0 when there was nothing to reward.
         public int OnBattleReward(List<long> _enemyIDs, string _battleResult, bool _isAuto, Action _successCB, Action _failCB)
         {
-            List<int> assetIDs = new List<int>();
+            List<int[]> monsters = new List<int[]>();
             foreach (long uniqID in _enemyIDs)
             {
                 VMonsterUnit unit = FindUniqID(uniqID) ?? m_removedList.Find(m => m.m_Data.m_uniqID == uniqID);
                 if (unit != null)
-                    assetIDs.Add(unit.m_Data.m_assetID);
+                    monsters.Add(new[] { unit.m_Data.m_assetID, unit.GetOverKill() ? 1 : 0 });
             }
             m_removedList.Clear();
-            if (assetIDs.Count == 0)
+            if (monsters.Count == 0)
                 return 0;
 
             CUserRewardPacket packet = new CUserRewardPacket();
             packet.reqType = REQTYPE_BATTLE_REWARD;
-            packet.paramStr = MathUtils.ToJson(assetIDs);
+            packet.paramStr = MathUtils.ToJson(monsters);
             packet.resultStr1 = _battleResult;
             packet.resultStr2 = _isAuto ? "1" : "0";
             packet.resultStr3 = m_battleObjBreakCount.ToString();
