@@ -4,9 +4,10 @@
 // and maybe a boss of its boss box, by _pdf; a market: GameServer.Market.cs) and pushes it (1209); the monsters and objects
 // are the client's to place. MOVE goes to a floor of that field (the first entry of a floor gives one of the cleared
 // floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
-// count and cubes, 1211; a failed field's gold lost). The field in progress and the zones' records are pushed at the login (1209, 1211). A battle's
-// reward (1400 ReqType 4): the monsters' drops (an overkill's too) and experience, the torch's burning. The torch (the field's TorchLight):
-// full as a field starts or is gone back into, lowered by each battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
+// count and cubes, 1211; a failed field's gold lost). The field in progress and the zones' records are pushed at the
+// login (1209, 1211). A battle's reward (1400 ReqType 4): the monsters' drops (an overkill's too) and experience, the
+// torch's burning. The torch (the field's TorchLight): full as a field starts or is gone back into, lowered by each
+// battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
 using System;
 using System.Collections.Generic;
 using System.Linq;
