@@ -103,6 +103,7 @@ public class CampTests : IDisposable
         int crystals = VUserManager.Instance.GetCrystal(), gem = VUserManager.Instance.GetGem();
         GameRun.Tap("bt_soul");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.SoulSearch), "the soul search open");
+        GameRun.PassGuide();
         Assert.NotNull(GameRun.Find("txt_noSoul"));
 
         GameRun.Tap("bt_refresh");
@@ -177,6 +178,7 @@ public class CampTests : IDisposable
         });
         GameRun.TapObject("col_coffin");
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.CharacterSelect), "the coffin's list");
+        GameRun.PassGuide();
         GameRun.Tap(UnityEngine.Object.FindObjectsOfType<ButtonHelper_Long>().First(b => b.index == fallen && b.GetComponent<UIButton>() != null).transform);
         GameRun.Tap("bt_recovery");
         GameRun.RunUntil(() => VPlayerManager.Instance.FindUniqID(fallen).m_Data.m_humanType == (int)VPlayerUnit.ORDER.SLEEP, "the unit in the coffin");
