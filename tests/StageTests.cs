@@ -60,10 +60,28 @@ public class StageTests : IDisposable
         CharacterContainer.Instance.LoopEnemy(c => Assert.True(c.IsLive && boxes.Contains(c.GetFieldUnitData().GetAssetID()), "a monster of the field's boxes"));
     }
 
+    // A monster killed by an overkill (one blow of 1.5 times its max HP, OVER_KILL_FACTOR_MONSTER) gives its overkill reward
+    // beside its plain drop: a returning player's main of great strength fells each monster of the first field (80 HP; gold
+    // 10, and an overkill's gold 20 at permil 1000) with one blow, and the battle's gold is 30 a monster.
+    [Fact]
+    public void AMonsterKilledByAnOverkillGivesItsOverkillReward()
+    {
+        run.ToLobbyWithUser().StartAgain(server => server.Set("Main", "IncreaseSTR", 300));
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        int gold = VUserManager.Instance.GetGold();
+
+        StageRun.MeetNearestMonster();
+        List<Character> foes = StageRun.Foes();
+        StageRun.FightToTheEnd();
+        Assert.Equal(gold + 30 * foes.Count, VUserManager.Instance.GetGold());
+    }
+
     // A returning player's main character with a learned skill (DAMAGE_ATK_DEF_DOWN: on the monster in sight): pressed
     // before the player has looked at a monster, it is refused (TargetNone: the game's message); once a finger has picked
     // a fresh monster (its attack tile touched, slid off onto the monster), it hits it, costs its MP and puts its debuff
-    // on, which lowers its defence and goes with it. A fresh monster of the first field (80 HP) outlives the blow.
+    // on, which lowers its defence and goes with it. A fresh monster of the first field (80 HP) outlives the blow. On the
+    // caster's next turn the skill waits its cool time (the game's message).
     [Fact]
     public void AnActiveSkillHitsItsTargetAndLowersItsDefenceAndWithNoTargetItIsRefused()
     {
@@ -93,6 +111,15 @@ public class StageTests : IDisposable
         Assert.True(foe.IsLive);
         Assert.Contains(foe.BuffContainer, b => b.ID == 311001);
         Assert.True(foe.GetDefenceData(1, 1).m_defValue < def);
+
+        Character next = StageRun.AllyTurn();   // the caster's next turn: its skill (_cool_time 3) waits
+        while (next != null && next != caster)
+            next = StageRun.Act(next);
+        Assert.Same(caster, next);
+        GameRun.Find("bt_skill").SendMessage("OnPress", true);
+        GameRun.RunFrames(2);
+        Assert.Equal("tip_skillCool", GameRun.Find("set_msg(Clone)").GetChild(0).GetComponent<UILabel>().text);
+        Assert.Null(StageRun.Stage.activeSkillContext);
 
         StageRun.FightToTheEnd();
         CharacterContainer.Instance.LoopTotalAllies(c => Assert.Empty(c.BuffContainer));
@@ -146,6 +173,48 @@ public class StageTests : IDisposable
         GameRun.Tap("bt_camp");
         GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.Find("bt_Adventure") != null, "back in the camp", 20f);
     }
+
+    // A party that falls in a field ends it (1309 RESULT, failed): a returning player's party of one hired unit at 1 HP (the
+    // main left out by the character list), its battle lost; the explorer's result shows the failure, the gold lost as it
+    // reckons it (INIT_GOLD_SAVE 50 kept) is gone. Started again, the fallen unit is dead: the character list refuses it
+    // back into the party (error_partyMemberDead).
+    [Fact]
+    public void APartyThatFallsEndsTheFieldWithItsResult()
+    {
+        long raven = 0;
+        run.ToLobbyWithUser().StartAgain(server =>
+        {
+            raven = server.Give(defRewardType.CHARACTER_1, "100002");
+            server.Set(raven, "Hp", 1);
+        });
+        CharRun.OpenCharacterList();
+        CharRun.TapUnit(VPlayerManager.Instance.GetMainUnit().GetUniqID());
+        GameRun.Tap("bt_join");   // out of the party
+        CharRun.TapUnit(raven);
+        GameRun.Tap("bt_join");
+        GameRun.Tap("bt_confirm");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        int gold = VUserManager.Instance.GetGold();
+
+        StageRun.MeetNearestMonster();
+        for (Character unit = StageRun.AllyTurn(); unit != null; )
+            unit = StageRun.Act(unit);
+        GameRun.RunUntil(() => GameRun.Find("bt_camp") != null, "the result's button", 20f);
+        Assert.True(GameRun.Find("set_fail") != null && GameRun.Find("set_clear") == null, "failed");
+        Assert.Equal(gold - gold / 2, VUserManager.Instance.GetGold());
+        GameRun.Tap("bt_camp");
+        GameRun.RunUntil(() => Application.loadedLevelName == "Camp" && GameRun.Find("bt_Adventure") != null, "back in the camp", 20f);
+
+        run.StartAgain();
+        CharRun.OpenCharacterList();
+        CharRun.TapUnit(raven);
+        GameRun.Tap("bt_join");   // out of the party, and back: refused
+        CharRun.TapUnit(raven);
+        GameRun.Tap("bt_join");
+        Assert.Equal("error_partyMemberDead", CommonPopupManager.Instance.CurrentPopup.message);
+    }
     // The minimap's button opens the field's whole map: the minimap's drawing on it, the party's point where the party stands.
     [Fact]
     public void TheMinimapsButtonOpensTheFieldsMapWithThePartyOnIt()
@@ -167,8 +236,8 @@ public class StageTests : IDisposable
         Assert.Equal(new Vector3(at.x, at.z, 0) * 8.4f, map.point.localPosition);
     }
 
-    // The top menu's map button opens the field's floors (set_totalMap: UI_miniMap): the stage's name, a point a floor,
-    // the current floor's mark on the first.
+    // The top menu's map button opens the field's floors (set_totalMap: UI_miniMap): the stage's name, a point a floor
+    // sized by its stage, the current floor's mark on the first.
     [Fact]
     public void TheTopMenusMapShowsTheFieldsFloors()
     {
@@ -184,6 +253,7 @@ public class StageTests : IDisposable
         Assert.True(VFieldManager.Instance.MaxStageCount > 1);
         Assert.Equal(curve.GetChild(0).position, floors.Find("ef_current").position);
         Assert.Equal("btn_slider", curve.GetChild(0).GetChild(0).GetComponent<UISprite>().spriteName);   // not passed yet
+        Assert.InRange(curve.GetChild(0).GetChild(1).GetComponent<UISprite>().width, 40, 90);   // its size by its stage (or market)
     }
 
     // The side menu's torch: full as the field starts (its oil refused: error_oil_max); a battle burns some (the server's
@@ -360,11 +430,11 @@ static class StageRun
     static bool Waits(Character unit) => Stage.battleMode && unit != null && !unit.IsEnemyCamp && Stage.IsCurrentTurnCha(unit)
         && Stage.MoveManager.IsCurrentStateBegin && unit.ReadyEventCnt == 0 && !Stage.isSkillCastDoing;
 
-    /// <summary>Frames until a party member's turn waits for the player's tap, or the battle's end.</summary>
+    /// <summary>Frames until a party member's turn waits for the player's tap, or the battle's end (or the party's fall).</summary>
     public static Character AllyTurn()
     {
-        GameRun.RunUntil(() => !Stage.battleMode || Waits(TurnUnit), "an ally's turn", 20f);
-        return Stage.battleMode ? TurnUnit : null;
+        GameRun.RunUntil(() => !Stage.battleMode || CharacterContainer.Instance.GetAlliesCount() == 0 || Waits(TurnUnit), "an ally's turn", 20f);
+        return Stage.battleMode && CharacterContainer.Instance.GetAlliesCount() > 0 ? TurnUnit : null;
     }
 
     public static IntVector2 Tile(Character unit, ActionTile.TileType type) => unit.behaviourTile.Find(t => t.Type == type).tileIndex;

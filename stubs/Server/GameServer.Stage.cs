@@ -4,9 +4,10 @@
 // and maybe a boss of its boss box, by _pdf; a market: GameServer.Market.cs) and pushes it (1209); the monsters and objects
 // are the client's to place. MOVE goes to a floor of that field (the first entry of a floor gives one of the cleared
 // floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
-// count and cubes, 1211). The field in progress and the zones' records are pushed at the login (1209, 1211). A battle's
-// reward (1400 ReqType 4): the monsters' drops and experience, the torch's burning. The torch (the field's TorchLight):
-// full as a field starts or is gone back into, lowered by each battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
+// count and cubes, 1211; a failed field's gold lost). The field in progress and the zones' records are pushed at the
+// login (1209, 1211). A battle's reward (1400 ReqType 4): the monsters' drops (an overkill's too) and experience, the
+// torch's burning. The torch (the field's TorchLight): full as a field starts or is gone back into, lowered by each
+// battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +19,7 @@ namespace Stubs.Server
     {
         const int GameModeMove = 3, GameModeContinue = 4, GameModeResult = 5;   // eGameModeCmdType
         const int ModeExplore = 1, ZoneDarkness = 100, ZoneModeDarkness = 5;     // VUserManager.GAME_MODE.EXPLORE, the darkness zone and its _mode
-        const int ResultClear = 1;                                              // NetResultGameMode: 1 cleared, 2 failed, 100 the map did not load
+        const int ResultClear = 1, ResultFailed = 2;                            // NetResultGameMode: 1 cleared, 2 failed, 100 the map did not load
         const string FieldColumns = "ZoneIdx:i FieldIdx:i FieldList:s SoulCount:i TombCount:i ObjectInfo:s MonsterInfo:s StageList:s BossList:s "
             + "TorchLight:i StateType:i";
         const string ZoneColumns = "uID:l AssetID:i CubeCount:i CubeReward:s ClearCnt:i";
@@ -107,28 +108,29 @@ namespace Stubs.Server
         const int ReqBattleReward = 4, RewardPartyExp = 103;   // VMonsterManager.REQTYPE_BATTLE_REWARD, defRewardType.REWARD_PARTY_EXP
         const int HumanNormalMax = 0;                            // VPlayerUnit.GetNeedExp: a unit of a human type above 0 needs _need_exp_main
 
-        /// <summary>The battle's monsters (paramStr: their asset IDs) give their drops (each of a monster's three rewards by its
-        /// _drop_permil, those of the reward types kept here) and their _acq_exp to each party member alive after the battle;
-        /// the party's HP, MP and cooldown after it (resultStr1: VPacketPlayerBattleResult) are kept.</summary>
+        /// <summary>The battle's monsters (paramStr: each one's asset ID and 1 when an overkill killed it) give their drops (each
+        /// of a monster's three rewards by its _drop_permil, and an overkilled one's _ok_reward by its permil, those of the reward
+        /// types kept here) and their _acq_exp to each party member alive after the battle; the party's HP, MP and cooldown
+        /// after it (resultStr1: VPacketPlayerBattleResult) are kept.</summary>
         [RewardRule(ReqBattleReward)]
         void BattleReward(Request r, User u, RewardPacket p)
         {
-            int[] monsters;
-            try { monsters = JsonSerializer.Deserialize<int[]>(p.paramStr); }
+            int[][] monsters;
+            try { monsters = JsonSerializer.Deserialize<int[][]>(p.paramStr); }
             catch (JsonException) { monsters = null; }
-            if (monsters == null || monsters.Length == 0) throw Missing("Monster");
+            if (monsters == null || monsters.Length == 0 || Array.Exists(monsters, m => m == null || m.Length != 2)) throw Missing("Monster");
             int exp = 0;
             var drops = new Dictionary<(int, string), int>();
-            foreach (int id in monsters)
+            foreach (int[] killed in monsters)
             {
-                JsonElement monster = TableRow("T_Field_Monster", id) ?? throw Missing("Monster");
+                JsonElement monster = TableRow("T_Field_Monster", killed[0]) ?? throw Missing("Monster");
                 exp += ColInt(monster, "_acq_exp");
-                for (int i = 1; i <= 3; i++)
+                foreach (string drop in new[] { "_reward1_", "_reward2_", "_reward3_", "_ok_reward_" }.Take(killed[1] == 1 ? 4 : 3))
                 {
-                    int type = RewardTypeOf(Col(monster, "_reward" + i + "_type"));
-                    if (type == 0 || System.Random.Shared.Next(1000) >= ColInt(monster, "_reward" + i + "_drop_permil")) continue;
-                    var key = (type, Col(monster, "_reward" + i + "_strID"));
-                    drops[key] = drops.GetValueOrDefault(key) + ColInt(monster, "_reward" + i + "_value");
+                    int type = RewardTypeOf(Col(monster, drop + "type"));
+                    if (type == 0 || System.Random.Shared.Next(1000) >= ColInt(monster, drop + "drop_permil")) continue;
+                    var key = (type, Col(monster, drop + "strID"));
+                    drops[key] = drops.GetValueOrDefault(key) + ColInt(monster, drop + "value");
                 }
             }
             foreach (var drop in drops) p.Add(drop.Key.Item1, drop.Key.Item2, drop.Value);
@@ -242,12 +244,14 @@ namespace Stubs.Server
             return JsonSerializer.Serialize(new { m_Type = type, m_ID = (int)ToLong(e.assetID), m_Count = e.value });
         }
 
-        /// <summary>RESULT (StrParam1 1 cleared, 2 failed, 100 the map did not load): the field ends; a cleared explore zone's
-        /// record counts the clear and the zone's cubes (answered: the zone's ID and its cubes, the records pushed, 1211).</summary>
+        /// <summary>RESULT (StrParam1 1 cleared, 2 failed, 100 the map did not load): the field ends; a failed one loses its gold;
+        /// a cleared explore zone's record counts the clear and the zone's cubes (answered: the zone's ID and its cubes, the
+        /// records pushed, 1211).</summary>
         byte[] ResultField(Request r, User u)
         {
             Row field = u.Field;
             u.Field = null;
+            if (field != null && r.Int("StrParam1") == ResultFailed) LoseGold(r, u);
             if (field == null || r.Int("StrParam1") != ResultClear || u.Info.Int("GameMode") != ModeExplore || field.Int("ZoneIdx") == ZoneDarkness)
                 return Command(r).Str(string.Empty).Done();
             JsonElement? zone = TableRow("T_Field_Zone_Info", "_zone", field.Int("ZoneIdx").ToString());
@@ -255,14 +259,28 @@ namespace Stubs.Server
             int aid = ColInt(zone.Value, "ID");
             Row record = ZoneRecord(u, aid);
             if (record == null) u.Zones.Add(record = new Row(ZoneColumns, "uID", u.NewId(KindZone), "AssetID", aid, "CubeReward", "[]"));
-            record["ClearCnt"] = record.Int("ClearCnt") + 1;
-            record["CubeCount"] = record.Int("CubeCount") + ColInt(zone.Value, "_cube_value");
             // every cube reward of the zone's cube type with the times it was taken, as the client's refresh reads each one
             Dictionary<int, int> taken = CubeTaken(record);   // GameServer.Camp.cs
             record["CubeReward"] = JsonSerializer.Serialize(TableRows("T_Field_Cube_Reward", "_str_ID", Col(zone.Value, "_cube_type"))
                 .Select(c => new { aID = ColInt(c, "ID"), Count = taken.GetValueOrDefault(ColInt(c, "ID")) }));
+            // pushed as it stood before this clear: the client's answer handler counts the clear and sets the cubes itself
+            // (VFieldRewardManager.SetCubeCount)
             Push(r, 1211, w => w.Int(1).Int(aid).List(new[] { record }, (c, row) => row.Write(c)));
+            record["ClearCnt"] = record.Int("ClearCnt") + 1;
+            record["CubeCount"] = record.Int("CubeCount") + ColInt(zone.Value, "_cube_value");
             return Command(r, r.Str("StrParam1"), aid.ToString(), record.Int("CubeCount").ToString()).Str(string.Empty).Done();
+        }
+
+        /// <summary>A failed field's gold lost as the client's result reckons it (UI_ExplorerResult.ShowGold): all but the config's
+        /// INIT_GOLD_SAVE percent, less the research's RESEARCH_GOLD_SAVE percent kept; the user's columns pushed (1202).</summary>
+        void LoseGold(Request r, User u)
+        {
+            int gold = u.Info.Int("Gold"), save = 0;
+            foreach (Row skill in u.PartySkills.Where(s => s.Int("Level") > 0))
+                if (TableRow("T_Party_Research_Info", skill.Int("AssetID")) is JsonElement info && Col(info, "_strID") == "RESEARCH_GOLD_SAVE")
+                    save += ColInt(info, "_effect_base") + ColInt(info, "_effect_factor") * (skill.Int("Level") - 1);
+            u.Info["Gold"] = gold - (gold * (100 - ConfigInt("INIT_GOLD_SAVE", 0)) / 100 - gold * save / 100);
+            Push(r, 1202, w => { u.Info.Write(w); return w; });
         }
     }
 }
