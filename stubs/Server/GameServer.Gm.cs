@@ -7,7 +7,9 @@ namespace Stubs.Server
 {
     public sealed partial class GameServer
     {
-        [RewardRule(9999)]
+        const int ReqGmReward = 9999;   // UI_Cheat's request
+
+        [RewardRule(ReqGmReward)]
         void GmReward(Request r, User u, RewardPacket p)
         {
             if (string.IsNullOrEmpty(p.paramStr)) return;   // the request's own list

@@ -26,6 +26,7 @@ namespace Stubs.Server
         const int DeckPvp = 3;   // the PvP deck (UI_Camp.StageStart_PvP: GetDeck(eGameModeType.PVP))
         const int ActionPvpOpponent = 1226;
         const int RewardVampCoin = 6, RewardPvpTicket = 7, SoldOut = 67;   // defRewardType; Protocol.Type.CoinShop_SoldOut
+        const int ReqTicketBuy = 79, ReqCoinShopRefresh = 59, ReqCoinShopBuy = 77, ReqLeagueReward = 60, ReqDefenceReward = 61;   // the comments at their rules
 
         sealed partial class User
         {
@@ -287,7 +288,7 @@ namespace Stubs.Server
 
         int SaveInt(User u, string key) => int.TryParse(u.Saves.Find(s => s.Str("StrKey") == key)?.Str("StrValue"), out int n) ? n : 0;
 
-        [RewardRule(79)] // eRewardUpdate.PVP_TICKET_BUY: the tickets refilled, for gem (the first and second refill at their discount,
+        [RewardRule(ReqTicketBuy)] // eRewardUpdate.PVP_TICKET_BUY: the tickets refilled, for gem (the first and second refill at their discount,
         // PVP_TICKET_PURCHASE_MAX at most); resultStr1 the refills bought (the save PvpTicketBuyCnt)
         void PvpTicketBuy(Request r, User u, RewardPacket p)
         {
@@ -300,7 +301,7 @@ namespace Stubs.Server
             p.resultStr1 = (bought + 1).ToString();
         }
 
-        [RewardRule(59)] // the coin shop refreshed: paramStr 0 free once PVP_MARKET_RECOVERY_TIME has passed, 1 for gem
+        [RewardRule(ReqCoinShopRefresh)] // the coin shop refreshed: paramStr 0 free once PVP_MARKET_RECOVERY_TIME has passed, 1 for gem
         // (PVP_MARKET_RESET_COST); resultStr1 the goods (VPacketCoinShop), resultStr2 the refresh time
         void CoinShopRefresh(Request r, User u, RewardPacket p)
         {
@@ -318,7 +319,7 @@ namespace Stubs.Server
             p.resultStr2 = pvp.Long("ShopRefreshDate").ToString();
         }
 
-        [RewardRule(77)] // eUserRewardType.VAMP_COIN_BUY: paramStr the coin shop's slot, its goods for its price, then sold out
+        [RewardRule(ReqCoinShopBuy)] // eUserRewardType.VAMP_COIN_BUY: paramStr the coin shop's slot, its goods for its price, then sold out
         void CoinShopBuy(Request r, User u, RewardPacket p)
         {
             Row pvp = PvpOf(u);
@@ -342,7 +343,7 @@ namespace Stubs.Server
             return new DateTimeOffset(start).ToUnixTimeSeconds();
         }
 
-        [RewardRule(60)] // Protocol.Type.Reward_For_PVPLeague: once a league has ended since the user's, its weekly rewards by the
+        [RewardRule(ReqLeagueReward)] // Protocol.Type.Reward_For_PVPLeague: once a league has ended since the user's, its weekly rewards by the
         // league and the rank (T_PVP_League, T_PVP_Ranking_Reward); the user's league starts anew
         void PvpLeagueReward(Request r, User u, RewardPacket p)
         {
@@ -359,7 +360,7 @@ namespace Stubs.Server
             PushPvp(r, u);   // the new league's date, which the client reads from 1218 alone (its weekly rewards, gem, are not refused)
         }
 
-        [RewardRule(61)] // Protocol.Type.Reward_For_PVPDefHistory: paramStr a won defence of the history, its PvP coin (T_PVP_Common
+        [RewardRule(ReqDefenceReward)] // Protocol.Type.Reward_For_PVPDefHistory: paramStr a won defence of the history, its PvP coin (T_PVP_Common
         // PVP_DEFENSE_VC), PVP_DEFENSE_DAILY_LIMIT a day; resultStr1 the rewards taken today (the save PvpDefRewardCnt)
         void PvpDefenceReward(Request r, User u, RewardPacket p)
         {

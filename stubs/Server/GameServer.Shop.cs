@@ -66,20 +66,10 @@ namespace Stubs.Server
             if (cost == "FILM") throw new Refusal(ErrorBadRequest, "NoAdWatched");
             p.Add(RewardTypeOf(cost), goods.GetProperty("_cost_strID").GetString(), -goods.GetProperty("_cost_value").GetInt32());
             p.Add(RewardTypeOf(goods.GetProperty("_reward_type").GetString()), goods.GetProperty("_reward_strID").GetString(), goods.GetProperty("_reward_value").GetInt32());
-
-            TryOn(u, p);   // the count only once the cost and the goods are sure
             b.count++;
             Row save = u.Saves.Find(s => s.Str("StrKey") == "PurchaseData");
             save["StrValue"] = JsonSerializer.Serialize(bought, RewardJson);
-            Push(r, 1219, w => w.Long(0).Str("PurchaseData").List(new[] { save }, (c, row) => row.Write(c)));
-        }
-
-        /// <summary>The request's entries tried on the user, who is then put back: a Refusal if one can't be applied.</summary>
-        void TryOn(User u, RewardPacket p)
-        {
-            Action putBack = u.Keep();
-            try { Apply(u, p); }
-            finally { putBack(); p.Updated.Clear(); }
+            p.Pushes = () => Push(r, 1219, w => w.Long(0).Str("PurchaseData").List(new[] { save }, (c, row) => row.Write(c)));   // once the cost and the goods are sure
         }
 
         // ---- the relay gift (UI_HoochiriGift): four rewards a day, each after the event's play time since the last ----
@@ -118,7 +108,6 @@ namespace Stubs.Server
             if (PlayTime(u) - u.RelayPlayTime < e.GetProperty("_reward_need_time").GetInt32()) throw new Refusal(ErrorBadRequest, "RelayTime");
             string n = (taken + 1).ToString();
             p.Add(RewardTypeOf(Text(e, "_reward_type_" + n)), Text(e, "_reward_ID_" + n), e.GetProperty("_reward_value_" + n).GetInt32());
-            TryOn(u, p);
             u.RelayPlayTime = PlayTime(u);
             SetSave(u, "RelayRewardCnt", n, SaveServer);
             p.resultStr1 = n;
