@@ -371,6 +371,16 @@ static class CharRun
         GameRun.PassGuide();
     }
 
+    /// <summary>The unit joins the party from the character list (its join and the deck's confirm).</summary>
+    public static void Join(long unit)
+    {
+        OpenCharacterList();
+        TapUnit(unit);
+        GameRun.Tap("bt_join");
+        GameRun.Tap("bt_confirm");
+        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
+    }
+
     /// <summary>A tap on the unit's slot of the open character list.</summary>
     public static void TapUnit(long unit)
     {

@@ -57,7 +57,7 @@ public class MarketTests : IDisposable
         {
             raven = server.Give(defRewardType.CHARACTER_1, "100002");
             server.Set(raven, "Hp", 50);
-        }, () => MarketRun.Join(raven));
+        }, () => CharRun.Join(raven));
         Transform goods = GameRun.Find("set_market_inn(Clone)").GetChild(0);
         Assert.Equal(5, goods.childCount);   // every rest of level 1
         int gold = VUserManager.Instance.GetGold(), cost = MarketRun.Prices(goods).Min(), index = Array.IndexOf(MarketRun.Prices(goods), cost);
@@ -155,16 +155,6 @@ static class MarketRun
     /// <summary>The button over the NPC's head (its copy of bt_npcAction follows the NPC).</summary>
     static Transform NpcButton(string npc) => UnityEngine.Object.FindObjectsOfType<UIFollowTarget>()
         .FirstOrDefault(f => f.target != null && f.target.name == npc)?.transform.GetChild(0);
-
-    /// <summary>The unit joins the party from the character list (its join and the deck's confirm).</summary>
-    public static void Join(long unit)
-    {
-        CharRun.OpenCharacterList();
-        CharRun.TapUnit(unit);
-        GameRun.Tap("bt_join");
-        GameRun.Tap("bt_confirm");
-        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
-    }
 
     /// <summary>The prices shown on the goods' buttons, in order.</summary>
     public static int[] Prices(Transform goods) => goods.Cast<Transform>().Select(g => int.Parse(g.GetChild(3).GetComponent<UILabel>().text)).ToArray();

@@ -303,11 +303,7 @@ public class StageTests : IDisposable
             server.Set(raven, "Hp", 50);
             server.Give(defRewardType.ITEM, "HP_POTION_1", 2);
         });
-        CharRun.OpenCharacterList();
-        CharRun.TapUnit(raven);
-        GameRun.Tap("bt_join");
-        GameRun.Tap("bt_confirm");
-        GameRun.RunUntil(() => !GameRun.IsOpen(eGUISetID.CharacterSelect), "the list closed");
+        CharRun.Join(raven);
         StageRun.OpenWorld();
         StageRun.EnterFirstField();
         Character main = CharacterContainer.Instance.GetAlly(0), hurt = CharacterContainer.Instance.GetAlly(1);
