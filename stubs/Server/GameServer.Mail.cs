@@ -63,6 +63,9 @@ namespace Stubs.Server
                 case "ITEM_BOX": return RewardItemBox;
                 case "EQUIP_BOX": return RewardEquipBox;
                 case "MATERIAL_BOX": return RewardMaterialBox;
+                case "HP_RECOVERY": return RewardHp;
+                case "MP_RECOVERY": return RewardMp;
+                case "INCREASE_TORCH_VALUE": return RewardTorch;
             }
             if (name == null) return 0;
             if (name.StartsWith("CHARACTER_BOX_")) return RewardCharacterBox;
