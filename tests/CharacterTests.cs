@@ -295,6 +295,28 @@ public class CharacterTests : System.IDisposable
         Assert.True(VMSkin.Instance.IsEnableSkin(100002));
     }
 
+    // More member slots from the character list's expand button (1400 ReqType 68): T_Party_Member_Cost's next level's
+    // 5000 gold paid, 5 slots more, kept; the level after costs 100 gems the user has not: the game's own check refuses it.
+    [Fact]
+    public void MoreMemberSlotsAreBoughtOnTheCharacterList()
+    {
+        run.ToLobbyWithUser().StartAgain(s => s.Set("Info", "Gold", 20000, "Gem", 0));
+        CharRun.OpenCharacterList();
+        GameRun.Tap("bt_expandSlot");
+        GameRun.Answer();
+        GameRun.RunUntil(() => VUserManager.Instance.GetInvenLevel_Member() == 2, "the slots expanded");
+        Assert.Equal("파티원 칸이 5 늘었습니다.", CommonPopupManager.Instance.CurrentPopup.message);
+        Assert.Equal(15, VUserManager.Instance.GetMaxSlot_Member());
+        Assert.Equal(15000, VUserManager.Instance.GetGold());
+
+        GameRun.Tap("bt_expandSlot");
+        GameRun.Answer();
+        Assert.Equal("error_shortGem", CommonPopupManager.Instance.CurrentPopup.message);
+        run.StartAgain();
+        Assert.Equal(2, VUserManager.Instance.GetInvenLevel_Member());
+        Assert.Equal(15000, VUserManager.Instance.GetGold());
+    }
+
     // The book of characters from the top menu; a character's friendship from it, a gift for one the user has not
     // refused by the game's own check; a gift used on one the user has (1400 ReqType 3) raises its friendship as the
     // game reckons it, the gift gone.

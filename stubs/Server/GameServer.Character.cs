@@ -14,10 +14,11 @@ namespace Stubs.Server
     {
         const int HumanBitten = 1;          // VPlayerUnit.ORDER.HUMAN_C (a bitten human)
         // The characters' CUserRewardPacket.reqType as their senders number them: VPlayerUnit's skill upgrade, UI_SkillLearn,
-        // UI_JobChange, UI_Element, UI_MemberInfo's stat and skill points back, eRewardReqType.Player_Dismiss,
-        // eRewardType.REWARD_TYPE_SOULAWAKEN, UI_SoulUpgrade's eReqType.REQ_SOULUPGRADE.
+        // UI_JobChange, UI_Element, UI_MemberInfo's stat and skill points back, VPlayerManager.ExpendSlot's
+        // eRewardReqType.Member_Expend, eRewardReqType.Player_Dismiss, eRewardType.REWARD_TYPE_SOULAWAKEN, UI_SoulUpgrade's
+        // eReqType.REQ_SOULUPGRADE.
         const int ReqSkillUpgrade = 32, ReqSkillLearn = 33, ReqJobChange = 34, ReqElementUp = 43, ReqStatReset = 62, ReqSkillReset = 63,
-            ReqDismiss = 69, ReqSoulAwaken = 71, ReqSoulUpgrade = 74;
+            ReqMemberExpend = 68, ReqDismiss = 69, ReqSoulAwaken = 71, ReqSoulUpgrade = 74;
 
         // ---- the comment board (1216, 1316) ----
 
@@ -360,6 +361,16 @@ namespace Stubs.Server
                 result.Add(new Dictionary<string, int> { { "assetID", unit.Int("AssetID") }, { "grade", grade } });
             }
             p.resultStr1 = JsonSerializer.Serialize(result);
+        }
+
+        [RewardRule(ReqMemberExpend)] // more member slots: T_Party_Member_Cost's next level's cost paid; resultStr1 the level
+        void ExpendMembers(Request r, User u, RewardPacket p)
+        {
+            int level = u.Info.Int("MemberInvenLv") + 1;
+            JsonElement next = TableRow("T_Party_Member_Cost", "_index", level) ?? throw Full("MemberLevel");
+            p.Add(RewardTypeOf(Col(next, "_cost_type")), string.Empty, -ColInt(next, "_cost_value"));
+            u.Info["MemberInvenLv"] = level;
+            p.resultStr1 = level.ToString();
         }
 
         /// <summary>A new unit's max level: its grade's first (T_Character_Grade_Info's _end_LV_min; soul upgrades raise it
