@@ -3,7 +3,8 @@ using UnityEngine;
 using VGameData;
 using Xunit;
 
-// The mail box, the event board (daily check, achievements) and the coupon popup, from the lobby with the player's taps.
+// The mail box, the event board (daily check, daily missions, achievements) and the coupon popup, from the lobby with
+// the player's taps.
 public class MailTests : System.IDisposable
 {
     readonly GameRun run = new GameRun();
@@ -111,6 +112,29 @@ public class MailTests : System.IDisposable
         VPacketAchieveInfo next = VUserManager.Instance.GetAcheiveInfoList((int)VUserManager.eDailyMissionType.Achieve).Find(a => a.AssetID == gold.AssetID);
         Assert.Equal(gold.Level + 1, next.Level);
         Assert.Equal(0, next.RewardType);
+    }
+
+    // The board's daily missions tab lists the day's missions (1213); a ready one's reward is taken (1400) and it shows
+    // done; a second tap before the list is refreshed is refused (taken today).
+    [Fact]
+    public void ADailyMissionsRewardIsTakenOnceADay()
+    {
+        run.ToLobbyWithUser().StartAgain();
+        int gold = VUserManager.Instance.GetGold();
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
+        GameRun.Tap(GameRun.Find("tabs").GetChild(2));
+        GameRun.RunUntil(() => GameRun.Find("bt") != null, "a ready mission");
+        VPacketAchieveInfo ready = VUserManager.Instance.GetAcheiveInfoList((int)VUserManager.eDailyMissionType.Daily_Mission).Find(a => a.RewardType == 1);
+        Transform take = GameRun.Find("bt");
+        Assert.Equal(ready.AssetID, take.GetComponent<ButtonHelper>().index);
+        GameRun.Tap(take);
+        GameRun.Tap(take);                          // again before the answer: taken today
+        GameRun.RunUntil(() => GameRun.Find("bt") == null, "the reward taken");
+        Assert.Equal(gold + ready.rValue, VUserManager.Instance.GetGold());
+        Transform done = System.Array.Find(GameRun.Find("set_mission").GetComponentsInChildren<ButtonHelper>(true), b => b.index == ready.AssetID)
+            .transform.parent;
+        Assert.Equal("mission_done", done.Find("progress/txt_state").GetComponent<UILabel>().text);
     }
 
     // The coupon popup from the option's sub menu answers as the game has it: no coupon is taken.

@@ -5,6 +5,7 @@
 // event checks are taken once a game day (from the config's InitHour) through 1400 (ReqType 51, 52): the next day of
 // the event, its reward by mail. 1213 lists the achievements (ReqType 1; 3 one of them; 5 those whose reward is ready) with the
 // progress the user's state holds; 1400 ReqType 54 takes a ready reward once and moves the achievement to its next level.
+// The daily missions (the achievements of List 2, ReqType 2 and 4) each of one level, its reward taken once a game day (53).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,14 +18,16 @@ namespace Stubs.Server
         // The columns of the user's progress in an event, in the order 1215 reads them (RewardType 1: today's reward is ready).
         const string EventColumns = "uID:l EvtType:i StrID:s Value:i Param:s UpdateTick:l RewardType:i";
         // VUserManager.eEventRewardType: the board's reward requests (1400 ReqType), and the event each check takes.
-        const int RecvDailyCheck = 51, RecvEventCheck = 52, RecvAchievement = 54, EventDaily = 1, EventSpecial = 2;
-        const int AchieveList = 1;   // VUserManager.eDailyMissionType.Achieve
+        const int RecvDailyCheck = 51, RecvEventCheck = 52, RecvDailyMission = 53, RecvAchievement = 54, EventDaily = 1, EventSpecial = 2;
+        const int AchieveList = 1, MissionList = 2;   // VUserManager.eDailyMissionType.Achieve, Daily_Mission
 
         sealed partial class User
         {
             public readonly List<Row> EventChecks = new List<Row>();
             /// <summary>The levels of each achievement whose reward is taken.</summary>
             public readonly Dictionary<int, int> AchieveTaken = new Dictionary<int, int>();
+            /// <summary>The game day (GameDay) each daily mission's reward was last taken.</summary>
+            public readonly Dictionary<int, int> MissionTaken = new Dictionary<int, int>();
         }
 
         JsonDocument eventData;
@@ -62,6 +65,9 @@ namespace Stubs.Server
             DateTime now = DateTime.Now, start = now.Date.AddHours(ConfigInt("InitHour", 0));
             return new DateTimeOffset(now < start ? start.AddDays(-1) : start).ToUnixTimeSeconds();
         }
+
+        /// <summary>The game day: its start in minutes (an int; seconds are not).</summary>
+        int GameDay() => (int)(DayStart() / 60);
 
         List<JsonElement> Events() => EventData("Events").FindAll(e => Running(e, "StartDate", "EndDate"));
 
@@ -134,6 +140,7 @@ namespace Stubs.Server
                 Achievement a = new Achievement { AssetID = e.GetProperty("AssetID").GetInt32(), List = e.GetProperty("List").GetInt32(),
                     ModeType = e.GetProperty("ModeType").GetInt32(), MaxLevel = levels.Count };
                 u.AchieveTaken.TryGetValue(a.AssetID, out int taken);
+                if (a.List == MissionList) taken = u.MissionTaken.TryGetValue(a.AssetID, out int day) && day == GameDay() ? levels.Count : 0;
                 JsonElement level = levels[Math.Min(taken, levels.Count - 1)];
                 a.Level = Math.Min(taken + 1, levels.Count);
                 a.Require = level.GetProperty("Require").GetInt32();
@@ -185,17 +192,19 @@ namespace Stubs.Server
             p.resultStr1 = day.ToString();
         }
 
-        // An achievement's ready reward (paramStr its ID), taken once: it moves to its next level. (Kept before the reward is
-        // applied: the data's rewards are gold or gems, gains never refused.)
-        [RewardRule(RecvAchievement)]
+        // An achievement's ready reward (paramStr its ID), taken once: it moves to its next level; a daily mission's, once a game
+        // day. (Kept before the reward is applied: the data's rewards are gold or gems, gains never refused.)
+        [RewardRule(RecvAchievement), RewardRule(RecvDailyMission)]
         void TakeAchievement(Request r, User u, RewardPacket p)
         {
-            Achievement a = Achievements(u).Find(x => x.List == AchieveList && x.AssetID.ToString() == p.paramStr);
+            int list = p.reqType == RecvAchievement ? AchieveList : MissionList;
+            Achievement a = Achievements(u).Find(x => x.List == list && x.AssetID.ToString() == p.paramStr);
             if (a == null) throw Missing("Achievement");
             if (a.RewardType != 1) throw new Refusal(ErrorBadRequest, a.RewardType == 2 ? "AchievementTaken" : "AchievementNotDone");
             p.rewardList.Clear();
             p.Add(RewardTypeOf(a.rType), a.rID, a.rValue);
-            u.AchieveTaken[a.AssetID] = a.Level;
+            if (list == AchieveList) u.AchieveTaken[a.AssetID] = a.Level;
+            else u.MissionTaken[a.AssetID] = GameDay();
         }
     }
 }
