@@ -59,8 +59,9 @@ namespace Host
             // The sign over the exit: its text mesh first.
             spawn.txt_nextStage = Placeholder<Transform>(respawn.transform, "txt_nextStage");
             Placeholder<TextMesh>(spawn.txt_nextStage, "txt", true);
-            // The field's common objects (the tombs it scatters on the ground tiles): one blank.
-            spawn.obj_common.Add(Placeholder<Transform>(respawn.transform, "tomb", true));
+            // The field's common objects (the tombs it scatters on the ground tiles): the game's tomb, whose name the
+            // party's blow looks for (Player.BreakObjImpact: "cemetry").
+            spawn.obj_common.Add(Resources.Load<GameObject>("Map_obj/obj_cemetry").transform);
             // The field's critters that run off as the party nears (their model's Animation first).
             spawn.obj_fun = Placeholder<Transform>(respawn.transform, "obj_fun");
             Placeholder<Animation>(spawn.obj_fun, "model", true);

@@ -291,6 +291,34 @@ public class StageTests : IDisposable
         Assert.Equal("0", GameRun.Find("num_amount").GetComponent<UILabel>().text);
     }
 
+    // A tomb on the first field's ground (the game's obj_cemetry, T_Field_Info's 14 on its first floor): the party walks up to
+    // one out of the monsters' reach and the player taps it; the leader breaks it on the way, the server takes one of the
+    // floor's tombs and gives its reward (TOMB_001: 1 to 5 gold, or an HP recovery). Its spot walked onto again: nothing.
+    [Fact]
+    public void ATombBrokenOnTheWayGivesItsReward()
+    {
+        run.ToLobbyWithUser();
+        StageRun.OpenWorld();
+        StageRun.EnterFirstField();
+        Assert.Equal(14, VFieldManager.Instance.TombCount);
+        IntVector2 tomb = StageRun.WalkBesideTomb();
+        Character lead = CharacterContainer.Instance.GetAlly(0);
+        IntVector2 beside = lead._tileIndex;
+        int gold = VUserManager.Instance.GetGold(), tombs = VFieldManager.Instance.TombCount;
+        StageRun.Tap(tomb);
+        GameRun.RunUntil(() => VFieldManager.Instance.TombCount == tombs - 1, "the tomb's reward");
+        int reward = VUserManager.Instance.GetGold() - gold;
+        Assert.InRange(reward, 0, 5);
+
+        StageRun.Tap(beside);   // a step back, and onto the broken tomb's spot again
+        GameRun.RunUntil(() => lead._tileIndex == beside && !lead._moveOn && lead.position == lead._targetPos, "the step back");
+        StageRun.Tap(tomb);
+        GameRun.RunUntil(() => lead._tileIndex == tomb && !lead._moveOn && lead.position == lead._targetPos, "the step onto its spot");
+        GameRun.RunUntil(() => Net.Instance.GetSendPackageCount() == 0, "the game's requests answered");
+        Assert.Equal(tombs - 1, VFieldManager.Instance.TombCount);
+        Assert.Equal(gold + reward, VUserManager.Instance.GetGold());
+    }
+
     // The item shortcut bar's HP potion in a field: chosen, then a party member's portrait tapped. The main (healed to full
     // as the field starts) is refused (error_fullHPMP); a hurt member of the party drinks it: one potion is gone.
     [Fact]
@@ -412,6 +440,28 @@ static class StageRun
             Tap(new IntVector2(from.x + dx, from.y + dy));
             GameRun.RunUntil(() => Stage == null || left() || Stage.battleMode || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
         }
+    }
+
+    /// <summary>The party walks (a few tiles a tap, fighting the battles met) to a free tile beside the nearest tomb out of the
+    /// monsters' reach (their encounter areas); that tomb's tile.</summary>
+    public static IntVector2 WalkBesideTomb()
+    {
+        Character lead = CharacterContainer.Instance.GetAlly(0);
+        bool Watched(IntVector2 t) { bool near = false; CharacterContainer.Instance.LoopEnemy(c => near |= c._encountArea.Contains(t)); return near; }
+        var sides = new[] { new IntVector2(0, -1), new IntVector2(-1, 0), new IntVector2(1, 0), new IntVector2(0, 1) };
+        var (tomb, beside) = GameObject.FindWithTag("Respawn").GetComponent<Respawn>().GetBreakObjs()
+            .SelectMany(o => sides.Select(d => (o._tileIndex, new IntVector2(o._tileIndex.x + d.x, o._tileIndex.y + d.y))))
+            .Where(s => GameManager.Instance.IsValidTile(s.Item2) && !Watched(s.Item1) && !Watched(s.Item2))
+            .OrderBy(s => IntVector2.Distance(s.Item2, lead._tileIndex)).First();
+        for (int step = 0; step < 20 && lead._tileIndex != beside; step++)
+        {
+            if (Stage.battleMode) { Met(); FightToTheEnd(); continue; }
+            IntVector2 from = lead._tileIndex;
+            Tap(new IntVector2(from.x + Math.Clamp(beside.x - from.x, -5, 5), from.y + Math.Clamp(beside.y - from.y, -5, 5)));
+            GameRun.RunUntil(() => Stage.battleMode || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
+        }
+        Assert.True(lead._tileIndex == beside, "the party beside the tomb");
+        return tomb;
     }
 
     static int Distance(Character a, Character b) => IntVector2.Distance(a._tileIndex, b._tileIndex);

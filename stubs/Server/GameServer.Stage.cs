@@ -174,6 +174,21 @@ namespace Stubs.Server
             e.resultStr = JsonSerializer.Serialize(results);
         }
 
+        const int ReqTomb = 1;   // Player.GainGoldByCemetry's reqType: a tomb broken on the way
+
+        /// <summary>A tomb of the floor broken out of battle: one of the field's taken (resultStr1 those left) and a reward of the
+        /// floor's _tomb_str_ID drawn from T_Field_Tomb_Reward by _pdf; refused when the floor has none left.</summary>
+        [RewardRule(ReqTomb)]
+        void TombReward(Request r, User u, RewardPacket p)
+        {
+            if (u.Field == null || u.Field.Int("TombCount") <= 0) throw Missing("Tomb");
+            JsonElement floor = TableRow("T_Field_Info", Ints(u.Field.Str("FieldList"))[u.Field.Int("FieldIdx") - 1]) ?? throw Missing("Field");
+            JsonElement reward = Pick(TableRows("T_Field_Tomb_Reward", "_strID", Col(floor, "_tomb_str_ID"))) ?? throw Missing("TombReward");
+            p.Add(RewardTypeOf(Col(reward, "_reward_type")), Col(reward, "_reward_strID"), ColInt(reward, "_reward_value"));
+            u.Field["TombCount"] = u.Field.Int("TombCount") - 1;
+            p.resultStr1 = u.Field.Int("TombCount").ToString();
+        }
+
         /// <summary>1309 beside START: MOVE, CONTINUE and RESULT of the field in progress.</summary>
         byte[] StageCommand(Request r, User u)
         {
