@@ -319,6 +319,29 @@ public class StageTests : IDisposable
         Assert.Equal(gold + reward, VUserManager.Instance.GetGold());
     }
 
+    // The shortcut bar's auto battle, a returning player with one BAT_SCROLL on zone 1's market floor (left by the portal):
+    // tapped, its question answered, the bat leads the party out of the market and its time runs on the next floor (90 s:
+    // BAT_SCROLL's 60, half again for the main, a vampire by its human type); once it is out the scroll is used up (the
+    // bar's count 0). Auto tapped again with none left: the game asks to buy more (error_shortBat).
+    [Fact]
+    public void TheAutoBattlesTimeUsesUpItsScroll()
+    {
+        run.ToLobbyWithUser().StartAgain(server => { server.Give(defRewardType.MATERIAL, "BAT_SCROLL"); server.MarketByThePortal(1, 411001); });
+        GameRun.TapObject("col_portal");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
+        GameRun.Tap("bt_start");
+        GameRun.RunUntil(() => VFieldManager.Instance.IsMartField() && StageRun.Stage != null && GameRun.Find("bt_auto") != null, "the market floor", 20f);
+        Assert.Equal("1", GameRun.Find("bt_auto").GetChild(1).GetComponent<UILabel>().text);
+        GameRun.Tap("bt_auto");
+        GameRun.Answer();   // its question: go on?
+        GameRun.RunUntil(() => VMaterialManager.Instance.GetAutoScrollCount() == 0, "the scroll used up", 150f);   // the game's 90 s and more
+        GameRun.RunUntil(() => GameRun.Find("bt_auto")?.GetChild(1).GetComponent<UILabel>().text == "0", "the bar's count");
+
+        GameRun.Tap("bt_auto");
+        GameRun.Answer();   // go on? yes: none to go on with
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup?.message == "error_shortBat", "the game's question");
+    }
+
     // The item shortcut bar's HP potion in a field: chosen, then a party member's portrait tapped. The main (healed to full
     // as the field starts) is refused (error_fullHPMP); a hurt member of the party drinks it: one potion is gone.
     [Fact]

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the items' own 1400 requests (the party bag, ItemPopupManager, VItemManager,
 // VMaterialManager, VUserManager's bag and storage extension), each made into the list of costs and gains that
 // GameServer.Reward.cs applies: 3 use an item, 6 extend the bag, 15/16 sell equipment/items, 44 take off equipment,
-// 45 combine items, 70 extend the storage, 72 combine materials. The bags' sizes for the moves (1307, 1308) too.
+// 45 combine items, 65 use up the auto battle's scroll, 70 extend the storage, 72 combine materials. The bags' sizes for
+// the moves (1307, 1308) too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace Stubs.Server
         // eItemCraftType.ITEM_COMBINE, VMaterialManager.ItemCombine.
         const int ReqUseItem = 3, ReqExtendBag = 6, ReqSellEquips = 15, ReqSellItems = 16, ReqUnEquip = 44, ReqCombineItems = 45,
             ReqExtendStorage = 70, ReqCombineMaterials = 72;
+        const int ReqAutoScroll = 65;   // UIRefreshManager.AutoTimeFlow: the auto battle's time run out, a scroll used for more
 
         /// <summary>A bag's level (T_Party_Bag_Equip_Cost or T_Party_Bag_Item_Cost, the client's tables in code): its slots and
         /// what it costs; null past the last.</summary>
@@ -101,6 +103,9 @@ namespace Stubs.Server
             bool twice = target == "SEX_W" ? sex == 1 : target == "SEX_M" ? sex == 0 : target.StartsWith("JOB_") && target.Substring(4) == Col(info, "_job_ID");
             return ColInt(gift, "_effect_value") * (twice ? 2 : 1);
         }
+
+        [RewardRule(ReqAutoScroll)] // the auto battle's scroll used up as its time runs out: one BAT_SCROLL taken
+        void UseAutoScroll(Request r, User u, RewardPacket p) => p.Add(RewardMaterial, "BAT_SCROLL", -1);
 
         [RewardRule(ReqExtendBag)] // extend the bag: paramStr 0 equipment, 1 items; the next level's cost paid; resultStr1 the bag, resultStr2 its level
         void ExtendBag(Request r, User u, RewardPacket p)
