@@ -7,7 +7,8 @@
 // count and cubes, 1211; a failed field's gold lost). The field in progress and the zones' records are pushed at the
 // login (1209, 1211). A battle's reward (1400 ReqType 4): the monsters' drops (an overkill's too) and experience, the
 // torch's burning. The torch (the field's TorchLight): full as a field starts or is gone back into, lowered by each
-// battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
+// battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains. A tomb broken on the way (1400 ReqType 1):
+// one of the floor's taken, its reward drawn (T_Field_Tomb_Reward).
 using System;
 using System.Collections.Generic;
 using System.Linq;
