@@ -7,7 +7,8 @@
 // count and cubes, 1211; a failed field's gold lost). The field in progress and the zones' records are pushed at the
 // login (1209, 1211). A battle's reward (1400 ReqType 4): the monsters' drops (an overkill's too) and experience, the
 // torch's burning. The torch (the field's TorchLight): full as a field starts or is gone back into, lowered by each
-// battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
+// battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains. A tomb broken on the way (1400 ReqType 1):
+// one of the floor's taken, its reward drawn (T_Field_Tomb_Reward).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -172,6 +173,21 @@ namespace Stubs.Server
                     SkillPoint = unit.Int("SkillPoint"), AddExp = e.value });
             }
             e.resultStr = JsonSerializer.Serialize(results);
+        }
+
+        const int ReqTomb = 1;   // Player.GainGoldByCemetry's reqType: a tomb broken on the way
+
+        /// <summary>A tomb of the floor broken out of battle: one of the field's taken (resultStr1 those left) and a reward of the
+        /// floor's _tomb_str_ID drawn from T_Field_Tomb_Reward by _pdf; refused when the floor has none left.</summary>
+        [RewardRule(ReqTomb)]
+        void TombReward(Request r, User u, RewardPacket p)
+        {
+            if (u.Field == null || u.Field.Int("TombCount") <= 0) throw Missing("Tomb");
+            JsonElement floor = TableRow("T_Field_Info", Ints(u.Field.Str("FieldList"))[u.Field.Int("FieldIdx") - 1]) ?? throw Missing("Field");
+            JsonElement reward = Pick(TableRows("T_Field_Tomb_Reward", "_strID", Col(floor, "_tomb_str_ID"))) ?? throw Missing("TombReward");
+            p.Add(RewardTypeOf(Col(reward, "_reward_type")), Col(reward, "_reward_strID"), ColInt(reward, "_reward_value"));
+            u.Field["TombCount"] = u.Field.Int("TombCount") - 1;
+            p.resultStr1 = u.Field.Int("TombCount").ToString();
         }
 
         /// <summary>1309 beside START: MOVE, CONTINUE and RESULT of the field in progress.</summary>
