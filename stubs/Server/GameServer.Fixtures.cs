@@ -69,15 +69,16 @@ namespace Stubs.Server
             }
         }
 
-        /// <summary>A field of the zone in progress, its first floor, left through the portal (StateType 1: a return feather
-        /// used in it).</summary>
-        internal void LeaveFieldByThePortal(int zone)
+        /// <summary>A field of the zone in progress, its first floor with its map objects drawn (or those given: T_Field_Map_Object
+        /// IDs), left through the portal (StateType 1: a return feather used in it).</summary>
+        internal void LeaveFieldByThePortal(int zone, params int[] objects)
         {
             lock (stateLock)
             {
                 JsonElement field = TableRows("T_Field_Info", "_zone", zone).OrderBy(f => ColInt(f, "_stage_number")).First();
                 LastUser().Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(new[] { ColInt(field, "ID") }),
                     "StageList", Json(new[] { DrawStage(field).stage }), "BossList", "[0]", "TombCount", ColInt(field, "_tomb_count"), "StateType", 1);
+                LastUser().Field["ObjectInfo"] = MapObjects(LastUser(), objects.Length > 0 ? objects : DrawMapObjects(field));
             }
         }
 

@@ -1,10 +1,12 @@
 // Stand-in for the game's servers: the fields of the adventure (1309, VFieldManager; START in GameServer.Field.cs) and
 // their progress in the user's state. START of the explore mode or the darkness makes the field of the zone as the
 // client's VDataFieldInfo.SetCreateField makes one from the tables (its fields in order, a stage of each one's stage box
-// and maybe a boss of its boss box, by _pdf; a market: GameServer.Market.cs) and pushes it (1209); the monsters and objects
-// are the client's to place. MOVE goes to a floor of that field (the first entry of a floor gives one of the cleared
-// floor's clear rewards), CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear
-// count and cubes, 1211; a failed field's gold lost). The field in progress and the zones' records are pushed at the
+// and maybe a boss of its boss box, by _pdf; a market: GameServer.Market.cs) and pushes it (1209); the monsters are the
+// client's to make and place, the map objects the client places are the floor's ObjectInfo, drawn here as the client's
+// VFObjectManager draws them (a map object picked up, 1400 ReqType 2: its reward, the object gone). MOVE goes to a floor
+// of that field (its map objects drawn; the first entry of a floor gives one of the cleared floor's clear rewards),
+// CONTINUE goes back into it from the camp, RESULT ends it (a cleared zone's record: its clear count and cubes, 1211; a
+// failed field's gold lost). The field in progress and the zones' records are pushed at the
 // login (1209, 1211). A battle's reward (1400 ReqType 4): the monsters' drops (an overkill's too) and experience, the
 // torch's burning. The torch (the field's TorchLight): full as a field starts or is gone back into, lowered by each
 // battle, refilled by oil (GameServer.Items.cs), as BONUS_TorchLight gains.
@@ -86,9 +88,25 @@ namespace Stubs.Server
             if (zone != ZoneDarkness) MakeMarket(u, zone, ids, stages, bosses);   // its market floor (GameServer.Market.cs)
             u.Field = new Row(FieldColumns, "ZoneIdx", zone, "FieldIdx", 1, "FieldList", Json(ids),
                 "StageList", Json(stages), "BossList", Json(bosses), "TombCount", ColInt(fields[0], "_tomb_count"), "TorchLight", TorchMax);
+            u.Field["ObjectInfo"] = MapObjects(u, DrawMapObjects(fields[0]));
             PushField(r, u.Field);
             return true;
         }
+
+        /// <summary>A floor's map objects as the client's VFObjectManager.CreateObjectList draws them: _map_object_min to _max of
+        /// its _map_object_box_ID, each by _pdf (their T_Field_Map_Object IDs); none on a floor that is no field (a market's).</summary>
+        List<int> DrawMapObjects(JsonElement? field)
+        {
+            var ids = new List<int>();
+            for (int n = field == null ? 0 : System.Random.Shared.Next(ColInt(field.Value, "_map_object_min"), ColInt(field.Value, "_map_object_max") + 1); n > 0; n--)
+                if (Pick(TableRows("T_Field_Map_Object_Box", "_str_ID", Col(field.Value, "_map_object_box_ID"))) is JsonElement box) ids.Add(ColInt(box, "_map_object_ID"));
+            return ids;
+        }
+
+        /// <summary>The field's ObjectInfo: the objects as the client's VDataFieldObject list, each under a new uniqID ("[]" for
+        /// none, which the client loads as it is rather than making its own).</summary>
+        static string MapObjects(User u, IEnumerable<int> ids) =>
+            JsonSerializer.Serialize(ids.Select(id => new { m_uniqID = u.NewId(KindObject), m_idType = KindObject, m_assetID = id }));
 
         void PushField(Request r, Row field)
         {
@@ -174,6 +192,22 @@ namespace Stubs.Server
             e.resultStr = JsonSerializer.Serialize(results);
         }
 
+        const int ReqMapObject = 2;   // Player.GetSpecialItem_Coroutine: a map object picked up
+
+        /// <summary>A map object picked up (paramStr its uniqID in the field's ObjectInfo): its T_Field_Map_Object row's reward
+        /// given, the object gone from the field.</summary>
+        [RewardRule(ReqMapObject)]
+        void MapObject(Request r, User u, RewardPacket p)
+        {
+            if (u.Field == null) throw Missing("Field");
+            var objects = JsonSerializer.Deserialize<List<Dictionary<string, long>>>(u.Field.Str("ObjectInfo") is { Length: > 0 } json ? json : "[]");
+            Dictionary<string, long> found = objects.Find(o => o["m_uniqID"] == ToLong(p.paramStr)) ?? throw Missing("MapObject");
+            JsonElement row = TableRow("T_Field_Map_Object", (int)found["m_assetID"]) ?? throw Missing("MapObject");
+            p.Add(RewardTypeOf(Col(row, "_reward_type")), Col(row, "_reward_ID"), ColInt(row, "_reward_value"));
+            objects.Remove(found);
+            u.Field["ObjectInfo"] = JsonSerializer.Serialize(objects);
+        }
+
         /// <summary>1309 beside START: MOVE, CONTINUE and RESULT of the field in progress.</summary>
         byte[] StageCommand(Request r, User u)
         {
@@ -217,6 +251,7 @@ namespace Stubs.Server
             }
             JsonElement? toField = TableRow("T_Field_Info", to);
             u.Field["TombCount"] = toField == null ? 0 : ColInt(toField.Value, "_tomb_count");
+            u.Field["ObjectInfo"] = MapObjects(u, DrawMapObjects(toField));
             PushField(r, u.Field);   // the field at its new floor, as the client loads it (1209) before the answer's NextStage
             string reward = zone != ZoneDarkness && r.Int("StrParam3") == 1 && cleared != null ? FloorReward(r, u, cleared.Value) : string.Empty;
             return Command(r, r.Str("StrParam1"), zone == ZoneDarkness ? to.ToString() : zone.ToString(), zone == ZoneDarkness ? stage.ToString() : to.ToString())
