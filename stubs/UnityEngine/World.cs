@@ -233,7 +233,9 @@ namespace UnityEngine
         Color[] m_pixels;
         public TextureWrapMode wrapMode { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public void SetPixel(int x, int y, Color c) { m_pixels ??= new Color[width * height]; m_pixels[y * width + x] = c; }
+        /// <summary>A point outside the texture is clamped or repeated by its wrap mode, as Unity's SetPixel does.</summary>
+        public void SetPixel(int x, int y, Color c) { m_pixels ??= new Color[width * height]; m_pixels[Wrap(y, height) * width + Wrap(x, width)] = c; }
+        int Wrap(int i, int size) => wrapMode == TextureWrapMode.Clamp ? Math.Clamp(i, 0, size - 1) : (i % size + size) % size;
         public void Apply() { }
     }
 
