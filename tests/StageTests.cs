@@ -215,6 +215,55 @@ public class StageTests : IDisposable
         GameRun.Tap("bt_join");
         Assert.Equal("error_partyMemberDead", CommonPopupManager.Instance.CurrentPopup.message);
     }
+
+    // The field's map objects are the server's (1209's ObjectInfo) and one picked up gives its row's reward (1400 ReqType 2): a
+    // returning player's field gone back into through the portal with an item chest and a gem stone (T_Field_Map_Object 403005:
+    // ITEM_BOX_STAGE_1; 403004: 5 gems; no monster drops gems) and a bag full of potions (its first level's 20 slots). The
+    // party walks to the chest: refused, the bag full (error_invenFull), it stands; to the stone: 5 gems.
+    [Fact]
+    public void AMapObjectPickedUpGivesItsReward()
+    {
+        run.ToLobbyWithUser().StartAgain(server =>
+        {
+            server.Give(defRewardType.ITEM, "HP_POTION_1", 20);
+            server.Set("Main", "IncreaseSTR", 300);   // each monster on the way felled with a blow
+            server.LeaveFieldByThePortal(1, 403005, 403004);
+        });
+        GameRun.TapObject("col_portal");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
+        GameRun.Tap("bt_start");
+        StageRun.Loaded();
+        Respawn field = GameObject.FindWithTag("Respawn").GetComponent<Respawn>();
+        objStat_special chest = field.GetSpecialObj().Find(o => o._id == 403005), stone = field.GetSpecialObj().Find(o => o._id == 403004);
+
+        StageRun.WalkToObject(chest, () => CommonPopupManager.Instance.CurrentPopup?.message == "error_invenFull");
+        Assert.Contains(chest, field.GetSpecialObj());
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup == null, "the message gone");
+        int gem = VUserManager.Instance.GetGem();
+        StageRun.WalkToObject(stone, () => VUserManager.Instance.GetGem() != gem);
+        Assert.Equal(gem + 5, VUserManager.Instance.GetGem());
+    }
+
+    // The areas past the second have their own map objects (T_Field_Info's FIELD_MAP_OBJECT_BOX_2 to _19): a returning
+    // player's field of the third area, gone back into through the portal, stands as many objects as its first floor's row
+    // names, each of its box.
+    [Fact]
+    public void TheThirdAreasFieldHasItsMapObjects()
+    {
+        run.ToLobbyWithUser().StartAgain(server => server.LeaveFieldByThePortal(3));
+        GameRun.TapObject("col_portal");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
+        GameRun.Tap("bt_start");
+        StageRun.Loaded();
+
+        T_Field_Info field = VFieldManager.Instance.GetFieldInfo().m_AssetField;
+        Assert.Equal("FIELD_MAP_OBJECT_BOX_2", field._map_object_box_ID);
+        List<int> box = AssetManager.Instance.map_ObjectBox.FindAll(m => m._str_ID == field._map_object_box_ID).ConvertAll(m => m._map_object_ID);
+        List<objStat_special> objects = GameObject.FindWithTag("Respawn").GetComponent<Respawn>().GetSpecialObj();
+        Assert.InRange(objects.Count, field._map_object_min, field._map_object_max);
+        Assert.All(objects, o => Assert.Contains(o._id, box));
+    }
+
     // The minimap's button opens the field's whole map: the minimap's drawing on it, the party's point where the party stands.
     [Fact]
     public void TheMinimapsButtonOpensTheFieldsMapWithThePartyOnIt()
@@ -414,6 +463,41 @@ static class StageRun
         }
     }
 
+    /// <summary>The party walks to the map object, fighting the battles met on the way, until done: a few tiles a tap towards a
+    /// tile beside it, along a row and a column that keep off the exit (a way over it leaves the field); once near, a tap on the
+    /// object, which the party picks up from beside it.</summary>
+    public static void WalkToObject(objStat_special obj, Func<bool> done)
+    {
+        Character lead = CharacterContainer.Instance.GetAlly(0);
+        IntVector2 exit = UnityEngine.Object.FindObjectsOfType<TileIndex>().First(t => t.gameObject.layer == LayerMask.NameToLayer("map_exit")).GetIndex();
+        IntVector2 at = obj._tileIndex, last = lead._tileIndex;
+        bool IsTile(IntVector2 t) => GameManager.Instance.GetTileTrans(t) != null;
+        bool Crosses(IntVector2 a, IntVector2 b) => Math.Min(a.x, b.x) <= exit.x && exit.x <= Math.Max(a.x, b.x) && Math.Min(a.y, b.y) <= exit.y && exit.y <= Math.Max(a.y, b.y);
+        IntVector2 beside = new[] { new IntVector2(at.x, at.y - 1), new IntVector2(at.x, at.y + 1), new IntVector2(at.x - 1, at.y), new IntVector2(at.x + 1, at.y) }
+            .Where(IsTile).OrderBy(t => t.x == exit.x || t.y == exit.y).First();   // off the exit's row and column: a way there keeps off it
+        Vector3 was = Vector3.zero;
+        for (int step = 0; step < 60 && !done(); step++)
+        {
+            if (Stage.battleMode) { Met(); FightToTheEnd(); continue; }
+            IntVector2 from = lead._tileIndex, tap = at;
+            if (Math.Abs(at.x - from.x) > 3 || Math.Abs(at.y - from.y) > 3 || Crosses(from, at))
+            {
+                IntVector2 corner = new[] { new IntVector2(beside.x, from.y), new IntVector2(from.x, beside.y) }
+                    .Where(c => (c == from || IsTile(c)) && !Crosses(from, c) && !Crosses(c, beside)).DefaultIfEmpty(from).First();
+                IntVector2 to = corner != from ? corner : beside;
+                tap = new[] { 3, 2, 1 }.Select(n => new IntVector2(from.x + Math.Clamp(to.x - from.x, -n, n), from.y + Math.Clamp(to.y - from.y, -n, n)))
+                    .Where(IsTile).DefaultIfEmpty(from).First();
+            }
+            if (tap == last) tap = from;   // Player.Pick takes the tile tapped last as no new way: the party's own tile first
+            if (tap == at) GameRun.TapGround(obj._trans.position);
+            else Tap(tap);
+            last = tap;
+            GameRun.RunUntil(() => { bool still = !lead._moveOn && lead.position == was; was = lead.position; return done() || Stage.battleMode || still; },
+                "the party's walk");
+        }
+        Assert.True(done(), "the object reached");
+    }
+
     static int Distance(Character a, Character b) => IntVector2.Distance(a._tileIndex, b._tileIndex);
 
     /// <summary>The unit whose turn is played.</summary>
@@ -454,6 +538,8 @@ static class StageRun
             int Near(ActionTile t) => foes.ConvertAll(f => IntVector2.Distance(t.tileIndex, f._tileIndex)).Min();
             tile = unit.behaviourTile.FindAll(t => t.Type == ActionTile.TileType.Battle_Move).OrderBy(Near).First();
         }
+        Vector3 was = Vector3.zero;   // the camera at rest (it follows the unit that moved): a tap while it moves lands beside
+        GameRun.RunUntil(() => { Vector3 cam = Camera.main.transform.position; bool still = cam == was; was = cam; return still; }, "the camera at rest");
         Tap(tile.tileIndex);
         Assert.False(Waits(unit), "the tile taken");
         return AllyTurn();
