@@ -129,7 +129,8 @@ public class StageTests : IDisposable
 
     // The field's exit: the party walks there (its battles on the way fought), the server moves the field to its next
     // floor (1309 MOVE) with the cleared floor's reward, one of its three boxes' (T_Field_Info 400001: ITEM_BOX_SC_ZONE_1,
-    // EQUIP_BOX_LV_1, MATERIAL_BOX_SC_1; no monster drops them); its box opens and the stage loads the next floor.
+    // EQUIP_BOX_LV_1, MATERIAL_BOX_SC_1; counted from the last answer before the exit: ITEM_BOX_STAGE_1, which monsters and
+    // chests on the way give, shares items with them); its box opens and the stage loads the next floor.
     [Fact]
     public void TheExitLeadsToTheNextFloorWithTheFloorsReward()
     {
@@ -145,7 +146,12 @@ public class StageTests : IDisposable
             + VEquipManager.Instance.m_inven_Bag.Count(i => boxes.Contains(i.m_Data.m_assetID));
         int held = Held();
 
-        StageRun.WalkToExit(() => GameRun.IsOpen(eGUISetID.Popup_FloorReward));
+        StageRun.WalkToExit(() =>
+        {
+            if (!GameRun.IsOpen(eGUISetID.Popup_FloorReward) && !StageRun.Stage.battleMode && Net.Instance.GetSendPackageCount() == 0)
+                held = Held();
+            return GameRun.IsOpen(eGUISetID.Popup_FloorReward);
+        });
         Assert.Equal(held + 1, Held());
         GameRun.RunUntil(() => GameRun.Find("set_reward")?.gameObject.activeInHierarchy == true, "the box open");
         GameRun.RunUntil(() => VFieldManager.Instance.CurrentFieldIndex() == 2 && GameObject.FindWithTag("Respawn")?.GetComponent<Respawn>().loadingDone == true,
@@ -487,7 +493,7 @@ static class StageRun
         {
             IntVector2 from = lead._tileIndex, to = beside.OrderBy(t => IntVector2.Distance(t, from)).First();
             int dx = Math.Clamp(to.x - from.x, -3, 3), dy = Math.Clamp(to.y - from.y, -3, 3);
-            Tap(new IntVector2(from.x + dx, from.y + dy));
+            Tap(Toward(from, dx, dy));
             GameRun.RunUntil(() => Stage.battleMode || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
             if (lead._tileIndex == from) beside.Remove(to);   // no way there
         }
@@ -509,7 +515,8 @@ static class StageRun
             int dx = Math.Clamp(exit.x - from.x, -6, 6), dy = Math.Clamp(exit.y - from.y, -6, 6);
             if (from == exit)   // a battle stopped the party on the exit: a step off it, then back on
                 dy = GameManager.Instance.GetTileTrans(new IntVector2(from.x, from.y - 1)) != null ? -1 : 1;
-            Tap(new IntVector2(from.x + dx, from.y + dy));
+            CameraAtRest();
+            Tap(Toward(from, dx, dy));
             GameRun.RunUntil(() => Stage == null || left() || Stage.battleMode || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
         }
     }
@@ -529,7 +536,7 @@ static class StageRun
         {
             if (Stage.battleMode) { Met(); FightToTheEnd(); continue; }
             IntVector2 from = lead._tileIndex;
-            Tap(new IntVector2(from.x + Math.Clamp(beside.x - from.x, -5, 5), from.y + Math.Clamp(beside.y - from.y, -5, 5)));
+            Tap(Toward(from, Math.Clamp(beside.x - from.x, -5, 5), Math.Clamp(beside.y - from.y, -5, 5)));
             GameRun.RunUntil(() => Stage.battleMode || (!lead._moveOn && lead.position == lead._targetPos), "the party's walk");
         }
         Assert.True(lead._tileIndex == beside, "the party beside the tomb");
@@ -569,6 +576,24 @@ static class StageRun
                 "the party's walk");
         }
         Assert.True(done(), "the object reached");
+    }
+
+    /// <summary>The tile dx, dy off the party's, or a nearer one on the way where a map object stands (its tile off the
+    /// ground: a tap there finds no tile, and the party stays).</summary>
+    static IntVector2 Toward(IntVector2 from, int dx, int dy)
+    {
+        IntVector2 to = new IntVector2(from.x + dx, from.y + dy);
+        for (int n = Math.Max(Math.Abs(dx), Math.Abs(dy)) - 1; GameManager.Instance.GetTileTrans(to) == null && n > 0; n--)
+            to = new IntVector2(from.x + Math.Clamp(dx, -n, n), from.y + Math.Clamp(dy, -n, n));
+        return to;
+    }
+
+    /// <summary>Frames until the camera is at rest (it follows the unit that moved, or leaves a battle): a tap while it moves
+    /// lands beside.</summary>
+    static void CameraAtRest()
+    {
+        Vector3 was = Vector3.zero;
+        GameRun.RunUntil(() => { Vector3 cam = Camera.main.transform.position; bool still = cam == was; was = cam; return still; }, "the camera at rest");
     }
 
     static int Distance(Character a, Character b) => IntVector2.Distance(a._tileIndex, b._tileIndex);
@@ -611,8 +636,7 @@ static class StageRun
             int Near(ActionTile t) => foes.ConvertAll(f => IntVector2.Distance(t.tileIndex, f._tileIndex)).Min();
             tile = unit.behaviourTile.FindAll(t => t.Type == ActionTile.TileType.Battle_Move).OrderBy(Near).First();
         }
-        Vector3 was = Vector3.zero;   // the camera at rest (it follows the unit that moved): a tap while it moves lands beside
-        GameRun.RunUntil(() => { Vector3 cam = Camera.main.transform.position; bool still = cam == was; was = cam; return still; }, "the camera at rest");
+        CameraAtRest();
         Tap(tile.tileIndex);
         Assert.False(Waits(unit), "the tile taken");
         return AllyTurn();
