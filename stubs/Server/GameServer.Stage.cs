@@ -99,8 +99,10 @@ namespace Stubs.Server
         List<int> DrawMapObjects(JsonElement? field)
         {
             var ids = new List<int>();
-            for (int n = field == null ? 0 : System.Random.Shared.Next(ColInt(field.Value, "_map_object_min"), ColInt(field.Value, "_map_object_max") + 1); n > 0; n--)
-                if (Pick(TableRows("T_Field_Map_Object_Box", "_str_ID", Col(field.Value, "_map_object_box_ID"))) is JsonElement box) ids.Add(ColInt(box, "_map_object_ID"));
+            if (field == null) return ids;
+            List<JsonElement> box = TableRows("T_Field_Map_Object_Box", "_str_ID", Col(field.Value, "_map_object_box_ID"));
+            for (int n = System.Random.Shared.Next(ColInt(field.Value, "_map_object_min"), ColInt(field.Value, "_map_object_max") + 1); n > 0; n--)
+                if (Pick(box) is JsonElement row) ids.Add(ColInt(row, "_map_object_ID"));
             return ids;
         }
 
