@@ -20,6 +20,23 @@ public class MailTests : System.IDisposable
     static bool Stamped(int day) =>
         System.Array.Find(GameRun.Find("set_dailyList").GetComponentsInChildren<ButtonHelper>(), d => d.index == day).transform.Find("txt_done").gameObject.activeSelf;
 
+    /// <summary>The board opened from the top menu, its tab tapped (2 the daily missions, 3 the achievements), the first ready
+    /// one's button tapped twice before the answer (the second refused: taken), until its reward is in; that one as it stood.</summary>
+    static VPacketAchieveInfo TakeTheReadyOne(int tab, VUserManager.eDailyMissionType list)
+    {
+        GameRun.Tap(TopMenu(3));
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
+        GameRun.Tap(GameRun.Find("tabs").GetChild(tab));
+        GameRun.RunUntil(() => GameRun.Find("bt") != null, "a ready one");
+        VPacketAchieveInfo ready = VUserManager.Instance.GetAcheiveInfoList((int)list).Find(a => a.RewardType == 1);
+        Transform take = GameRun.Find("bt");
+        Assert.Equal(ready.AssetID, take.GetComponent<ButtonHelper>().index);
+        GameRun.Tap(take);
+        GameRun.Tap(take);
+        GameRun.RunUntil(() => GameRun.Find("bt") == null, "the reward taken");
+        return ready;
+    }
+
     // The lobby loads the box (1210) and marks its button; a mail taken (1310) gives its item to the user and is gone,
     // once however often its button is tapped; "take all" takes the rest; the mark goes with the last mail.
     [Fact]
@@ -98,16 +115,7 @@ public class MailTests : System.IDisposable
         GameRun.RunUntil(() => Marked(TopMenu(3)), "the lobby's achievement mark");
         int gems = VUserManager.Instance.GetGem();
 
-        GameRun.Tap(TopMenu(3));
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
-        GameRun.Tap(GameRun.Find("tabs").GetChild(3));
-        GameRun.RunUntil(() => GameRun.Find("bt") != null, "a ready achievement");
-        VPacketAchieveInfo gold = VUserManager.Instance.GetAcheiveInfoList((int)VUserManager.eDailyMissionType.Achieve).Find(a => a.RewardType == 1);
-        Transform take = GameRun.Find("bt");
-        Assert.Equal(gold.AssetID, take.GetComponent<ButtonHelper>().index);
-        GameRun.Tap(take);
-        GameRun.Tap(take);
-        GameRun.RunUntil(() => GameRun.Find("bt") == null, "the reward taken");
+        VPacketAchieveInfo gold = TakeTheReadyOne(3, VUserManager.eDailyMissionType.Achieve);
         Assert.Equal(gems + gold.rValue, VUserManager.Instance.GetGem());
         VPacketAchieveInfo next = VUserManager.Instance.GetAcheiveInfoList((int)VUserManager.eDailyMissionType.Achieve).Find(a => a.AssetID == gold.AssetID);
         Assert.Equal(gold.Level + 1, next.Level);
@@ -121,16 +129,7 @@ public class MailTests : System.IDisposable
     {
         run.ToLobbyWithUser().StartAgain();
         int gold = VUserManager.Instance.GetGold();
-        GameRun.Tap(TopMenu(3));
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.EventBoard), "the event board");
-        GameRun.Tap(GameRun.Find("tabs").GetChild(2));
-        GameRun.RunUntil(() => GameRun.Find("bt") != null, "a ready mission");
-        VPacketAchieveInfo ready = VUserManager.Instance.GetAcheiveInfoList((int)VUserManager.eDailyMissionType.Daily_Mission).Find(a => a.RewardType == 1);
-        Transform take = GameRun.Find("bt");
-        Assert.Equal(ready.AssetID, take.GetComponent<ButtonHelper>().index);
-        GameRun.Tap(take);
-        GameRun.Tap(take);                          // again before the answer: taken today
-        GameRun.RunUntil(() => GameRun.Find("bt") == null, "the reward taken");
+        VPacketAchieveInfo ready = TakeTheReadyOne(2, VUserManager.eDailyMissionType.Daily_Mission);
         Assert.Equal(gold + ready.rValue, VUserManager.Instance.GetGold());
         Transform done = System.Array.Find(GameRun.Find("set_mission").GetComponentsInChildren<ButtonHelper>(true), b => b.index == ready.AssetID)
             .transform.parent;

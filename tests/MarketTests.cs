@@ -144,9 +144,7 @@ static class MarketRun
             server.MarketByThePortal(1, martId, slot1, slot2);
         });
         lobby?.Invoke();
-        GameRun.TapObject("col_portal");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
-        GameRun.Tap("bt_start");
+        StageRun.EnterByThePortal();
         GameRun.RunUntil(() => VFieldManager.Instance.IsMartField() && StageRun.Stage != null && NpcButton(npc) != null, "the market floor", 20f);
         GameRun.Tap(NpcButton(npc));
         GameRun.RunUntil(() => GameRun.IsOpen(screen), "the market open", 20f);

@@ -166,9 +166,7 @@ public class StageTests : IDisposable
     public void TheLastFloorsExitEndsTheFieldWithItsResult()
     {
         run.ToLobbyWithUser().StartAgain(server => server.LeaveFieldByThePortal(1));
-        GameRun.TapObject("col_portal");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
-        GameRun.Tap("bt_start");
+        StageRun.EnterByThePortal();
         StageRun.Loaded();
 
         StageRun.WalkToExit(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerResult));
@@ -235,9 +233,7 @@ public class StageTests : IDisposable
             server.Set("Main", "IncreaseSTR", 300);   // each monster on the way felled with a blow
             server.LeaveFieldByThePortal(1, 403005, 403004);
         });
-        GameRun.TapObject("col_portal");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
-        GameRun.Tap("bt_start");
+        StageRun.EnterByThePortal();
         StageRun.Loaded();
         Respawn field = GameObject.FindWithTag("Respawn").GetComponent<Respawn>();
         objStat_special chest = field.GetSpecialObj().Find(o => o._id == 403005), stone = field.GetSpecialObj().Find(o => o._id == 403004);
@@ -257,9 +253,7 @@ public class StageTests : IDisposable
     public void TheThirdAreasFieldHasItsMapObjects()
     {
         run.ToLobbyWithUser().StartAgain(server => server.LeaveFieldByThePortal(3));
-        GameRun.TapObject("col_portal");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
-        GameRun.Tap("bt_start");
+        StageRun.EnterByThePortal();
         StageRun.Loaded();
 
         T_Field_Info field = VFieldManager.Instance.GetFieldInfo().m_AssetField;
@@ -382,9 +376,7 @@ public class StageTests : IDisposable
     public void TheAutoBattlesTimeUsesUpItsScroll()
     {
         run.ToLobbyWithUser().StartAgain(server => { server.Give(defRewardType.MATERIAL, "BAT_SCROLL"); server.MarketByThePortal(1, 411001); });
-        GameRun.TapObject("col_portal");
-        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
-        GameRun.Tap("bt_start");
+        StageRun.EnterByThePortal();
         GameRun.RunUntil(() => VFieldManager.Instance.IsMartField() && StageRun.Stage != null && GameRun.Find("bt_auto") != null, "the market floor", 20f);
         Assert.Equal("1", GameRun.Find("bt_auto").GetChild(1).GetComponent<UILabel>().text);
         GameRun.Tap("bt_auto");
@@ -457,6 +449,14 @@ static class StageRun
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_newbieGuide), "the guide");
         GameRun.Tap("bt_goStage");
         Loaded();
+    }
+
+    /// <summary>The camp's portal tapped, its question answered: back into the field left through it.</summary>
+    public static void EnterByThePortal()
+    {
+        GameRun.TapObject("col_portal");
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question");
+        GameRun.Tap("bt_start");
     }
 
     /// <summary>The stage loaded with its monsters.</summary>
