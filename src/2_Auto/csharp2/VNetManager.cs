@@ -273,10 +273,10 @@ internal partial class VNetManager : MonoBehaviour {
 		var www = new WWW( accountHostIP + "/" + m_Http.m_fileName + "?t=" + System.DateTime.Now.ToString( "ddHHmmss" ) );
 		yield return www;
 
-		if( www.isDone == true ) {
+		if( www.isDone == true && string.IsNullOrEmpty( www.error ) ) {
 			m_Http.SetSuccess( www.text );
 		}
-		else if( string.IsNullOrEmpty( www.error ) ) {
+		else if( string.IsNullOrEmpty( www.error ) == false ) {
 			m_Http.SetFail( 2007, www.error );
 		}
 		else {
