@@ -743,6 +743,8 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 										{
 											 findActionTile.ChangeAttackTile(iter);
 										}
+
+										hasBoss = true;
 									}
 								}
 							}
