@@ -222,7 +222,7 @@ public partial class SkillTriggerFactory :HFramework.Singleton<SkillTriggerFacto
         var critUp = new CastCriBuff(charInfo, true);
         critUp.val = trigger.arg_2;
 
-        trigger.AddAction(hide);
+        trigger.AddAction(hide).AddAction(critUp);
 
         trigger.SetEvent();
         return trigger;
