@@ -560,7 +560,7 @@ namespace Assets.script.Turn
                     return;
                 }
 
-                if (pawnObserver != null)
+                if (this.iterator == null || pawnObserver != this.iterator.Value)
                 {
                     pawnObserver = null;
                     return;
@@ -568,13 +568,16 @@ namespace Assets.script.Turn
                 for (int i = 0; i < pawnContainer.Count; i++)
                 {
                     this.iterator = this.GetNext();
+                    if (this.iterator == null)
+                    {
+                        this.roundEndFlag = true;
+                        return;
+                    }
                     if (this.iterator.Value.AliveCheck())
                     {
                         pawnObserver = this.iterator.Value;
                         break;
                     }
-
-                    pawnContainer.Remove(this.iterator);
                 }
 				this.TurnStartFlag = false;
 				pawnObserver.StartTurn();
