@@ -225,8 +225,16 @@ namespace VGameData
                 }
                 else
                 {
+                    int oldInvenType = pItem.m_Data.m_invenType;
                     if (pItem.SetData(pData) == false)
                         continue;
+
+                    // 인벤타입이 바뀌면 해당 창으로 이동.
+                    if (pItem.m_Data.m_invenType != oldInvenType)
+                    {
+                        GetList(oldInvenType).Remove(pItem);
+                        GetList(pItem.m_Data.m_invenType).Add(pItem);
+                    }
                 }
 
                 ++updateCount;
