@@ -286,7 +286,13 @@ namespace VGameData
                         continue;
                     }
 
-                    unitList.Add(CreateUnitData(unitDataList[i]));
+                    VDataPlayerUnit unitData = CreateUnitData(unitDataList[i]);
+                    if (unitData == null)
+                    {
+                        continue;
+                    }
+
+                    unitList.Add(unitData);
 
                     List<int> skillIDList = MathUtils.ParseJson<List<int>>(unitDataList[i].SkillIdList);
                     pvpInfo.TryAddSkillID(unitDataList[i].UnitSerial, skillIDList);
@@ -774,7 +780,7 @@ namespace VGameData
             }
             else if (_startIdx >= ranker.Count)
             {
-                ranker.InsertRange(ranker.Count - 1, _ranker);
+                ranker.AddRange(_ranker);
             }
             else
             {
@@ -856,7 +862,10 @@ namespace VGameData
                 {
                     _successCall(_package);
                 }
-            }, null);
+            }, (_package) =>
+            {
+                rankerInfoLoaded = false;
+            });
         }
 
         public int GetRankerCount()
@@ -962,7 +971,7 @@ namespace VGameData
             }
             else if (_startIdx >= history.Count)
             {
-                history.InsertRange(history.Count - 1, _history);
+                history.AddRange(_history);
             }
             else
             {
@@ -1219,7 +1228,7 @@ namespace VGameData
 
                 try
                 {
-                    var _shopList = JsonUtility.FromJson<List<VPacketCoinShop>>(_myPvP.ShopInfo);
+                    vampCoinShopList = MathUtils.ParseJson<List<VPacketCoinShop>>(_myPvP.ShopInfo);
                 }
                 catch (Exception e)
                 {
