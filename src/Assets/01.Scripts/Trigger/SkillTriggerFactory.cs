@@ -144,7 +144,7 @@ public partial class SkillTriggerFactory : Singleton<SkillTriggerFactory>
     public void P_ACC_CRI_UP(VGameData.VIFieldUnit c, T_Skill_Info skill, int lv)
     {
         float accPower = VGameData.VSkillManager.Instance.SkillFactorValueFloat(c, skill, lv, 1);
-        float criPower = VGameData.VSkillManager.Instance.SkillFactorValueFloat(c, skill, lv, 1);
+        float criPower = VGameData.VSkillManager.Instance.SkillFactorValueFloat(c, skill, lv, 2);
 
         c.buffStat.ACC += accPower;
         c.buffStat.CRI += criPower;
@@ -343,7 +343,7 @@ public partial class SkillTriggerFactory : Singleton<SkillTriggerFactory>
     public void P_CRI_UP_AND_CRI_DAMAGE_UP(VGameData.VIFieldUnit c, T_Skill_Info skill, int lv)
     {
         float cri = VGameData.VSkillManager.Instance.SkillFactorValueFloat(c, skill, lv, 1);
-        float criDmg = VGameData.VSkillManager.Instance.SkillFactorValueFloat(c, skill, lv, 1);
+        float criDmg = VGameData.VSkillManager.Instance.SkillFactorValueFloat(c, skill, lv, 2);
 
         var pack = CharacterContainer.Instance.GetApplyMemberPack(c);
         pack.CRI_Factor += cri;
