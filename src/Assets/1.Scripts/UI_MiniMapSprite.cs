@@ -41,8 +41,8 @@ public class UI_MiniMapSprite : UISprite
             {
                 int colorCode = GameManager.Instance.GetMiniMapTiles()[i, j];
                 if (colorCode == 0) continue;
-                int invY = mapSize - j;
-                int pixelIndex = invY * mapSize + (mapSize - i);
+                int invY = mapSize - 1 - j;
+                int pixelIndex = invY * mapSize + (mapSize - 1 - i);
                 switch (colorCode)
                 {
                     case (int)DPT.Map.Value.NORMAL:
