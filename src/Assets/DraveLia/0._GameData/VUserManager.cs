@@ -229,7 +229,7 @@ namespace VGameData
 		{
 			if( null == soulScoutInfo)
 				return false;
-			if (_index > soulScoutInfo.scoutDataList.Count)
+			if (_index >= soulScoutInfo.scoutDataList.Count)
 				return false;
 			return  true;
 		}
@@ -783,6 +783,7 @@ namespace VGameData
 				return false;
 			}
 
+			crystalCount = m_userInfo.m_Data.m_crystal + _addCount;
 			int maxCrystalCount = GetMaxCrystal();
 			if (m_userInfo.m_Data.m_crystal >= maxCrystalCount && crystalCount < maxCrystalCount)
 			{
@@ -878,7 +879,7 @@ namespace VGameData
                         UpdateCrystal(true);
                         span = nowDT - m_userInfo.m_Data.m_cryRefillDate;
 
-                        double remainSec = span.TotalSeconds - cryTime;
+                        double remainSec = cryTime - span.TotalSeconds;
 
                         if (crystalUpdateAction != null)
                         {
