@@ -642,6 +642,7 @@ namespace VGameData
                     }
                 case 34:
                     {
+                        int _cornerBase = _List.Count;
                         _List.Add(new IntVector2(_pos.x - 2, _pos.y - 2));
                         _List.Add(new IntVector2(_pos.x - 2, _pos.y + 2));
                         _List.Add(new IntVector2(_pos.x + 2, _pos.y + 2));
@@ -653,8 +654,8 @@ namespace VGameData
                             int _endIndex = i + 1;
                             if (_startInex == 3) _endIndex = 0;
 
-                            IntVector2 _endPoint = _List[_endIndex];
-                            IntVector2 _startPoint = _List[_startInex];
+                            IntVector2 _endPoint = _List[_cornerBase + _endIndex];
+                            IntVector2 _startPoint = _List[_cornerBase + _startInex];
 
                             bool _isEndPoint = true;
                             while (_isEndPoint)
