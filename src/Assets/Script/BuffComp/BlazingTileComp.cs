@@ -32,6 +32,7 @@ public class BlazingTileComp : BuffComp {
     }
 
     public override void SetEvent(Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         for (int i = 0; i < area.Count; i++) {
             script_player.AddDamageTile(area[i], caster, v);
         }
