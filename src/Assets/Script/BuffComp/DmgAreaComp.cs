@@ -37,7 +37,7 @@ public class DmgAreaComp : BuffComp {
                 continue;
             }
             if (!enemy._life) {
-                return;
+                continue;
             }
             hitCars.Add(enemy);
         }
