@@ -27,6 +27,7 @@ public class DotHealComp : BuffComp {
     }
 
     public override void SetEvent(Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.SetTurnStartEvent(new EventObj.Event_Char(Heal), out Done);
     }
 
