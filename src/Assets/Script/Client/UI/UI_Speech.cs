@@ -60,9 +60,9 @@ public class UI_Speech : MonoBehaviour
 	{
 		storyMode = true;
 		isAllDone = false;
-		StartCoroutine(StartStory_Coroutine(_stories));
 		Done = _done;
 		speechDone = _speechDone;
+		StartCoroutine(StartStory_Coroutine(_stories));
 	}
 
 	private bool next = false;
@@ -192,8 +192,8 @@ public class UI_Speech : MonoBehaviour
 
 		if (_txt.Contains("MAIN"))
 		{
-			string[] toReplace = _txt.Split(new string[] { "{MAIN}" }, System.StringSplitOptions.None);
-			_txt = toReplace[0] + VGameData.VUserManager.Instance.GetNickName() + toReplace[1];
+			string nickName = VGameData.VUserManager.Instance.GetNickName();
+			_txt = _txt.Replace("{FAKE_MAIN}", nickName).Replace("{MAIN}", nickName);
 		}
 		else if (_txt.Contains("GENDER_NAME"))
 		{
@@ -263,14 +263,10 @@ public class UI_Speech : MonoBehaviour
 		set_monologue.gameObject.SetActive(true);
 		set_title.gameObject.SetActive(false);
 
-		if (_txt.Contains("FAKE_MAIN"))
+		if (_txt.Contains("MAIN"))
 		{
-			string[] toReplace = _txt.Split(new string[] { "{FAKE_MAIN}" }, System.StringSplitOptions.None);
-			_txt = toReplace[0] + VGameData.VUserManager.Instance.GetNickName() + toReplace[1];
-		} else if (_txt.Contains("MAIN"))
-		{
-			string[] toReplace = _txt.Split(new string[] { "{MAIN}" }, System.StringSplitOptions.None);
-			_txt = toReplace[0] + VGameData.VUserManager.Instance.GetNickName() + toReplace[1];
+			string nickName = VGameData.VUserManager.Instance.GetNickName();
+			_txt = _txt.Replace("{FAKE_MAIN}", nickName).Replace("{MAIN}", nickName);
 		}
 
 		set_current = set_monologue;
