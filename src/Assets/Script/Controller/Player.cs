@@ -476,6 +476,14 @@ public partial class Player : MonoBehaviour,  iPlayerManager ,iBuffPresenter  {
 
     public void ClearDamageTile()
     {
+        for (int i = 0; i < damageTileList.Count; i++)
+        {
+            if (damageTileList[i].efTrans != null)
+            {
+                damageTileList[i].efTrans.gameObject.SetActive(false);
+                damageTileList[i].efTrans = null;
+            }
+        }
         damageTileList.Clear();
     }
     public void CheckDamageTile( Character cha)
@@ -656,7 +664,7 @@ public partial class Player : MonoBehaviour,  iPlayerManager ,iBuffPresenter  {
 
     public void RemoveLoadedMannequin(int _id)
     {
-        AnimObj loaded = FindPlayingCha(_id);
+        AnimObj loaded = loadMannequinCha.Find(m => m.id == _id);
         if (loaded == null)
         {
             return;
