@@ -833,7 +833,10 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 
                 }, (netPackage) => {
 
-
+                    moveNextField = false;
+                    coGoEnd = null;
+                    script_ui.MainUIOn(true);
+                    DisableControl(false);
                 });
 
             }
