@@ -41,6 +41,7 @@ namespace CharacterFarme.MoveSystem
 			{
 				if ( searchGroup[i].bFlagHide ) continue;
 				if ( searchGroup[i]._isSummon ) continue;
+				if ( searchGroup[i] == judgeCha ) continue;
 
 				if ( searchGroup[i].GetHP() < minHp )
 				{
@@ -56,6 +57,7 @@ namespace CharacterFarme.MoveSystem
 
 		public override void SetSearchGroup ()
 		{
+			searchGroup.Clear();
 			var list = HFramework.Singleton<CharacterContainer>.Instance.GetAllies( judgeCha );
 			for ( int i = 0; i < list.Count; i++)
 			{
