@@ -18,6 +18,7 @@ namespace CharacterFarme.MoveSystem
         protected Character spareCha;
         protected IntVector2 moveDestPos;
         protected bool isBreak;
+        private bool isExited;
 
         public MoveState(Player _player)
         {
@@ -39,6 +40,8 @@ namespace CharacterFarme.MoveSystem
         public virtual void BeforeDecision( Character _targetCha )
         {
             target = _targetCha;
+            spareCha = null;
+            isExited = false;
 
             if (judgeCha.IsEnemyCamp == false)
             {
@@ -85,6 +88,7 @@ namespace CharacterFarme.MoveSystem
             }
 
             var targetPos = GetTargetPos( moveDestPos );
+            if (isExited) return;
 
             if ( targetPos == Vector3.zero && spareCha != null) {
                 var atkArealSpList = HFramework.Singleton<VGameData.VSkillManager>.Instance.GetAttackArea(3, spareCha._tileIndex);
@@ -109,6 +113,7 @@ namespace CharacterFarme.MoveSystem
                 }
 
                 targetPos = GetTargetPos(moveDestPos);
+                if (isExited) return;
             }
 
             if (targetPos == Vector3.zero)
@@ -154,6 +159,7 @@ namespace CharacterFarme.MoveSystem
 				//이동코드 시작 idx가 0에 머물때가 있다.
 			if( (pathArray[idx].x == 0) && (pathArray[idx].y == 0) || ( curTileTrans == null ) ) {
 				Debug.Log ("exit Move");
+				isExited = true;
 				exitAction (judgeCha);
 				return Vector3.zero;
 			}
