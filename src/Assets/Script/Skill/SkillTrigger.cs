@@ -186,7 +186,7 @@ public class SkillTrigger
             if(t.Count <= 0)
                 hideAreaEf(true);
         }
-        if (preCue != null && t.Count >= 1)
+        if (preCue != null && t != null && t.Count >= 1)
         {
             preCue(triggerOwner, t, ID, Idx, ()=>
             {
@@ -216,7 +216,7 @@ public class SkillTrigger
             }
             else if (_ID == TriggerEvent.ID_COUNT_TURN_START)
             {
-                for (int i = 0; i < t.Count; ++i)
+                for (int i = 0; t != null && i < t.Count; ++i)
                 {
                     ApplyActAll(t[i]);
                 }
