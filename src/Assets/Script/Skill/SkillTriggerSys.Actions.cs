@@ -113,7 +113,12 @@ namespace SkillTriggerSys
             isDebuff = _isDebuff;
         }
 
-        protected override BuffComp MakeComp() { return new DmgDecComp(val); }
+        protected override BuffComp MakeComp()
+        {
+            BuffComp comp = new DmgDecComp(val);
+            comp.IsDebuff = isDebuff;
+            return comp;
+        }
     }
 
     public class CastDmgIncBuff : CastBuff
