@@ -85,6 +85,7 @@ public class Mirage : MonoBehaviour
             }
         }
 
+        finish.gameObject.SetActive(true);
         finish.GetChild(1).GetComponent<TrailRenderer>().Clear();
 
         Vector3 center = (Vector3.up * 10f);
