@@ -129,7 +129,7 @@ public class UI_JobChange : MonoBehaviour
 
     private void SetItemData(GameObject _go, int _wrapIndex, int _realIndex)
     {
-        if (_realIndex < showingJobCount && _realIndex >= 0)
+        if (_realIndex < jobIDList.Count && _realIndex >= 0)
         {
             Transform trans = _go.transform;
             Transform set_nameLv = trans.GetChild(0);
