@@ -106,14 +106,21 @@ public class Respawn_Scenario
                     respawn.SummonEnemy(z, point);
                     z++;
                     tr_spot = map.FindChildByRecursive("MON_SPOT_3");
-                    var point2 = GameManager.Instance.GetTileIndexByVector3(tr_spot.position, player.tileLayer.value);
-                    boss = VMonsterManager.Instance.m_UnitList[z];
-                    if (boss.m_Local.m_posX != 0 && boss.m_Local.m_posY != 0)
+                    if (tr_spot == null)
                     {
-                        point.x = boss.m_Local.m_posX;
-                        point.y = boss.m_Local.m_posY;
+                        Debug.LogError("Not found obj (MON_SPOT_3)");
                     }
-                    respawn.SummonEnemy(z, point2);
+                    else
+                    {
+                        var point2 = GameManager.Instance.GetTileIndexByVector3(tr_spot.position, player.tileLayer.value);
+                        boss = VMonsterManager.Instance.m_UnitList[z];
+                        if (boss.m_Local.m_posX != 0 && boss.m_Local.m_posY != 0)
+                        {
+                            point2.x = boss.m_Local.m_posX;
+                            point2.y = boss.m_Local.m_posY;
+                        }
+                        respawn.SummonEnemy(z, point2);
+                    }
                 }
 
                 tr_spot = map.FindChildByRecursive("BOSS_SPOT");
