@@ -129,7 +129,7 @@ namespace VGameData
 
         public bool IsEmptySlot(int _slotIndex)
         {
-            return GetID(_slotIndex) > 0 ? true : false;
+            return GetID(_slotIndex) == 0 ? true : false;
         }
 
         public bool IsEmptySlot()
