@@ -508,7 +508,7 @@ public class Player_camp : MonoBehaviour, iPlayerManager
                                         if (m_partyList[i].m_Data.m_humanType == (int)PeopleType.Main)
                                         {
                                             hasMainChar = true;
-                                            break;
+                                            continue;
                                         }
 
                                         if (m_partyList[i].m_Data.m_humanType < 0)
@@ -744,7 +744,7 @@ public class Player_camp : MonoBehaviour, iPlayerManager
             if (chas.GetChild(i).childCount == 0)
                 continue;
 
-            return chas.GetChild(0);
+            return chas.GetChild(i);
         }
         return null;
     }
@@ -773,7 +773,7 @@ public class Player_camp : MonoBehaviour, iPlayerManager
         for (int i = 0; i < chas.childCount; ++i)
         {
             if (chas.GetChild(i).childCount <= 0)
-                return;
+                continue;
 
             ButtonHelper_Long lb = chas.GetChild(i).GetChild(0).GetComponent<ButtonHelper_Long>();
 
