@@ -81,6 +81,7 @@ public abstract class AbnormalComp : BuffComp {
         if (_char.AbnormalState is NoneState) {
             CharmAbnormalState comp = new CharmAbnormalState();
             comp.ID = _id;
+            comp.target = _char;
             BuffElement newBuff = new BuffElement(_id, _idx, _char, _char.RemoveBuff, hitCue, lifeTime, (ushort)lifeTime);
             newBuff.SetComp(_char, comp);
             _char.AddNewBuff(newBuff);
@@ -99,6 +100,7 @@ public abstract class AbnormalComp : BuffComp {
 
             CharmAbnormalState comp = new CharmAbnormalState();
             comp.ID = _id;
+            comp.target = _char;
             BuffElement newBuff = new BuffElement(_id, _idx, _char, _char.RemoveBuff, hitCue, lifeTime, (ushort)lifeTime);
             newBuff.SetComp(_char, comp);
             _char.AddNewBuff(newBuff);
@@ -188,7 +190,8 @@ public abstract class AbnormalComp : BuffComp {
             }
         }
         comp.rushInc = rushVal;
-        _char._rush.Add(comp);
+        if (!_char._rush.Contains(comp))
+            _char._rush.Add(comp);
     }
 
     public static void SetRest(int _id, Character _char, int _skillIdx, SkillTrigger.fxHitCueAction hitCue, Action restAction) {
@@ -406,6 +409,7 @@ public class RestAbnormalState : AbnormalComp {
 
     public override void RemoveEvent(Character targetCha) {
         beginAction -= BeginAction;
+        targetCha.AbnormalState = new NoneState();
         if (targetCha.IsLive && restAction != null) {
             restAction();
         }
