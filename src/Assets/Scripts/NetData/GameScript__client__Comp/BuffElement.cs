@@ -93,7 +93,13 @@ public class BuffElement {
         }
 
         if (beginEvent != null) {
-            return beginEvent();
+            BeginResult result = BeginResult.None;
+            foreach (BeginStateAction act in beginEvent.GetInvocationList()) {
+                BeginResult r = act();
+                if (r > result)
+                    result = r;
+            }
+            return result;
         }
         ShowRemainTurn();
         return BeginResult.None;
