@@ -1828,7 +1828,7 @@ public class UIRefreshManager : MonoBehaviour
                 grade_spr = "gradeEquip_" + grade;
             }
             
-            if (info._is_unique == 1)
+            if (info != null && info._is_unique == 1)
             {
                 sprImg.Bright(true);
                 item.GetChild(1).GetComponent<UILabel>().text = "Uniq";
@@ -1836,7 +1836,7 @@ public class UIRefreshManager : MonoBehaviour
             else
             {
                 sprImg.Bright(false);
-                item.GetChild(1).GetComponent<UILabel>().text = "LV. " + info._need_level;
+                item.GetChild(1).GetComponent<UILabel>().text = info != null ? "LV. " + info._need_level : string.Empty;
             }
 
             item.GetChild(3).GetComponent<UISprite>().spriteName = grade_spr;
