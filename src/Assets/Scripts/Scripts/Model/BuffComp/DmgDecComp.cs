@@ -45,6 +45,10 @@ public class DmgDecComp : BuffComp {
       public override void LoadJsonInfo(string injectStr)
     {
         info = MathUtils.ParseJson<BasicInternalInfo>(injectStr);
+        v = info.val;
+        debuff = info.isDebuff;
+        actCount = info.actCount;
+        isInstance = info.isInstance;
     }
       public override void ResetEvent()
     {
