@@ -43,6 +43,7 @@ BasicInternalInfo info = new BasicInternalInfo();
 	}
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.EvaBuffVal += CalcEva;
 	}
 	
