@@ -28,6 +28,7 @@ public class HpRegenControlComp : BuffComp {
 	}
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.HpRegenIncBuffVal += CalcRegen;
 	}
 	
