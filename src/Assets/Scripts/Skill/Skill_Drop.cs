@@ -192,7 +192,9 @@ public class Skill_Drop : MonoBehaviour {
 
             for(int j = 0; j < extraEf_impact.childCount; j++) {
                 ParticleSystem tempPs = extraEf_impact.GetChild(j).GetComponent<ParticleSystem>();
-                tempPs.Play();
+                if(tempPs != null) {
+                    tempPs.Play();
+                }
             }
         }
 
