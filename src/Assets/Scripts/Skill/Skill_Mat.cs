@@ -75,7 +75,7 @@ public class Skill_Mat : MonoBehaviour, iSkillFinish {
 
     public void FinishSkill() {
         SkinnedMeshRenderer tempSmr = hideTrans.GetComponent<SkinnedMeshRenderer>();
-        if(tempSmr != null) {
+        if(tempSmr != null && targetTex != null) {
             tempSmr.material.mainTexture = originTex;
         }
     }
