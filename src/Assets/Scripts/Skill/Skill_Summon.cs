@@ -86,12 +86,14 @@ public class Skill_Summon : MonoBehaviour, iSkillFinish, iSkillSummonAttack {
     IEnumerator SummonObj_Coroutine(Character _caster, List<Character> _target, System.Action _action) {
         act = _action;
         if(_target.Count == 0) {
-            act();
+            act = null;
+            _action();
             yield break;
         }
         summon_obj.gameObject.SetActive(true);
 
         if(_target[0].GetHP() <= 0) {
+            act = null;
             _action();
             yield break;
         }
