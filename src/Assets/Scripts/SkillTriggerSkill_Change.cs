@@ -82,8 +82,11 @@ public class Skill_Change : MonoBehaviour, iSkillFinish
                 targetTrans.gameObject.SetActive(false);
             }
         }
-        targetTrans.localPosition = Vector3.zero;
-        targetTrans.localRotation = Quaternion.identity;
+        if (targetTrans != null)
+        {
+            targetTrans.localPosition = Vector3.zero;
+            targetTrans.localRotation = Quaternion.identity;
+        }
         EffectManager.Instance.SkillStart(script_skillStat.sfx_start);
 
         StartCoroutine(Move_Coroutine(_tiles[0]));
