@@ -244,6 +244,15 @@ public class UI_miniMap : MonoBehaviour
                 }
             }
 
+            for (int step = 3; next.Count == 0; step++)
+            {
+                IntVector2 far = new IntVector2(pos.x, pos.y + step);
+                if (!list.Contains(far))
+                {
+                    next.Add(far);
+                }
+            }
+
             pos = next[Random.Range(0, next.Count)];
             list.Add(pos);
         }
