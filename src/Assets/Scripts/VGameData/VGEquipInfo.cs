@@ -21,12 +21,16 @@ namespace VGameData
         {
             m_Data = new VDataEquipInfo(pItemInfo);
             m_useAble = true;
+            m_partIndex = -1;
+            m_skillList = new List<VEquipSkillData>();
             UpdateMemberData(_isCreate);
         }
 
         public VGEquipInfo(int _invenType, int _assetID, int _count, bool _isCreate)
         {
             m_Data = new VDataEquipInfo(_invenType, _assetID, _count);
+            m_partIndex = -1;
+            m_skillList = new List<VEquipSkillData>();
             UpdateMemberData(_isCreate);
         }
 
@@ -400,6 +404,9 @@ namespace VGameData
             }
 
             m_Data.m_assetID = _assetID;
+            m_Data.m_skill_ID1 = 0;
+            m_Data.m_skill_ID2 = 0;
+            m_Data.m_skill_ID3 = 0;
             UpdateMemberData(true);
             return true;
         }
