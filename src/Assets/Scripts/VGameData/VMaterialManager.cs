@@ -368,6 +368,8 @@ namespace VGameData
 		public void AddNewItem(long _uniqID, string _strID, int _itemCount)
 		{
 			T_Item_Material_Info itemData = AssetManager.Instance.item_Material_Info.Find(m => {return m._str_ID == _strID;});
+			if(itemData == null)
+				return;
 
 			AddNewItem(_uniqID, itemData.ID, _itemCount);
 		}
