@@ -93,7 +93,7 @@ namespace GameAsset
             RegistData(208000, 209999, "ITEM_TICKET_INFO");   //아이템 조각권          
             RegistData(210000, 214999, "EQUIP");       //장비               
 
-            RegistData(215000, 214999, "ITEM_BOX");   //아이템 박스               
+            RegistData(215000, 219999, "ITEM_BOX");   //아이템 박스               
 
             RegistData(220000, 224999, "MATERIAL"); //재료 
 
