@@ -443,6 +443,7 @@ public class UI_PvPDefence : MonoBehaviour {
         defInfo.pos.Add(new IntVector2(2, -1));
         defInfo.pos.Add(new IntVector2(2, -2));
 
+        isDirty = true;
         StartCoroutine(ShowTiles(true));
     }
 
