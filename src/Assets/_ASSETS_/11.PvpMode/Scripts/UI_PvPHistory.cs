@@ -31,7 +31,10 @@ public class UI_PvPHistory : MonoBehaviour {
             scrollView.enabled = false;
             if (Singleton<VPvPManager>.Instance.IsHistoryDirty) {
                 wrapContent.gameObject.SetActive(false);
-                VPvPManager.Instance.ReloadHistoryInfo(StartScroll,
+                VPvPManager.Instance.ReloadHistoryInfo((reloadPackage) => {
+                        scrollView.enabled = true;
+                        StartScroll(reloadPackage);
+                    },
                     (package) => {
                         ShowLimit(package);
                     });
