@@ -74,7 +74,7 @@ namespace VGameData
             }
             for (int ii = 0; ii < questStore.Count; ii++)
             {
-                if (questStore[ii] != null && questStore[ii].processing == true )
+                if (questStore[ii] != null && questStore[ii].aID == aID && questStore[ii].processing == true )
                 {
                     return true;
                 }
