@@ -60,7 +60,7 @@ public class MoveTargetPos_float : MonoBehaviour {
 	}
 	//-------------------------------------------------------------------------------------
 	public void SetTargetPosAxis(int _axis, float _value) {
-		targetPos = transform.position;
+		targetPos = transform.localPosition;
 		targetPos [_axis] = _value;
 	}
 	//-------------------------------------------------------------------------------------
