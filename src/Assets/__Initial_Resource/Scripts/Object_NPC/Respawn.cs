@@ -1447,6 +1447,7 @@ public class Respawn : MonoBehaviour
         int specialTileIndex = 0;
 
         int depth = 0;
+        int nextUnitIndex = 0;
         for (int i = 0; i < VMonsterManager.Instance.m_UnitList.Count; i++)
         {
             VMonsterUnit pMonUnit = VMonsterManager.Instance.m_UnitList[i];
@@ -1522,9 +1523,12 @@ public class Respawn : MonoBehaviour
             }
             if (summonTile != IntVector2.zero())
             {
-                SummonEnemy(enemyCount, summonTile);
+                SummonEnemy(i, summonTile);
                 enemyCount++;
+                nextUnitIndex = i + 1;
             }
+            else
+                break;
         }
 
         if (objCount > 0)
@@ -1536,7 +1540,7 @@ public class Respawn : MonoBehaviour
         {
             VMonsterManager.Instance.SaveData();
         }
-        return enemyCount;
+        return nextUnitIndex;
     }
 
     // add special objects but hold the body to pick up
