@@ -102,6 +102,8 @@ namespace VGameData
             ActionParam param1 = new ActionParam();
             param1["CmdType"] = _cmdType;
             param1["StrParam1"] = _strParam1;
+            param1["StrParam2"] = _strParam2;
+            param1["StrParam3"] = _strParam3;
             SendAction.SendTcp(ePacketSendType.ePST_UP_USER_PVP_INFO, param1, true, null, null, null, null);
         }
 
