@@ -28,6 +28,7 @@ namespace VGameData
             if(_newObject != null)
             {
                 m_Data = _newObject.m_Data;
+                m_Local = _newObject.m_Local;
                 m_AssetInfo = _newObject.m_AssetInfo;
             }
         }
@@ -280,7 +281,7 @@ namespace VGameData
                 }
                 else
                 {
-                    result = totalRecords[i];
+                    recordContainer[recordContainer.IndexOf(result)] = totalRecords[i];
                 }
                 var plus = cubeContainer.Find(m => m.item1 == totalRecords[i].AssetID);
                 var resultCube = totalRecords[i].CubeReward.ParseJson<List<VCubeReward>>();
@@ -288,7 +289,7 @@ namespace VGameData
                 {
                     var iterCubeItem = plus.item2[j];
                     var finded = resultCube.Find(m => m.aID == iterCubeItem.aID);
-                    iterCubeItem.count = finded.Count;
+                    iterCubeItem.count = finded != null ? finded.Count : 0;
                 }
             }
         }
@@ -472,12 +473,12 @@ namespace VGameData
             {
                 return 0;
             }
-            bool isValidRecord = IsValidRecord(_zoneIndex);
+            bool isValidRecord = recordContainer.Exists(m => m.AssetID == cubeContainer[_zoneIndex].item1);
             if (!isValidRecord)
             {
                 return 0;
             }
-            return recordContainer[_zoneIndex].ClearCnt;
+            return GetClearCountByAID(cubeContainer[_zoneIndex].item1);
         }
 
         /// <summary>
@@ -672,7 +673,9 @@ namespace VGameData
                 var resutl = cubeContainer[zoneIndex].item2.FindIndex(m => m.aID == rewardID);
                 VCubeData cubedata = cubeContainer[zoneIndex].item2[resutl];
                 cubedata.count = rewardCnt;
-                recordContainer[zoneIndex].CubeCount = zoneCubeCnt;
+                var zoneRecord = recordContainer.Find(m => m.AssetID == _zoneAID);
+                if (zoneRecord != null)
+                    zoneRecord.CubeCount = zoneCubeCnt;
 
                 _refreshCallBack.Invoke(rewardID, resutl);
 
