@@ -127,6 +127,12 @@ namespace VGameData
         // 서버의 마트 데이터를 사용해서 로컬데이터 복원
         public bool LoadMart()
         {
+            m_fieldMartType = 0;
+            m_AssetMartInfo = null;
+            m_ChochiriMart.ClearData();
+            m_BachiriMart.ClearData();
+            m_MartSlot1.ClearData();
+            m_MartSlot2.ClearData();
             if(m_Data.MartID == 0)
             {
                 return true;
@@ -255,6 +261,14 @@ namespace VGameData
                 UnityEngine.Debug.LogError("martList is zero !!! _mart_str_ID: " + fieldAsset._mart_str_ID);
                 return false;
             }
+
+            m_Data.MartID = 0;
+            m_Data.MartSlotID1 = 0;
+            m_Data.MartSlotID2 = 0;
+            m_Data.MartInfoJson = string.Empty;
+            m_Data.MartSlotInfo1 = string.Empty;
+            m_Data.MartSlotInfo2 = string.Empty;
+            ClearMart();
 
             return NewMartData(fieldMart[index]);
         }
