@@ -137,7 +137,7 @@ namespace VGameData {
                     case "Crystal":		return Crystal;
                     case "CryRefillDate":	return NetTimeUtil.TimeFromTimestamp (CryRefillTick);
                     case "CoffinSlot":	return CoffinSlot;
-                    case "TodayDate":	return TodayDate;
+                    case "TodayDate":	return NetTimeUtil.TimeFromTimestamp (TodayDate);
                     case "MileagePoint":	return MileagePoint;
                     default:			return null;
                 }
