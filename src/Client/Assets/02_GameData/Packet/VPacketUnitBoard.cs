@@ -24,6 +24,7 @@ namespace VGameData {
             "CharAID",
             "GoodList",
             "Point",
+            "Grade",
             "Message"
         };
 
