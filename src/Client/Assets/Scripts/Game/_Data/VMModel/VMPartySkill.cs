@@ -266,6 +266,7 @@ namespace VGameData
 			// 버전이 다를 경우
 			if (currDataVersion.CompareTo(SaveValue_DataVersion) != 0)
 			{
+				Crypto.SetPrefsString(SaveKey_NetData, string.Empty);
 				NewGameData();
 				return;
 			}
