@@ -142,7 +142,7 @@ public sealed class VFriendshipManager : Singleton<VFriendshipManager>
 
 	public void RegitByAID(int _aID, int friendShipValue)
 	{
-		int before = 0;
+		int before = -1;
 		if(friendShipApplyDic.ContainsKey(_aID))
 		{
 			Debug.Log("AID; " + _aID);
@@ -161,7 +161,7 @@ public sealed class VFriendshipManager : Singleton<VFriendshipManager>
 			return;
 		for(int i = 0; i < 5; i++)
 		{
-			if(friendShipValue >= grade_huddle[i] && before <= grade_huddle[i])
+			if(friendShipValue >= grade_huddle[i] && before < grade_huddle[i])
 			{
 				switch(i)
 				{
@@ -245,6 +245,7 @@ public sealed class VFriendshipManager : Singleton<VFriendshipManager>
 				if(_rankValue <= rank_huddle[i])
 				{
 					rankInfo = AssetManager.Instance.friendshipRank_Info.FindIndex(i + 1);
+					break;
 				}
 			}
 			if(rankInfo == null)
