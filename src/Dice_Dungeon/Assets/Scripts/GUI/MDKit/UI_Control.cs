@@ -1405,7 +1405,8 @@ public class UI_Control : Singleton<UI_Control>
 		}
         
 		Transform tr = StartUI(eGUISetID.BreedResult);
-		tr.GetComponent<UI_BreedResult>().BreedOn(_biteInfoList, _expResult);
+		if (tr != null)
+			tr.GetComponent<UI_BreedResult>().BreedOn(_biteInfoList, _expResult);
 	}
 
 	public void UIOn_GiveUp()
@@ -1469,7 +1470,8 @@ public class UI_Control : Singleton<UI_Control>
 		}
 
         Transform tr = StartUI(eGUISetID.DismissResult);
-        tr.GetComponent<UI_DismissResult>().ShowDismissResult(_result);
+        if (tr != null)
+            tr.GetComponent<UI_DismissResult>().ShowDismissResult(_result);
 	}
 
 	public void UIOn_Friendship(long _uID)
@@ -1850,8 +1852,8 @@ public class UI_Control : Singleton<UI_Control>
             _ui = UIRefreshManager.Instance.ResourcesLoadGUI("UI/popup_ExplorerConfirm");
             
 			RegistUI(eGUISetID.Popup_ExplorerStart, eTwinUI_Type.Scale, eGUILayer.Sub1, _ui, _ui, "OnStartUI", "OnCloseUI");
-            _ui.GetComponent<UI_ExplorerStart>().SetAction(_action);
 		}
+        _ui.GetComponent<UI_ExplorerStart>().SetAction(_action);
         _ui.GetComponent<UI_ExplorerStart>().SetMsg(_msg);
 
         StartUI(eGUISetID.Popup_ExplorerStart);
