@@ -1133,7 +1133,7 @@ namespace VGameData
         {
             int atkValue = 0;
             atkValue += ((int)buffStat.Norm_ATK);                           // 장비 보너스
-            atkValue += VMPartySkill.Instance.GetATK(m_JobType);          // 파티스킬보너스
+            atkValue += IsEnemyCamp ? 0 : VMPartySkill.Instance.GetATK(m_JobType);          // 파티스킬보너스
             atkValue += m_Element.m_Stat.Atk;     // 원소의 유닛 보너스스탯
 
             atkValue += ((int)CharacterContainer.Instance.GetCharacterBuffStatPackByCamp(this).Norm_ATK);                           // 적캐릭터 버프카드 디버프
