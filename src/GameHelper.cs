@@ -58,6 +58,7 @@ public class GameHelper : MonoBehaviour {
 	private bool showOn = false;
 	private Camera camUI;
 	private eHelpType currentType = eHelpType.none;
+	private int helperSession = 0;
 	private RaycastHit castHit;
 
 	void Awake ()
@@ -193,6 +194,7 @@ public class GameHelper : MonoBehaviour {
 			yield return null;
 		}
 		showOn = true;
+		int session = helperSession;
 
 		while (CommonPopupManager.Instance.IsPopup ())
 		{
@@ -292,6 +294,7 @@ public class GameHelper : MonoBehaviour {
 		}
 		if(!existCol) {
 			while(true) {
+				if(session != helperSession) {yield break;}
 				if(Input.anyKeyDown) {
 					FinishHelper (_index, _subIndex, _trans, _action, false);
 					yield break;
@@ -301,6 +304,7 @@ public class GameHelper : MonoBehaviour {
 		}
 
 		while(true) {
+			if(session != helperSession) {yield break;}
 			if(Input.GetKeyDown(KeyCode.Escape)) {
 			} else if(Input.anyKeyDown) {
 				if(null == camUI) {
@@ -327,6 +331,7 @@ public class GameHelper : MonoBehaviour {
 		UIPanel panel = set_msg.GetChild (2).GetComponent<UIPanel> ();
 		panel.depth = 80;
 		CommonPopupManager.Instance.StartPopup(CommonPopupManager.ePopupType.YESNO, t, delegate() {
+			helperSession++;
 			SaveHelperIndex(currentType, 0, true);
 			showOn = false;
 			GameManager.Instance.DisableInput(false);
