@@ -55,7 +55,7 @@ namespace HFramework.Net
 			}
 			catch (Exception e)
 			{
-				if (e is System.IO.EndOfStreamException || e is FormatException || e is InvalidCastException || e is System.Text.Json.JsonException)
+				if (e is System.IO.EndOfStreamException || e is FormatException || e is InvalidCastException || e is System.Text.Json.JsonException || e is Newtonsoft.Json.JsonException)
 				{
 					return false;
 				}
