@@ -445,7 +445,7 @@ public partial class SkillTriggerFactory : Singleton<SkillTriggerFactory>
         btl_cast_buff.val = trigger.arg_1;
         btl_cast_buff_mg.val = trigger.arg_1;
         //버프 부여
-        trigger.AddAction(btl_cast_buff);
+        trigger.AddAction(btl_cast_buff).AddAction(btl_cast_buff_mg);
 
         trigger.SetEvent();
         return trigger;
