@@ -448,6 +448,11 @@ namespace VGameData
 				return false;
 			}
 
+			if ( _newInvenType == (int)eINVENTORY_TYPE.eMember && IsEmptyUnitSlot() == false )
+			{
+				return false;
+			}
+
 			if ( RemoveUnit( _unitData , false ) == false )
 			{
 				return false;
