@@ -1608,13 +1608,11 @@ public class UI_CharSelectList : MonoBehaviour
                 {
                     isVampire = true;
                     curPartyUnitList.Remove(uID);
-                    break;
                 }
                 else if(unit.m_Data.m_humanType <= (int)VPlayerUnit.ORDER.DEAD)
                 {
                     isDeadMember = true;
                     curPartyUnitList.Remove(uID);
-                    break;
                 }
 
             }
