@@ -59,7 +59,7 @@ namespace VGameData
                 switch (index) {
                     case "ZoneIdx": return ZoneIdx;
                     case "FieldIdx": return FieldIdx;
-                    case "FieldList": return FieldList;
+                    case "FieldList": return MathUtils.ToJson(FieldList);
                     case "SoulCount": return SoulCount;
                     case "TombCount": return TombCount;
                     case "ObjectInfo": return ObjectInfo;
