@@ -138,7 +138,7 @@ public class UI_World : MonoBehaviour {
             for (int n = 0; n < unitList.Count; n++) {
                 if( unitList[n].m_Data.m_humanType == 2 ) {
                     isExistMainCharacter = true;
-                    break;
+                    continue;
                 }
                 else if( unitList[n].m_Data.m_humanType < 0 ) {
                     existDeadMember = true;
@@ -450,9 +450,6 @@ public class UI_World : MonoBehaviour {
                 Singleton<VUserManager>.Instance.CurrentScenarioID = startScenarioID;
 			}
 
-			GameManager.Instance.MoveScene("Stage", false);
-
-
 			Singleton<VPlayerManager>.Instance.SetSelectDeck(Singleton<VUserManager>.Instance.GetGameMode(), 0 , true, false) ;
 			for( int i = 0 ; i < Singleton<VPlayerManager>.Instance.m_partyList.Count ; ++i ) {
 				if( Singleton<VPlayerManager>.Instance.m_partyList[i] != null ) {
@@ -471,6 +468,8 @@ public class UI_World : MonoBehaviour {
 			}
 			Singleton<VPlayerManager>.Instance.SavePrefs();
 			Singleton<VFieldManager>.Instance.SetMaxTorchlight() ;
+
+			GameManager.Instance.MoveScene("Stage", false);
 		}
 		else {
 			Debug.LogError("not found field info");
