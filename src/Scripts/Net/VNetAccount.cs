@@ -459,7 +459,11 @@ namespace VGameData
             {
                 return -1;
             }
-            return 1;
+            if (a.SortIndex > b.SortIndex)
+            {
+                return 1;
+            }
+            return 0;
         }
 
 
