@@ -127,7 +127,7 @@ namespace VGameData
             VPacketStringList msg = new VPacketStringList();
             for (int iLoop = 0; iLoop < MaxPrams; iLoop++)
             {
-                string str = this[iLoop].ToString();
+                string str = Convert.ToString(this[iLoop]);
                 msg.values.Add(str);
             }
             return msg;
