@@ -118,7 +118,7 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 
 	public void TurnEnd()
 	{
-		for(int i=0;i< playingSkillContext.Count;i++) {
+		for(int i=playingSkillContext.Count-1;i>=0;i--) {
 			SkillCastRelease(playingSkillContext[i]);
 		}
 		if (activeSkillContext != null) {
