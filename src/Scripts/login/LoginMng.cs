@@ -163,7 +163,7 @@ public class LoginMng
 
             if (_platforms[inType].IsLogin)
             {
-                inCallback((true), string.Empty, inType);
+                if (inCallback != null) inCallback((true), string.Empty, inType);
                 return;
             }
 
@@ -185,7 +185,7 @@ public class LoginMng
         }
 
         Debug.Log(TAG + "init() end");
-        platform.login();
+        if (platform != null) platform.login();
     }
 
     public void googleLogin()
@@ -201,14 +201,14 @@ public class LoginMng
 
         loginInfoLoad();
 
-        if (string.IsNullOrEmpty(_load_Id))
+        if (string.IsNullOrEmpty(_load_Id) || _load_loginType != eType.FaceBook)
         {
             login(eType.FaceBook, CallbackFacebookLogin);
         }
         else
         {
             IPlatforms facebook = createPlatform(eType.FaceBook);
-            if (facebook != null)
+            if (facebook != null && !_platforms.ContainsKey(eType.FaceBook))
                 _platforms.Add(eType.FaceBook, facebook);
 
             setUserId(eType.FaceBook, _load_Id);
