@@ -222,7 +222,7 @@ public class UI_Craft : MonoBehaviour
 
 		this.combineCount = combineCount;
 
-		RefreshFromCountValue( itemCount, craftInfo._need_value, combineCount );
+		RefreshFromCountValue( itemCount, craftInfo._need_value, craftInfo._result_value * combineCount );
 
 		costLabel.text = "icon_gold " + (craftInfo._need_gold * combineCount);
 	}
@@ -243,7 +243,7 @@ public class UI_Craft : MonoBehaviour
 		T_Camp_Craft_Item craftInfo = AssetManager.Instance.item_Craft.Find( m => m._strID == selectStrID );
 
 
-		RefreshFromCountValue( itemCount, craftInfo._need_value, combineCount );
+		RefreshFromCountValue( itemCount, craftInfo._need_value, craftInfo._result_value * combineCount );
 
 		costLabel.text = "icon_gold " + (craftInfo._need_gold * combineCount);
 	}
@@ -279,7 +279,7 @@ public class UI_Craft : MonoBehaviour
 				() =>
 			{
 				int itemCount = VMaterialManager.Instance.GetItemCount( invenType, selectStrID );
-				RefreshFromCountValue( itemCount, craftInfo._need_value, combineCount );
+				RefreshFromCountValue( itemCount, craftInfo._need_value, craftInfo._result_value * combineCount );
 			} );
 		}
 		else
@@ -316,7 +316,7 @@ public class UI_Craft : MonoBehaviour
 				() =>
 				{
 					int itemCount = VItemManager.Instance.GetItemCount( invenType, selectAID );
-					RefreshFromCountValue( itemCount, craftInfo._need_value, combineCount );
+					RefreshFromCountValue( itemCount, craftInfo._need_value, craftInfo._result_value * combineCount );
 				} );
 		}
 	}
