@@ -261,14 +261,17 @@ public class UI_SkillLearn : MonoBehaviour
         {
             ltSkillAssetID.Add(Singleton<VUserManager>.Instance.m_userInfo.m_Data.m_skill_ID1);
         }
+        else ltSkillAssetID.Add(0);
         if (Singleton<VUserManager>.Instance.m_userInfo.m_Data.m_skill_ID2 != 0)
         {
             ltSkillAssetID.Add(Singleton<VUserManager>.Instance.m_userInfo.m_Data.m_skill_ID2);
         }
+        else ltSkillAssetID.Add(0);
         if (Singleton<VUserManager>.Instance.m_userInfo.m_Data.m_skill_ID3 != 0)
         {
             ltSkillAssetID.Add(Singleton<VUserManager>.Instance.m_userInfo.m_Data.m_skill_ID3);
         }
+        else ltSkillAssetID.Add(0);
         if(ltSkillAssetID.Contains(ltOtherSkill[selectSkillIndex]._skillInfo.ID))
         {
             int skillIndex = ltSkillAssetID.IndexOf(ltOtherSkill[selectSkillIndex]._skillInfo.ID);
@@ -287,7 +290,7 @@ public class UI_SkillLearn : MonoBehaviour
                 string strJobType = mainPlayerUnit.m_AssetJob._job_type;
                 for (int i = 0; i < ltSkillAssetID.Count; i++)
                 {
-                    if (selectSkillIndex == (i + 1)) continue;
+                    if (skillIndex == i) continue;
                     T_Skill_Info existsSkill = Singleton<AssetManager>.Instance.skill_Info.FindID(ltSkillAssetID[i]);
                     if (existsSkill == null) continue;
                     if (existsSkill._is_active == 1 && skillIndex != mainPlayerUnit.GetActiveSkillIndex())
