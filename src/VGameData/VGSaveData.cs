@@ -92,6 +92,10 @@ namespace VGameData
             }
 
             // 없으면 기본값
+            if (_default == null)
+            {
+                return string.Empty;
+            }
             string strDefault = _default.ToString();
             SetValue(_key, strDefault, _isNetSave);
 
