@@ -175,6 +175,9 @@ namespace VGameData
                     if (isSuccess == false)
                         break;
                 }
+
+                if (element.m_Data.Level != before)
+                    RefreshStat();
             }
 
             // 결과 처리
