@@ -205,7 +205,7 @@ namespace VGameData
                 if (info == null)
                 {
                     Debug.LogError("Not has skin info");
-                    return false;
+                    continue;
                 }
 
                 info.ActiveType = 0;
