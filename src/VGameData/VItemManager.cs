@@ -255,7 +255,7 @@ namespace VGameData
             return m_itemList.Find(m =>
             {
                 bool bStack = true;
-                return (m.m_Data.m_assetID == _assetID && m.IsAddCount(_count) == bStack);
+                return (m.m_Data.m_assetID == _assetID && m.m_Data.m_invenType == _invenType && m.IsAddCount(_count) == bStack);
             });
         }
 
