@@ -730,7 +730,7 @@ public class ItemPopupManager : MonoBehaviour
         for (int i = 0; i < _trans.childCount; ++i)
         {
             Transform childTrans = _trans.GetChild(i);
-            if (childTrans.gameObject.activeInHierarchy)
+            if (childTrans.gameObject.activeSelf)
                 ++btCount;
         }
         
@@ -739,7 +739,7 @@ public class ItemPopupManager : MonoBehaviour
         for (int i = 0; i < _trans.childCount; ++i)
         {
             Transform childTrans = _trans.GetChild(i);
-            if (childTrans.gameObject.activeInHierarchy)
+            if (childTrans.gameObject.activeSelf)
             {
                 childTrans.localPosition = GameManager.Instance.SetIconArrayPosX(btCount, putCount, 100f);
                 ++putCount;
