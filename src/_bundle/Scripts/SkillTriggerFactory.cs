@@ -754,7 +754,7 @@ public partial class SkillTriggerFactory : HFramework.Singleton<SkillTriggerFact
                 {
                     effectTargets.Add(targetCha._targetEnemy);
                 }
-                else if (_tile.Target[0] != null)
+                else if (_tile.Target.Count > 0 && _tile.Target[0] != null)
                 {
                     effectTargets.Add(_tile.Target[0]);
                 }
