@@ -238,7 +238,11 @@ public class Skill_Bullet : MonoBehaviour
             extraEf_impact.position = myTransform.position;
             for (int i = 0; i < extraEf_impact.childCount; i++)
             {
-                extraEf_impact.GetChild(i).GetComponent<ParticleSystem>().Play();
+                var c = extraEf_impact.GetChild(i).GetComponent<ParticleSystem>();
+                if (c != null)
+                {
+                    c.Play();
+                }
             }
 
             particleAttractorMove script_attract = extraEf_impact.GetComponentInChildren<particleAttractorMove>();
