@@ -140,7 +140,11 @@ public class Skill_BulletSingle : MonoBehaviour
             }
             for (int i = 0; i < extraEf_impact.childCount; i++)
             {
-                extraEf_impact.GetChild(i).GetComponent<ParticleSystem>().Play();
+                var c = extraEf_impact.GetChild(i).GetComponent<ParticleSystem>();
+                if (c != null)
+                {
+                    c.Play();
+                }
             }
 
             particleAttractorMove script_attract = extraEf_impact.GetComponentInChildren<particleAttractorMove>();
