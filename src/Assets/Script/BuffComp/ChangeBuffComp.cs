@@ -45,6 +45,7 @@ public class ChangeBuff : BuffComp {
     }
 
     public override void SetEvent(Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.SetTurnStartEvent(new EventObj.Event_Char(ShowPrecast), out done);
 
         for (int i = 0; i < subComponent.Count; ++i) {
