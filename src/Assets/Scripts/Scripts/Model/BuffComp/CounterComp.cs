@@ -25,6 +25,7 @@ public class CounterComp : BuffComp {
 	}
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.CounterRateVal += CalcCounter;
 	}
 	
