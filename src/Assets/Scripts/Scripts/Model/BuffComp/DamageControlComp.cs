@@ -21,6 +21,7 @@ public class DamageControlComp : BuffComp {
     }
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.DamageControlVal += ControlDmg;
         chainChar = targetCha;
     }
