@@ -27,6 +27,7 @@ public class HpRecoverComp : BuffComp {
 	}
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.SetTurnStartEvent(RecoverHp, out done);
 	}
 
