@@ -33,6 +33,7 @@ public class OneMoreActComp : BuffComp {
     }
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         Action done;
         targetCha.SetTurnStartEvent(CalcCounter, out done);
 	}
