@@ -42,6 +42,7 @@ public class CriComp : BuffComp {
     }
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.CriBuffVal += CalcCri;
 	}
 	
