@@ -33,6 +33,7 @@ public class CriDmgComp : BuffComp {
 	}
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.CriDmgBuffVal += CalcCriDmg;
 	}
     public override void RemoveEvent(Character targetCha)
