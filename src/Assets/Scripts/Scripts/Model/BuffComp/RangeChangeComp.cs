@@ -17,6 +17,7 @@ public class RangeChangeComp : BuffComp {
 	}
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         this._beforeRange = targetCha._attack_range;
         targetCha._attack_range = (int)this.v;
 	}
