@@ -23,6 +23,7 @@ public class TransfromDarkLordComp : BuffComp {
 	}
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.CounterRateVal += CalcCounter;
 	}
 	
