@@ -27,6 +27,7 @@ public class VampComp : BuffComp {
 	}
 	
 	public override void SetEvent (Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.OnStrikeCalcEvent += HitAt;
 	}
 	
