@@ -45,6 +45,7 @@ public class ShieldComp : BuffComp
 
     public override void SetEvent(Character targetCha)
     {
+        info.targetUID = targetCha._uniqID;
         targetCha.SetShieldBuff(this, true);
     }
 
@@ -132,6 +133,7 @@ public class ShieldRegenComp : BuffComp
 
     public override void SetEvent(Character targetCha)
     {
+        info.targetUID = targetCha._uniqID;
         targetCha.SetTurnStartEvent(new EventObj.Event_Char(CastShield), out done);
     }
 
