@@ -103,8 +103,15 @@ namespace VGameData
                 }
                 else
                 {
+                    int oldInvenType = rItemInfo.m_Data.m_invenType;
                     if (rItemInfo.SetData(rItemData) == false)
                         continue;
+
+                    if (rItemInfo.m_Data.m_invenType != oldInvenType)
+                    {
+                        GetList(oldInvenType).Remove(rItemInfo);
+                        InsertItem(rItemInfo, rItemInfo.m_Data.m_invenType);
+                    }
                 }
                 ++itemCount;
             }
