@@ -54,7 +54,10 @@ public class UI_PvP : MonoBehaviour
 			if ( Singleton<VPvPManager>.Instance.IsDirty )
 			{
 				wrapContent.gameObject.SetActive(false);
-				Singleton<VPvPManager>.Instance.ReloadRankerInfo(StartScroll);
+				Singleton<VPvPManager>.Instance.ReloadRankerInfo(delegate(NetPackage _package) {
+					_scrollView.enabled = true;
+					StartScroll(_package);
+				});
 			}
 			else
 			{
