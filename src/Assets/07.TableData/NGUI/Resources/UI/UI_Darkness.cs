@@ -79,7 +79,6 @@ public class UI_Darkness : MonoBehaviour
 			fieldIndex = fieldinfo.ID;
 
 			VUserManager.Instance.OnNewField();
-			GameManager.Instance.MoveScene( "Stage", false, null );
 
 			VPlayerManager.Instance.SetSelectDeck( VUserManager.Instance.GetGameMode(), 0, true, false );
 
@@ -101,6 +100,8 @@ public class UI_Darkness : MonoBehaviour
 			}
 
 			VPlayerManager.Instance.SavePrefs();
+
+			GameManager.Instance.MoveScene( "Stage", false, null );
 		}
 		else
 		{
