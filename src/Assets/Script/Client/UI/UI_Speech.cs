@@ -197,9 +197,8 @@ public class UI_Speech : MonoBehaviour
 		}
 		else if (_txt.Contains("GENDER_NAME"))
 		{
-			string[] toReplace = _txt.Split(new string[] { "{GENDER_NAME}" }, System.StringSplitOptions.None);
-			_txt = toReplace[0] + Localization.Get(
-				VGameData.VUserManager.Instance.GetSexType() == (int)VGameData.eGob.GOB_BOY ? "Male":"Female") + toReplace[1];
+			_txt = _txt.Replace("{GENDER_NAME}", Localization.Get(
+				VGameData.VUserManager.Instance.GetSexType() == (int)VGameData.eGob.GOB_BOY ? "Male":"Female"));
 		}
 
 		set_dialogue.GetChild(1).GetComponent<UILabel>().text = _name;
