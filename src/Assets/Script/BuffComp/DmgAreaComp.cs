@@ -54,6 +54,7 @@ public class DmgAreaComp : BuffComp {
     }
 
     public override void SetEvent(Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         targetCha.SetTurnStartEvent(new EventObj.Event_Char(Deal), out done);
     }
 
