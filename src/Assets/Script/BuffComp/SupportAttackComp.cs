@@ -86,6 +86,7 @@ public class SupportAttackComp : BuffComp,iPawn {
     }
 
     public override void SetEvent(Character targetCha) {
+        info.targetUID = targetCha._uniqID;
         // 全部のaallyに残す
 
         for (int i = 0; i < applyChars.Count; ++i) {
