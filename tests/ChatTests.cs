@@ -47,6 +47,14 @@ public class ChatTests : IDisposable
         other.Send(5001, ("Type", (int)eChatType.Chat), ("Msg", "bye"));
         GameRun.RunUntil(() => GameRun.Find("set_chattingMini(Clone)").GetChild(0).GetComponent<UILabel>().text == "Other : bye", "the lobby's chat line");
         Assert.Equal("Other : bye", ChatMsgStore.Instance.PopMsg());
+
+        // two messages that wait in the store while the chat is closed show, once it opens, in the order sent
+        other.Send(5001, ("Type", (int)eChatType.Chat), ("Msg", "first"));
+        other.Send(5001, ("Type", (int)eChatType.Chat), ("Msg", "second"));
+        GameRun.RunUntil(() => GameRun.Find("set_chattingMini(Clone)").GetChild(0).GetComponent<UILabel>().text == "Other : second", "the lobby's chat line");
+        GameRun.Tap("bt_chatting");
+        GameRun.RunUntil(() => Shown().Contains("Other : second"), "the waiting messages shown");
+        Assert.EndsWith("Other : first\nOther : second", Shown());
     }
 }
 
