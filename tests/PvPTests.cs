@@ -217,6 +217,35 @@ public class PvPTests : System.IDisposable
         GameRun.Tap("bt_defence");
         GameRun.RunFrames(5);
         Assert.Equal("804011_name", Text("txt_name"));
+
+        // the defender dragged to another place (closed: saved), then the places reset: closed with the map and skill
+        // as they were, the reset is saved too, and the next start shows the defender on its default place
+        GameRun.RunUntil(() => DefenderPlace() == "2_1", "the defender on its place");
+        Input.Touch(OnScreen("2_1"), 2);
+        GameRun.RunFrames(1);
+        GameRun.Find("bt_defenceCha(Clone)").gameObject.SendMessage("OnPress", true);   // its card held
+        Input.Touch(OnScreen("0_1"), 2);                                             // and moved
+        GameRun.RunUntil(() => DefenderPlace() == "0_1", "the defender moved");
+        GameRun.Tap("bt_close");
+        GameRun.Tap("bt_defence");
+        GameRun.RunUntil(() => DefenderPlace() == "0_1", "the moved defender");
+        GameRun.Tap("bt_reset");
+        GameRun.RunUntil(() => DefenderPlace() == "2_1", "the places reset");
+        GameRun.Tap("bt_close");
+        run.StartAgain();
+        PvPRun.ToArena();
+        GameRun.Tap("bt_defence");
+        GameRun.RunUntil(() => DefenderPlace() != null, "the defender shown");
+        Assert.Equal("2_1", DefenderPlace());
+    }
+
+    // The place (x_y) of the shown defender's card in the defence setup, and a place's point on the screen (the
+    // stand-in's UI camera sees in perspective from the UI's own plane: the point is taken in front, the touch keeps its depth).
+    static string DefenderPlace() => GameRun.Find("bt_defenceCha(Clone)")?.parent.name;
+    static Vector3 OnScreen(string place)
+    {
+        Camera ui = UICamera.currentCamera;
+        return ui.WorldToScreenPoint(GameRun.Find(place).position + ui.transform.forward * 1000);
     }
 
     [Fact]
