@@ -1,3 +1,4 @@
+using System.Linq;
 using HFramework;
 using Stubs.Server;
 using UnityEngine;
@@ -32,6 +33,19 @@ public class PvPTests : System.IDisposable
         Assert.Equal("10 / 10", Text("txt_ticket"));
         GameRun.RunUntil(() => VPvPManager.Instance.RankerCount == 2, "both users ranked");
         Assert.Equal(new[] { "Hero", "Rookie" }, new[] { VPvPManager.Instance.GetRankerInfo(0).Nickname, VPvPManager.Instance.GetRankerInfo(1).Nickname });
+
+        // with 21 users ranked the arena loads a first page of 20 (VPvPManager's page); the ranking dragged past its end
+        // loads the second, which follows the first: every user in the server's order (by point, then the older first)
+        string[] rivals = Enumerable.Range(1, 19).Select(i => "Rival" + i).ToArray();
+        foreach (string rival in rivals) new OtherDevice(run.Start.Server.Address, rival).Dispose();   // other players' phones
+        run.StartAgain();
+        PvPRun.ToArena();
+        Assert.Equal(20, VPvPManager.Instance.RankerCount);
+        Transform scroll = GameRun.Find("set_ranking").Find("bg/scroll");   // at once: a ranking 10 s old is loaded anew (IsDirty)
+        scroll.SendMessage("OnPress", true);
+        scroll.SendMessage("OnDrag", new Vector2(0, -100));
+        GameRun.RunUntil(() => VPvPManager.Instance.RankerCount == 21, "the ranking's second page");
+        Assert.Equal(new[] { "Hero", "Rookie" }.Concat(rivals), Enumerable.Range(0, 21).Select(i => VPvPManager.Instance.GetRankerInfo(i).Nickname));
     }
 
     [Fact]
