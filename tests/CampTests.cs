@@ -224,6 +224,22 @@ public class CampTests : IDisposable
         GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_ExplorerStart), "the portal's question again");
         GameRun.Tap("bt_start");
         GameRun.RunUntil(() => GameManager.Instance.nextSceneName == "Stage", "the move into the field", 20f);   // its play: the stage's
+
+        // Started again in the camp (the field left by the portal again) with a fallen unit in the party after the main: the
+        // portal refuses the way back (error_partyMemberDead), no field entered.
+        run.StartAgain(server =>
+        {
+            server.Set("Info", "SceneType", (int)eSceneType.Camp);
+            server.LeaveFieldByThePortal(1);
+            long fallen = server.Give(defRewardType.CHARACTER_1, "100002");
+            server.Set(fallen, "HumanType", (int)VPlayerUnit.ORDER.DEAD, "Hp", 0);
+            server.InTheParty(fallen);
+        });
+        GameRun.TapObject("col_portal");
+        GameRun.RunFrames(5);
+        Assert.Equal("error_partyMemberDead", CommonPopupManager.Instance.CurrentPopup?.message);
+        Assert.False(GameRun.IsOpen(eGUISetID.Popup_ExplorerStart));
+        Assert.Equal("Camp", GameManager.Instance.nextSceneName);
     }
 
     /// <summary>The research list's item of that _index.</summary>

@@ -56,6 +56,20 @@ namespace Stubs.Server
             }
         }
 
+        /// <summary>The unit of that serial in the party: the first empty slot of each deck (as the character list's join
+        /// fills it; after the main's).</summary>
+        internal void InTheParty(long unit)
+        {
+            lock (stateLock)
+                foreach (Row deck in LastUser().Decks)
+                {
+                    List<long> ids = JsonSerializer.Deserialize<List<long>>(deck.Str("IDList"));
+                    int slot = ids.IndexOf(0);
+                    if (slot >= 0) ids[slot] = unit;
+                    deck["IDList"] = "[" + string.Join(",", ids) + "]";
+                }
+        }
+
         /// <summary>The first zones of the adventure (T_Field_Zone_Info's ids from 490001) cleared once, those not yet with the
         /// cubes found in each.</summary>
         internal void ClearZones(int zones, int cubes)
