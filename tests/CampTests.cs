@@ -233,7 +233,7 @@ public class CampTests : IDisposable
             server.LeaveFieldByThePortal(1);
             long fallen = server.Give(defRewardType.CHARACTER_1, "100002");
             server.Set(fallen, "HumanType", (int)VPlayerUnit.ORDER.DEAD, "Hp", 0);
-            server.InTheParty(fallen);
+            server.InTheParty(fallen, 1);
         });
         GameRun.TapObject("col_portal");
         GameRun.RunFrames(5);

@@ -58,6 +58,22 @@ public class StageTests : IDisposable
         List<int> boxes = AssetManager.Instance.monster_Box.FindAll(m => m._str_ID == field._monster_box_ID).ConvertAll(m => m._monster_ID)
             .Concat(AssetManager.Instance.boss_Box.FindAll(m => m._str_ID == field._boss_box_ID).ConvertAll(m => m._boss_ID)).ToList();
         CharacterContainer.Instance.LoopEnemy(c => Assert.True(c.IsLive && boxes.Contains(c.GetFieldUnitData().GetAssetID()), "a monster of the field's boxes"));
+
+        // Started again in the camp with a fallen unit in the party after the main and an empty slot (a unit taken out: the
+        // lobby's own check of the slots lets it by to the World): the World's area refuses the stage (error_hasDeadMember).
+        run.StartAgain(server =>
+        {
+            server.Set("Info", "SceneType", (int)eSceneType.Camp);
+            long fallen = server.Give(defRewardType.CHARACTER_1, "100002");
+            server.Set(fallen, "HumanType", (int)VPlayerUnit.ORDER.DEAD, "Hp", 0);
+            server.InTheParty(fallen, 2);
+        });
+        StageRun.OpenWorld();
+        StageRun.EnterArea(1);   // the second again (the World's list starts at it, the last entered)
+        GameRun.RunFrames(5);
+        Assert.Equal("error_hasDeadMember", CommonPopupManager.Instance.CurrentPopup?.message);
+        Assert.False(GameRun.IsOpen(eGUISetID.Popup_newbieGuide));
+        Assert.Equal("Camp", GameManager.Instance.nextSceneName);
     }
 
     // A monster killed by an overkill (one blow of 1.5 times its max HP, OVER_KILL_FACTOR_MONSTER) gives its overkill reward

@@ -56,16 +56,15 @@ namespace Stubs.Server
             }
         }
 
-        /// <summary>The unit of that serial in the party: the first empty slot of each deck (as the character list's join
-        /// fills it; after the main's).</summary>
-        internal void InTheParty(long unit)
+        /// <summary>The unit of that serial in the party: in that slot of each deck (0 the first, the main's), as the character
+        /// list's join puts it in; the slots before it as they are (an empty one: a unit taken out).</summary>
+        internal void InTheParty(long unit, int slot)
         {
             lock (stateLock)
                 foreach (Row deck in LastUser().Decks)
                 {
                     List<long> ids = JsonSerializer.Deserialize<List<long>>(deck.Str("IDList"));
-                    int slot = ids.IndexOf(0);
-                    if (slot >= 0) ids[slot] = unit;
+                    ids[slot] = unit;
                     deck["IDList"] = "[" + string.Join(",", ids) + "]";
                 }
         }
