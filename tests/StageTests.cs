@@ -61,10 +61,11 @@ public class StageTests : IDisposable
 
         // Started again in the camp with a fallen unit in the party after the main and an empty slot (a unit taken out: the
         // lobby's own check of the slots lets it by to the World): the World's area refuses the stage (error_hasDeadMember).
+        long fallen = 0;
         run.StartAgain(server =>
         {
             server.Set("Info", "SceneType", (int)eSceneType.Camp);
-            long fallen = server.Give(defRewardType.CHARACTER_1, "100002");
+            fallen = server.Give(defRewardType.CHARACTER_1, "100002");
             server.Set(fallen, "HumanType", (int)VPlayerUnit.ORDER.DEAD, "Hp", 0);
             server.InTheParty(fallen, 2);
         });
@@ -73,6 +74,18 @@ public class StageTests : IDisposable
         GameRun.RunFrames(5);
         Assert.Equal("error_hasDeadMember", CommonPopupManager.Instance.CurrentPopup?.message);
         Assert.False(GameRun.IsOpen(eGUISetID.Popup_newbieGuide));
+        Assert.Equal("Camp", GameManager.Instance.nextSceneName);
+
+        // The unit counted alive again but at no HP: the stage's start, answered, refuses it (error_partyMemberDead) before
+        // the stage is entered.
+        run.StartAgain(server => server.Set(fallen, "HumanType", (int)VPlayerUnit.ORDER.NORMAL));
+        StageRun.OpenWorld();
+        StageRun.EnterArea(1);
+        GameRun.Answer();   // the field in progress given up (RemovePortal)
+        GameRun.RunUntil(() => GameRun.IsOpen(eGUISetID.Popup_newbieGuide), "the guide");
+        GameRun.Tap("bt_goStage");
+        GameRun.RunUntil(() => CommonPopupManager.Instance.CurrentPopup != null, "the stage's start answered");
+        Assert.Equal("error_partyMemberDead", CommonPopupManager.Instance.CurrentPopup.message);
         Assert.Equal("Camp", GameManager.Instance.nextSceneName);
     }
 
