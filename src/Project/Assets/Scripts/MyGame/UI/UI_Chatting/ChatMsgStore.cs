@@ -14,14 +14,14 @@ public class ChatMsgStore : Singleton<ChatMsgStore>
     {
 
     }
-    private Queue<string> msgStack = new Queue<string>();
+    private Queue<string> msgQueue = new Queue<string>();
     public bool IsMsgAvail
     {
-        get => msgStack.Count != 0;
+        get => msgQueue.Count != 0;
     }
     public string PopMsg()
     {
-        return msgStack.Dequeue();
+        return msgQueue.Dequeue();
     }
     //시스템 메시지 수신
     public void RecvSysMsg(string param1, string msg, eChatType chaType)
@@ -33,7 +33,7 @@ public class ChatMsgStore : Singleton<ChatMsgStore>
                     int code = msg.ToInt();
                     string character_name = code + "_name";
                     msg = string.Format(Localization.Get("chat_get_character"), param1, Localization.Get(character_name));
-                    msgStack.Enqueue(msg);
+                    msgQueue.Enqueue(msg);
                     break;
                 }
             case eChatType.System2:
@@ -42,7 +42,7 @@ public class ChatMsgStore : Singleton<ChatMsgStore>
                     int code = msg.ToInt();
                     string character_name = code + "_name";
                     msg = string.Format(Localization.Get("chat_awakening_character"), param1, Localization.Get(character_name));
-                    msgStack.Enqueue(msg);
+                    msgQueue.Enqueue(msg);
                     break;
                 }
             case eChatType.System3:
@@ -50,7 +50,7 @@ public class ChatMsgStore : Singleton<ChatMsgStore>
                     int code = msg.ToInt();
                     string equip_name = code + "_name";
                     msg = string.Format(Localization.Get("chat_get_equip"), param1, Localization.Get(equip_name));
-                    msgStack.Enqueue(msg);
+                    msgQueue.Enqueue(msg);
                     break;
                 }
         }
@@ -63,7 +63,7 @@ public class ChatMsgStore : Singleton<ChatMsgStore>
     public void RecvChatMsg(string nickname, string msg, int code)
     {
         msg = $"{nickname} : {msg}";
-        msgStack.Enqueue(msg);
+        msgQueue.Enqueue(msg);
         //이 시점에서 Refresh를 호출해 UI에 갱신한다.
         if (OnRefresh != null)
         {
@@ -74,7 +74,7 @@ public class ChatMsgStore : Singleton<ChatMsgStore>
     public void RecvChangeChannel(int chNo)
     {
         GetCurrentRoomNo = chNo;
-        msgStack.Enqueue(string.Format(Localization.Get("move_channel"), GetCurrentRoomNo));
+        msgQueue.Enqueue(string.Format(Localization.Get("move_channel"), GetCurrentRoomNo));
         //이 시점에서 Refresh를 호출해 UI에 갱신한다.
         if (OnRefresh != null)
         {
