@@ -473,11 +473,6 @@ namespace VGameData
             {
                 return 0;
             }
-            bool isValidRecord = recordContainer.Exists(m => m.AssetID == cubeContainer[_zoneIndex].item1);
-            if (!isValidRecord)
-            {
-                return 0;
-            }
             return GetClearCountByAID(cubeContainer[_zoneIndex].item1);
         }
 

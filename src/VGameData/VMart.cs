@@ -262,12 +262,6 @@ namespace VGameData
                 return false;
             }
 
-            m_Data.MartID = 0;
-            m_Data.MartSlotID1 = 0;
-            m_Data.MartSlotID2 = 0;
-            m_Data.MartInfoJson = string.Empty;
-            m_Data.MartSlotInfo1 = string.Empty;
-            m_Data.MartSlotInfo2 = string.Empty;
             ClearMart();
 
             return NewMartData(fieldMart[index]);
