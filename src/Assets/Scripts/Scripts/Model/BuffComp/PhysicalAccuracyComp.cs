@@ -37,8 +37,8 @@ public class AccComp : BuffComp {
 		float default_val = v;
 		if (_isPercent) {
             default_val = UnityEngine.Mathf.Max(1, (int)(origVal * (default_val / 100f)));
-            default_val = (IsDebuff)? default_val * -1f : default_val;
 		}
+        default_val = (IsDebuff)? default_val * -1f : default_val;
 		val += default_val;
     }
 	
@@ -57,6 +57,8 @@ public class AccComp : BuffComp {
         info.isDebuff = IsDebuff;
         info.val = v;
         info.isPercent = _isPercent;
+        info.isInstance = isInstance;
+        info.actCount = actCount;
         return MathUtils.ToJson(info);
     }
     public override void LoadJsonInfo(string injectStr)
@@ -65,6 +67,8 @@ public class AccComp : BuffComp {
         this.IsDebuff = info.isDebuff;
         this.v = info.val;
         this._isPercent = info.isPercent;
+        this.actCount = info.actCount;
+        this.isInstance = info.isInstance;
     }
     public override void ResetEvent()
     {
