@@ -33,6 +33,13 @@ public abstract class BuffComp {
     public abstract void LoadJsonInfo(string injectStr);
     public abstract void ResetEvent();
 
+    // A copy with its own state (its saved info too), for the same buff cast on another unit.
+    public BuffComp Copy() {
+        BuffComp copy = (BuffComp)MemberwiseClone();
+        copy.LoadJsonInfo(GetJsonInfo());
+        return copy;
+    }
+
     public bool IsActive() {
         if (isInstance && actCount > 0) {
             return false;

@@ -48,7 +48,7 @@ namespace SkillTriggerSys
 
     public class CastAtkBuff : CastBuff
     {
-        public CastAtkBuff(Character _caster, bool _isDebuff = false) : base(_caster) { isDebuff = _isDebuff; }
+        public CastAtkBuff(Character _caster, bool _isPercent = false) : base(_caster) { isPercent = _isPercent; }
 
         public CastAtkBuff(Character _caster, int _val, bool _isPercent, int _lifeTime, bool _isDebuff, bool _isNormal) : base(_caster)
         {
@@ -64,7 +64,7 @@ namespace SkillTriggerSys
 
     public class CastDefBuff : CastBuff
     {
-        public CastDefBuff(Character _caster, bool _isDebuff = false) : base(_caster) { isDebuff = _isDebuff; }
+        public CastDefBuff(Character _caster, bool _isPercent = false) : base(_caster) { isPercent = _isPercent; }
 
         public CastDefBuff(Character _caster, int _val, bool _isPercent, bool _isNormal, int _lifeTime) : base(_caster)
         {
@@ -79,19 +79,19 @@ namespace SkillTriggerSys
 
     public class CastAccBuff : CastBuff
     {
-        public CastAccBuff(Character _caster, bool _isDebuff = false) : base(_caster) { isDebuff = _isDebuff; }
+        public CastAccBuff(Character _caster, bool _isPercent = false) : base(_caster) { isPercent = _isPercent; }
         protected override BuffComp MakeComp() { return new AccComp(val, isDebuff, isPercent); }
     }
 
     public class CastEvaBuff : CastBuff
     {
-        public CastEvaBuff(Character _caster, bool _isDebuff = false) : base(_caster) { isDebuff = _isDebuff; }
+        public CastEvaBuff(Character _caster, bool _isPercent = false) : base(_caster) { isPercent = _isPercent; }
         protected override BuffComp MakeComp() { return new EvaComp(val, isDebuff, isPercent); }
     }
 
     public class CastCriBuff : CastBuff
     {
-        public CastCriBuff(Character _caster, bool _isDebuff) : base(_caster) { isDebuff = _isDebuff; }
+        public CastCriBuff(Character _caster, bool _isPercent) : base(_caster) { isPercent = _isPercent; }
 
         public CastCriBuff(Character _caster, int _val, bool _isPercent, int _lifeTime) : base(_caster)
         {
@@ -229,9 +229,10 @@ namespace SkillTriggerSys
             BuffElement buff = new BuffElement(ID, idx, caster, _target.RemoveBuff, hitCue, val, (ushort)lifeTime);
             for (int i = 0; i < comps.Count; i++)
             {
-                comps[i].ID = ID;
-                comps[i].IsDebuff = isDebuff;
-                buff.SetComp(_target, comps[i], true);
+                BuffComp comp = comps[i].Copy();
+                comp.ID = ID;
+                comp.IsDebuff = isDebuff;
+                buff.SetComp(_target, comp, true);
             }
             _target.AddNewBuff(buff);
         }
