@@ -525,9 +525,9 @@ public partial class SkillTriggerFactory : Singleton<SkillTriggerFactory>
 
             SkillTriggerSys.MpRegen mpRegen =
                 (SkillTriggerSys.MpRegen)trigger.act[0];
-            mpRegen.regenValue = val - decAction.v;
+            mpRegen.regenValue = decAction.v - val;
 
-            return true;
+            return charInfo.GetMP() >= val - decAction.v;
         };
 
         SkillTriggerSys.MpRegen mpRegenAction = new SkillTriggerSys.MpRegen(charInfo);
