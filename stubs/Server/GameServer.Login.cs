@@ -26,6 +26,9 @@ namespace Stubs.Server
         readonly Dictionary<int, Account> members = new Dictionary<int, Account>();
         int lastMemberId;
 
+        /// <summary>The lowest app version the account server lets in (101's MinVersion).</summary>
+        public string MinVersion = "0.0.0";
+
         Dictionary<string, object> AnswerHttp(Dictionary<string, string> p)
         {
             lock (stateLock)
@@ -44,7 +47,7 @@ namespace Stubs.Server
                                 ["GmLevel"] = 0, ["BlockType"] = 0, ["BlockMsg"] = string.Empty,
                                 ["serverListJson"] = Int(p, "ReqServerList") != 0 ? Escape(ServerListJson()) : string.Empty,
                                 ["userListJson"] = Int(p, "ReqUserList") != 0 ? Escape(UserListJson(a)) : string.Empty,
-                                ["ServerTick"] = Now(), ["RecommendID"] = 1, ["MinVersion"] = "0.0.0", ["Service"] = 1, ["Notice"] = string.Empty,
+                                ["ServerTick"] = Now(), ["RecommendID"] = 1, ["MinVersion"] = MinVersion, ["Service"] = 1, ["Notice"] = string.Empty,
                             };
                         }
                     case 102: // VHServerList

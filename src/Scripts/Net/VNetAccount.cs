@@ -468,18 +468,18 @@ namespace VGameData
 
 
         //< 버전문자열을 숫자로 표현. 
-        //< 예. "1.0.0" --> 100 
+        //< 예. "1.0.0" --> 1000000 (자리마다 0~999)
 
         private int GetVersionValue(string _str)
         {
             string[] split = _str.Split('.');
-            string version = string.Empty;
+            int version = 0;
             for(int i = 0; i < split.Length; ++i)
             {
-                version += split[i];
+                version = version * 1000 + System.Convert.ToInt32(split[i]);
             }
 
-            return System.Convert.ToInt32(version);
+            return version;
         }
 
         public void OnRecv_Version(string _jsonData)
