@@ -143,7 +143,8 @@ public partial class Player : MonoBehaviour, iPlayerManager, iBuffPresenter
 				if(playingSkillContext[i].caster.GetHP() <= 0) {
 					playingSkillContext[i].caster = null;
 					playingSkillContext.Remove(playingSkillContext[i]);
-					return false;
+					i--;
+					continue;
 				}
 				if (playingSkillContext[i].state == SkillDirectionContext.State.Playing) {
 					return true;
