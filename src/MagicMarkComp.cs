@@ -71,7 +71,7 @@ public class MagicMarkComp : BuffComp {
     }
 
     public override string GetJsonInfo() {
-        info.val = v;
+        info.val = markCount;
         info.isDebuff = IsDebuff;
         info.isInstance = isInstance;
         info.actCount = actCount;
@@ -81,6 +81,7 @@ public class MagicMarkComp : BuffComp {
     public override void LoadJsonInfo(string injectStr) {
         info = MathUtils.ParseJson<BasicInternalInfo>(injectStr);
         v = info.val;
+        markCount = (int)info.val;
         IsDebuff = info.isDebuff;
         actCount = info.actCount;
         isInstance = info.isInstance;
