@@ -110,7 +110,10 @@ namespace VGameData {
                 VDataMonsterUnit data = new VDataMonsterUnit();
                 data.m_uniqID = VGenerateID.NewUniqID(eUniqIDType.OBJECT);
                 data.m_assetID = monsterID;
-                m_UnitList.Add(new VMonsterUnit(data, new VLocalMonsterUnit()));
+                VMonsterUnit unit = new VMonsterUnit(data, new VLocalMonsterUnit());
+                data.m_hp = unit.GetMaxHP();
+                data.m_mp = unit.GetMaxMP();
+                m_UnitList.Add(unit);
             }
 
             List<int> pointPdf = new List<int> { wave._point1_pdf, wave._point2_pdf, wave._point3_pdf, wave._point4_pdf };
