@@ -108,6 +108,28 @@ public class BattleCoreTests : IDisposable
         Assert.Equal(moves + 2, cha.MoveCount);
     }
 
+    // A skill's cast buffs: a flat debuff lowers the stat (ATK_ACC_DOWN); the factories' (caster, true) buff is an up, by its
+    // percent (ACC_UP_AND_REDUCE_RANGE, J_ATK_UP_MP); a multi-buff (J_MP_KILL_RECOVERY) gives each unit it hits its own
+    // components, each keeping its own unit.
+    [Fact]
+    public void CastBuffsRaiseOrLowerAsTheySayAndAMultiBuffGivesEachUnitItsOwn()
+    {
+        Character main = Field(out Character foe);
+        float acc = foe.GetAccData(1, 1).value, mainAcc = main.GetAccData(1, 1).value;
+        new SkillTriggerSys.CastAccBuff(main) { ID = 604, val = 10, isDebuff = true }.Apply(foe);
+        Assert.Equal(acc - 10, foe.GetAccData(1, 1).value);
+        new SkillTriggerSys.CastAccBuff(main, true) { ID = 605, val = 10 }.Apply(main);
+        Assert.Equal(mainAcc + Mathf.Max(1, (int)(mainAcc * (10 / 100f))), main.GetAccData(1, 1).value);
+
+        Character other = null;
+        CharacterContainer.Instance.LoopEnemy(c => { if (c != foe) other = c; });
+        var multi = new SkillTriggerSys.CastMultiBuff(main, new List<BuffComp> { new ATKComp(10, true, true, true) }, 10, true, 1) { ID = 606 };
+        multi.Apply(foe);
+        multi.Apply(other);
+        foreach (Character c in new[] { foe, other })
+            Assert.Equal(c._uniqID, (long)Newtonsoft.Json.Linq.JObject.Parse(c.GetBuff(606)[0].GetApplyComp<ATKComp>().GetJsonInfo())["targetUID"]);
+    }
+
     [Fact]
     public void IceHurtsAndHealsAsItBreaksNotWhenItIsCast()
     {

@@ -19,6 +19,7 @@ public class LobbyTests : System.IDisposable
     [Fact]
     public void ANewGuestPlaysTheTutorialToTheNicknameScreenWhereTheUserIsMade()
     {
+        run.Start.Server.MinVersion = "0.9.10";   // below the app's 1.0.0: no update asked
         run.ToLobby();
         Assert.True(CutSceneReader.Instance.IsPlayingChapter1());
         GameRun.Tap("bt_party");

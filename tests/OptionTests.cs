@@ -121,7 +121,7 @@ public class OptionTests : IDisposable
 
     // A development build's option menu offers the GM screen (UI_Cheat): its rewards are asked (1400 ReqType 9999) and
     // given (gold; an item picked from the list of items; a box opened); a stage's command in the camp is refused by the game; a
-    // notice goes to every user (5001) and shows.
+    // notice goes to every user (5001) and shows; the gold dungeon starts from the camp, its first wave's monsters at full HP.
     [Fact]
     public void TheGmScreensCommandsRun()
     {
@@ -149,6 +149,10 @@ public class OptionTests : IDisposable
         GameRun.Tap("bt_notice");
         GameRun.RunUntil(() => GameRun.Find("popup_FLASHNOTICE(Clone)") != null, "the notice shown");
         Assert.Equal("Maintenance at six", GameRun.Find("popup_FLASHNOTICE(Clone)").GetChild(0).GetComponent<UILabel>().text);
+
+        GameRun.Tap("CheatStageGold");
+        StageRun.Loaded();
+        CharacterContainer.Instance.LoopEnemy(c => Assert.Equal(c._maxHp, c.GetHP()));
     }
 
     // The server list from the intro once the account server has answered (102's list: the stand-in's one server, the
