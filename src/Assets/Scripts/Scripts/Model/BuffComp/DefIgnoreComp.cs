@@ -9,6 +9,8 @@ public class DefIgnoreComp : BuffComp {
     class InterfnalInfo {
         public float val;
         public long targetUID;
+        public bool isInstance;
+        public ushort actCount;
     }
     InterfnalInfo info = new InterfnalInfo ();
     public DefIgnoreComp(int _value) {
@@ -43,12 +45,16 @@ public class DefIgnoreComp : BuffComp {
     public override string GetJsonInfo()
     {
         info.val = v;
+        info.isInstance = isInstance;
+        info.actCount = actCount;
         return MathUtils.ToJson(info);
     }
     public override void LoadJsonInfo(string injectStr)
     {
         info = MathUtils.ParseJson<InterfnalInfo>(injectStr);
         v = info.val;
+        isInstance = info.isInstance;
+        actCount = info.actCount;
     }
     public override void ResetEvent()
     {
